@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+using Wisej.Core;
+using Wisej.Core.Design;
+
+namespace Wisej.Web.Design
+{
+	/// <summary>
+	/// This class is needed to pass and retrieve the "Roots" context
+	/// to the the <see cref="FileDialogRootCollectionEditor"/> editor.
+	/// </summary>
+	internal class FileDialogRootCollection : List<IFileSystemProvider>
+	{
+	}
+}

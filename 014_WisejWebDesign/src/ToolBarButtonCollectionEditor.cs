@@ -1,0 +1,21 @@
+using System.ComponentModel.Design;
+using System.Windows.Forms;
+using Wisej.Base;
+using Wisej.Core.Design;
+
+namespace Wisej.Web.Design {
+	/// <summary>
+	/// Defines an editor for the ToolBar.Buttons collection.
+	/// </summary>
+	class ToolBarButtonCollectionEditor : CollectionEditorBase<ToolBarButton, ToolBar.ToolBarButtonCollection> {
+
+		/// <summary>
+		/// Initializes the new instance.
+		///</summary>
+		public ToolBarButtonCollectionEditor()
+			: base() {
+
+		}
+	}
+
+}

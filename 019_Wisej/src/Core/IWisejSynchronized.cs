@@ -1,0 +1,11 @@
+namespace Wisej.Core {
+	internal interface IWisejSynchronized {
+    /// <summary>
+    /// Object to lock on when accessing the implementer from several threads; check IsDisposed
+    /// after taking the lock.
+    /// </summary>
+    object SyncLock { get; }
+
+    bool IsDisposed { get; }
+  }
+}

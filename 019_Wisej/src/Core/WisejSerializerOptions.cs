@@ -1,0 +1,27 @@
+using System;
+
+namespace Wisej.Core {
+
+  /// <summary>
+  /// Flags can be combined, e.g. Formatted | IgnoreNulls = 5.
+  /// </summary>
+  [Flags]
+  public enum WisejSerializerOptions {
+    /// <summary>
+    /// Zero means compact output, original property-name casing and nulls included.
+    /// </summary>
+    None = 0,
+    /// <summary>
+    /// The JSON produced is formatted simple indentation.
+    ///   </summary>
+    Formatted = 1,
+    /// <summary>
+    /// JSON property names start with lowercase.
+    ///   </summary>
+    CamelCase = 2,
+    /// <summary>
+    /// Don't include null values.
+    ///   </summary>
+    IgnoreNulls = 4
+  }
+}

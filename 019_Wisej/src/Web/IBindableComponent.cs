@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+
+namespace Wisej.Web {
+  /// <summary>
+  /// Provides properties that are used to hook bindings up to a component.
+  /// </summary>
+  public interface IBindableComponent : System.Windows.Forms.IBindableComponent {
+	  /// <summary>
+	  /// Hides the Windows Forms members with the same name to expose the Wisej binding types.
+	  /// </summary>
+	  new BindingContext BindingContext { get; set; }
+	  new ControlBindingsCollection DataBindings { get; }
+  }
+}
