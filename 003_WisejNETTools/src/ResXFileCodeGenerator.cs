@@ -12,6 +12,7 @@ namespace Wisej.NET.Tools
     using System.Runtime.InteropServices;
     using System.Text.RegularExpressions;
 
+    using Microsoft.VisualStudio;
     using Microsoft.VisualStudio.OLE.Interop;
     using Microsoft.VisualStudio.Shell;
     using Microsoft.VisualStudio.Shell.Design;
@@ -140,7 +141,9 @@ namespace Wisej.NET.Tools
                     foreach (DictionaryEntry entry in reader)
                     {
                         ResXDataNode node = (ResXDataNode)entry.Value;
-                        resourceList.Add(entry.Key, node);
+                        // The builder is given the node's value, so each property is typed by the
+                        // resource's own type (string, int, Bitmap...) on every runtime's builder.
+                        resourceList.Add(entry.Key, node.GetValue((System.ComponentModel.Design.ITypeResolutionService)null));
                         resourceErrors.Add(entry.Key, node.GetNodePosition());
                     }
                 }
@@ -323,7 +326,7 @@ namespace Wisej.NET.Tools
 
         private void ReplaceResourceManager(CodeCompileUnit codeCompileUnit)
         {
-            foreach (CodeNamespace cns in codeCompileUnit.Namespaces)
+            foreach (System.CodeDom.CodeNamespace cns in codeCompileUnit.Namespaces)
             {
                 foreach (CodeTypeDeclaration ctd in cns.Types)
                 {
@@ -399,7 +402,7 @@ namespace Wisej.NET.Tools
                         {
                             // The default namespace is asked for the resx item itself, not the
                             // project root.
-                            hierarchy.GetProperty(itemid, (int)__VSHPROPID2.VSHPROPID_DefaultNamespace, out object namespaceObject);
+                            hierarchy.GetProperty(itemid, (int)__VSHPROPID.VSHPROPID_DefaultNamespace, out object namespaceObject);
                             resourcesNamespace = namespaceObject as string;
                         }
                     }

@@ -24,7 +24,7 @@ namespace Wisej.Web {
 
 		#region Instance members
 
-		private uint buttonState;
+		internal BitState32 buttonState;
 
 		internal const uint BUTTONSTATE_CHECKED = 0x00000001;
 		internal const uint BUTTONSTATE_INDETERMINATE = 0x00000002;
@@ -34,6 +34,17 @@ namespace Wisej.Web {
 		internal const uint BUTTONSTATE_ISREPEAT = 0x00010000;
 		internal const uint BUTTONSTATE_FIRSTFOCUS = 0x00020000;
 		internal const uint BUTTONSTATE_AUTOSHOWLOADER = 0x00040000;
+
+		/// <summary>
+		/// Names of the <see cref="buttonState"/> flags used by the check box.
+		/// </summary>
+		internal static class CheckButtonStates
+		{
+			internal const uint CheckedChecked = BUTTONSTATE_CHECKED;
+			internal const uint CheckedIndeterminate = BUTTONSTATE_INDETERMINATE;
+			internal const uint AutoCheckStateSet = BUTTONSTATE_AUTOCHECK;
+			internal const uint ThreeState = BUTTONSTATE_THREESTATE;
+		}
 		internal ImagePropertySettings _imageSettings;
 		private System.Drawing.ContentAlignment _imageAlign = System.Drawing.ContentAlignment.MiddleCenter;
 		private System.Drawing.ContentAlignment _textAlign = System.Drawing.ContentAlignment.MiddleCenter;
@@ -393,13 +404,13 @@ namespace Wisej.Web {
 
 		internal bool GetButtonState(uint flag) {
 			// Returns true when any bit of the mask is set, not only when all of them are.
-			return (buttonState & flag) != 0;
+			return buttonState[flag];
 		}
 
 		internal void SetButtonState(uint flag, bool value) {
 			// Sets or clears only the given bits and leaves the others unchanged; a mask with
 			// several bits changes them all at once.
-			buttonState = value ? buttonState | flag : buttonState & ~flag;
+			buttonState[flag] = value;
 		}
 
 		/// <summary>

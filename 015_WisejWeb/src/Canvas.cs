@@ -1919,7 +1919,7 @@ namespace Wisej.Web
 		/// start from default property values, matching a freshly cleared client context, and the
 		/// queue is cleared after writing so the next request does not replay old commands.
 		/// </summary>
-		void IWisejHandler.ProcessRequest(HttpContext context)
+		void IWisejHandler.ProcessRequest(Wisej.Core.HttpContext context)
 		{
 			// The setters that compare against the stored value before queuing (FillStyle,
 			// TextFont, TextAlign, GlobalCompositeOperation) would otherwise skip commands whose

@@ -129,7 +129,7 @@ namespace Wisej.Web
         /// <param name="config">Configuration object that must be populated with the control properties.</param>
         protected override void OnWebRender(dynamic config)
         {
-            base.OnWebRender(config);
+            base.OnWebRender((object)config);
             // The class name selects the browser-side widget that renders this control, so it must
             // match that widget's registered name.
             config.className = "wisej.web.ColorSelector";

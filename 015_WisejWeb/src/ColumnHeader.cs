@@ -977,7 +977,7 @@ namespace Wisej.Web
 		/// </summary>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.listview.ColumnHeader";
 			config.name = "header_" + this.Index;

@@ -1592,7 +1592,7 @@ namespace Wisej.Web
 
 
 			// CharacterCasing
-			value = TextUtils.ApplyCharacterCasing(value, (int)this.CharacterCasing);
+			value = TextUtils.ApplyCharacterCasing(value, this.CharacterCasing);
 
 			return value;
 		}
@@ -1737,7 +1737,7 @@ namespace Wisej.Web
 				this.ProcessTextSelectionWebUpdate(state.selection);
 			}
 
-			base.OnWebUpdate(state);
+			base.OnWebUpdate((object)state);
 		}
 
 
@@ -1781,7 +1781,7 @@ namespace Wisej.Web
 		/// </remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			// client class.
 			IWisejControl control = this;

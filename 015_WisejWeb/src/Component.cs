@@ -95,6 +95,36 @@ namespace Wisej.Web {
 			}
 		}
 
+		/// <summary>
+		/// Returns the name of a component: the designer site name, when there is one, wins over
+		/// (and is copied into) the stored <paramref name="name"/>.
+		/// </summary>
+		internal static string GetComponentName(IComponent component, ref string name) {
+			var site = component.Site;
+			if (site != null && !string.IsNullOrEmpty(site.Name))
+				name = site.Name;
+
+			return name ?? string.Empty;
+		}
+
+		/// <summary>
+		/// Stores a new name (null is stored as an empty string) and renames the designer site;
+		/// returns true when the name changed.
+		/// </summary>
+		internal static bool SetComponentName(IComponent component, string value, ref string name) {
+			value = value ?? string.Empty;
+			if (name == value)
+				return false;
+
+			name = value;
+
+			var site = component.Site;
+			if (site != null)
+				site.Name = value;
+
+			return true;
+		}
+
 		#region IWisejComponent
 
 		void IWisejComponent.UpdateWidget() {

@@ -66,6 +66,13 @@ namespace Wisej.Web {
 		}
 
 		/// <summary>
+		/// The toolkit lays the control out with the engine of <see cref="LayoutEngine"/>.
+		/// </summary>
+		internal override System.Windows.Forms.Layout.LayoutEngine LayoutEngineInternal {
+			get { return this.LayoutEngine; }
+		}
+
+		/// <summary>
 		/// Gets or sets a value indicating which borders of the control are docked
 		/// to its parent and determines how the control is resized with
 		/// its parent.
@@ -212,438 +219,13 @@ namespace Wisej.Web {
 			}
 		}
 
-		/// <summary>
-		/// Gets or Sets the layout of the background image displayed by the control.
-		/// </summary>
-		/// <value>
-		/// An <see cref="ImageLayout" /> value representing the layout of the background image displayed in
-		///  the control.
-		///  The default is None.
-		///  </value>
-		[DefaultValue(ImageLayout.None)]
-		[SRCategory(nameof(SR.CatAppearance))]
-		[SRDescription(nameof(SR.ControlBackgroundImageLayoutDescr))]
-		public new virtual ImageLayout BackgroundImageLayout {
-			get { return _backgroundImageLayout; }
-			set {
-				if (_backgroundImageLayout != value) {
-					_backgroundImageLayout = value;
-					this.OnBackgroundImageLayoutChanged(EventArgs.Empty);
-				}
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets the cursor that is displayed when the mouse pointer is over this control.
-		/// </summary>
-		/// <value>A <see cref="Cursor" /> that represents the cursor to display when the
-		/// mouse pointer is over the control. The default value is null.
-		/// </value>
-		[DefaultValue(null)]
-		[SRCategory(nameof(SR.CatAppearance))]
-		[SRDescription(nameof(SR.ControlCursorDescr))]
-		public new virtual Cursor Cursor {
-			get { return _cursor; }
-			set {
-				if (this._cursor != value) {
-					_cursor = value;
-					Update();
-					OnCursorChanged(EventArgs.Empty);
-				}
-			}
-		}
-
-		/// <summary>
-		/// Resets the Cursor property to its default value.
-		/// </summary>
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		public override void ResetCursor() {
-			this.Cursor = null;
-		}
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the wait cursor is displayed for the control.
-		/// </summary>
-		/// <value>
-		/// true to display the wait cursor; otherwise, false. The default value is false.
-		/// </value>
-		[Browsable(false)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[DefaultValue(false)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory(nameof(SR.CatAppearance))]
-		[SRDescription(nameof(SR.ControlUseWaitCursorDescr))]
-		public bool UseWaitCursor {
-			// UseWaitCursor is derived from Cursor, so it reads true only while Cursor is exactly
-			// Cursors.WaitCursor; setting it to false assigns Cursors.Default rather than null.
-			get { return Cursor == Cursors.WaitCursor; }
-			set {
-				Cursor = value ? Cursors.WaitCursor : Cursors.Default;
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets the space, in pixels, inside the edges of a control.
-		/// </summary>
-		[Localizable(true)]
-		[SRCategory(nameof(SR.CatLayout))]
-		[SRDescription(nameof(SR.ControlPaddingDescr))]
-		public new Wisej.Web.Padding Padding {
-			get { return (Padding) base.Padding; }
-			set { base.Padding = (System.Windows.Forms.Padding) value; }
-		}
-
-		/// <summary>
-		/// Gets the default <see cref="Wisej.Web.Padding" />.
-		/// </summary>
-		protected virtual Wisej.Web.Padding DefaultPadding {
-			get { return Wisej.Web.Padding.Empty; }
-		}
-
-		internal override System.Windows.Forms.Padding DefaultPaddingInternal {
-			get { return (System.Windows.Forms.Padding)DefaultPadding; }
-		}
-
-		private bool ShouldSerializePadding() {
-			return Padding != DefaultPadding;
-		}
-
-		private void ResetPadding() {
-			this.Padding = DefaultPadding;
-		}
-
-		/// <summary>
-		/// Gets or sets a value indicating whether control's elements are aligned to
-		/// support locales using right-to-left fonts.
-		/// </summary>
-		/// <value>
-		/// One of the <see cref="Wisej.Web.RightToLeft" /> values. The default is Inherit.
-		/// </value>
-		[AmbientValue(RightToLeft.Inherit)]
-		[Localizable(true)]
-		[SRCategory(nameof(SR.CatAppearance))]
-		[SRDescription(nameof(SR.ControlRightToLeftDescr))]
-		public new virtual Wisej.Web.RightToLeft RightToLeft {
-			get { return (RightToLeft) base.RightToLeft; }
-			set { base.RightToLeft = (System.Windows.Forms.RightToLeft) value; }
-		}
-
-		/// <summary>
-		/// Resets the RightToLeft property to its default value.
-		/// </summary>
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		public override void ResetRightToLeft() {
-			base.RightToLeft = global::System.Windows.Forms.RightToLeft.Inherit;
-		}
-
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private bool ShouldSerializeRightToLeft() {
-			return RightToLeftInternal != global::System.Windows.Forms.RightToLeft.Inherit;
-		}
-
 		#endregion
 
 		#region Layout / Margin
 
-		/// <summary>
-		/// Gets or sets the space between controls.
-		/// </summary>
-		[Localizable(true)]
-		[SRCategory(nameof(SR.CatLayout))]
-		[SRDescription(nameof(SR.ControlMarginDescr))]
-		public Wisej.Web.Padding Margin {
-			get { return (Padding)base.Margin; }
-			set { base.Margin = (System.Windows.Forms.Padding)value; }
-		}
-
-		/// <summary>
-		/// Gets the default <see cref="Wisej.Web.Padding" /> for the margin of the control.
-		/// </summary>
-		protected virtual Wisej.Web.Padding DefaultMargin {
-			get { return _defaultMargin; }
-		}
-
-		private bool ShouldSerializeMargin() {
-			return Margin != DefaultMargin;
-		}
-
-		private void ResetMargin() {
-			Margin = DefaultMargin;
-		}
-
-		/// <summary>
-		/// Returns the closest parent container control.
-		/// </summary>
-		internal ContainerControl ParentContainer {
-			get {
-				for (var p = this.Parent; p != null; p = p.Parent)
-					if (p is ContainerControl)
-						return p as ContainerControl;
-				return null;
-			}
-		}
-
-		/// <summary>
-		/// Gets the default Cursor for the current control.
-		/// </summary>
-		protected virtual Cursor DefaultCursor {
-			get { return Cursors.Default; }
-		}
-
 		#endregion
 
 		#region Behavior
-
-		/// <summary>
-		///  Gets a value indicating whether the control has captured the mouse.
-		/// </summary>
-		[Browsable(false)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[SRCategory(nameof(SR.CatFocus))]
-		[SRDescription(nameof(SR.ControlCaptureDescr))]
-		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		public bool Capture {
-			get {
-				// Capture is held as a state bit; setting it also marks a second state bit, so the
-				// change is remembered apart from the current value.
-				return this.GetState(524288L);
-			}
-			set {
-				if (this.Capture != value) {
-					this.SetState(524288L, value);
-					this.SetState(1048576L, true);
-					// The application-wide capture owner is updated inside the control's
-					// application context, because Application.Current only resolves within that
-					// context.
-					Wisej.Base.ApplicationBase.RunInContext(this, () => {
-						var app = Wisej.Web.Application.Current;
-						if (app != null) {
-							if (value) {
-								// Only one control holds the capture at a time: the previous owner
-								// is released first, which runs its own setter and raises its
-								// MouseCaptureChanged, before this control becomes the owner.
-								if (app.MouseCapture != null)
-									app.MouseCapture.Capture = false;
-								app.MouseCapture = this;
-							}
-							else
-								app.MouseCapture = null;
-						}
-						// MouseCaptureChanged is raised here only when capture is released, not
-						// when it is taken.
-						if (!value)
-							OnMouseCaptureChanged(EventArgs.Empty);
-						Update();
-					});
-				}
-			}
-		}
-
-		/// <summary>
-		///  Gets or sets a value indicating whether the postback requests from this
-		///  control are anonymous.
-		/// </summary>
-		/// <value>
-		/// True if the postback requests are anonymous and cannot call methods
-		///  on the server, false if they are regular requests.
-		///  The default value is false.
-		///  </value>
-		/// <remarks>
-		/// Anonymous requests are faster but will not contain the value of the control
-		///  that triggered the event nor the updates for the other controls on the page.
-		///  </remarks>
-		[DefaultValue(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlAnonymousDescr))]
-		public bool Anonymous {
-			get { return GetState(137438953472L); }
-			set {
-				if (this.Anonymous != value) {
-					this.SetState(137438953472L, value);
-					this.Update();
-				}
-			}
-		}
-
-		/// <summary>
-		///  Gets or sets whether the browser's native context menu is enabled.
-		/// </summary>
-		[Browsable(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlEnableNativeContextMenuDescr))]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public virtual bool EnableNativeContextMenu {
-			get {
-				return GetState(8192L);
-			}
-			set {
-				if (EnableNativeContextMenu != value) {
-					// The second state bit records that the value was set explicitly;
-					// ShouldSerializeNativeContextMenu uses it instead of comparing against a
-					// default.
-					SetState(8192L, value);
-					SetState(16384L, true);
-					Update();
-				}
-			}
-		}
-
-		private bool ShouldSerializeNativeContextMenu() {
-			return GetState(16384L);
-		}
-
-		private void ResetNativeContextMenu() {
-			// Resetting clears both the value and the "explicitly set" bit, so the property is no
-			// longer serialized.
-			SetState(8192L, false);
-			SetState(16384L, false);
-		}
-
-		/// <summary>
-		/// Gets or sets whether the control displays the loader.
-		/// </summary>
-		[Browsable(true)]
-		[DefaultValue(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlShowLoaderDescr))]
-		public bool ShowLoader {
-			get {
-				return GetState(549755813888L);
-			}
-			set {
-				if (ShowLoader != value) {
-					SetState(549755813888L, value);
-					// The loader is shown or hidden through a direct client call rather than
-					// through Update, so the change is sent when the value changes.
-					Call(value ? "showLoader" : "hideLoader");
-				}
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets the edges of the border that the user can drag to resize the control at run time.
-		/// </summary>
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlResizableEdgesDescr))]
-		public virtual AnchorStyles ResizableEdges {
-			get { return _resizableEdges; }
-			set {
-				if (_resizableEdges != value) {
-					_resizableEdges = value;
-					// Marks ResizableEdges as explicitly set, so it is serialized even when the
-					// assigned value is AnchorStyles.None.
-					this.SetState(32768L, true);
-					Update();
-				}
-			}
-		}
-
-		private bool ShouldSerializeResizableEdges() {
-			return GetState(32768L);
-		}
-
-		private void ResetResizableEdges() {
-			SetState(32768L, false);
-			_resizableEdges = AnchorStyles.None;
-		}
-
-		/// <summary>
-		/// Gets or sets whether the control can be moved around with the mouse.
-		/// </summary>
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlMovableDescr))]
-		public virtual bool Movable {
-			get { return GetState(131072L); }
-			set {
-				if (Movable != value) {
-					SetState(131072L, value);
-					// Marks Movable as explicitly set, so it is serialized even when the value is
-					// false.
-					SetState(262144L, true);
-					Update();
-				}
-			}
-		}
-
-		private bool ShouldSerializeMovable() {
-			return GetState(262144L);
-		}
-
-		private void ResetMovable() {
-			SetState(131072L, false);
-			SetState(262144L, false);
-		}
-
-		/// <summary>
-		/// Gets or sets the Input Method Editor (IME) mode of the control.
-		/// </summary>
-		[Browsable(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlIMEModeDescr))]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		[Localizable(true)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public new Wisej.Web.ImeMode ImeMode {
-			get {
-				// A null backing value means ImeMode was never set; it then reads as Auto and is
-				// not serialized.
-				if (_imeMode == null)
-					return ImeMode.Auto;
-				return _imeMode.Value;
-			}
-			set {
-				if (_imeMode != value) {
-					_imeMode = value;
-					this.OnImeModeChanged(EventArgs.Empty);
-				}
-			}
-		}
-
-		private bool ShouldSerializeImeMode() {
-			return _imeMode != null;
-		}
-
-		/// <summary>
-		/// Resets the IMEMode property to its default value.
-		/// </summary>
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		new public void ResetImeMode() {
-			_imeMode = null;
-		}
-
-		/// <summary>
-		/// Gets or sets the shortcut menu for the control.
-		/// </summary>
-		[Browsable(true)]
-		[DefaultValue(null)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.ControlContextMenuDescr))]
-		public virtual Wisej.Web.ContextMenu ContextMenu {
-			get { return _contextMenu; }
-			set {
-				if (_contextMenu != value) {
-					// The Disposed handler is moved from the old menu to the new one, so a
-					// disposed menu clears itself from this control and an old menu no longer
-					// calls back here.
-					if (_contextMenu != null)
-						_contextMenu.Disposed -= contextMenu_Disposed;
-					if (value != null)
-						value.Disposed += contextMenu_Disposed;
-
-					_contextMenu = value;
-					// Marks the context menu as changed.
-					SetState(2097152L, true);
-					OnContextMenuChanged(EventArgs.Empty);
-				}
-			}
-		}
-
-		/// <summary>
-		/// Clearing through the property setter detaches the handler and raises ContextMenuChanged.
-		/// </summary>
-		void contextMenu_Disposed(object sender, EventArgs e) {
-			this.ContextMenu = null;
-		}
 
 		/// <summary>
 		/// <b>UNSUPPORTED -</b> Gets the shortcut menu for the control.
@@ -707,11 +289,11 @@ namespace Wisej.Web {
 				this.Parent == null) {
 				// Location and size are applied in the application context because the browser
 				// size is read from the current session.
-				Wisej.Base.ApplicationBase.RunInContext(this, () => {
+				Wisej.Web.Application.RunInContext(this, () => {
 					this.Location = System.Drawing.Point.Empty;
 					// The control fills the browser, for example a browser of 1280x720 gives the
 					// control bounds 0,0,1280,720.
-					this.Size = Wisej.Base.ApplicationBase.Browser.Size;
+					this.Size = Wisej.Web.Application.Browser.Size;
 				});
 			}
 
@@ -1106,9 +688,9 @@ namespace Wisej.Web {
 			// With the default padding only the theme insets are used; any other padding is added
 			// on top of the insets without border-only insets.
 			if (padding == DefaultPadding)
-				return Wisej.Core.ClientThemeReader.GetInsets(theme, this, context, true);
+				return (System.Windows.Forms.Padding)Wisej.Core.ClientThemeReader.GetInsets(theme, this, context, true);
 
-			return Wisej.Core.ClientThemeReader.GetInsets(theme, this, context, false) + (System.Windows.Forms.Padding)padding;
+			return (System.Windows.Forms.Padding)Wisej.Core.ClientThemeReader.GetInsets(theme, this, context, false) + (System.Windows.Forms.Padding)padding;
 		}
 
 		/// <summary>

@@ -10,12 +10,6 @@ namespace Wisej.Web
 	/// <summary>
 	/// Defines the base class for controls for layout, user input, control containment, and painting.
 	/// </summary>
-	[ToolboxItem(false)]
-	[DefaultProperty("Text")]
-	[Platform(PlatformProvider.Html)]
-	[ToolboxItemFilter("Wisej.Web", ToolboxItemFilterType.Require)]
-	[Core.Design.HtmlDesignSurface("Wisej.Web.Design", "Wisej.Web.Design.Platform.DesignSurface.html")]
-	[Designer("Wisej.Web.Design.DocumentDesigner, Wisej.Web.Design", typeof(System.ComponentModel.Design.IRootDesigner))]
 	public partial class Control : Wisej.Base.ControlBase, IWisejControl
 	{
 		/// <summary>
@@ -24,459 +18,31 @@ namespace Wisej.Web
 		/// </summary>
 		const long STATE_HANDLEPAINT = 0x20000000L;
 
-		string _backgroundImageSource;
-		ImageLayout _backgroundImageLayout;
-		Cursor _cursor;
-		AnchorStyles _resizableEdges;
-		ImeMode? _imeMode;
-		ContextMenu _contextMenu;
-
-		/// <summary>
-		/// Initializes a new instance of the <see cref="Control"/> class.
-		/// </summary>
-		public Control()
-		{
-			// Margin is assigned from the virtual DefaultMargin during construction. A derived
-			// override runs before the derived constructor body, so it must not depend on fields
-			// that the constructor sets.
-			this.Margin = this.DefaultMargin;
-		}
-
 		#region Events
-
-		/// <summary>
-		/// Occurs when the control is displayed for the first time.
-		/// </summary>
-		[SRCategory("CatBehavior")]
-		[SRDescription("ControlOnAppear")]
-		public new event EventHandler Appear
-		{
-			// Handlers are kept in the shared Events list under a string key. The On methods look
-			// the handler up with nameof of the event, so the key here must stay identical to the
-			// event name or raising finds nothing.
-			add { this.AddHandler("Appear", value); }
-			remove { this.RemoveHandler("Appear", value); }
-		}
-
-		/// <summary>
-		/// Occurs after the control and all its children are hidden.
-		/// </summary>
-		[SRCategory("CatBehavior")]
-		[SRDescription("ControlOnDisappear")]
-		public event EventHandler Disappear
-		{
-			add { this.AddHandler("Disappear", value); }
-			remove { this.RemoveHandler("Disappear", value); }
-		}
 
 		#endregion
 
 		#region Touch Events
 
-		/// <summary>
-		/// Occurs when the control is tapped by a finger.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnTapDescr")]
-		public new event EventHandler Tap
-		{
-			add { this.AddHandler("Tap", value); }
-			remove { this.RemoveHandler("Tap", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the control receives a long tap.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnLongTapDescr")]
-		public new event EventHandler LongTap
-		{
-			add { this.AddHandler("LongTap", value); }
-			remove { this.RemoveHandler("LongTap", value); }
-		}
-
-		/// <summary>
-		/// Occurs when a finger makes contact with the touch surface.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnTouchStartDescr")]
-		public new event TouchEventHandler TouchStart
-		{
-			add { this.AddHandler("TouchStart", value); }
-			remove { this.RemoveHandler("TouchStart", value); }
-		}
-
-		/// <summary>
-		/// Occurs after the last finger touches the surface and lifts up.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnTouchEndDescr")]
-		public new event TouchEventHandler TouchEnd
-		{
-			// The add and remove accessors only record the handler under its key. Raising happens
-			// only through the matching On method.
-			add { this.AddHandler("TouchEnd", value); }
-			remove { this.RemoveHandler("TouchEnd", value); }
-		}
-
-		/// <summary>
-		/// Occurs when a system interruption has disrupted touch handling.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnTouchCancelDescr")]
-		public new event TouchEventHandler TouchCancel
-		{
-			add { this.AddHandler("TouchCancel", value); }
-			remove { this.RemoveHandler("TouchCancel", value); }
-		}
-
-		/// <summary>
-		/// Occurs when a finger or fingers move(s) touch surface.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnTouchMoveDescr")]
-		public new event TouchEventHandler TouchMove
-		{
-			add { this.AddHandler("TouchMove", value); }
-			remove { this.RemoveHandler("TouchMove", value); }
-		}
-
 		#endregion
 
 		#region Gestures Events
-
-		/// <summary>
-		/// Occurs when the control is touched by a move touching gesture.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnTrackDescr")]
-		public new event TrackEventHandler Track
-		{
-			// Gesture handlers are stored like the others. The argument type of each gesture event
-			// must match the cast in its On method.
-			add { this.AddHandler("Track", value); }
-			remove { this.RemoveHandler("Track", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the control is touched by a rotation gesture.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnRotateDescr")]
-		public new event RotateEventHandler Rotate
-		{
-			add { this.AddHandler("Rotate", value); }
-			remove { this.RemoveHandler("Rotate", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the control is touched by a swipe gesture.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnSwipeDescr")]
-		public new event SwipeEventHandler Swipe
-		{
-			add { this.AddHandler("Swipe", value); }
-			remove { this.RemoveHandler("Swipe", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the control is touched by a pinch gesture.
-		/// </summary>
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnSwipeDescr")]
-		public new event PinchEventHandler Pinch
-		{
-			add { this.AddHandler("Pinch", value); }
-			remove { this.RemoveHandler("Pinch", value); }
-		}
 
 		#endregion
 
 		#region Other Events
 
-		/// <summary>
-		/// Occurs when the value of the <see cref="Cursor"/> property changes.
-		/// </summary>
-		[SRCategory("CatPropertyChanged")]
-		[SRDescription("ControlOnCursorChangedDescr")]
-		public event EventHandler CursorChanged
-		{
-			add { this.AddHandler("CursorChanged", value); }
-			remove { this.RemoveHandler("CursorChanged", value); }
-		}
-
 		#endregion
 
 		#region Mouse Events
-
-		/// <summary>
-		/// Occurs when the control is clicked.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnMouseClickDescr")]
-		public event MouseEventHandler MouseClick
-		{
-			add { this.AddHandler("MouseClick", value); }
-			remove { this.RemoveHandler("MouseClick", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the control is clicked.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnMouseDoubleClickDescr")]
-		public event MouseEventHandler MouseDoubleClick
-		{
-			add { this.AddHandler("MouseDoubleClick", value); }
-			remove { this.RemoveHandler("MouseDoubleClick", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse pointer is over the control and a mouse button is pressed.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseDownDescr")]
-		public event MouseEventHandler MouseDown
-		{
-			add { this.AddHandler("MouseDown", value); }
-			remove { this.RemoveHandler("MouseDown", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse pointer enters the control.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseEnterDescr")]
-		public event EventHandler MouseEnter
-		{
-			add { this.AddHandler("MouseEnter", value); }
-			remove { this.RemoveHandler("MouseEnter", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse pointer rests on the location of the control.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseHoverDescr")]
-		public event EventHandler MouseHover
-		{
-			add { this.AddHandler("MouseHover", value); }
-			remove { this.RemoveHandler("MouseHover", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse pointer leaves the control.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseLeaveDescr")]
-		public event EventHandler MouseLeave
-		{
-			add { this.AddHandler("MouseLeave", value); }
-			remove { this.RemoveHandler("MouseLeave", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse pointer is moved over the control.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseMoveDescr")]
-		public event MouseEventHandler MouseMove
-		{
-			add { this.AddHandler("MouseMove", value); }
-			remove { this.RemoveHandler("MouseMove", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse pointer is over the control and a mouse button is released.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseUpDescr")]
-		public event MouseEventHandler MouseUp
-		{
-			add { this.AddHandler("MouseUp", value); }
-			remove { this.RemoveHandler("MouseUp", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the mouse wheel moves while the control has focus.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatMouse")]
-		[SRDescription("ControlOnMouseWheelDescr")]
-		public event MouseEventHandler MouseWheel
-		{
-			add { this.AddHandler("MouseWheel", value); }
-			remove { this.RemoveHandler("MouseWheel", value); }
-		}
-
-		/// <summary>
-		/// Occurs when the element loses mouse capture.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatAction")]
-		[SRDescription("ControlOnMouseCaptureChangedDescr")]
-		public event EventHandler MouseCaptureChanged
-		{
-			add { this.AddHandler("MouseCaptureChanged", value); }
-			remove { this.RemoveHandler("MouseCaptureChanged", value); }
-		}
 
 		#endregion
 
 		#region Key Events
 
-		/// <summary>
-		/// Occurs before the control receives the KeyDown.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatKey")]
-		[SRDescription("PreviewKeyDownDescr")]
-		public event PreviewKeyDownEventHandler PreviewKeyDown
-		{
-			add { this.AddHandler("PreviewKeyDown", value); }
-			remove { this.RemoveHandler("PreviewKeyDown", value); }
-		}
-
-		/// <summary>
-		/// Occurs when a key is pressed while the control has focus.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatKey")]
-		[SRDescription("ControlOnKeyDownDescr")]
-		public event KeyEventHandler KeyDown
-		{
-			add { this.AddHandler("KeyDown", value); }
-			remove { this.RemoveHandler("KeyDown", value); }
-		}
-
-		/// <summary>
-		/// Occurs when a key is pressed while the control has focus.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatKey")]
-		[SRDescription("ControlOnKeyPressDescr")]
-		public event KeyPressEventHandler KeyPress
-		{
-			add { this.AddHandler("KeyPress", value); }
-			remove { this.RemoveHandler("KeyPress", value); }
-		}
-
-		/// <summary>
-		/// Occurs when a key is released while the control has focus.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatKey")]
-		[SRDescription("ControlOnKeyUpDescr")]
-		public event KeyEventHandler KeyUp
-		{
-			add { this.AddHandler("KeyUp", value); }
-			remove { this.RemoveHandler("KeyUp", value); }
-		}
-
 		#endregion
 
 		#region Drag And Drop Event Handling
-
-		/// <summary>
-		/// Occurs when a drag-and-drop operation is completed.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatDragDrop")]
-		[SRDescription("ControlOnDragDropDescr")]
-		public event DragEventHandler DragDrop
-		{
-			add { this.AddHandler("DragDrop", value); }
-			remove { this.RemoveHandler("DragDrop", value); }
-		}
-
-		/// <summary>
-		/// Occurs when an object is dragged into the control's bounds.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatDragDrop")]
-		[SRDescription("ControlOnDragEnterDescr")]
-		public event DragEventHandler DragEnter
-		{
-			add { this.AddHandler("DragEnter", value); }
-			remove { this.RemoveHandler("DragEnter", value); }
-		}
-
-		/// <summary>
-		/// Occurs when an object is dragged out of the control's bounds.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatDragDrop")]
-		[SRDescription("ControlOnDragLeaveDescr")]
-		public event EventHandler DragLeave
-		{
-			add { this.AddHandler("DragLeave", value); }
-			remove { this.RemoveHandler("DragLeave", value); }
-		}
-
-		/// <summary>
-		/// Occurs when control starts the dragging of the element.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatDragDrop")]
-		[SRDescription("ControlOnDragStartDescr")]
-		public event EventHandler DragStart
-		{
-			add { this.AddHandler("DragStart", value); }
-			remove { this.RemoveHandler("DragStart", value); }
-		}
-
-		/// <summary>
-		/// Occurs when drag and drop operation for the control is completed.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatDragDrop")]
-		[SRDescription("ControlOnDragEndDescr")]
-		public event EventHandler DragEnd
-		{
-			add { this.AddHandler("DragEnd", value); }
-			remove { this.RemoveHandler("DragEnd", value); }
-		}
-
-		/// <summary>
-		/// Occurs when an object is dragged while within the control's bounds.
-		/// </summary>
-		[Browsable(true)]
-		[EditorBrowsable(EditorBrowsableState.Always)]
-		[SRCategory("CatDragDrop")]
-		[SRDescription("ControlOnDragOverDescr")]
-		public event DragEventHandler DragOver
-		{
-			add { this.AddHandler("DragOver", value); }
-			remove { this.RemoveHandler("DragOver", value); }
-		}
 
 		/// <summary>
 		/// Occurs during the dragging of an element from the client machine to the server. 
@@ -1258,7 +824,7 @@ namespace Wisej.Web
 				// Application.Current is null when no session context is present, for example on a
 				// thread that is not serving a request. The getter then returns a neutral value
 				// instead of throwing.
-				var app = Application.Current;
+				var app = Application.TheApp;
 				if (app == null)
 					return MouseButtons.None;
 				return app.MouseButtons;
@@ -1274,7 +840,7 @@ namespace Wisej.Web
 			{
 				// Outside a session the pointer position falls back to Point.Empty, that is (0,
 				// 0). This cannot be told apart from a real pointer at the origin.
-				var app = Application.Current;
+				var app = Application.TheApp;
 				if (app == null)
 					return System.Drawing.Point.Empty;
 				return app.MousePosition;
@@ -1290,7 +856,7 @@ namespace Wisej.Web
 			{
 				// Without a current application no modifiers are reported. Checks such as
 				// (ModifierKeys & Keys.Control) != 0 are then false.
-				var app = Application.Current;
+				var app = Application.TheApp;
 				if (app == null)
 					return Keys.None;
 				return app.ModifierKeys;
@@ -1306,7 +872,7 @@ namespace Wisej.Web
 			{
 				// Zero is returned outside a session, which reads the same as a wheel that did not
 				// move.
-				var app = Application.Current;
+				var app = Application.TheApp;
 				if (app == null)
 					return 0;
 				// The value comes from the session's application, so each session sees its own

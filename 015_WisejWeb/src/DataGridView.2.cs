@@ -39,12 +39,12 @@ namespace Wisej.Web
 		/// <summary>
 		/// Gets or sets the number of columns that the <see cref="DataGridView"/> is displaying.
 		/// </summary>
-		public int ColumnCount { get; set; }
+		public int ColumnCount { get => this.Columns.Count; set => SetColumnCount(value); }
 
 		/// <summary>
 		/// Gets or sets the number of rows displayed by the <see cref="DataGridView"/> control.
 		/// </summary>
-		public int RowCount { get; set; }
+		public int RowCount { get => this.Rows.Count; set => SetRowCount(value); }
 
 		/// <summary>
 		/// Rows accessor.
@@ -54,14 +54,14 @@ namespace Wisej.Web
 		/// <summary>
 		/// Selected rows accessor.
 		/// </summary>
-		public DataGridViewSelectedRowCollection SelectedRows { get; }
+		public DataGridViewSelectedRowCollection SelectedRows => new DataGridViewSelectedRowCollection(this);
 
 
 		#endregion
 
 		#region Web Properties
 
-		internal bool AllowRemove { get; }
+		internal bool AllowRemove => this.AllowUserToDeleteRows && !this.ReadOnly;
 
 		#endregion
 
@@ -246,7 +246,7 @@ namespace Wisej.Web
 						{
 							// Critical exceptions always propagate; others go to the data error
 							// event, which decides whether to rethrow.
-							if (Wisej.Base.ApplicationBase.IsCriticalException(ex))
+							if (Application.IsCriticalException(ex))
 								throw;
 
 							var dataErr = new DataGridViewDataErrorEventArgs(ex, -1, row.Index);

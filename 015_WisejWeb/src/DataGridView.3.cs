@@ -31,7 +31,7 @@ namespace Wisej.Web
 		/// </summary>
 		/// <param name="state">Updated state object.</param>
 		protected override void OnWebUpdate(dynamic state) {
-			base.OnWebUpdate(state);
+			base.OnWebUpdate((object)state);
 
 			// A count of -1 means the client did not send one, so VisibleRowCount keeps its value.
 			var visibleRowCount = (int)(state.visibleRowCount ?? -1);

@@ -10,12 +10,6 @@ namespace Wisej.Web
 	/// <summary>
 	/// Allows for displaying and editing tabular information from data source.
 	/// </summary>
-	[ToolboxItem(true)]
-	[ToolboxBitmap(typeof(System.Windows.Forms.DataGridView))]
-	[System.Windows.Forms.Docking(System.Windows.Forms.DockingBehavior.Ask)]
-	[ComplexBindingProperties("DataSource", "DataMember")]
-	[SRDescription("DescriptionDataGridView")]
-	[Designer("Wisej.Web.Design.DataGridViewDesigner, Wisej.Web.Design")]
 	public partial class DataGridView: Control
 	{
 		/// <summary>

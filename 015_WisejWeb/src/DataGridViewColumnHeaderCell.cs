@@ -123,7 +123,7 @@ namespace Wisej.Web
             return inheritedStyle ?? new DataGridViewCellStyle();
         }
 
-        internal override bool ShouldUpdate() {
+        public override bool ShouldUpdate() {
             // Hidden columns and cells not yet in a grid skip updates.
             return this.DataGridView != null && this.OwningColumn != null && this.OwningColumn.Visible;
         }

@@ -431,7 +431,7 @@ namespace Wisej.Web
 		/// <param name="config"></param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			// component type
 			config.className = "wisej.web.DesktopTaskBarItem";

@@ -232,7 +232,7 @@ namespace Wisej.Web
 
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejComponent me = this;
 			config.className = "wisej.web.DesktopTaskBarItemControl";

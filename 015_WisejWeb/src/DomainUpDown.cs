@@ -586,7 +586,7 @@ namespace Wisej.Web
 
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejControl webControl = this;
 

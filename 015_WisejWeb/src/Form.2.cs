@@ -13,8 +13,6 @@ namespace Wisej.Web
 {
 	public partial class Form : ContainerControl, IWisejWindow
 	{
-		private const uint FORMSTATE_TOPMOST = 0x0001;
-		private const uint FORMSTATE_SHOWINTASKBAR = 0x0002;
 		private const uint FORMSTATE_MODAL = 0x0004;
 		private const uint FORMSTATE_MODALCALLBACK = 0x0008;
 
@@ -279,7 +277,7 @@ namespace Wisej.Web
 					{
 						// The parent's MdiClient can already be gone, for example if
 						// IsMdiContainer was turned off, hence the null-conditional call.
-						_mdiParent._mdiClient?.RemoveForm(this);
+						_mdiParent._mdiClient?.RemoveForm(this, CloseReason.None);
 						Parent = null;
 						// Setting TopLevel before clearing _mdiParent is allowed, since only an
 						// MDI container refuses to stop being top-level.
@@ -727,7 +725,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Gets the client area of the <see cref="Control"/>.
 		/// </summary>
-		internal override Rectangle ClientArea
+		protected internal override Rectangle ClientArea
 		{
 			get
 			{
@@ -797,7 +795,7 @@ namespace Wisej.Web
 		/// <returns>True if the specified state flag is set.</returns>
 		internal bool GetFormState(uint flag)
 		{
-			return (this.formState & flag) != 0;
+			return this.formState[flag];
 		}
 
 		/// <summary>
@@ -807,9 +805,7 @@ namespace Wisej.Web
 		/// <param name="value">Flag value.</param>
 		internal void SetFormState(uint flag, bool value)
 		{
-			this.formState = value
-				? this.formState | flag
-				: this.formState & (~flag);
+			this.formState[flag] = value;
 		}
 
 		/// <summary>
@@ -835,9 +831,9 @@ namespace Wisej.Web
 							this.SelectNextControl(null, true, true, true, false);
 						}
 
-						if (this.InnerMostActiveControl != null)
+						if (this.InnerMostActiveContainerControl != null)
 						{
-							this.InnerMostActiveControl.FocusActiveControl();
+							this.InnerMostActiveContainerControl.FocusActiveControl();
 						}
 					}
 				}

@@ -75,7 +75,7 @@ namespace Wisej.Web
 							if (ActiveControl == null)
 								SelectNextControl(null, true, true, true, false);
 
-							InnerMostActiveControl.FocusActiveControl();
+							InnerMostActiveContainerControl.FocusActiveControl();
 						}
 
 						if (TopLevel)
@@ -549,7 +549,7 @@ namespace Wisej.Web
         /// The two CloseReason enums are converted by their integer values, so their members must
         /// stay numerically aligned.
         /// </summary>
-        void IWisejWindow.Close(Wisej.Base.CloseReason reason) => this.Close((CloseReason)(int)reason);
+        void IWisejWindow.Close(CloseReason reason) => this.Close(reason);
 
 		bool IWisejWindow.Active => this.Active;
 

@@ -174,6 +174,9 @@ namespace Wisej.Web {
 
 					config.startLocation = this.StartPosition;
 
+					config.keepCentered = this.KeepCentered;
+					config.autoClose = this.AutoClose;
+
 					config.acceptButton = this.AcceptButton;
 					config.cancelButton = this.CancelButton;
 

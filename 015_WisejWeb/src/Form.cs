@@ -490,7 +490,7 @@ namespace Wisej.Web
 					SelectNextControl(null, true, true, true, false);
 
 				// focus the active control or child active control.
-				if (InnerMostActiveControl is Control control)
+				if (InnerMostActiveContainerControl is ContainerControl control)
 					control.FocusActiveControl();
 			}
 
@@ -1158,7 +1158,7 @@ namespace Wisej.Web
 		/// below is a single distinct bit, so the constants can be OR-ed together, as the
 		/// constructor does.
 		/// </summary>
-		uint formState;
+		BitState32 formState;
 		const uint FORMSTATE_TOPMOST = 0x00000001;
 		const uint FORMSTATE_SHOWINTASKBAR = 0x00000002;
 		const uint FORMSTATE_MODALDIALOG = 0x00000004;
@@ -1169,6 +1169,9 @@ namespace Wisej.Web
 		const uint FORMSTATE_SHOWMASK = 0x00000080;
 		const uint FORMSTATE_CLOSEBOX = 0x00000100;
 		const uint FORMSTATE_LIVERESIZE = 0x00000200;
+		const uint FORMSTATE_KEEPCENTERED = 0x00000400;
+		const uint FORMSTATE_AUTOCLOSE = 0x00000800;
+		const uint FORMSTATE_AUTOCLOSEMODAL = 0x00001000;
 		const uint FORMSTATE_CLOSED = 0x00010000;
 		const uint FORMSTATE_CLOSING = 0x00020000;
 		const uint FORMSTATE_DISABLEMERGEDMENU = 0x00040000;

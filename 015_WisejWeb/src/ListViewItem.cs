@@ -1239,7 +1239,7 @@ namespace Wisej.Web
 			ListViewItem newItem = (ListViewItem)Activator.CreateInstance(this.GetType());
 
 			// toss all our properties (fonts,etc) into the cloned item.
-			this.CloneProperties(newItem, this, new[] {
+			newItem.CloneProperties(this, new[] {
 				ListViewItem._backColorKey,
 				ListViewItem._colSpanKey,
 				ListViewItem._rowSpanKey,

@@ -28,6 +28,7 @@ namespace Wisej.Web
         private System.Drawing.Color _backColor;
         private TabSizeMode _sizeMode = TabSizeMode.Normal;
         private bool _showThumbnails = true;
+        private bool _showMdiChildMenu;
         private BorderStyle _borderStyle = BorderStyle.Solid;
 
         #endregion
@@ -64,6 +65,27 @@ namespace Wisej.Web
                 }
             }
         } // ShowThumbnails
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the MDI Client's Tab shows the menus of the MDI child forms.
+        /// </summary>
+        [DefaultValue(false)]
+        [SRCategory(nameof(SR.CatAppearance))]
+        public bool ShowMdiChildMenu
+        {
+            get
+            {
+                return _showMdiChildMenu;
+            }
+            set
+            {
+                if (_showMdiChildMenu != value)
+                {
+                    _showMdiChildMenu = value;
+                    this.Update();
+                }
+            }
+        } // ShowMdiChildMenu
 
         /// <devdoc>
         ///    <para>Indicates the edge of the TabControl on which tabs are aligned.</para>
@@ -251,6 +273,7 @@ namespace Wisej.Web
                 mdi.Orientation = Orientation;
                 mdi.BorderStyle = BorderStyle;
                 mdi.ShowThumbnails = ShowThumbnails;
+                mdi.ShowMdiChildMenu = ShowMdiChildMenu;
 
                 // Refreshes the owning form after the tab view has been changed.
                 this.owner.Update();

@@ -17,7 +17,7 @@ namespace Wisej.Web {
 
 		#region Fields
 
-		private uint menuState;
+		internal BitState32 menuState;
 
 		internal const uint MENUSTATE_VISIBLE = 0x00000001;
 		internal const uint MENUSTATE_CHECKED = 0x00000002;
@@ -117,7 +117,7 @@ namespace Wisej.Web {
 		EditorBrowsable(EditorBrowsableState.Advanced),
 		SRDescription(nameof(SR.ControlHandleDescr))
 		]
-		public new IntPtr Handle => ((IWisejComponent)this).Handle;
+		public new IntPtr Handle => (IntPtr)((IWisejComponent)this).Handle;
 
 		/// <summary>
 		///     Gets a value indicating whether the <see cref="Menu"/> has any associated child MenuItem objects.
@@ -139,7 +139,7 @@ namespace Wisej.Web {
 			}
 		}
 
-		protected internal bool IsMenuBar => GetMenuState(MENUSTATE_ISMENUBAR);
+		internal virtual bool IsMenuBar => GetMenuState(MENUSTATE_ISMENUBAR);
 
 		/// <summary>
 		///     Returns an MDIListItem.
@@ -305,13 +305,13 @@ namespace Wisej.Web {
 
 		#region internal
 
-		internal protected bool GetMenuState(uint flag) => (menuState & flag) != 0;
+		internal protected bool GetMenuState(uint flag) => menuState[flag];
 
 		/// <summary>
 		/// Each MENUSTATE_ constant is a single bit, so flags are set or cleared independently in
 		/// the one menuState word.
 		/// </summary>
-		internal protected void SetMenuState(uint flag, bool value) => menuState = (value ? menuState | flag : menuState & ~flag);
+		internal protected void SetMenuState(uint flag, bool value) => menuState[flag] = value;
 
 		/// <summary>
 		/// Activator.CreateInstance needs a public parameterless constructor on the runtime type.

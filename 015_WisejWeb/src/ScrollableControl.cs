@@ -273,7 +273,15 @@ namespace Wisej.Web
 			}
 		}
 
-		internal override Rectangle ClientArea
+		/// <summary>
+		/// Returns true when the theme draws the scrollbars over the content.
+		/// </summary>
+		internal bool OverlappedScrollbars
+		{
+			get { return this.GetTheme().HasOverlappedScrollbars(); }
+		}
+
+		protected internal override Rectangle ClientArea
 		{
 			// The full control bounds from the origin. Scroll bars and padding are removed later,
 			// in DisplayRectangle.
@@ -473,7 +481,7 @@ namespace Wisej.Web
 		/// <param name="state"></param>
 		protected override void OnWebUpdate(dynamic state)
 		{
-			base.OnWebUpdate(state);
+			base.OnWebUpdate((object)state);
 
 			// Runs after the base update, so client state received without a scroll event still
 			// refreshes the stored positions.
@@ -508,7 +516,7 @@ namespace Wisej.Web
 		/// <param name="config">Client side property cofiguration.</param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejControl c = this;
 			config.className = "wisej.web.ScrollableControl";

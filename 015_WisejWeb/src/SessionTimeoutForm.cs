@@ -20,7 +20,7 @@ namespace Wisej.Web {
 			this.MaximumSize = Screen.WorkingArea.Size;
 
 			// filling up the blanks.
-			int timeoutMinutes = Base.ApplicationBase.Configuration.SessionTimeout;
+			int timeoutMinutes = Application.Configuration.SessionTimeout;
 			// The value is treated as seconds: 125 gives "2:5", and seconds are not zero-padded.
 			int minutes = timeoutMinutes / 60;
 			int seconds = timeoutMinutes - (minutes * 60);

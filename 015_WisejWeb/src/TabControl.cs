@@ -1922,7 +1922,7 @@ namespace Wisej.Web {
 		/// <inheritdoc/>
 		protected override void OnWebRender(dynamic config) {
 
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejComponent me = this;
 

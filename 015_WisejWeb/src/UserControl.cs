@@ -238,7 +238,7 @@ namespace Wisej.Web
 			}
 		}
 
-		internal override void FocusActiveControl()
+		protected internal override void FocusActiveControl()
 		{
 			// With no active control, focus moves to the first selectable child before the base
 			// call.

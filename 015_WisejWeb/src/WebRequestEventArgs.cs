@@ -1,7 +1,7 @@
 namespace Wisej.Web
 {
 	using System;
-	using System.Web;
+	using Wisej.Core;
 
 	public class WebRequestEventArgs : EventArgs
 	{

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Web;
 using Wisej.Core.Design;
+using Wisej.Design;
 using System.ComponentModel.Design;
 using System.Reflection;
 using System.IO;
@@ -40,7 +41,7 @@ namespace Wisej.Web
 	public class Widget : Control, IWisejHandler
 	{
 		BorderStyle _borderStyle;
-		[SRCategory(SR.CatAction), SRDescription(SR.WidgetEventDescr)]
+		[SRCategory(nameof(SR.CatAction)), SRDescription(nameof(SR.WidgetEventDescr))]
 		public event WidgetEventHandler WidgetEvent
 		{
 			add { AddHandler(nameof(WidgetEvent), value); }
@@ -59,7 +60,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Raised when the browser make a POST request.
 		/// </summary>
-		[Browsable(true), EditorBrowsable(EditorBrowsableState.Always), SRCategory(SR.CatAction), SRDescription(SR.WidgetWebRequestDescr)]
+		[Browsable(true), EditorBrowsable(EditorBrowsableState.Always), SRCategory(nameof(SR.CatAction)), SRDescription(nameof(SR.WidgetWebRequestDescr))]
 		new public event WebRequestHandler WebRequest
 		{
 			add { AddHandler(nameof(WebRequest), value); }
@@ -84,7 +85,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Gets/Sets the border style to use when drawing the border.
 		/// </summary>
-		[DesignerActionList, DefaultValue(BorderStyle.None), SRCategory(SR.CatAppearance), SRDescription(SR.PanelBorderStyleDescr)]
+		[DesignerActionList, DefaultValue(BorderStyle.None), SRCategory(nameof(SR.CatAppearance)), SRDescription(nameof(SR.PanelBorderStyleDescr))]
 		public virtual BorderStyle BorderStyle
 		{
 			get { return this._borderStyle; }
@@ -105,7 +106,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Gets the collection of javascript packages to load.
 		/// </summary>
-		[DesignerActionList, SRCategory(SR.CatBehavior), SRDescription(SR.WidgetPackagesDescr)]
+		[DesignerActionList, SRCategory(nameof(SR.CatBehavior)), SRDescription(nameof(SR.WidgetPackagesDescr))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public virtual List<Package> Packages
 		{
@@ -132,7 +133,7 @@ namespace Wisej.Web
 		/// that need to be loaded with the packages, if any.
 		/// </remarks>
 		[Editor("Wisej.Web.Design.CodeEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
-		[DesignerActionList, SRCategory(SR.CatBehavior), SRDescription(SR.WidgetInitScriptDescr), MergableProperty(false)]
+		[DesignerActionList, SRCategory(nameof(SR.CatBehavior)), SRDescription(nameof(SR.WidgetInitScriptDescr)), MergableProperty(false)]
 		public virtual string InitScript
 		{
 			get
@@ -180,7 +181,7 @@ namespace Wisej.Web
 		/// LiveUpdate.
 		/// </summary>
 		[Editor("Wisej.Web.Design.CodeEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
-		[DesignerActionList, SRCategory(SR.CatBehavior), SRDescription(SR.WidgetOptionsDescr), MergableProperty(false)]
+		[DesignerActionList, SRCategory(nameof(SR.CatBehavior)), SRDescription(nameof(SR.WidgetOptionsDescr)), MergableProperty(false)]
 		[TypeConverter(typeof(DynamicObjectConverter))]
 		public virtual object Options
 		{
@@ -300,7 +301,7 @@ namespace Wisej.Web
 		/// POST requests sent to the postback URL rendered for this widget are passed on as the
 		/// WebRequest event.
 		/// </summary>
-		void IWisejHandler.ProcessRequest(HttpContext context)
+		void IWisejHandler.ProcessRequest(Wisej.Core.HttpContext context)
 		{
 			// raise the WebRequest event.
 			OnWebRequest(new WebRequestEventArgs(context));
@@ -349,7 +350,7 @@ namespace Wisej.Web
 		/// <param name="config"></param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejComponent control = this;
 

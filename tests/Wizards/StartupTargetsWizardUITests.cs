@@ -1,20 +1,29 @@
+using System.Windows.Forms;
 using Wisej.Design.Wizards;
 using Xunit;
 
 namespace Wisej.Tests.Wizards
 {
+    [Collection("Wizard dialogs")]
     public class StartupTargetsWizardUITests
     {
         [Fact]
-        public void Loaded_dialog_targets_the_newest_framework_by_default()
+        public void OK_without_any_framework_keeps_the_dialog_open()
         {
             using (var dialog = new StartupTargetsWizardUI())
             {
-                dialog.Shown += (s, e) => dialog.Close();
-                dialog.ShowDialog();
+                var stillOpen = false;
+                var result = DialogResult.None;
+                IdeDouble.Answer<StartupTargetsWizardUI>(ui =>
+                {
+                    ((ComboBox)ui.Controls["comboBoxFramework"]).SelectedIndex = 0;
+                    IdeDouble.Click(ui, "buttonOK");
+                    stillOpen = ui.Visible && ui.DialogResult != DialogResult.OK;
+                    IdeDouble.Click(ui, "buttonCancel");
+                }, () => result = dialog.ShowDialog());
 
-                Assert.True(dialog.AddNet48Support);
-                Assert.Equal("net481", dialog.TargetFrameworks.Split(';')[0]);
+                Assert.Equal(DialogResult.Cancel, result);
+                Assert.True(stillOpen);
             }
         }
     }

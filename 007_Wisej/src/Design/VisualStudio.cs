@@ -251,7 +251,7 @@ namespace Wisej.Design {
             if (dte == null)
                 return;
             try {
-                var outputWnd = dte.Windows.Item(EnvDTE.Constants.vsWindowKindOutput).Object;
+                dynamic outputWnd = dte.Windows.Item(EnvDTE.Constants.vsWindowKindOutput).Object;
                 if (outputPane == null) {
                     outputPane = outputWnd.OutputWindowPanes.Add("Wisej Designer");
                 }

@@ -95,7 +95,27 @@ namespace Wisej.AutoUpdater
 
         static Process[] FindProcesses()
         {
-            return Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
+            var name = Process.GetCurrentProcess().ProcessName;
+
+            // Mono names the other processes it runs after itself: find those by the program they run.
+            if (Type.GetType("Mono.Runtime") != null)
+                return Process.GetProcesses().Where(o => RunsProgram(o, name)).ToArray();
+
+            return Process.GetProcessesByName(name);
+        }
+
+        static bool RunsProgram(Process process, string name)
+        {
+            try
+            {
+                var args = System.IO.File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0');
+                return System.IO.Path.GetFileName(args[0]).StartsWith("mono")
+                    && System.IO.Path.GetFileNameWithoutExtension(args.Skip(1).FirstOrDefault(o => !o.StartsWith("-"))) == name;
+            }
+            catch
+            {
+                return false;
+            }
         }
     }
 }

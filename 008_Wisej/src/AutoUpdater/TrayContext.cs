@@ -67,10 +67,13 @@ namespace Wisej.AutoUpdater
 
         private void TryIcon_Click(object sender, EventArgs e)
         {
-            // Show the context menu manually.
-            typeof(NotifyIcon)
-                .GetMethod("ShowContextMenu", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(tryIcon, null);
+            // Show the context menu manually; where NotifyIcon lacks ShowContextMenu (Mono), show the strip at the mouse.
+            var showContextMenu = typeof(NotifyIcon)
+                .GetMethod("ShowContextMenu", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (showContextMenu != null)
+                showContextMenu.Invoke(tryIcon, null);
+            else
+                tryIcon.ContextMenuStrip.Show(Control.MousePosition);
         }
 
         #region TrayMenu

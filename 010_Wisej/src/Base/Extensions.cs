@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
+using System.Web.UI.Design;
 using Wisej.Core;
+using Wisej.Core.Design;
 using Wisej.Design;
 using Wisej.Web;
 
@@ -54,6 +56,28 @@ namespace Wisej.Base
 				return (IDesignerHost)htmlControl.Site.GetService(typeof(IDesignerHost));
 
 			return null;
+		}
+
+		/// <summary>
+		/// Returns the physical path to the web application project.
+		/// </summary>
+		internal static string GetProjectPath(this IComponent component) {
+
+			var designer = GetDesignerHost(component);
+			if (designer != null) {
+
+				// When the designer exposes no web application service, fall back to the
+				// configured project path.
+				var webApp = (IWebApplication)designer.GetService(typeof(IWebApplication));
+				if (webApp != null)
+					return webApp.RootProjectItem.PhysicalPath;
+
+				return WisejConfiguration.ProjectPath;
+			}
+
+			// Outside a designer there is no project path, so an empty string is returned rather
+			// than null.
+			return string.Empty;
 		}
 
 		/// <summary>

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Resources;
 using Wisej.Core;
+using ResourceManager = System.Resources.ResourceManager;
 
 namespace Wisej.Base;
 
@@ -12,7 +13,7 @@ namespace Wisej.Base;
 /// automatic support to the Wisej.Framework.Design assembly when compiled in Design Mode.
 /// </summary>
 [EditorBrowsable(EditorBrowsableState.Never)]
-public static class SR
+public static partial class SR
 {
 	/// <summary>
 	/// Searched in insertion order; the first non-empty match wins.

@@ -72,7 +72,7 @@ public static class TextUtils {
 	/// <param name="text">The <see cref="string" /> whose size will be returned.</param>
 	/// <param name="font">The <see cref="Font" /> that will be used to measure the text.</param>
 	/// <param name="format">A dictating <see cref="StringFormat" />.</param>
-	public static Size MeasureText(string text, Font font, StringFormat format) {
+	public static Size MeasureText(this string text, Font font, StringFormat format) {
 		if (font is null)
 			throw new ArgumentNullException("font");
 
@@ -114,7 +114,7 @@ public static class TextUtils {
 	/// <param name="font">The <see cref="Font" /> that will be used to measure the text.</param>
 	/// <param name="layoutArea"></param>
 	/// <param name="format">A dictating <see cref="StringFormat" />.</param>
-	public static Size MeasureText(string text, Font font, Size layoutArea, StringFormat format) {
+	public static Size MeasureText(this string text, Font font, Size layoutArea, StringFormat format) {
 		if (font is null)
 			throw new ArgumentNullException("font");
 
@@ -369,7 +369,7 @@ public static class TextUtils {
 		else if (translateNewLines) {
 			// With HTML allowed, newlines are translated only when the text has no '<'. This
 			// avoids inserting <br/> into markup that already controls its own layout.
-			if (!text.Contains('<')) {
+			if (text.IndexOf('<') < 0) {
 				text = text.Replace("\r\n", "<br/>");
 				text = text.Replace("\r", "<br/>");
 				text = text.Replace("\n", "<br/>");

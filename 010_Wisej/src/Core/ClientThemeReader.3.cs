@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using Wisej.Base;
-using Wisej.Core.Extensions;
+using static Wisej.Base.Extensions;
 using Wisej.Web;
 
 namespace Wisej.Core

@@ -33,10 +33,10 @@ namespace Wisej.Core
 		/// </summary>
 		private static int GetMemoryUsed()
 		{
-			// The total memory this server/VM is allowed to use.
+			// The total memory of this server/VM, as reported by the Mono runtime.
 			if (_systemMemory == 0)
 			{
-				_systemMemory = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
+				_systemMemory = new PerformanceCounter("Mono Memory", "Total Physical Memory").RawValue;
 			}
 
 			// TotalAvailableMemoryBytes can be zero, so the division is skipped and zero is

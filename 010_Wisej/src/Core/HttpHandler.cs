@@ -347,8 +347,7 @@ namespace Wisej.Core
 		internal static void CompressOutput(Microsoft.AspNetCore.Http.HttpContext context, Action callback)
 		{
 			WisejBodyCompression compression = null;
-			IHttpResponseBodyFeature feature = null;
-			IHttpsCompressionFeature compressionFeature = null;
+			Stream body = null;
 
 			var encoding = GetAcceptedEncoding(context.Request.Headers);
 			try
@@ -370,27 +369,24 @@ namespace Wisej.Core
 
 				if (compression != null)
 				{
-					feature = context.Features.Get<IHttpResponseBodyFeature>();
-					compressionFeature = context.Features.Get<IHttpsCompressionFeature>();
-
-					// Both features are replaced so writes during the callback go through the
-					// compressor and other middleware sees compression as handled.
-					context.Features.Set<IHttpResponseBodyFeature>(compression);
-					context.Features.Set<IHttpsCompressionFeature>(compression);
+					// The body is replaced so writes during the callback go through the
+					// compressor.
+					body = context.Response.Body;
+					context.Response.Body = compression;
 				}
 
 				callback();
 			}
 			finally
 			{
-				// Originals are restored in finally so the context is left as found even if the
+				// The original is restored in finally so the context is left as found even if the
 				// callback throws; when no encoding matched, nothing was replaced and nothing is
-				// restored.
-				if (feature != null)
-					context.Features.Set<IHttpResponseBodyFeature>(feature);
-
-				if (compressionFeature != null)
-					context.Features.Set<IHttpsCompressionFeature>(compressionFeature);
+				// restored. Disposing the compressor first writes its final block.
+				if (body != null)
+				{
+					compression.Dispose();
+					context.Response.Body = body;
+				}
 			}
 		}
 

@@ -14,13 +14,13 @@ namespace Wisej.Core {
 		private bool _isCompleted;
 		private ManualResetEvent _evt;
 		private AsyncCallback _cbMethod;
-		private HttpContext _context;
+		private Microsoft.AspNetCore.Http.HttpContext _context;
 		private readonly object _locker = new object();
 
 		//
 		// Constructor
 		//
-		public HttpHandlerAsyncResult(Action<HttpContext> handler, HttpContext context, AsyncCallback cb, object state) {
+		public HttpHandlerAsyncResult(Action<Microsoft.AspNetCore.Http.HttpContext> handler, Microsoft.AspNetCore.Http.HttpContext context, AsyncCallback cb, object state) {
 
 			this._state = state;
 			this._cbMethod = cb;

@@ -11,7 +11,9 @@ using System.Net.Mime;
 using System.Reflection;
 using System.Text;
 using System.Web;
-using Microsoft.Ajax.Utilities;
+using NUglify;
+using CodeSettings = NUglify.JavaScript.CodeSettings;
+using CssSettings = NUglify.Css.CssSettings;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Http.Features;
@@ -30,7 +32,7 @@ namespace Wisej.Core {
 		/// Creates a new instance for the specified <see cref="HttpContext"/>.
 		/// </summary>
 		/// <param name="context"></param>
-		public ResourceManager(HttpContext context) {
+		public ResourceManager(Microsoft.AspNetCore.Http.HttpContext context) {
 
 			this.Context = new WisejContext(context);
 		}
@@ -354,7 +356,7 @@ namespace Wisej.Core {
 		/// <param name="lastModified"></param>
 		/// <param name="eTag"></param>
 		/// <returns></returns>
-		private static bool IsCachedVersionValid(HttpRequest request, DateTime lastModified, string eTag) {
+		private static bool IsCachedVersionValid(Microsoft.AspNetCore.Http.HttpRequest request, DateTime lastModified, string eTag) {
 
 			// check whether the client has already the file cached and return
 			// Not Modified status if so.
@@ -395,7 +397,7 @@ namespace Wisej.Core {
 		/// <param name="response"></param>
 		/// <param name="lastModified"></param>
 		/// <param name="eTag"></param>
-		private static void SendNotModifiedResponse(HttpResponse response, DateTime lastModified, string eTag) {
+		private static void SendNotModifiedResponse(Microsoft.AspNetCore.Http.HttpResponse response, DateTime lastModified, string eTag) {
 
 			// return 304 (Not Modified)
 			response.StatusCode = 304;
@@ -696,7 +698,7 @@ namespace Wisej.Core {
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		private static string GetRequestPath(HttpRequest request) {
+		private static string GetRequestPath(Microsoft.AspNetCore.Http.HttpRequest request) {
 
 			var resource = (string)request.Path;
 			// remove virtual path.
@@ -1358,12 +1360,11 @@ namespace Wisej.Core {
 				return js;
 
 			try {
-				var minifier = new Minifier();
 				var js_settings = new CodeSettings {
 					TermSemicolons = true,
 					PreserveImportantComments = false
 				};
-				return minifier.MinifyJavaScript(js, js_settings);
+				return Uglify.Js(js, js_settings).Code;
 			}
 			catch (Exception ex) {
 
@@ -1387,9 +1388,8 @@ namespace Wisej.Core {
 
 			try {
 
-				var minifier = new Minifier();
 				var css_settings = new CssSettings();
-				return minifier.MinifyStyleSheet(css, css_settings);
+				return Uglify.Css(css, css_settings).Code;
 			}
 			catch (Exception ex) {
 

@@ -108,6 +108,7 @@ namespace Wisej.Core
 
                 return current ?? new ResponseManager.Task();
             }
+            set { _current = value; }
         }
 
         internal ServiceType Service { get; private set; }
@@ -1027,7 +1028,7 @@ namespace Wisej.Core
         /// <summary>
         /// Sends all responses back to the client.
         /// </summary>
-        private void SendActions()
+        internal void SendActions()
         {
             if (this.Context == null)
                 return;

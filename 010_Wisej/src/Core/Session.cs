@@ -6,6 +6,7 @@ using System.Threading;
 using Wisej.Web;
 using Wisej.Services;
 using Wisej.Base;
+using ServiceScope = Wisej.Services.ServiceScope;
 
 namespace Wisej.Core
 {

@@ -205,7 +205,7 @@ namespace Wisej.Core {
 		/// <param name="request"></param>
 		/// <returns></returns>
 		/// <exception cref="ExternalException">No more sessions available.</exception>
-		internal static Session Restore(HttpRequest request) {
+		internal static Session Restore(Microsoft.AspNetCore.Http.HttpRequest request) {
 
 			// check the query string for the sid
 			string sessionId = (string)request.Query[SESSION_ID];
@@ -352,7 +352,7 @@ namespace Wisej.Core {
 				do {
 					// Each half is drawn from 0x10000000 to below 0x7FFFFFF0, so it always formats
 					// to exactly 8 hex digits and the id is 16 characters.
-					ret = RandomNumberGenerator.GetInt32(0x10000000, 0x7FFFFFF0).ToString("x8") + RandomNumberGenerator.GetInt32(0x10000000, 0x7FFFFFF0).ToString("x8");
+					ret = GetRandomInt32(0x10000000, 0x7FFFFFF0).ToString("x8") + GetRandomInt32(0x10000000, 0x7FFFFFF0).ToString("x8");
 				} while (ResIdToSessionId.ContainsKey(ret));
 
 				// return the resource id
@@ -360,6 +360,17 @@ namespace Wisej.Core {
 				return ret;
 			}
 		}
+
+		/// <summary>
+		/// Returns a cryptographically random integer from <paramref name="fromInclusive"/> to below <paramref name="toExclusive"/>.
+		/// </summary>
+		private static int GetRandomInt32(int fromInclusive, int toExclusive) {
+			var bytes = new byte[4];
+			random.GetBytes(bytes);
+			return fromInclusive + (int)(BitConverter.ToUInt32(bytes, 0) % (uint)(toExclusive - fromInclusive));
+		}
+
+		private static readonly RandomNumberGenerator random = RandomNumberGenerator.Create();
 
 		/// <summary>
 		/// Gets a value indicating the sessions currently active.

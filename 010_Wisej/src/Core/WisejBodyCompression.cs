@@ -1,42 +1,39 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.IO.Pipelines;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
 using Microsoft.Net.Http.Headers;
 
 namespace Wisej.Core {
 
 	/// <summary>
-	/// Response body feature that routes every write through a compressor over the inner feature's
-	/// stream, and exposes itself as both the stream and the pipe writer.
+	/// Response body stream that routes every write through a compressor over the response's
+	/// original body stream.
 	/// </summary>
-	class WisejBodyCompression : Stream, IHttpResponseBodyFeature, IHttpsCompressionFeature {
+	class WisejBodyCompression : Stream {
 
-		PipeWriter pipeWriter;
 		Stream compressionStream;
-		IHttpResponseBodyFeature innerBodyFeature;
-		HttpContext context;
+		Stream innerStream;
+		Microsoft.AspNetCore.Http.HttpContext context;
 
-		public WisejBodyCompression(HttpContext context, EncodingType encoding) {
+		public WisejBodyCompression(Microsoft.AspNetCore.Http.HttpContext context, EncodingType encoding) {
 			this.context = context;
-			this.innerBodyFeature = context.Features.Get<IHttpResponseBodyFeature>();
+			this.innerStream = context.Response.Body;
 
 			// Adds Content-Encoding as a side effect; a null result means an unknown encoding, and
 			// writes then pass through uncompressed.
-			compressionStream = this.CreateCompressionStream(innerBodyFeature.Stream, encoding);
+			compressionStream = this.CreateCompressionStream(innerStream, encoding);
 		}
 
 		/// <summary>
-		/// Disposing the compressor writes its final block.
+		/// Disposing the compressor writes its final block; the original body stays open.
 		/// </summary>
-		public async override ValueTask DisposeAsync() {
-			if (compressionStream != null)
-				await compressionStream.DisposeAsync();
-			await base.DisposeAsync();
+		protected override void Dispose(bool disposing) {
+			if (disposing && compressionStream != null)
+				compressionStream.Dispose();
+			base.Dispose(disposing);
 		}
 
 		Stream CreateCompressionStream(Stream stream, EncodingType encoding) {
@@ -44,13 +41,13 @@ namespace Wisej.Core {
 				case EncodingType.Brotli:
 					// Headers.Add throws if Content-Encoding is already present.
 					context.Response.Headers.Add(HeaderNames.ContentEncoding, "br");
-					return Brotli.CreateStream(stream, CompressionLevel.Optimal);
+					return Brotli.CreateStream(stream, CompressionLevel.Optimal, true);
 				case EncodingType.GZip:
 					context.Response.Headers.Add(HeaderNames.ContentEncoding, "gzip");
-					return new GZipStream(stream, CompressionLevel.Optimal);
+					return new GZipStream(stream, CompressionLevel.Optimal, true);
 				case EncodingType.Deflate:
 					context.Response.Headers.Add(HeaderNames.ContentEncoding, "deflate");
-					return new DeflateStream(stream, CompressionLevel.Optimal);
+					return new DeflateStream(stream, CompressionLevel.Optimal, true);
 				default:
 					LogManager.Log($"Unknown encoding {encoding}");
 					return null;
@@ -61,7 +58,7 @@ namespace Wisej.Core {
 
 		public override bool CanSeek => false;
 
-		public override bool CanWrite => innerBodyFeature.Stream.CanWrite;
+		public override bool CanWrite => innerStream.CanWrite;
 
 		public override long Length { get => throw new NotImplementedException(); }
 
@@ -70,29 +67,17 @@ namespace Wisej.Core {
 			set => throw new NotSupportedException();
 		}
 
-		Stream IHttpResponseBodyFeature.Stream => this;
-
-		PipeWriter IHttpResponseBodyFeature.Writer {
-			get {
-				if (pipeWriter == null)
-					pipeWriter = PipeWriter.Create(this, new StreamPipeWriterOptions(leaveOpen: true));
-				return pipeWriter;
-			}
-		}
-
-		HttpsCompressionMode IHttpsCompressionFeature.Mode { get; set; }
-
 		public override void Flush() {
 			if (compressionStream != null)
 				compressionStream.Flush();
 			else
-				innerBodyFeature.Stream.Flush();
+				innerStream.Flush();
 		}
 
 		public override Task FlushAsync(CancellationToken token) {
 			if (compressionStream != null)
 				return compressionStream.FlushAsync(token);
-			return innerBodyFeature.Stream.FlushAsync(token);
+			return innerStream.FlushAsync(token);
 		}
 
 		public override int Read(byte[] buffer, int offset, int count) {
@@ -107,37 +92,17 @@ namespace Wisej.Core {
 			throw new NotImplementedException();
 		}
 
-		public override ValueTask WriteAsync(ReadOnlyMemory<byte> buffer, CancellationToken token = default) {
+		public override Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken token) {
 			if (compressionStream != null)
-				return compressionStream.WriteAsync(buffer, token);
-			return innerBodyFeature.Stream.WriteAsync(buffer, token);
+				return compressionStream.WriteAsync(buffer, offset, count, token);
+			return innerStream.WriteAsync(buffer, offset, count, token);
 		}
 
 		public override void Write(byte[] buffer, int offset, int count) {
 			if (compressionStream != null)
 				compressionStream.Write(buffer, offset, count);
 			else
-				innerBodyFeature.Stream.Write(buffer, offset, count);
+				innerStream.Write(buffer, offset, count);
 		}
-
-		/// <summary>
-		/// The pipe writer is completed first so its buffered bytes reach the compressor before the
-		/// inner feature completes.
-		/// </summary>
-		async Task IHttpResponseBodyFeature.CompleteAsync() {
-			if (pipeWriter != null)
-				await pipeWriter.CompleteAsync();
-			await innerBodyFeature.CompleteAsync();
-		}
-
-		void IHttpResponseBodyFeature.DisableBuffering() => innerBodyFeature.DisableBuffering();
-
-		/// <summary>
-		/// File bytes go straight to the inner feature and skip the compressor.
-		/// </summary>
-		Task IHttpResponseBodyFeature.SendFileAsync(string path, long offset, long? count, CancellationToken cancellation)
-			=> innerBodyFeature.SendFileAsync(path, offset, count, cancellation);
-
-		Task IHttpResponseBodyFeature.StartAsync(CancellationToken token) => innerBodyFeature.StartAsync(token);
 	}
 }

@@ -104,7 +104,7 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Initializes a new instance of the Context class for the HttpContext.
 		/// </summary>
-		public WisejContext(HttpContext context)
+		public WisejContext(Microsoft.AspNetCore.Http.HttpContext context)
 		{
 			var httpRequest = context.Request;
 
@@ -130,7 +130,7 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Initializes a new instance of the Context class for the HttpContext with websocket support.
 		/// </summary>
-		public WisejContext(HttpContext context, WebSocket webSocket)
+		public WisejContext(Microsoft.AspNetCore.Http.HttpContext context, WebSocket webSocket)
 		{
 			this.User = context.User;
 			this.WebSocket = webSocket;
@@ -207,7 +207,7 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Gets the current HttpContext.
 		/// </summary>
-		public HttpContext HttpContext { get; private set; }
+		public Microsoft.AspNetCore.Http.HttpContext HttpContext { get; private set; }
 
 		/// <summary>
 		/// Gets the web client websocket.
@@ -217,12 +217,12 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Gets the current HttpRequest 
 		/// </summary>
-		public HttpRequest Request => this.HttpContext?.Request;
+		public Microsoft.AspNetCore.Http.HttpRequest Request => this.HttpContext?.Request;
 
 		/// <summary>
 		/// Gets the current HttpResponse.
 		/// </summary>
-		public HttpResponse Response => this.HttpContext?.Response;
+		public Microsoft.AspNetCore.Http.HttpResponse Response => this.HttpContext?.Response;
 
 		/// <summary>
 		/// Gets the principal user associated with this instance.
@@ -424,7 +424,7 @@ namespace Wisej.Core {
 		/// different apps running on the same server. We use the top level folder 
 		/// to calculate the application id.
 		/// </summary>
-		public static string GetApplicationId(HttpRequest request = null)
+		public static string GetApplicationId(Microsoft.AspNetCore.Http.HttpRequest request = null)
 		{
 			// The id is computed once per process from the first request that reaches this method,
 			// and every later request gets the cached value.
@@ -718,7 +718,7 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Returns whether the connection comes from the local machine.
 		/// </summary>
-		private static bool IsLocalConnection(HttpContext context)
+		private static bool IsLocalConnection(Microsoft.AspNetCore.Http.HttpContext context)
 		{
 			var connection = context?.Connection;
 			var remoteAddress = connection?.RemoteIpAddress;
@@ -739,7 +739,7 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Tries to create an Uri object for the specified application.
 		/// </summary>
-		private Uri GetApplicationUrl(HttpRequest request)
+		private Uri GetApplicationUrl(Microsoft.AspNetCore.Http.HttpRequest request)
 		{
 			Uri uri = null;
 
@@ -772,12 +772,12 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Returns the directory part of the vitual path.
 		/// </summary>
-		private static string GetRootPath(HttpContext context)
+		private static string GetRootPath(Microsoft.AspNetCore.Http.HttpContext context)
 		{
 			return
-				Path.TrimEndingDirectorySeparator(
-				((IWebHostEnvironment)context.RequestServices
-				   .GetService(typeof(IWebHostEnvironment)))?.WebRootPath ?? string.Empty);
+				(((IHostingEnvironment)context.RequestServices
+				   .GetService(typeof(IHostingEnvironment)))?.WebRootPath ?? string.Empty)
+				.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 		}
 
 		/// <summary>
@@ -868,7 +868,7 @@ namespace Wisej.Core {
 		/// Handles the server variable initialization.
 		/// </summary>
 		[SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase", Justification = "These strings are not expected to be pretty printed")]
-		private static string GetServerVariable(HttpContext context, string name)
+		private static string GetServerVariable(Microsoft.AspNetCore.Http.HttpContext context, string name)
 		{
 			if (name == null || context == null)
 				return string.Empty;
@@ -991,27 +991,12 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Loads the server variables dictionary.
 		/// </summary>
-		public static NameValueCollection LoadServerVariables(HttpContext context)
+		public static NameValueCollection LoadServerVariables(Microsoft.AspNetCore.Http.HttpContext context)
 		{
 			var variables = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
-			var serverVariablesFeature = context.Features.Get<IServerVariablesFeature>();
 
-			// When the host provides a server variables feature, its values are used; otherwise
-			// they are emulated from the request. A variable that throws is left out of the
-			// collection.
-			if (serverVariablesFeature != null)
-			{
-				// Server side feature.
-				foreach (var name in SERVER_VARIABLES)
-				{
-					try
-					{
-						variables[name] = serverVariablesFeature[name];
-					}
-					catch { }
-				}
-			}
-			else
+			// The variables are emulated from the request (the hosts of ASP.NET Core 2.x offer no
+			// server variables feature). A variable that throws is left out of the collection.
 			{
 				// Self-hosted, fallback feature.
 				foreach (var name in SERVER_VARIABLES)

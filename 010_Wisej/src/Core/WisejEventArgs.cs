@@ -16,7 +16,7 @@ namespace Wisej.Core
 		public IWisejComponent Target;
 		public IWisejComponent OriginalTarget;
 		public string Type;
-		public object Parameters;
+		public dynamic Parameters;
 		public PointerInfo Pointer;
 		public string Role;
 		public KeyboardInfo Keyboard;

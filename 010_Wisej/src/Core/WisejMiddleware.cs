@@ -20,10 +20,10 @@ namespace Wisej.Core
         private readonly RequestDelegate _next;
         private readonly IApplicationBuilder _app;
         private HttpHandler _httpHandler = null;
-        private IWebHostEnvironment _env;
+        private IHostingEnvironment _env;
 
         [ThreadStatic]
-        internal static HttpContext HttpContext;
+        internal static Microsoft.AspNetCore.Http.HttpContext HttpContext;
 
         #region WisejMiddleware
 
@@ -43,7 +43,7 @@ namespace Wisej.Core
         /// <summary>
         /// Process the http request.
         /// </summary>
-        public Task Invoke(HttpContext context, IWebHostEnvironment env)
+        public Task Invoke(Microsoft.AspNetCore.Http.HttpContext context, IHostingEnvironment env)
         {
             _env = env;
 
@@ -68,7 +68,7 @@ namespace Wisej.Core
         /// </summary>
         /// <param name="context"></param>
         /// <returns></returns>
-        private Task ProcessWisejRequest(HttpContext context)
+        private Task ProcessWisejRequest(Microsoft.AspNetCore.Http.HttpContext context)
         {
             // The handler is created on first use and then shared by every later request through
             // this middleware instance.
@@ -135,7 +135,7 @@ namespace Wisej.Core
         /// Initializes the request and parses the request for application urls.
         /// </summary>
         /// <param name="context"></param>
-        private bool BeginRequest(HttpContext context)
+        private bool BeginRequest(Microsoft.AspNetCore.Http.HttpContext context)
         {
             try
             {
@@ -247,7 +247,7 @@ namespace Wisej.Core
             return false;
         }
 
-        private Uri GetUri(HttpRequest request)
+        private Uri GetUri(Microsoft.AspNetCore.Http.HttpRequest request)
         {
             try
             {
@@ -264,7 +264,7 @@ namespace Wisej.Core
             return null;
         }
 
-        internal static void RedirectToPathWithSlash(HttpContext context)
+        internal static void RedirectToPathWithSlash(Microsoft.AspNetCore.Http.HttpContext context)
         {
             // The status and Location header are set without a body, and the caller returns true
             // so nothing else writes to the response.
@@ -272,7 +272,7 @@ namespace Wisej.Core
             var request = context.Request;
             var url = Microsoft.AspNetCore.Http.Extensions.UriHelper.BuildAbsolute(
                 request.Scheme, request.Host, request.PathBase, request.Path + "/", request.QueryString);
-                context.Response.Headers.Location = url;
+                context.Response.Headers[Microsoft.Net.Http.Headers.HeaderNames.Location] = url;
         }
 
         internal static bool PathEndsInSlash(PathString path)
@@ -288,7 +288,7 @@ namespace Wisej.Core
         /// <param name="route"></param>
         /// <param name="allowedRoutes"></param>
         /// <returns></returns>
-        private bool IsAllowedRoute(HttpRequest request, string route, string[] allowedRoutes)
+        private bool IsAllowedRoute(Microsoft.AspNetCore.Http.HttpRequest request, string route, string[] allowedRoutes)
         {
             // A null or empty list never allows any route.
             if (allowedRoutes != null && allowedRoutes.Length > 0)

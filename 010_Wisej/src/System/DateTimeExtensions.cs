@@ -4,7 +4,7 @@ namespace System
 	/// Provides extension methods for the DateTime objects.
 	/// </summary>
 	[ApiCategory("Extensions")]
-	public static class DateTimeExtensions
+	public static partial class DateTimeExtensions
 	{
 		/// <summary>
 		/// Transforms a UTC or a Local time to the client time.

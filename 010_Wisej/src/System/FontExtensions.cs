@@ -1,4 +1,5 @@
 using System.Drawing;
+using Wisej.Base;
 using Wisej.Core;
 
 namespace System

@@ -1,5 +1,8 @@
+using System;
 using System.Collections;
 using System.Drawing;
+using Wisej.Base;
+using Wisej.Core;
 
 namespace Wisej.Web;
 

@@ -895,7 +895,7 @@ namespace Wisej.Web
 
 				// The synchronization context is set after Session.Current, because it is
 				// initialized from that session.
-				Wisej.Core.PlatformLayer.InitSynchronizationContext(session);
+				Wisej.Base.PlatformLayer.InitSynchronizationContext(session);
 
 				try
 				{
@@ -940,7 +940,7 @@ namespace Wisej.Web
 				Wisej.Core.Session.Current = session;
 				Application.RaiseThreadBegin();
 
-				Wisej.Core.PlatformLayer.InitSynchronizationContext(session);
+				Wisej.Base.PlatformLayer.InitSynchronizationContext(session);
 
 				try
 				{
@@ -1045,7 +1045,7 @@ namespace Wisej.Web
 				{
 					restoreSession = true;
 					Wisej.Core.Session.Current = session;
-					Wisej.Core.PlatformLayer.InitSynchronizationContext(session);
+					Wisej.Base.PlatformLayer.InitSynchronizationContext(session);
 				}
 			}
 
@@ -1122,7 +1122,7 @@ namespace Wisej.Web
 		/// <param name="context">Context to use.</param>
 		[System.CLSCompliant(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public static void RestoreSession(HttpContext context)
+		public static void RestoreSession(Microsoft.AspNetCore.Http.HttpContext context)
 		{
 			if (context == null)
 				throw new ArgumentNullException(nameof(context));
@@ -1136,7 +1136,7 @@ namespace Wisej.Web
 		/// <param name="action">Action to run.</param>
 		[System.CLSCompliant(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public static void RunInContext(HttpContext context, Action action)
+		public static void RunInContext(Microsoft.AspNetCore.Http.HttpContext context, Action action)
 		{
 			if (context == null)
 				throw new ArgumentNullException(nameof(context));

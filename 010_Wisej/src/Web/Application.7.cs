@@ -11,6 +11,7 @@ using System.Runtime.Versioning;
 
 using Wisej.Base;
 using Wisej.Core;
+using ResourceManager = System.Resources.ResourceManager;
 
 namespace Wisej.Web
 {

@@ -1,3 +1,7 @@
+using System.ComponentModel;
+using System.Drawing;
+using Wisej.Base;
+using Wisej.Core;
 using Wisej.Design;
 
 namespace Wisej.Web;

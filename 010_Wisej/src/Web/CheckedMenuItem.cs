@@ -43,7 +43,7 @@ namespace Wisej.Web
 		protected override void OnWebRender(dynamic config) {
 			// The base render runs first so the className set below replaces any value it wrote;
 			// reversing the order would let the base overwrite it.
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 			var menu = this.Parent;
 			// A missing parent falls through to the regular menu widget.
 			if (menu != null && menu.IsMenuBar) {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using Wisej.Base;
 using Wisej.Design;
-using Wisej.Design.Dialogs;
 
 namespace Wisej.Web
 {

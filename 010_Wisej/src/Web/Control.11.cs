@@ -10,5 +10,9 @@ namespace Wisej.Web
 	/// </summary>
 	public partial class Control : ControlBase, IWisejControl, IWisejComponent, IDisposable, IComponent, ISynchronizeInvoke, IBindableComponent, System.Windows.Forms.IBindableComponent, IWisejSerializable, IHasPropertyStore, IHasResponsiveProfiles, IDropTarget
 	{
+		/// <summary>
+		/// The store of the optional property values (CssClass, CssStyle, States, ClientEvents, InitScript).
+		/// </summary>
+		PropertyStore IHasPropertyStore.Properties { get; set; }
 	}
 }

@@ -39,6 +39,14 @@ namespace Wisej.Web
 			public const ulong ShowLoader = 549755813888ul;
 		}
 
+		/// <summary>
+		/// Set once the validity of the control has been set, so it is sent to the client.
+		/// </summary>
+		internal const long StateValidated = STATE_INVALIDSET;
+		internal const long StateInvalid = STATE_INVALID;
+		internal const long StateReadOnly = STATE_READONLY;
+		internal const long StateAutoTooltip = STATE_AUTOTOOLTIP;
+
 		#endregion
 
 		#region BackgroundImageLayout
@@ -380,6 +388,29 @@ namespace Wisej.Web
 		}
 		#endregion
 
+		#region Selectable
+		/// <summary>
+		/// Gets or sets a value indicating whether the control is selected (takes the focus)
+		/// when the user clicks it.
+		/// </summary>
+		[DefaultValue(false)]
+		public bool Selectable {
+			get { return state[STATE_SELECTABLE]; }
+			set {
+				if (Selectable != value) {
+					state[STATE_SELECTABLE] = value;
+					Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Returns whether the control is embedded in another control (an editor in a cell, a
+		/// control in a tool bar) and so is not a child of its parent's layout.
+		/// </summary>
+		internal bool IsEmbedded => GetStyle(ControlStyles.Embedded);
+		#endregion
+
 		#region EnableNativeContextMenu
 		/// <summary>
 		///
@@ -648,6 +679,14 @@ namespace Wisej.Web
 
 			// fire the event.
 			OnResponsiveProfileChanged(new ResponsiveProfileChangedEventArgs(oldProfile, newProfile));
+		}
+
+		/// <summary>
+		/// Raises the <see cref="ResponsiveProfileChanged"/> event.
+		/// </summary>
+		protected virtual void OnResponsiveProfileChanged(ResponsiveProfileChangedEventArgs e)
+		{
+			((ResponsiveProfileChangedEventHandler)Events[nameof(ResponsiveProfileChanged)])?.Invoke(this, e);
 		}
 
 		private void ForEachResponsiveControl(Control control, ClientProfile oldProfile, ClientProfile newProfile)
@@ -969,7 +1008,7 @@ namespace Wisej.Web
 		[SRDescription("ControlStatesDescr")]
 		public string[] States
 		{
-			get { return this.GetProperty<string[]>(_statesKey, null); }
+			get { return this.GetProperty<string[]>(_statesKey); }
 			set {
 				if (this.SetProperty<string[]>(_statesKey, value)) {
 					Update();
@@ -1071,7 +1110,7 @@ namespace Wisej.Web
 		[Editor("Wisej.Design.CodeEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		public string InitScript
 		{
-			get { return this.GetProperty<string>(_initScriptKey, null); }
+			get { return this.GetProperty<string>(_initScriptKey); }
 			set {
 				// Unlike CssStyle and CssClass, a change here does not call Update.
 				this.SetProperty<string>(_initScriptKey, value);
@@ -1107,7 +1146,7 @@ namespace Wisej.Web
 		[Editor("Wisej.Design.CodeEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		public string CssStyle
 		{
-			get { return this.GetProperty<string>(_cssStyleKey, null); }
+			get { return this.GetProperty<string>(_cssStyleKey); }
 			set {
 				if (this.SetProperty<string>(_cssStyleKey, value)) {
 					Update();
@@ -1361,12 +1400,17 @@ namespace Wisej.Web
 			} 
 		}
 
+		/// <summary>
+		/// The text as the control renders and measures it; subclasses apply their casing.
+		/// </summary>
+		internal virtual string RenderText => this.Text;
+
 		internal virtual Size GetPreferredSizeCore(Size proposedSize)
 		{
 			Size currentSize = Size.Empty;
 			
 			var theme = this.GetTheme();
-			var border = GetInsets(theme);
+			var border = GetInsets();
 
 			// calculate the render text size.
 			if (state[StateFlags.AutoSize]) {

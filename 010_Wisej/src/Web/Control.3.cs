@@ -252,6 +252,37 @@ namespace Wisej.Web
         }
 
         /// <summary>
+        /// Updates the value of a state property on the widget without rendering it again, so
+        /// the client state matches the value set on the server.
+        /// </summary>
+        /// <param name="name">Name of the property</param>
+        /// <param name="value">Value for the property.</param>
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        protected internal void UpdateState(string name, object value)
+        {
+            IWisejComponent i = this;
+
+            if (i.Configuration != null)
+                i.Configuration[name] = value;
+        }
+
+        /// <summary>
+        /// Recreates the widget from scratch: the control is rendered again in full.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        public virtual void Recreate()
+        {
+            IWisejComponent i = this;
+
+            // A new or disposed control has nothing to recreate.
+            if (i.IsNew || i.IsDisposed)
+                return;
+
+            i.IsNew = true;
+            i.UpdateWidget();
+        }
+
+        /// <summary>
         /// Updates the component from a serialized object.
         /// </summary>
         void IWisejComponent.UpdateComponent(object state)
@@ -418,6 +449,34 @@ namespace Wisej.Web
                     this.OnEndResize(EventArgs.Empty);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Called when the user starts moving a <see cref="Movable"/> control.
+        /// </summary>
+        protected virtual void OnStartMove(EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Called when the user stops moving a <see cref="Movable"/> control.
+        /// </summary>
+        protected virtual void OnEndMove(EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Called when the user starts resizing the control by one of its <see cref="ResizableEdges"/>.
+        /// </summary>
+        protected virtual void OnStartResize(EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Called when the user stops resizing the control.
+        /// </summary>
+        protected virtual void OnEndResize(EventArgs e)
+        {
         }
 
         private void ProcessDragDropWebEvents(WisejEventArgs args)

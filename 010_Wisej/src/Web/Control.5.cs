@@ -11,13 +11,6 @@ namespace Wisej.Web
 	/// Defines a rectangular object that can be displayed and positioned within the application.
 	/// This base class for controls provides basic keyboard and mouse handling, drag and drop, and font handling.
 	/// </summary>
-	[ApiCategory("General")]
-	[ToolboxItem(false), DefaultProperty("Text")]
-	[Designer("Wisej.Design.ControlDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
-	[Designer("Wisej.Design.ControlDocumentDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.ComponentModel.Design.IRootDesigner))]
-	[HtmlDesignSurface("Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "Wisej.Design.Platform.DesignSurface.html")]
-	[ToolboxItemFilter("Wisej.Web")]
-	[Platform(PlatformProvider.QXDesktop)]
 	public partial class Control : 
 		ControlBase,
 		IWisejControl,
@@ -40,6 +33,15 @@ namespace Wisej.Web
 			var data = eventArgs.data;
 			
 			this.OnWidgetEvent(new WidgetEventArgs(eventType, data));
+		}
+
+		/// <summary>
+		/// Raises the handlers of the WidgetEvent event (declared by <see cref="Widget"/>) for an
+		/// event fired by the client widget.
+		/// </summary>
+		protected virtual void OnWidgetEvent(WidgetEventArgs e)
+		{
+			(Events["WidgetEvent"] as WidgetEventHandler)?.Invoke(this, e);
 		}
 
 		/// <summary>

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using Wisej.Base;
 using Wisej.Core;
 using Wisej.Design;
-using JavaScript;
+using static Wisej.Web.JavaScript;
 using IPEndPoint = System.Net.IPEndPoint;
 
 #endregion
@@ -54,7 +54,7 @@ namespace Wisej.Web
 			return list.ToArray();
 		}
 
-		private void WireWebEvents(dynamic config)
+		internal void WireWebEvents(dynamic config)
 		{
 			WiredEvents ae = config.wiredEvents;
 

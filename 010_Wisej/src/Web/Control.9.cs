@@ -16,6 +16,7 @@ using System.Xml.Linq;
 using Microsoft.AspNetCore.Http;
 using Wisej.Base;
 using Wisej.Core;
+using Wisej.Core.Design;
 using Wisej.Design;
 
 namespace Wisej.Web
@@ -247,7 +248,7 @@ namespace Wisej.Web
 		/// Paints the control for the design surface.
 		/// </summary>
 		/// <param name="g">The <see cref="Graphics"/> to paint on.</param>
-		protected virtual void OnWebPaint(Graphics g)
+		protected override void OnWebPaint(Graphics g)
 		{
 			try
 			{

@@ -147,7 +147,7 @@ namespace Wisej.Web {
 			// is enough, because any handler means there is a listener.
 			add {
 				AddHandler("ControlRendered", value);
-				state[States.NotifyControlRendered] = true;
+				state[STATE_WANTSWEBRENDEREDVENTS] = true;
 			}
 			// The flag is recomputed after removal instead of being cleared. With two subscribers,
 			// removing one leaves a handler under "ControlRendered", so the flag stays true. Only
@@ -156,7 +156,7 @@ namespace Wisej.Web {
 				RemoveHandler("ControlRendered", value);
 				// The key checked here must be the same string passed to AddHandler and
 				// RemoveHandler. Otherwise the flag would go false while handlers remain.
-				state[States.NotifyControlRendered] = Events["ControlRendered"] != null;
+				state[STATE_WANTSWEBRENDEREDVENTS] = Events["ControlRendered"] != null;
 			}
 		}
 
@@ -170,13 +170,13 @@ namespace Wisej.Web {
 			// This works like ControlRendered. Adding any handler turns on NotifyControlUpdated.
 			add {
 				AddHandler("ControlUpdated", value);
-				state[States.NotifyControlUpdated] = true;
+				state[STATE_WANTSWEBUPDATEDEVENTS] = true;
 			}
 			// The flag is cleared only when no handler remains under "ControlUpdated". Removing
 			// one of several subscribers keeps it set.
 			remove {
 				RemoveHandler("ControlUpdated", value);
-				state[States.NotifyControlUpdated] = Events["ControlUpdated"] != null;
+				state[STATE_WANTSWEBUPDATEDEVENTS] = Events["ControlUpdated"] != null;
 			}
 		}
 
@@ -506,6 +506,14 @@ namespace Wisej.Web {
 			// accessors.
 			add { AddHandler("Disappear", value, true); }
 			remove { RemoveHandler("Disappear", value, true); }
+		}
+
+		/// <summary>
+		/// Occurs after the control has applied a new responsive profile.
+		/// </summary>
+		public event ResponsiveProfileChangedEventHandler ResponsiveProfileChanged {
+			add { AddHandler(nameof(ResponsiveProfileChanged), value); }
+			remove { RemoveHandler(nameof(ResponsiveProfileChanged), value); }
 		}
 
 		/// <include file='doc\Control.uex' path='docs/doc[@for="Control.Tap"]/*' />

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -5,8 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using Wisej.Base;
 using Wisej.Core;
-using Wisej.Utils;
-using Wisej.Utils.Api;
 
 namespace Wisej.Web;
 

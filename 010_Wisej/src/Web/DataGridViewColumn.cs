@@ -643,7 +643,7 @@ namespace Wisej.Web
 		{
 			get
 			{
-				return this.GetProperty<Type>(_valueTypeKey, null);
+				return this.GetProperty<Type>(_valueTypeKey, default(Type));
 			}
 
 			set
@@ -1268,7 +1268,7 @@ namespace Wisej.Web
 
 		internal TypeConverter BoundColumnConverter
 		{
-			get { return this.GetProperty<TypeConverter>(_boundColumnConverterKey, null); }
+			get { return this.GetProperty<TypeConverter>(_boundColumnConverterKey, default(TypeConverter)); }
 			set
 			{
 				this.SetProperty(_boundColumnConverterKey, value, null);
@@ -1277,7 +1277,7 @@ namespace Wisej.Web
 
 		internal TypeConverter BoundCommandConverter
 		{
-			get { return this.GetProperty<TypeConverter>(_boundCommndConverterKey, null); }
+			get { return this.GetProperty<TypeConverter>(_boundCommndConverterKey, default(TypeConverter)); }
 			set
 			{
 				this.SetProperty(_boundCommndConverterKey, value, null);
@@ -1306,7 +1306,7 @@ namespace Wisej.Web
 
 		internal Control EditorInternal
 		{
-			get { return this.GetProperty<Control>(_editorKey, null); }
+			get { return this.GetProperty<Control>(_editorKey, default(Control)); }
 			set
 			{
 				// remove the old editor

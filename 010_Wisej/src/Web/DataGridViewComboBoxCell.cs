@@ -99,7 +99,7 @@ namespace Wisej.Web
 				return this.GetProperty(_itemsKey, () =>
 				{
 					// if this cell is part of a combobox column get and use the collection of the column.
-					if (!HasProperty(_dataSourceKey) && DataSource != null && Column != null)
+					if (!this.HasProperty(_dataSourceKey) && DataSource != null && Column != null)
 						return Column.Items;
 
 					var collection =
@@ -138,8 +138,8 @@ namespace Wisej.Web
 			{
 				// the cell uses its own items when it has its own collection,
 				// its own datasource, or when it doesn't belong to a combobox column.
-				if (HasProperty(_itemsKey) ||
-					HasProperty(_dataSourceKey) ||
+				if (this.HasProperty(_itemsKey) ||
+					this.HasProperty(_dataSourceKey) ||
 					Column == null)
 					return true;
 
@@ -510,10 +510,10 @@ namespace Wisej.Web
 					// A data source set on the cell always gets a manager from the grid's binding
 					// context. Otherwise the column's manager is used. A cell outside a column
 					// tries to create its own, which yields null without a source.
-					if (HasProperty(_dataSourceKey))
+					if (this.HasProperty(_dataSourceKey))
 						// we have an explicit datasource.
 						return CreateDataManager();
-					else if (Column != null && !HasProperty(_dataSourceKey))
+					else if (Column != null && !this.HasProperty(_dataSourceKey))
 						// we have the column items (possibly from the data source of the column) -- no local items set.
 						return Column.DataManager;
 					else

@@ -208,8 +208,8 @@ namespace Wisej.Web {
 			if (properties != null && !properties.IsEmpty) {
 				dynamic cellInfo = new DynamicObject(3);
 				cellInfo.source = snapshotCellValue;
-				properties.Render<DataGridViewImageCellLayout>(cellInfo, "layout", _imageLayoutKey, o => o != DataGridViewImageCellLayout.NotSet);
-				properties.Render<DataGridViewContentAlignment>(cellInfo, "alignment", _imageAlignmentKey, o => o != DataGridViewContentAlignment.NotSet);
+				properties.Render<DataGridViewImageCellLayout>((object)cellInfo, "layout", _imageLayoutKey, o => o != DataGridViewImageCellLayout.NotSet);
+				properties.Render<DataGridViewContentAlignment>((object)cellInfo, "alignment", _imageAlignmentKey, o => o != DataGridViewContentAlignment.NotSet);
 				return cellInfo;
 			}
 

@@ -136,7 +136,7 @@ namespace Wisej.Web {
 
 		/// <inheritdoc />
 		protected override void OnWebRender(dynamic config) {
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			// Only non-NotSet settings are sent, and config.data is left untouched when both are
 			// NotSet.

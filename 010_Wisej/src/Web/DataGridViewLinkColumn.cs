@@ -128,7 +128,7 @@ namespace Wisej.Web {
 
 		/// <inheritdoc />
 		protected override void OnWebRender(dynamic config) {
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			// add custom config properties for the DataGridViewLinkColumn control.
 			var color = this.LinkColor;

@@ -145,7 +145,7 @@ class DataGridViewRowHeaderColumn : DataGridViewColumn {
 	}
 
 	protected override void OnWebRender( dynamic config ) {
-		base.OnWebRender( config );
+		base.OnWebRender( (object)config );
 
 		// Only EnableResizing lets the user drag the width; the auto-size modes and any other mode
 		// disable it.

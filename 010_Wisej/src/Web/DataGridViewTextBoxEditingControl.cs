@@ -51,6 +51,17 @@ public class DataGridViewTextBoxEditingControl : TextBox, IDataGridViewEditingCo
 		}
 	}
 
+	// the editor aligns its text horizontally only: TopRight, MiddleRight and BottomRight all give Right.
+	private HorizontalAlignment TranslateAlignment( DataGridViewContentAlignment alignment ) {
+		if( (alignment & (DataGridViewContentAlignment.TopRight | DataGridViewContentAlignment.MiddleRight | DataGridViewContentAlignment.BottomRight)) != 0 )
+			return HorizontalAlignment.Right;
+
+		if( (alignment & (DataGridViewContentAlignment.TopCenter | DataGridViewContentAlignment.MiddleCenter | DataGridViewContentAlignment.BottomCenter)) != 0 )
+			return HorizontalAlignment.Center;
+
+		return HorizontalAlignment.Left;
+	}
+
 	protected override void OnTextChanged( EventArgs e ) {
 		base.OnTextChanged( e );
 

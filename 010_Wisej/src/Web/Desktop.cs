@@ -9,6 +9,7 @@ namespace Wisej.Web
 	using System.Drawing.Design;
 	using Wisej.Base;
 	using Wisej.Core;
+	using Wisej.Core.Design;
 	using Wisej.Design;
 
 	/// <summary>

@@ -20,7 +20,7 @@ namespace Wisej.Web
         public override LeftRightAlignment Position { get => base.Position; set => base.Position = value; }
         protected override void OnWebRender(dynamic config)
         {
-            base.OnWebRender(config);
+            base.OnWebRender((object)config);
             config.className = ClassName;
         }
         [Browsable(false)]

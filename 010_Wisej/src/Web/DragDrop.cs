@@ -300,7 +300,7 @@ namespace Wisej.Web {
 		/// <param name="config">The JSON object containing the current state of the control on the server.</param>
 		protected override void OnWebRender(dynamic config) {
 
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.DragDrop";
 

@@ -654,7 +654,7 @@ namespace Wisej.Web
             if (state.value is DateTime)
                 ProcessValueChanged((DateTime)state.value);
 
-            base.OnWebUpdate(state);
+            base.OnWebUpdate((object)state);
         }
 
         protected override void OnWebEvent(WisejEventArgs e)
@@ -674,7 +674,7 @@ namespace Wisej.Web
         /// <include file='Designers/Documentation.xml' path="Component/Method[@name='OnWebRender']/*" />
         protected override void OnWebRender(dynamic config)
         {
-            base.OnWebRender(config);
+            base.OnWebRender((object)config);
 
             config.className = "wisej.web.TimeUpDown";
             config.minimum = this.Minimum;

@@ -1,3 +1,5 @@
+using System;
+
 namespace Wisej.Web
 {
 	partial class FolderBrowserDialogUI

@@ -776,20 +776,6 @@ namespace Wisej.Web
             }
         }
 
-        internal override bool GetVisibleCore()
-        {
-            // A shown MDI child inside a tab is visible only when its TabPage is not hidden.
-            if (!DesignMode && state[STATE_MODAL] && Created && IsMdiChild && MdiParent.Visible)
-            {
-                if (Parent is TabPage parent)
-                {
-                    return !parent.Hidden;
-                }
-            }
-
-            return base.GetVisibleCore();
-        }
-
         /// <inheritdoc />
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         protected override void SetVisibleCore(bool value)
@@ -921,31 +907,6 @@ namespace Wisej.Web
             return result;
         }
 
-        private void UpdateSize()
-        {
-            // Only top-level forms resize to fit their chrome.
-            if (!TopLevel)
-                return;
-
-            // taking back the original Bounds or the maximized window will
-            // stick to the Screen boundaries.
-            if (WindowState != FormWindowState.Maximized)
-            {
-                // Example: a 300x200 client with 4px insets on each side and a 30px caption gives
-                // 308x238.
-                Size = SizeFromClientSize(ClientSize);
-                return;
-            }
-
-            // substract the new client size to the old window size and get the offset.
-            Size size = Size - ClientSize;
-
-            // then substract that offset to the new, required, windows size.
-            Size size2 = _restoreBounds.Size - size;
-
-            _restoreBounds.Size = SizeFromClientSize(size2);
-        }
-
         /// <inheritdoc />
         internal override void AfterControlRemoved(Control control, Control oldParent)
         {
@@ -958,96 +919,6 @@ namespace Wisej.Web
 
             if (control == CancelButton)
                 CancelButton = null;
-        }
-
-        // Desktop Offset  
-        //
-        // Forms are added into a Page directly (no ClientArea control) and
-        // when located on the Desktop, due to the position and the behavior
-        // of the Desktop, need their coordinates to be adjusted.
-
-        /// <summary>
-        /// Computes the location of the specified screen point into client coordinates.
-        /// </summary>
-        public override Point PointToClient(Point point)
-        {
-            if (((IWisejComponent)this).DesignMode)
-                return base.PointToClient(point);
-
-            var clientPoint = base.PointToClient(point);
-
-            // subtract the desktop offset if the form is located on the Desktop.
-            if (TopLevel)
-            {
-                // The offset is subtracted here and added in PointToScreen, so the two are
-                // inverse.
-                var offset = GetDesktopOffset();
-                clientPoint.X -= offset.X;
-                clientPoint.Y -= offset.Y;
-            }
-
-            return clientPoint;
-        }
-
-        /// <summary>
-        /// Computes the location of a parent client coordinate into a screen location.
-        /// </summary>
-        public override Point PointToScreen(Point point)
-        {
-            if (((IWisejComponent)this).DesignMode)
-                return base.PointToScreen(point);
-
-            var screenPoint = base.PointToScreen(point);
-
-            // add the desktop offset if the form is located on the Desktop.
-            if (TopLevel)
-            {
-                var offset = GetDesktopOffset();
-                screenPoint.X += offset.X;
-                screenPoint.Y += offset.Y;
-            }
-
-            return screenPoint;
-        }
-
-        private Point GetDesktopOffset()
-        {
-            var offset = Point.Empty;
-
-            // calculate the location offset if the form is located on the Desktop.
-            var desktop = Application.Desktop;
-            if (desktop != null)
-            {
-                offset = desktop.Location;
-
-                // add the taskbar to the offset.
-                int taskbarSize = desktop.IsTaskbarVisible ? desktop.TaskbarSize : 0;
-                // Only left and top taskbars shift the origin; right and bottom ones do not.
-                // Example: desktop at (0,0) with a 40px left taskbar gives (40,0).
-                switch (desktop.TaskbarPosition)
-                {
-                    case Position.Left:
-                        offset.X += taskbarSize;
-                        break;
-                    case Position.Top:
-                        offset.Y += taskbarSize;
-                        break;
-                }
-            }
-
-            return offset;
-        }
-
-        /// <inheritdoc />
-        public override void Refresh(bool refreshChildren)
-        {
-            // design-mode forms need to calculate their size (could be SizableToolWindow).
-            if (DesignMode && IsHandleCreated)
-            {
-                UpdateSize();
-            }
-
-            base.Refresh(refreshChildren);
         }
 
         void IWisejWindow.Close(CloseReason reason)

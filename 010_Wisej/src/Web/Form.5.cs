@@ -85,15 +85,6 @@ namespace Wisej.Web {
 
 		#region IHasResponsiveProfiles
 
-		/// <summary>
-		/// Gets whether the component is the root container for a set of Responsive controls.
-		/// </summary>
-		bool Wisej.Base.IHasResponsiveProfiles.IsResponsiveContainer {
-			// Only top-level forms act as responsive roots. Forms embedded in another container
-			// return false here.
-			get { return TopLevel; }
-		}
-
 		#endregion
 
 		private class FormImageProperties : ImagePropertySettings {

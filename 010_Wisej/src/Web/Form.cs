@@ -18,9 +18,6 @@ namespace Wisej.Web
 				   FORMSTATE_MODAL = 4,
 				   FORMSTATE_MODELESS = 8;
 
-		private const ulong STATE_MODAL = 8,
-				   STATE_MAXIMIZED = 134217728;
-
 		#endregion
 
 		#region Public Properties
@@ -342,12 +339,6 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
-		/// Gets a value indicating if any MDI child forms exist.
-		/// </summary>
-		[Browsable(false)]
-		public bool HasMdiChildren => _mdiClient != null && _mdiClient.HasMdiChildren;
-
-		/// <summary>
 		/// Gets or sets the properties of the tabs when this form is an MDI parent.
 		/// </summary>
 		[SRCategory(nameof(SR.CatWindowStyle))]
@@ -406,13 +397,6 @@ namespace Wisej.Web
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public bool IsDialog => this.Modal || ModelessDialog;
-
-		/// <summary>
-		/// Gets a value indicating whether the form is closed.
-		/// </summary>
-		[Browsable(false)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public bool IsClosed => formState[FORMSTATE_CLOSED];
 
 		/// <summary>
 		/// Gets or sets the current multiple-document interface (MDI) parent form of this form.
@@ -526,70 +510,6 @@ namespace Wisej.Web
 			}
 		}
 
-		/// <summary>
-		/// Gets or sets if the form will always be centered.
-		/// </summary>
-		[DefaultValue(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.FormKeepCenteredDescr))]
-		public bool KeepCentered
-		{
-			get => formState[FORMSTATE_KEEPCENTERED];
-			set
-			{
-				if (KeepCentered != value)
-				{
-					formState[FORMSTATE_KEEPCENTERED] = value;
-
-					Update();
-				}
-			}
-		}
-
-		/// <summary>
-		/// When true, the server will automatically call the Close() method and release the 
-		/// resources when the client disconnects from the server.
-		/// </summary>
-		[DefaultValue(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.FormAutoCloseDescr))]
-		public bool AutoClose
-		{
-			get => formState[FORMSTATE_AUTOCLOSE];
-			set
-			{
-				if (AutoClose != value)
-				{
-					formState[FORMSTATE_AUTOCLOSE] = value;
-
-					Update();
-				}
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets the default value for the <see cref="AutoCloseModalDialog"/> property.
-		/// </summary>
-		[DefaultValue(false)]
-		public static bool AutoCloseModalDialogDefault
-		{
-			get => _autoCloseModalDialogDefault;
-			set => _autoCloseModalDialogDefault = value;
-		}
-
-
-		/// <summary>
-		/// When <see cref="AutoClose"/> is true, this property determines whether to not 
-		/// automatically close a form when it's shown with ShowDialog.
-		/// </summary>
-		[DefaultValue(false)]
-		[SRCategory(nameof(SR.CatBehavior))]
-		[SRDescription(nameof(SR.FormAutoCloseModalDialogDescr))]
-		public bool AutoCloseModalDialog
-		{
-			get => formState[FORMSTATE_AUTOCLOSEMODAL];
-			set => formState[FORMSTATE_AUTOCLOSEMODAL] = value;
-		}
 
 		/// <summary>
 		/// Gets or sets the form that owns this form.
@@ -650,12 +570,6 @@ namespace Wisej.Web
 				return _emptyOwnedForms;
 			}
 		}
-
-		/// <summary>
-		/// Gets a value indicating if any owned forms exist.
-		/// </summary>
-		[Browsable(false)]
-		public bool HasOwnedForms => (_ownedForms != null && _ownedForms.Count > 0);
 
 		/// <summary>
 		/// Gets or sets the size that is the upper limit that <see cref="Form.GetPreferredSize(Size)" /> can specify.
@@ -836,27 +750,6 @@ namespace Wisej.Web
 						UpdateSize();
 						Refresh();
 					}
-				}
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets a key to retrieve the appearance for the control from 
-		/// the global stylesheet associated with the form.<para></para>
-		/// The actual value of this property for this control will be the current value appended with ":Form".
-		/// </summary>
-		public override string AppearanceKey
-		{
-			get
-			{
-				return base.AppearanceKey;
-			}
-			set
-			{
-				if (base.AppearanceKey != value)
-				{
-					base.AppearanceKey = value;
-					UpdateSize();
 				}
 			}
 		}

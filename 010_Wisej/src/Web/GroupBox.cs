@@ -692,7 +692,7 @@ namespace Wisej.Web
 
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 			config.className = "wisej.web.GroupBox";
 			config.@checked = this.Checked;
 			config.collapsed = this.Collapsed;

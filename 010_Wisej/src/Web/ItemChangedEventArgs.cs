@@ -1,3 +1,5 @@
+using System;
+
 namespace Wisej.Web;
 
 [ApiCategory("Data Binding")]

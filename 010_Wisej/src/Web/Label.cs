@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using Wisej.Base;
 using Wisej.Core;
-using Wisej.Core.Attributes;
 using Wisej.Core.Design;
 
 namespace Wisej.Web
@@ -1001,7 +1000,7 @@ namespace Wisej.Web
 		/// <param name="config">The exposed properties.</param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.Label";
 			config.padding = this.Padding;

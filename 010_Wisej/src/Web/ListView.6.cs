@@ -270,7 +270,7 @@ namespace Wisej.Web {
 			// the HScroll/VScroll settings.
 			UpdateScrollBars(state.hScroll ?? HScroll, state.vScroll ?? VScroll);
 
-			base.OnWebUpdate(state);
+			base.OnWebUpdate((object)state);
 		}
 
 		private void UpdateScrollBars(bool hScrollVisible, bool vScrollVisible)

@@ -13,13 +13,6 @@ namespace Wisej.Web
 	/// <summary>
 	/// Represents the Windows list view control, which displays a collection of items that can be displayed using one of four different views.
 	/// </summary>
-	[ApiCategory("Lists & Grids")]
-	[ToolboxItem(true), ToolboxBitmap(typeof(System.Windows.Forms.Control), "ListView.bmp")]
-	[DefaultProperty("Items"), DefaultEvent("SelectedIndexChanged")]
-	[System.Windows.Forms.Docking(System.Windows.Forms.DockingBehavior.Ask)]
-	[ComplexBindingProperties("DataSource", "DataMember")]
-	[SRDescription("DescriptionListView")]
-	[Designer("Wisej.Design.ListViewDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public partial class ListView : Control, IWisejDataStore
 	{
 		/// <summary>

@@ -574,7 +574,7 @@ namespace Wisej.Web
 
             // Called after the media values are applied, so base processing sees the updated
             // volume and position.
-            base.OnWebUpdate(state);
+            base.OnWebUpdate((object)state);
         }
 
         /// <summary>
@@ -624,7 +624,7 @@ namespace Wisej.Web
         /// <param name="config">The configuration object that will be sent to the client.</param>
         protected override void OnWebRender(dynamic config)
         {
-            base.OnWebRender(config);
+            base.OnWebRender((object)config);
 
             // styles.
             config.className = "wisej.web.Media";

@@ -1253,7 +1253,7 @@ namespace Wisej.Web
 
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 			var thisComponent = (IWisejComponent)this;
 
 			// An item without a parent renders nothing more; an already created item is told it

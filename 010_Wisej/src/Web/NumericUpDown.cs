@@ -573,7 +573,7 @@ public class NumericUpDown : UpDownBase, ISupportInitialize, INotifyPropertyChan
 		{
 			if (text.StartsWith(this.Prefix))
 			{
-				text = text[this.Prefix.Length..];
+				text = text.Substring(this.Prefix.Length);
 			}
 		}
 
@@ -581,7 +581,7 @@ public class NumericUpDown : UpDownBase, ISupportInitialize, INotifyPropertyChan
 		{
 			if (text.EndsWith(this.Postfix))
 			{
-				text = text[..^this.Postfix.Length];
+				text = text.Substring(0, text.Length - this.Postfix.Length);
 			}
 		}
 
@@ -716,7 +716,7 @@ public class NumericUpDown : UpDownBase, ISupportInitialize, INotifyPropertyChan
 			this.ProcessChangeValue(state.value);
 		}
 
-		base.OnWebUpdate(state);
+		base.OnWebUpdate((object)state);
 	}
 
 	protected override void OnWebEvent(WisejEventArgs e)
@@ -731,7 +731,7 @@ public class NumericUpDown : UpDownBase, ISupportInitialize, INotifyPropertyChan
 
 	protected override void OnWebRender(dynamic config)
 	{
-		base.OnWebRender(config);
+		base.OnWebRender((object)config);
 
 		config.className = "wisej.web.NumericUpDown";
 

@@ -693,7 +693,7 @@ namespace Wisej.Web
 		/// <param name="config"></param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			var window = (IWisejWindow)this;
 

@@ -1440,7 +1440,7 @@ namespace Wisej.Web
                     state.Delete("height");
             }
 
-            base.OnWebUpdate(state);
+            base.OnWebUpdate((object)state);
         }
 
         protected override void OnWebEvent(WisejEventArgs e)
@@ -1467,7 +1467,7 @@ namespace Wisej.Web
 
         protected override void OnWebRender(dynamic config)
         {
-            base.OnWebRender(config);
+            base.OnWebRender((object)config);
 
             config.className = "wisej.web.Panel";
             config.appearance = ((IWisejControl)this).AppearanceKey;

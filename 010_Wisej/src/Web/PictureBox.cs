@@ -20,7 +20,7 @@ namespace Wisej.Web
 	[DefaultProperty("Image")]
 	[Designer("Wisej.Design.PictureBoxDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	[System.Windows.Forms.Docking(System.Windows.Forms.DockingBehavior.Ask)]
-	[SRDescription(nameof(Wisej.Base.DescriptionSR.DescriptionPictureBox))]
+	[SRDescription(nameof(Wisej.Base.SR.DescriptionPictureBox))]
 	public class PictureBox : Control, ISupportInitialize, Wisej.Core.IWisejControl, IButtonControl, IImage, ICommandSource
 	{
 		/// <summary>
@@ -64,8 +64,8 @@ namespace Wisej.Web
 		/// </summary>
 		/// <value>A string with the filter expression, or null when no filter is set.</value>
 		[DefaultValue(null)]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAppearance))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxFilterDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAppearance))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxFilterDescr))]
 		public string? Filter
 		{
 			get
@@ -282,8 +282,8 @@ namespace Wisej.Web
 		/// <summary>
 		/// Occurs when the <see cref='P:Wisej.Web.PictureBox.SizeMode'/> property value changes.
 		/// </summary>
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatPropertyChanged))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxOnSizeModeChangedDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatPropertyChanged))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxOnSizeModeChangedDescr))]
 		public event EventHandler SizeModeChanged
 		{
 			add
@@ -300,8 +300,8 @@ namespace Wisej.Web
 		/// <summary>
 		/// Occurs when the <see cref='P:Wisej.Web.PictureBox.Image'/> or <see cref='P:Wisej.Web.PictureBox.ImageSource'/> has loaded.
 		/// </summary>
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAsynchronous))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxLoadCompletedDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAsynchronous))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxLoadCompletedDescr))]
 		public event EventHandler? LoadCompleted
 		{
 			add
@@ -345,8 +345,8 @@ namespace Wisej.Web
 		///	If the Command can be executed, clicking the Control executes the Command.
 		///	</para>
 		/// </remarks>
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatPropertyChanged))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.CommandChangedDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatPropertyChanged))]
+		[SRDescription(nameof(Wisej.Base.SR.CommandChangedDescr))]
 		public event EventHandler? CommandChanged
 		{
 			add
@@ -409,8 +409,8 @@ namespace Wisej.Web
 		/// </summary>
 		/// <value>One of the <see cref="BorderStyle"/> values.</value>
 		[DefaultValue(BorderStyle.None)]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAppearance))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxBorderStyleDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAppearance))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxBorderStyleDescr))]
 		public BorderStyle BorderStyle
 		{
 			get
@@ -494,8 +494,8 @@ namespace Wisej.Web
 		[Bindable(true)]
 		[Localizable(true)]
 		[PostbackProperty]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAppearance))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxImageDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAppearance))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxImageDescr))]
 		public Image? Image
 		{
 			get
@@ -515,8 +515,8 @@ namespace Wisej.Web
 		/// Gets or sets the url of the image to display.
 		/// </summary>
 		[Localizable(true)]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAppearance))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxImageLocationDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAppearance))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxImageLocationDescr))]
 		[TypeConverter("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 		[Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		public string? ImageSource
@@ -584,8 +584,8 @@ namespace Wisej.Web
 		[DefaultValue(PictureBoxSizeMode.Normal)]
 		[Localizable(true)]
 		[RefreshProperties(RefreshProperties.Repaint)]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatBehavior))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxSizeModeDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatBehavior))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxSizeModeDescr))]
 		public PictureBoxSizeMode SizeMode
 		{
 			get
@@ -706,8 +706,8 @@ namespace Wisej.Web
 		/// </value>
 		[Bindable(true)]
 		[DefaultValue(null)]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAction))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.CommandDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAction))]
+		[SRDescription(nameof(Wisej.Base.SR.CommandDescr))]
 		public ICommand? Command
 		{
 			get { return this._command; }
@@ -781,8 +781,8 @@ namespace Wisej.Web
 		/// Loads and displays an image at the specified path on the server.
 		/// </summary>
 		/// <param name="url">The url to load the image from.</param>
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAsynchronous))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxLoad1Descr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAsynchronous))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxLoad1Descr))]
 		public void Load(string url)
 		{
 			ImageSource = url;
@@ -792,8 +792,8 @@ namespace Wisej.Web
 		/// Loads and displays an image asynchronously.
 		/// </summary>
 		/// <param name="url"></param>
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatAsynchronous))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.PictureBoxLoadAsync1Descr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatAsynchronous))]
+		[SRDescription(nameof(Wisej.Base.SR.PictureBoxLoadAsync1Descr))]
 		public void LoadAsync(string url)
 		{
 			ImageSource = url;
@@ -1029,8 +1029,8 @@ namespace Wisej.Web
 		/// Not supported.
 		/// </summary>
 		[DefaultValue(DialogResult.None)]
-		[SRCategory(nameof(Wisej.Base.CategorySR.CatBehavior))]
-		[SRDescription(nameof(Wisej.Base.DescriptionSR.ButtonDialogResultDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatBehavior))]
+		[SRDescription(nameof(Wisej.Base.SR.ButtonDialogResultDescr))]
 		public virtual DialogResult DialogResult
 		{
 			get { return this._dialogResult; }
@@ -1154,7 +1154,7 @@ namespace Wisej.Web
 		/// <param name="config">Configuration object</param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.PictureBox";
 			config.filter = this.Filter;

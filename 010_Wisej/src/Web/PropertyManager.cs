@@ -71,7 +71,7 @@ namespace Wisej.Web
 		/// </summary>
 		public override void ResetCurrentItem()
 		{
-			Wisej.Core.PlatformLayer.FireCurrentItemChanged(@base);
+			Wisej.Base.PlatformLayer.FireCurrentItemChanged(@base);
 		}
 
 		/// <summary>

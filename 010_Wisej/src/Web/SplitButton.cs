@@ -4,6 +4,7 @@ using System.Drawing;
 
 using Wisej.Base;
 using Wisej.Core;
+using Msg = Wisej.Base.SR;
 
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;

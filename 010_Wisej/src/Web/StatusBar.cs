@@ -411,7 +411,7 @@ namespace Wisej.Web
         /// </summary>
         protected override void OnWebRender(dynamic config)
         {
-            base.OnWebRender(config);
+            base.OnWebRender((object)config);
 
             var control = (IWisejControl)this;
             config.className = "wisej.web.StatusBar";

@@ -332,7 +332,7 @@ namespace Wisej.Web
 		/// </remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.extender.StyleSheet";
 			// The file is re-read on every render, so edits to the source file show up on the next

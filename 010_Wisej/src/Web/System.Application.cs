@@ -426,7 +426,7 @@ namespace Wisej.Web
         /// <summary>
         /// Returns a session specific object.
         /// </summary>
-        public static object Session
+        public static dynamic Session
         {
             get
             {

@@ -14,7 +14,7 @@ namespace Wisej.Web
 	[DefaultProperty("Text")]
 	[ApiCategory("Containers/TabControl")]
 	[DesignTimeVisible(false)]
-	[Designer(Assemblies.AssemblyInfo.WisejDesignerNamespace + ".TabPageDesigner, " + Assemblies.AssemblyInfo.WisejDesignerAssembly)]
+	[Designer(AssemblyInfo.WisejDesignerNamespace + ".TabPageDesigner, " + AssemblyInfo.WisejDesignerAssembly)]
 	public class TabPage : Panel, IWisejControl
 	{
 		#region Fields
@@ -1028,7 +1028,7 @@ namespace Wisej.Web
 		/// <param name="config"></param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.tabcontrol.TabPage";
 			// The page position and visibility are controlled by the tab control, so these values

@@ -627,7 +627,7 @@ namespace Wisej.Web
 		/// <param name="config">Dynamic configuration object.</param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			// A multiline control renders as a text area, so the filter, input type and checked
 			// state are never sent for it. Scroll bars, word wrap, tabs and returns are sent only

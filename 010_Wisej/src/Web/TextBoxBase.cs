@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Text;
 using Wisej.Base;
 using Wisej.Core;
+using Catalog = Wisej.Base.SR;
+using Msg = Wisej.Base.SR;
 
 namespace Wisej.Web
 {
@@ -1218,7 +1220,7 @@ namespace Wisej.Web
 				this.textBoxState[TEXTBOXSTATE_INWEBUPDATE] = true;
 				this.ProcessTextWebUpdate(state);
 				this.ProcessTextSelectionWebUpdate(state);
-				base.OnWebUpdate(state);
+				base.OnWebUpdate((object)state);
 			}
 			finally
 			{
@@ -1265,7 +1267,7 @@ namespace Wisej.Web
 		/// </remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejControl ui = this;
 

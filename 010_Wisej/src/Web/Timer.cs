@@ -203,7 +203,7 @@ namespace Wisej.Web
 		/// </summary>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.Timer";
 

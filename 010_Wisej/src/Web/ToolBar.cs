@@ -5,6 +5,7 @@ using System.Drawing.Design;
 using System.Collections;
 using System.Collections.Generic;
 using Wisej.Core;
+using Wisej.Core.Design;
 using Wisej.Base;
 using Wisej.Design;
 using System.Windows.Forms;
@@ -758,7 +759,7 @@ namespace Wisej.Web
 		/// <remarks>Override this method in subclasses to set custom properties on the config object.</remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejComponent self = this;
 			config.className = "wisej.web.ToolBar";

@@ -1114,7 +1114,7 @@ namespace Wisej.Web
 		/// <param name="config">Configuration object that holds all the properties and events.</param>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.TrackBar";
 			// Value, range and step settings are sent on every render so the browser can clamp and

@@ -865,7 +865,7 @@ namespace Wisej.Web
         {
             get
             {
-                return ( this as IWisejComponent ).Handle;
+                return (IntPtr)( this as IWisejComponent ).Handle;
             }
         }
 
@@ -1433,11 +1433,11 @@ namespace Wisej.Web
         {
             get
             {
-                return this.GetProperty<ContextMenu>( _contextMenuKey, null );
+                return this.GetProperty<ContextMenu>( _contextMenuKey );
             }
             set
             {
-                var menu = this.GetProperty<ContextMenu>( _contextMenuKey, null );
+                var menu = this.GetProperty<ContextMenu>( _contextMenuKey );
                 // Nothing happens when the same menu is reassigned, so Disposed is never
                 // subscribed twice.
                 if( menu != value )
@@ -2899,7 +2899,7 @@ namespace Wisej.Web
         /// </summary>
         protected override void OnWebRender( dynamic config )
         {
-            base.OnWebRender( config );
+            base.OnWebRender( (object)config );
 
             // Each render re-reads the flag from the root, so a change of the tree's scrolling
             // mode reaches every node it renders.

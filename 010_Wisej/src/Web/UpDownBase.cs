@@ -593,7 +593,7 @@ public abstract class UpDownBase : Control, IWisejControl, ILabel, IReadOnly, IV
 
 	protected override void OnWebRender(dynamic config)
 	{
-		base.OnWebRender(config);
+		base.OnWebRender((object)config);
 
 		config.className = "wisej.web.UpDownBase";
 		config.wrap = Wrap;

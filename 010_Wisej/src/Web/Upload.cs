@@ -9,6 +9,8 @@ using System.Text;
 using Wisej.Base;
 using Wisej.Core;
 using Wisej.Design;
+using SRCategories = Wisej.Base.SR;
+using SRDescriptions = Wisej.Base.SR;
 
 namespace Wisej.Web
 {
@@ -680,7 +682,7 @@ namespace Wisej.Web
 
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.Upload";
 			config.text = this.Text;

@@ -17,7 +17,7 @@ namespace Wisej.Web
     [ToolboxItem(true)]
     [ToolboxBitmap(typeof(Wisej.Web.Validation))]
     [ProvideProperty("ValidationRules", typeof(Control))]
-    [SRDescription(nameof(Wisej.Web.SR.DescriptionValidation))]
+    [SRDescription(nameof(Wisej.Base.SR.DescriptionValidation))]
     public class Validation : Component, IExtenderProvider
     {
         #region Constructor
@@ -225,7 +225,7 @@ namespace Wisej.Web
         /// Gets the validation rules for the specified control.
         /// </summary>
         [DisplayName("ValidationRules")]
-        [SRDescription(nameof(Wisej.Web.SR.ValidationRulesDesc))]
+        [SRDescription(nameof(Wisej.Base.SR.ValidationRulesDesc))]
         [Editor("Wisej.Design.ValidationRulesEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         public ValidationRule[] GetValidationRules(Control control)
         {

@@ -48,7 +48,7 @@ namespace Wisej.Web.Layout {
 		public override bool Layout(object container, LayoutEventArgs args) {
 			// When AutoSize changes, the affected child's size layout state is initialized again
 			// before the pass.
-			if (args.AffectedProperty == PropertyNames.AutoSize) {
+			if (args.AffectedProperty == Wisej.Base.PropertyNames.AutoSize) {
 				_default.InitLayout(args.AffectedControl, BoundsSpecified.Size);
 			}
 			return _default.Layout(container, args);

@@ -130,14 +130,13 @@ namespace Wisej.Base
                 // A session disposed between capture and restore cannot be reused. This throws
                 // before any current value is changed, so the worker thread keeps its previous
                 // context.
-                if (this.session.Disposed)
+                if (this.session.IsDisposed)
                     throw new ApplicationException(SR.GetString("InvalidSession"));
 
                 // Session, application and response are restored together from the same session,
                 // so later calls on this thread resolve to that one user's state.
                 Session.Current = this.session;
-                ApplicationBase.Current = this.session.TheApp;
-                ResponseManager.Current = this.session.Response;
+                ResponseManager.Current = this.session.ResponseManager;
             }
         }
 
@@ -151,7 +150,6 @@ namespace Wisej.Base
             // session.
             Session.Current = null;
             ResponseManager.Current = null;
-            ApplicationBase.Current = null;
         }
 
         /// <summary>
@@ -161,7 +159,7 @@ namespace Wisej.Base
         /// </summary>
         internal void Update()
         {
-            if (this.session != null && this.session.Response != null)
+            if (this.session != null && this.session.ResponseManager != null)
             {
                 // The lock is taken before the thread-static context is set, so rendering and
                 // sending happen while the session lock is held. Unlock in the finally block
@@ -170,11 +168,10 @@ namespace Wisej.Base
                 try
                 {
                     Session.Current = this.session;
-                    ApplicationBase.Current = this.session.TheApp;
-                    ResponseManager.Current = this.session.Response;
+                    ResponseManager.Current = this.session.ResponseManager;
 
-                    ComponentManager.RenderComponents();
-                    this.session.Response.SendActions();
+                    ComponentManager.Render(this.session.ResponseManager);
+                    this.session.ResponseManager.SendActions();
                 }
                 finally
                 {

@@ -44,7 +44,7 @@ namespace Wisej.Base
 		/// <summary>
 		/// Holds the flags that describe the state of this control.
 		/// </summary>
-		private long state;
+		internal Wisej.Core.BitState64 state;
 
 		internal const long STATE_CREATED = 0x1;
 		internal const long STATE_VISIBLE = 0x2;
@@ -55,8 +55,8 @@ namespace Wisej.Base
 		internal const long STATE_ALLOWDRAG = 0x40;
 		internal const long STATE_TABSTOP = 0x80;
 		internal const long STATE_LOADING = 0x100;
-		internal const long STATE_INVALID = 0x400;
-		internal const long STATE_INVALIDSET = 0x800;
+		internal const long STATE_INVALID = 0x200;
+		internal const long STATE_INVALIDSET = 0x400;
 		internal const long STATE_ZINDEXCHANGED = 0x1000;
 		internal const long STATE_ENABLENATIVEMENU = 0x2000;
 		internal const long STATE_ENABLENATIVEMENUSET = 0x4000;
@@ -76,13 +76,21 @@ namespace Wisej.Base
 		internal const long STATE_USERPAINT = 0x20000000;
 		internal const long STATE_ISDIRTY = 0x40000000;
 		internal const long STATE_DISPOSED = 0x80000000;
-		internal const long STATE_AJAXLOADER = 0x100000000;
+		internal const long STATE_AJAXLOADER = 0x8000000000;
 		internal const long STATE_INLAYOUT = 0x200000000;
 		internal const long STATE_RTLMODE = 0x400000000;
 		internal const long STATE_RTLINHERIT = 0x800000000;
 		internal const long STATE_RTLLAYOUT = 0x1000000000;
 		internal const long STATE_ANONYMOUS = 0x2000000000;
 		internal const long STATE_CAUSESVALIDATION = 0x4000000000;
+		internal const long STATE_SELECTONENTER = 0x800;
+		internal const long STATE_UILOCKED = 0x40000000000;
+		internal const long STATE_HASCHILDREN = 0x100000000000;
+		internal const long STATE_WANTSWEBRENDEREDVENTS = 0x20000000000000;
+		internal const long STATE_WANTSWEBUPDATEDEVENTS = 0x40000000000000;
+		internal const long STATE_SELECTABLE = 0x100000000;
+		internal const long STATE_AUTOTOOLTIP = 0x2000000000000;
+		internal const long STATE_INVALID_CHANGED = STATE_INVALIDSET;
 
 		// window messages and styles handled for the designer.
 		private const int WM_PAINT = 0x000F;
@@ -126,6 +134,13 @@ namespace Wisej.Base
 
 		#region Constructors and Destructors
 
+		static ControlBase()
+		{
+			// Runs once per AppDomain, before the first ControlBase is constructed or any static
+			// member is used, so the platform layer is ready for every instance.
+			PlatformLayer.Initialize();
+		}
+
 		///<overload>
 		/// Initializes a new instance of 
 		/// the <see cref="ControlBase"/> class.
@@ -138,7 +153,7 @@ namespace Wisej.Base
 		{
 			// A new control starts visible, tab-stopping, inheriting right-to-left and causing
 			// validation. All other flags start cleared.
-			this.state = STATE_VISIBLE | STATE_TABSTOP | STATE_RTLINHERIT | STATE_CAUSESVALIDATION;
+			this.state[STATE_VISIBLE | STATE_TABSTOP | STATE_RTLINHERIT | STATE_CAUSESVALIDATION] = true;
 
 			// UserPaint is turned off because the browser renders the control. Selectable is on so
 			// Focus and CanSelect work by default.
@@ -1657,6 +1672,20 @@ namespace Wisej.Base
 				return DataBindings;
 			}
 		}
+
+		/// <summary>
+		/// The owner of a control is its parent.
+		/// </summary>
+		object Wisej.Web.IBindableComponent.Owner
+		{
+			get { return Parent; }
+			set { Parent = (ControlBase)value; }
+		}
+
+		bool Wisej.Web.IBindableComponent.HasBindingContext
+		{
+			get { return _bindingContext != null; }
+		}
 		#endregion
 
 		#region Wisje Properties
@@ -2013,13 +2042,13 @@ namespace Wisej.Base
 		/// Gets the vScrollVisible property
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		protected new bool VScroll => base.VScroll;
+		protected internal new bool VScroll => base.VScroll;
 
 		/// <summary>
 		/// Gets the hScrollVisible property
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		protected new bool HScroll => base.HScroll;
+		protected internal new bool HScroll => base.HScroll;
 
 		/// <summary>
 		/// Gets a value indicating whether an invoke is required.
@@ -2073,6 +2102,15 @@ namespace Wisej.Base
 		}
 
 		/// <summary>
+		/// Gets or sets the TabStop flag without raising TabStopChanged.
+		/// </summary>
+		internal bool TabStopInternal
+		{
+			get { return this.GetState(STATE_TABSTOP); }
+			set { this.SetState(STATE_TABSTOP, value); }
+		}
+
+		/// <summary>
 		/// Gets or sets the index of this object in the tab sequence.
 		/// </summary>
 		[Localizable(true), MergableProperty(false), SRCategory("CatBehavior"), SRDescription("ControlTabIndexDescr")]
@@ -2106,6 +2144,15 @@ namespace Wisej.Base
 					OnTextChanged(EventArgs.Empty);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Gets or sets the stored text without raising TextChanged.
+		/// </summary>
+		internal string TextInternal
+		{
+			get { return _text; }
+			set { _text = value ?? String.Empty; }
 		}
 
 		/// <summary>
@@ -2160,7 +2207,17 @@ namespace Wisej.Base
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
 		public override LayoutEngine LayoutEngine
 		{
-			get => LayoutEngineInternal;
+			get
+			{
+				LayoutEngine layoutEngine = LayoutEngineInternal;
+				// The shared Instance is replaced by Default before it is exposed. Subclasses
+				// change the engine through LayoutEngineInternal, not this getter.
+				if (layoutEngine == Wisej.Web.Layout.DefaultLayoutEngine.Instance)
+				{
+					layoutEngine = Wisej.Web.Layout.DefaultLayoutEngine.Default;
+				}
+				return layoutEngine;
+			}
 		}
 		internal virtual LayoutEngine LayoutEngineInternal
 		{
@@ -2274,7 +2331,7 @@ namespace Wisej.Base
 				}
 			}
 			// Both flags are written every time, so setting No clears a previous Yes or Inherit.
-			private set
+			set
 			{
 				SetState(STATE_RTLMODE, value == RightToLeft.Yes);
 				SetState(STATE_RTLINHERIT, value == RightToLeft.Inherit);
@@ -2772,7 +2829,38 @@ namespace Wisej.Base
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Advanced)]
-		public new bool HasChildren { get { return base.HasChildren; } }
+		public new bool HasChildren { get { return state[STATE_HASCHILDREN]; } internal set { state[STATE_HASCHILDREN] = value; } }
+
+		/// <summary>
+		/// For internal use only.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public new bool RecreatingHandle
+		{
+			get
+			{
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// For internal use only.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		protected new bool IsAccessible
+		{
+			get
+			{
+				return false;
+			}
+			set
+			{
+			}
+		}
 
 		/// <summary>
 		/// Gets the handle to the control.
@@ -2917,7 +3005,7 @@ namespace Wisej.Base
 		/// Use this method instead of setting the parent in WinForms. This is required to 
 		/// sync the parent with the platform, especially for the trusted children of other components.
 		/// </summary>
-		internal virtual void AssignParent(ControlBase parent)
+		internal virtual void AssignParent(Wisej.Web.Control parent)
 		{
 			// Store these so they can be compared after the parent is changed.
 			Font oldFont = this.Font;
@@ -3016,6 +3104,38 @@ namespace Wisej.Base
 		}
 
 		/// <summary>
+		/// Adds an event handler for the specified object; when <paramref name="wired"/> is true
+		/// the event is one the client sends only when wired, so the control is marked dirty to
+		/// send the updated list of wired events.
+		/// </summary>
+		/// <param name="key">The object representing the event handler.</param>
+		/// <param name="handler">The handler to add.</param>
+		/// <param name="wired">Whether the client must be told of the change.</param>
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		protected void AddHandler(object key, Delegate handler, bool wired)
+		{
+			this.Events.AddHandler(key, handler);
+
+			if (wired)
+				((IWisejComponent)this).IsDirty = true;
+		}
+
+		/// <summary>
+		/// Removes an event handler for the specified object; see <see cref="AddHandler(object, Delegate, bool)"/>.
+		/// </summary>
+		/// <param name="key">The object to remove from the invocation list.</param>
+		/// <param name="handler">The handler to remove.</param>
+		/// <param name="wired">Whether the client must be told of the change.</param>
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		protected void RemoveHandler(object key, Delegate handler, bool wired)
+		{
+			this.Events.RemoveHandler(key, handler);
+
+			if (wired)
+				((IWisejComponent)this).IsDirty = true;
+		}
+
+		/// <summary>
 		/// Releases the resources used by the control.
 		/// </summary>
 		/// <param name="disposing">true to release both managed and unmanaged resources.</param>
@@ -3081,23 +3201,23 @@ namespace Wisej.Base
 		/// </summary>
 		internal static new bool IsKeyLocked(System.Windows.Forms.Keys key)
 		{
-			return IsKeyLocked((Keys)key);
+			return IsKeyLocked((Wisej.Web.Keys)key);
 		}
 
 		/// <summary>
 		/// Determines whether the CAPS LOCK, NUM LOCK, SCROLL LOCK or INSERT key is in effect.
 		/// Always false.
 		/// </summary>
-		internal static bool IsKeyLocked(Keys key)
+		internal static bool IsKeyLocked(Wisej.Web.Keys key)
 		{
 			// Only the four lock keys are accepted, and they always report false. Any other key
 			// throws NotSupportedException.
 			switch (key)
 			{
-				case Keys.Insert:
-				case Keys.NumLock:
-				case Keys.Capital:
-				case Keys.Scroll:
+				case Wisej.Web.Keys.Insert:
+				case Wisej.Web.Keys.NumLock:
+				case Wisej.Web.Keys.Capital:
+				case Wisej.Web.Keys.Scroll:
 					return false;
 			}
 
@@ -3885,7 +4005,7 @@ namespace Wisej.Base
 		/// Forces the component to update and redraw itself, and optionally its child controls.
 		/// </summary>
 		/// <param name="refreshChildren">true to refresh the child controls.</param>
-		public void Refresh(bool refreshChildren)
+		public virtual void Refresh(bool refreshChildren)
 		{
 			Update();
 			ResetFontHeight();
@@ -4094,13 +4214,13 @@ namespace Wisej.Base
 			if (borderStyle != null)
 				state = "border" + borderStyle.GetValue(this).ToString();
 
-			return ClientThemeReader.GetInsets(theme, this, state, true);
+			return (Padding)ClientThemeReader.GetInsets(theme, this, state, true);
 		}
 
 		/// <summary>
 		/// Computes the location of the specified screen point into client coordinates.
 		/// </summary>
-		public new Point PointToClient(Point point)
+		public new virtual Point PointToClient(Point point)
 		{
 			// Outside the designer, coordinates are computed by walking up the parents and
 			// subtracting each Left/Top and any client-area offset. For example, a point at 100,50
@@ -4124,7 +4244,7 @@ namespace Wisej.Base
 		/// <summary>
 		/// Computes the location of the specified client point into screen coordinates.
 		/// </summary>
-		public new Point PointToScreen(Point point)
+		public new virtual Point PointToScreen(Point point)
 		{
 			if (((IWisejComponent)this).DesignMode)
 				return base.PointToScreen(point);
@@ -4331,13 +4451,13 @@ namespace Wisej.Base
 		/// </summary>
 		internal bool GetState(long flag)
 		{
-			return (state & flag) > 0;
+			return state[flag];
 		}
 
 		internal void SetState(long flag, bool value)
 		{
 			// This sets or clears the given bits and leaves all others unchanged.
-			state = value ? state | flag : state & ~flag;
+			state[flag] = value;
 		}
 
 		/// <summary>
@@ -4726,6 +4846,11 @@ namespace Wisej.Base
 		/// Selects this control for input focus.
 		/// </summary>
 		protected override void Select(bool directed, bool forward)
+		{
+			SelectInternal(directed, forward);
+		}
+
+		internal virtual void SelectInternal(bool directed, bool forward)
 		{
 			// Selection sets the container's ActiveControl. With no container nothing happens.
 			var container = GetContainerControl();
@@ -5599,6 +5724,14 @@ namespace Wisej.Base
 
 		dynamic IWisejComponent.Configuration { get; set; }
 
+		bool IWisejComponent.Locked
+		{
+			get => GetState(STATE_UILOCKED);
+			set => SetState(STATE_UILOCKED, value);
+		}
+
+		Func<IWisejComponent, object, string, object> IWisejComponent.Filter { get; set; }
+
 		#endregion
 
 		#region Methods
@@ -5833,12 +5966,12 @@ namespace Wisej.Base
 
 		#region User Paint
 
-		internal virtual Rectangle ClientArea => Rectangle.Empty;
+		protected internal virtual Rectangle ClientArea => Rectangle.Empty;
 
 		/// <summary>
 		/// Gets the painter that will paint the image for the VS design view.
 		/// </summary>
-		internal IWisejDesignPainter Painter
+		internal Wisej.Design.IWisejDesignPainter2 Painter
 		{
 			get
 			{
@@ -5856,7 +5989,7 @@ namespace Wisej.Base
 		/// If the Wisej.Core.Design.dll is missing then it defaults to an empty painter.
 		/// </summary>
 		/// <returns>An instance of <see cref="IWisejDesignPainter"/>.</returns>
-		IWisejDesignPainter CreatePainter()
+		Wisej.Design.IWisejDesignPainter2 CreatePainter()
 		{
 			// The painter type is looked up once per process. When the design assembly is absent,
 			// DummyPainter is used. With no usable constructor, every control gets a DummyPainter.
@@ -5873,10 +6006,10 @@ namespace Wisej.Base
 			if (_painterCtor == null)
 				return new DummyPainter();
 
-			return (IWisejDesignPainter)_painterCtor.Invoke(new[] { this });
+			return (Wisej.Design.IWisejDesignPainter2)_painterCtor.Invoke(new[] { this });
 		}
 
-		private IWisejDesignPainter _painter;
+		private Wisej.Design.IWisejDesignPainter2 _painter;
 		private static Type _painterType;
 		private static ConstructorInfo _painterCtor;
 
@@ -5908,7 +6041,7 @@ namespace Wisej.Base
 		/// <summary>
 		/// DummyPainter is a fake IWisejDesignPainter to be used when the Wisej.Core.Design.dll is missing.
 		/// </summary>
-		private class DummyPainter : IWisejDesignPainter
+		private class DummyPainter : Wisej.Design.IWisejDesignPainter2
 		{
 			/// <summary>
 			/// Gets the current image for the designer of the control.
@@ -5924,6 +6057,11 @@ namespace Wisej.Base
 				// Do nothing.
 				return;
 			}
+
+			/// <summary>
+			/// There is no design view to paint from.
+			/// </summary>
+			public Image GetOverlappedBackground() => null;
 		}
 
 		#endregion

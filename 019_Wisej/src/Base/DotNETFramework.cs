@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Layout;
@@ -20,6 +21,7 @@ namespace Wisej.Base {
             private static Action<Control, int> _clientWidthWriter;
             private static Action<Control, int> _clientHeightWriter;
             private static Func<ArrangedElementCollection, ArrayList> _innerListReader;
+            private static Action<Control.ControlCollection, Control[]> _allControlsWriter;
             private static Func<long, short, string, KnownColor, Color> _knownColorCtor;
 
             #region Control flags
@@ -75,14 +77,14 @@ namespace Wisej.Base {
                 // all sessions; concurrent first calls may each build one, and the last assignment
                 // wins.
                 if (DotNETFramework._setTabIndex == null) {
-                    DotNETFramework._setTabIndex = LambdaUtils.GetFieldWriter<Control, int>("tabIndex");
+                    DotNETFramework._setTabIndex = LambdaUtils.GetFieldWriter<Control, int>("tabIndex") ?? LambdaUtils.GetFieldWriter<Control, int>("tab_index");
                 }
 
                 DotNETFramework._setTabIndex.Invoke(control, index);
             }
             internal static int GetTabIndex(Control control) {
                 if (DotNETFramework._getTabIndex == null) {
-                    DotNETFramework._getTabIndex = LambdaUtils.GetFieldReader<Control, int>("tabIndex");
+                    DotNETFramework._getTabIndex = LambdaUtils.GetFieldReader<Control, int>("tabIndex") ?? LambdaUtils.GetFieldReader<Control, int>("tab_index");
                 }
 
                 return DotNETFramework._getTabIndex.Invoke(control);
@@ -102,6 +104,13 @@ namespace Wisej.Base {
                 if (_clientHeightWriter == null || _clientWidthWriter == null) {
                     _clientWidthWriter = LambdaUtils.GetFieldWriter<Control, int>("clientWidth");
                     _clientHeightWriter = LambdaUtils.GetFieldWriter<Control, int>("clientHeight");
+
+                    // Mono keeps the client size in a single field.
+                    if (_clientWidthWriter == null) {
+                        var clientSizeWriter = LambdaUtils.GetFieldWriter<Control, Size>("client_size");
+                        _clientWidthWriter = (c, width) => clientSizeWriter(c, new Size(width, c.ClientSize.Height));
+                        _clientHeightWriter = (c, height) => clientSizeWriter(c, new Size(c.ClientSize.Width, height));
+                    }
                 }
 
                 // Only the cached client-size fields are written; no resize, layout or event is
@@ -111,21 +120,30 @@ namespace Wisej.Base {
             }
             internal static void AddToControls(Control.ControlCollection collection, Control control) {
                 if (_innerListReader == null) {
-                    _innerListReader = LambdaUtils.GetPropertyReader<ArrangedElementCollection, ArrayList>("InnerList");                    
+                    _innerListReader = GetInnerListReader();
                 }
 
                 // Adding to the inner list skips the ControlCollection checks and notifications,
                 // so the control's parent is not changed; callers that need it must call SetParent
                 // separately.
                 _innerListReader(collection).Add(control);
+                _allControlsWriter?.Invoke(collection, null);
             }
             internal static void RemoveFromControls(Control.ControlCollection collection, Control control) {
                 if (_innerListReader == null) {
-                    _innerListReader = LambdaUtils.GetPropertyReader<ArrangedElementCollection, ArrayList>("InnerList");
+                    _innerListReader = GetInnerListReader();
                 }
 
                 // Removing a control that is not in the list leaves the list unchanged.
                 _innerListReader(collection).Remove(control);
+                _allControlsWriter?.Invoke(collection, null);
+            }
+            private static Func<ArrangedElementCollection, ArrayList> GetInnerListReader() {
+                // Mono's collection keeps its items in the "list" field and caches them in
+                // "all_controls", which must be cleared when the list changes.
+                _allControlsWriter = LambdaUtils.GetFieldWriter<Control.ControlCollection, Control[]>("all_controls");
+                return LambdaUtils.GetPropertyReader<ArrangedElementCollection, ArrayList>("InnerList")
+                    ?? LambdaUtils.GetFieldReader<ArrangedElementCollection, ArrayList>("list");
             }
             internal static Color CreateNamedColor(Color color, string name) {
                 if (_knownColorCtor == null) {
@@ -158,17 +176,36 @@ namespace Wisej.Base {
             /// </summary>
             private static void SetControlState(Control control, int flag, bool value) {
                 if (DotNETFramework._setState == null) {
-                    DotNETFramework._setState = LambdaUtils.GetActionInvoker<Control, int, bool>("SetState");
+                    DotNETFramework._setState = HasStateMethods()
+                        ? LambdaUtils.GetActionInvoker<Control, int, bool>("SetState")
+                        : (c, f, v) => GetMonoStateField(f).SetValue(c, v);
                 }
 
                 DotNETFramework._setState.Invoke(control, flag, value);
             }
             private static bool GetControlState(Control control, int flag) {
                 if (DotNETFramework._getState == null) {
-                    DotNETFramework._getState = LambdaUtils.GetFunctionInvoker<Control, int, bool>("GetState");
+                    DotNETFramework._getState = HasStateMethods()
+                        ? LambdaUtils.GetFunctionInvoker<Control, int, bool>("GetState")
+                        : (c, f) => (bool)GetMonoStateField(f).GetValue(c);
                 }
 
                 return DotNETFramework._getState.Invoke(control, flag);
+            }
+            /// <summary>
+            /// Mono's toolkit has no SetState/GetState: it keeps each flag in its own field.
+            /// </summary>
+            private static bool HasStateMethods() {
+                return typeof(Control).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(int) }, null) != null;
+            }
+            private static FieldInfo GetMonoStateField(int flag) {
+                var name =
+                    flag == CONTROLSTATE_CREATED ? "is_created" :
+                    flag == CONTROLSTATE_VISIBLE ? "is_visible" :
+                    flag == CONTROLSTATE_ENABLED ? "is_enabled" :
+                    flag == CONTROLSTATE_TABSTOP ? "tab_stop" : "is_disposing";
+
+                return typeof(Control).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
             }
             private static bool GetControlState2(Control control, int flag) {
                 if (DotNETFramework._getState2 == null) {

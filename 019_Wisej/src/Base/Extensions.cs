@@ -44,28 +44,6 @@ namespace Wisej.Base {
 		}
 
 		/// <summary>
-		/// Returns the physical path to the web application project.
-		/// </summary>
-		internal static string GetProjectPath(this IComponent component) {
-
-			var designer = GetDesignerHost(component);
-			if (designer != null) {
-
-				// When the designer exposes no web application service, fall back to the
-				// configured project path.
-				var webApp = (IWebApplication)designer.GetService(typeof(IWebApplication));
-				if (webApp != null)
-					return webApp.RootProjectItem.PhysicalPath;
-
-				return WisejConfiguration.ProjectPath;
-			}
-
-			// Outside a designer there is no project path, so an empty string is returned rather
-			// than null.
-			return string.Empty;
-		}
-
-		/// <summary>
 		/// Returns the theme currenlty active.
 		/// <para>In design-mode it is retrieved from the current <see cref="IHtmlRenderingService.Theme"/>.</para>
 		/// </summary>

@@ -7,6 +7,6 @@ namespace Wisej.Core {
 		/// Shows the control in a drop-down; CloseDropDown dismisses it.
 		/// </summary>
 		void DropDownControl(ControlBase control);
-		ModalResult ShowDialog(IWisejWindow dialog);
+		Wisej.Web.DialogResult ShowDialog(IWisejWindow dialog);
 	}
 }

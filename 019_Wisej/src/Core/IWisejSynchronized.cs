@@ -7,5 +7,10 @@ namespace Wisej.Core {
     object SyncLock { get; }
 
     bool IsDisposed { get; }
+
+    /// <summary>
+    /// Gets the lock timeout in milliseconds.
+    /// </summary>
+    int LockTimeout { get; }
   }
 }

@@ -11,7 +11,7 @@ namespace Wisej.Core {
 		/// </summary>
 		bool Active { get; }
 		void Show();
-		void Close(Wisej.Base.CloseReason reason);
+		void Close(Wisej.Web.CloseReason reason);
 		void Activate();
 	}
 }

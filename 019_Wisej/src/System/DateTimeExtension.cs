@@ -6,18 +6,8 @@ namespace System
     /// <summary>
     /// Provides extension methods to DateTime objects.
     /// </summary>
-    public static class DateTimeExtension
+    public static partial class DateTimeExtensions
     {
-        /// <summary>
-        /// Converts the DateTime value of the current instance to the client date and time.
-        /// </summary>
-        public static DateTime ToClientTime(this DateTime value)
-        {
-            // Every Format overload passes through here, so changing the conversion changes all
-            // formatted output; the value is never formatted in server time.
-            return ApplicationBase.ToClientTime(value);
-        }
-
 		/// <summary>
 		/// Returns D (long date) format of the date and time converted to client time using the current culture.
 		/// </summary>

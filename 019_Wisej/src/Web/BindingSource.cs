@@ -49,8 +49,8 @@ namespace Wisej.Web {
 		/// <summary>
 		///  Occurs when complete.
 		/// </summary>
-		[SRCategory(nameof(Wisej.Base.Resources.CatData))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceBindingCompleteEventHandlerDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatData))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceBindingCompleteEventHandlerDescr))]
 		public new event BindingCompleteEventHandler BindingComplete {
 			// Handlers are stored under this string key in Events, and OnBindingComplete reads the
 			// same key, so both must match. This list is separate from the base event's list, so
@@ -63,8 +63,8 @@ namespace Wisej.Web {
 		/// <summary>
 		/// Occurs when an error is encounted in a data operation.
 		/// </summary>
-		[SRCategory(nameof(Wisej.Base.Resources.CatData))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceDataErrorEventHandlerDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatData))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceDataErrorEventHandlerDescr))]
 		public new event BindingManagerDataErrorEventHandler DataError {
 			// Same keyed storage as BindingComplete. OnDataError looks up this exact key.
 			add { Events.AddHandler("DataError", value); }
@@ -148,8 +148,8 @@ namespace Wisej.Web {
 		/// Gets or sets whether to refresh the value of the binding source after editing.
 		/// </summary>
 		[DefaultValue(false)]
-		[SRCategory(nameof(Wisej.Base.Resources.CatBehavior))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceRefreshValueOnChangeDesc))]
+		[SRCategory(nameof(Wisej.Base.SR.CatBehavior))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceRefreshValueOnChangeDesc))]
 		public bool RefreshValueOnChange {
 			get {
 				return this._refreshValueOnChange;
@@ -185,8 +185,8 @@ namespace Wisej.Web {
 		/// <summary>
 		/// Gets or sets whether new items can be added to the underlying list through the <see cref="BindingSource"/>.
 		/// </summary>
-		[SRCategory(nameof(Wisej.Base.Resources.CatBehavior))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceAllowNewDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatBehavior))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceAllowNewDescr))]
 		public override bool AllowNew {
 			get { return base.AllowNew; }
 			set {
@@ -229,8 +229,8 @@ namespace Wisej.Web {
 		/// </summary>
 		[DefaultValue("")]
 		[RefreshProperties(RefreshProperties.Repaint)]
-		[SRCategory(nameof(Wisej.Base.Resources.CatData))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceDataMemberDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatData))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceDataMemberDescr))]
 		[Editor("System.Windows.Forms.Design.DataMemberListEditor, System.Design, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", typeof(UITypeEditor))]
 		public new string DataMember {
 			// Redeclared with new to attach the designer attributes. Reads and writes go straight
@@ -249,8 +249,8 @@ namespace Wisej.Web {
 		[DefaultValue(null)]
 		[AttributeProvider(typeof(IListSource))]
 		[RefreshProperties(RefreshProperties.Repaint)]
-		[SRCategory(nameof(Wisej.Base.Resources.CatData))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceDataSourceDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatData))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceDataSourceDescr))]
 		public new object DataSource {
 			get {
 				return base.DataSource;
@@ -264,8 +264,8 @@ namespace Wisej.Web {
 		/// Gets or sets the filter to be used to constrain the records returned from the data source.
 		/// </summary>
 		[DefaultValue(null)]
-		[SRCategory(nameof(Wisej.Base.Resources.CatData))]
-		[SRDescription(nameof(Wisej.Base.Resources.BindingSourceFilterDescr))]
+		[SRCategory(nameof(Wisej.Base.SR.CatData))]
+		[SRDescription(nameof(Wisej.Base.SR.BindingSourceFilterDescr))]
 		public override string Filter {
 			get {
 				return base.Filter;

@@ -18,7 +18,7 @@ namespace Wisej.Web {
 		/// <summary>
 		/// Occurs when the collection changes.
 		/// </summary>
-		[SRDescription(nameof(Wisej.Base.Resources.collectionChangedEventDescr))]
+		[SRDescription(nameof(Wisej.Base.SR.collectionChangedEventDescr))]
 		public new event System.ComponentModel.CollectionChangeEventHandler CollectionChanged {
 			// Unlike the events in BindingSource, these forward to the base event. Subscribers
 			// added through either type share one handler list.
@@ -29,7 +29,7 @@ namespace Wisej.Web {
 		/// <summary>
 		/// Occurs before the collection changes.
 		/// </summary>
-		[SRDescription(nameof(Wisej.Base.Resources.collectionChangingEventDescr))]
+		[SRDescription(nameof(Wisej.Base.SR.collectionChangingEventDescr))]
 		public new event System.ComponentModel.CollectionChangeEventHandler CollectionChanging {
 			add { base.CollectionChanging += value; }
 			remove { base.CollectionChanging -= value; }

@@ -10,5 +10,15 @@ namespace Wisej.Web {
 	  /// </summary>
 	  new BindingContext BindingContext { get; set; }
 	  new ControlBindingsCollection DataBindings { get; }
+
+	  /// <summary>
+	  /// Gets or sets the object that owns the component.
+	  /// </summary>
+	  object Owner { get; set; }
+
+	  /// <summary>
+	  /// Gets whether the component has its own binding context.
+	  /// </summary>
+	  bool HasBindingContext { get; }
   }
 }

@@ -13,10 +13,10 @@ namespace Wisej.Design.Wizards {
             if (dte != null) {
                 // Only the first active project is used. With none, or when the automation object
                 // is not a DTE, $safeprojectname$ keeps the value the template engine set.
-                foreach (Project project in dte.ActiveSolutionProjects) {
+                foreach (Project project in (System.Collections.IEnumerable)dte.ActiveSolutionProjects) {
                     // AssemblyName can differ from the project name: a project MyApp with
                     // AssemblyName MyApp.Web yields MyApp.Web.
-                    replacementsDictionary["$safeprojectname$"] = project.Properties.Item("AssemblyName").Value;
+                    replacementsDictionary["$safeprojectname$"] = (string)project.Properties.Item("AssemblyName").Value;
                     break;
                 }
             }

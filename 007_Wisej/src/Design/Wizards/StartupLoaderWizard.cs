@@ -40,7 +40,7 @@ namespace Wisej.Design.Wizards {
         public void ProjectItemFinishedGenerating(ProjectItem projectItem) {
             // replace the generated file with the selected loader.
             var name = projectItem.Name;
-            string fileName = projectItem.Properties.Item("FullPath").Value;
+            string fileName = (string)projectItem.Properties.Item("FullPath").Value;
             // Overwrites the file the template just generated with the chosen loader. The third
             // argument allows replacing the existing file.
             System.IO.File.Copy(this.loaderFullPath, fileName, true);

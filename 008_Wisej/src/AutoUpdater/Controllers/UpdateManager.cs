@@ -265,6 +265,12 @@ namespace Wisej.AutoUpdater.Controllers
 			}
 		}
 
+		// The address of an object, for a plain download (path-style).
+		internal static string S3Url(string key)
+		{
+			return (S3.Config.ServiceURL ?? "https://s3.amazonaws.com").TrimEnd('/') + "/" + BUCKET + "/" + key;
+		}
+
 		internal static S3FileInfo S3ReadFileInfo(string key)
 		{
 			return new S3FileInfo(S3, BUCKET, key);
@@ -304,7 +310,11 @@ namespace Wisej.AutoUpdater.Controllers
 				if (_s3 == null)
 				{ 
 					// The client is created on first use and shared by all calls.
-					_s3 = new AmazonS3Client(ACCESS_KEY, ACCESS_SECRET, Amazon.RegionEndpoint.USEast1);
+					// The setting AUTOUPDATER_S3_URL points it at another S3 service (path-style).
+					var serviceURL = Environment.GetEnvironmentVariable("AUTOUPDATER_S3_URL");
+					_s3 = string.IsNullOrEmpty(serviceURL)
+						? new AmazonS3Client(ACCESS_KEY, ACCESS_SECRET, Amazon.RegionEndpoint.USEast1)
+						: new AmazonS3Client(ACCESS_KEY, ACCESS_SECRET, new AmazonS3Config { ServiceURL = serviceURL, ForcePathStyle = true });
 				}
 				return _s3;
 			}

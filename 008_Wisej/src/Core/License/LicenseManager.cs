@@ -68,6 +68,10 @@ namespace Wisej.Core.License
 
             var client = new WebClient();
             var url = string.Format(EDD_URL, action, license, ReadMAC());
+            // the setting AUTOUPDATER_LICENSE_URL points the call at another licensing server.
+            var server = Environment.GetEnvironmentVariable("AUTOUPDATER_LICENSE_URL");
+            if (!string.IsNullOrEmpty(server))
+                url = server.TrimEnd('/') + url.Substring(("https://" + EDD_HOST).Length);
             var response = client.DownloadString(url) ?? "";
 
             return response.Trim();

@@ -20,5 +20,10 @@ namespace System.ComponentModel
 
 		}
 
+		/// <summary>
+		/// Gets or sets the name of the type the categorized member is listed under.
+		/// </summary>
+		public string Context { get; set; }
+
 	}
 }

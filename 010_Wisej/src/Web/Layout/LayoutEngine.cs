@@ -24,9 +24,9 @@ namespace Wisej.Web.Layout
 		/// </summary>
 		internal static Size GetPreferredSize(System.Windows.Forms.Layout.LayoutEngine layout, IComponent component, System.Drawing.Size proposedSize)
 		{
-			// The component must implement IArrangedElement, otherwise the cast throws
-			// InvalidCastException.
-			return layout.GetPreferredSize((IArrangedElement)component, proposedSize);
+			// The component must be one the toolkit can arrange (a control), otherwise the call
+			// throws.
+			return ToolkitLayout.GetPreferredSize(layout, component, proposedSize);
 		}
 
 		/// <summary>

@@ -17,6 +17,11 @@ namespace Wisej.Core.Design {
     bool IsDisposed { get; }
 
     /// <summary>
+    /// The controls in rendering order, cached by the service; set to null to have it recomputed.
+    /// </summary>
+    System.Collections.Generic.IList<IWisejControl> OrderedControls { get; set; }
+
+    /// <summary>
     /// Rendering reports through the callback with the image and an extra object, not through a
     /// return value.
     /// </summary>

@@ -1,10 +1,10 @@
-namespace Wisej.Core.License {
+namespace Wisej.License {
 	#region LicenseStatus
 
 	/// <summary>
 	/// Possible states of the license:
 	/// </summary>
-	enum LicenseStatus {
+	public enum LicenseStatus {
 		/// <summary>
 		/// Invalid is 0, so a default LicenseStatus is never Valid.
 		/// </summary>
@@ -23,7 +23,8 @@ namespace Wisej.Core.License {
 		/// code itself.
 		/// </summary>
 		NetworkError,     // Problem connecting to the license server
-		SystemError       // Problem in the license server system
+		SystemError,      // Problem in the license server system
+		Inactive          // The license has not been activated
 	}
 
 	#endregion
@@ -33,7 +34,7 @@ namespace Wisej.Core.License {
 	/// <summary>
 	/// The different types of licenses issued by the system
 	/// </summary>
-	enum LicenseType {
+	public enum LicenseType {
 		/// <summary>
 		/// Invalid is 0, so a LicenseType left at its default counts as no license.
 		/// </summary>
@@ -42,6 +43,37 @@ namespace Wisej.Core.License {
 		Server,     // A license issued for site wide testing or full production
 		Trial,      // A trial license issued for evaluation purposes
 		Beta,       // A license for a beta version of the product
+		Student,
+		PremiumExtension,
+		CommunityDeveloper,
+		CommunityServer,
+		PPJWebDeveloper,
+		EnterpriseDeveloper,
+		EnterpriseDeveloper3Pack,
+		EnterpriseDeveloper5Pack,
+		EnterpriseDeveloper10Pack,
+		ProfessionalDeveloper,
+		ProfessionalDeveloper3Pack,
+		ProfessionalDeveloper5Pack,
+		ProfessionalDeveloper10Pack,
+		ExpressServer,
+		StandardServer,
+		AdvancedServer,
+		ProfessionalServer,
+		EnterpriseServer,
+		CustomServer,
+		DataCenterServer,
+		DataCenterT1Server,
+		DataCenterT2Server,
+		DataCenterT3Server,
+		TechnologyPartnerServer,
+		TechnologyPartnerServerAI,
+		TechnologyPartnerDesktop,
+		TechnologyPartnerEmbedded,
+		TechnologyPartnerDeveloper,
+		Hybrid,
+		TimeServer,
+		WJExpress,
 	}
 
 	#endregion

@@ -371,7 +371,7 @@ namespace Wisej.Design.Wizards
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            if (this.comboBoxFramework.SelectedIndex == 0 && this.comboBoxCore.SelectedIndex == 0)
+            if (this.comboBoxFramework.SelectedIndex <= 0 && this.comboBoxCore.SelectedIndex <= 0)
                 return;
 
             this.DialogResult = System.Windows.Forms.DialogResult.OK;

@@ -489,7 +489,7 @@ namespace Wisej.Web
 		/// </remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			IWisejComponent owner = this;
 			config.className = "wisej.web.menu.ContextMenu";

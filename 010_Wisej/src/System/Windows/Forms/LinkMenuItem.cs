@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Wisej.Base;
 
 #if USE_SYSTEM_DRAWING
 namespace System.Windows.Forms
@@ -117,7 +118,7 @@ namespace Wisej.Web
 		/// </remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 			Menu parent = this.Parent;
 			if (parent != null && parent.IsMenuBar)
 				config.className = "wisej.web.menu.LinkMenuBarItem";

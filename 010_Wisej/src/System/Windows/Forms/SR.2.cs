@@ -1,9 +1,9 @@
-namespace System.Windows.Forms;
+namespace Wisej.Base;
 
 /// <summary>
 /// Strongly-typed and parameterized string resources.
 /// </summary>
-internal static partial class SR {
+static partial class SR {
     /// <summary>
     /// Each property is expression-bodied, so GetResourceString runs again on every read and
     /// nothing is cached here. Callers that need the same text twice should read it once into a

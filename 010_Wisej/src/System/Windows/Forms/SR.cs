@@ -2,8 +2,8 @@ using System.Globalization;
 using System.Resources;
 using System.Runtime.CompilerServices;
 
-namespace System.Windows.Forms;
-internal static partial class SR
+namespace Wisej.Base;
+static partial class SR
 {
     /// <summary>
     /// Created on first use by the ResourceManager property rather than in a static initializer, so
@@ -16,7 +16,7 @@ internal static partial class SR
     /// <summary>
     ///  Gets the cached <see cref="ResourceManager" /> instance used by this assembly.
     /// </summary>
-    internal static ResourceManager ResourceManager => s_resourceManager ??= new(typeof(SR));
+    internal static ResourceManager ResourceManager => s_resourceManager ??= new("System.Windows.Forms.SR", typeof(SR).Assembly);
 
     /// <summary>
     ///  The culture to use when resolving string resources. Defaults to

@@ -1,4 +1,4 @@
-namespace System.Windows.Forms;
+namespace Wisej.Web;
 
 #region System.Drawing.Design
 
@@ -30,6 +30,11 @@ public enum ImageLayout {
 	/// <summary>
 	/// Specifies the image is stretched to fit the control while maintaining its aspect ratio.
 	/// </summary>
-	Zoom = 4
+	Zoom = 4,
+
+	/// <summary>
+	/// Specifies the image is positioned at the upper-left corner of the control in its original size.
+	/// </summary>
+	OriginalSize = 5
 }
 #endregion // System.Drawing.Design

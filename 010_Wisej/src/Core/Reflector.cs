@@ -1,0 +1,9 @@
+namespace Wisej.Core
+{
+	/// <summary>
+	/// Reflection helpers.
+	/// </summary>
+	internal static class Reflector
+	{
+	}
+}

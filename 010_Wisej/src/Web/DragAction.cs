@@ -1,0 +1,8 @@
+namespace Wisej.Web {
+	/// <summary>
+	/// Specifies how and if a drag-and-drop operation should continue.
+	/// </summary>
+	public enum DragAction {
+		Continue = 0,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Wisej.Web
+{
+	/// <summary>
+	/// Implemented by the data bindings.
+	/// </summary>
+	public interface IBinding
+	{
+	}
+}

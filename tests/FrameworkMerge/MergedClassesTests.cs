@@ -1,0 +1,89 @@
+// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
+#if WISEJ_FRAMEWORK
+using System.Drawing;
+using Wisej.Base;
+using Wisej.Core;
+using Wisej.Web;
+using Xunit;
+
+namespace Wisej.Tests.FrameworkMerge
+{
+	public class MergedClassesTests
+	{
+		// HasChildren is a state flag kept by the control collection, not read from WinForms.
+		[Fact]
+		public void HasChildren_FollowsTheControlCollection()
+		{
+			var panel = new Panel();
+			var button = new Button();
+			Assert.False(panel.HasChildren);
+
+			panel.Controls.Add(button);
+			Assert.True(panel.HasChildren);
+			Assert.Same(panel, button.Parent);
+
+			panel.Controls.Remove(button);
+			Assert.False(panel.HasChildren);
+			Assert.Null(button.Parent);
+		}
+
+		// The toolkit lays a panel out with the panel's own engine: a flow panel puts its children in a row.
+		[Fact]
+		public void FlowLayoutPanel_FlowsItsChildren()
+		{
+			var panel = new FlowLayoutPanel { Size = new Size(300, 100) };
+			var first = new Button { Size = new Size(100, 30) };
+			var second = new Button { Size = new Size(100, 30) };
+			panel.Controls.Add(first);
+			panel.Controls.Add(second);
+			panel.PerformLayout();
+
+			Assert.True(second.Left >= first.Right);
+			Assert.Equal(first.Top, second.Top);
+		}
+
+		// The control and form flags share state words: each one must sit on its own bit.
+		[Fact]
+		public void StateFlags_AreIndependent()
+		{
+			var check = new CheckBox();
+			check.Invalid = true;
+			Assert.True(check.Invalid);
+			Assert.False(check.ReadOnly);
+			Assert.False(check.AutoToolTip);
+			Assert.True(check.Visible);
+
+			var form = new Form();
+			Assert.True(form.ShowInTaskbar);
+			form.KeepCentered = true;
+			form.AutoClose = true;
+			Assert.True(form.ShowInTaskbar);
+			Assert.False(form.TopMost);
+			Assert.False(form.IsClosed);
+			Assert.False(form.AutoCloseModalDialog);
+			form.AutoClose = false;
+			Assert.True(form.KeepCentered);
+		}
+
+		// A control raises ResponsiveProfileChanged only when the profile really changes.
+		[Fact]
+		public void ChangeProfile_RaisesResponsiveProfileChanged()
+		{
+			dynamic phone = new DynamicObject();
+			phone.name = "Phone";
+			var oldProfile = ClientProfile.Default;
+			var newProfile = new ClientProfile(phone);
+
+			var panel = new Panel();
+			Wisej.Web.ResponsiveProfileChangedEventArgs raised = null;
+			panel.ResponsiveProfileChanged += (s, e) => raised = e;
+
+			((IHasResponsiveProfiles)panel).ChangeProfile(oldProfile, oldProfile);
+			Assert.Null(raised);
+
+			((IHasResponsiveProfiles)panel).ChangeProfile(oldProfile, newProfile);
+			Assert.Same(newProfile, raised.CurrentProfile);
+		}
+	}
+}
+#endif

@@ -1,0 +1,117 @@
+// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
+#if WISEJ_FRAMEWORK
+using System.ComponentModel;
+using Wisej.Core;
+using Wisej.Web;
+using Xunit;
+
+namespace Wisej.Tests.Grid
+{
+	public class DataGridViewTests
+	{
+		public class Customer
+		{
+			public string Name { get; set; }
+			public int Age { get; set; }
+		}
+
+		private static DataGridView CreateBoundGrid(BindingList<Customer> customers)
+		{
+			var grid = new DataGridView { BindingContext = new BindingContext() };
+			grid.DataSource = customers;
+			return grid;
+		}
+
+		// Reads rows the way the client does: a DataRead request for the grid's data store.
+		private static string ReadRows(DataGridView grid, int first, int last)
+		{
+			dynamic request = new DynamicObject();
+			request.first = first;
+			request.last = last;
+			return WisejSerializer.Serialize(((IWisejDataStore)grid).OnDataRead(request));
+		}
+
+		[Fact]
+		public void BoundGridSendsTheItemsOfTheListAsRows()
+		{
+			var customers = new BindingList<Customer> {
+				new Customer { Name = "Anna", Age = 31 },
+				new Customer { Name = "Bruno", Age = 42 }
+			};
+			var grid = CreateBoundGrid(customers);
+
+			// one generated column per property, one row per item plus the row for new records.
+			Assert.Equal(2, grid.Columns.Count);
+			Assert.Equal(3, ((IWisejDataStore)grid).OnDataCount());
+
+			var json = ReadRows(grid, 0, 2);
+			Assert.Contains("Anna", json);
+			Assert.Contains("42", json);
+			Assert.Contains("newRow", json);
+
+			// a change of the list reaches the rows.
+			customers.Add(new Customer { Name = "Carla", Age = 25 });
+			Assert.Equal(4, grid.Rows.Count);
+			Assert.Contains("Carla", ReadRows(grid, 0, 3));
+		}
+
+		[Fact]
+		public void EditIsValidatedAndWrittenToTheDataItem()
+		{
+			var customers = new BindingList<Customer> { new Customer { Name = "Anna", Age = 31 } };
+			var grid = CreateBoundGrid(customers);
+			grid.CellValidating += (s, e) => e.Cancel = string.IsNullOrEmpty(e.FormattedValue as string);
+
+			grid.CurrentCell = grid[0, 0];
+			Assert.True(grid.BeginEdit(false));
+
+			// an empty name is refused and the cell stays in edit mode.
+			grid.EditingControl.Text = "";
+			Assert.False(grid.EndEdit());
+			Assert.Equal("Anna", customers[0].Name);
+
+			grid.EditingControl.Text = "Berta";
+			Assert.True(grid.EndEdit());
+			Assert.Equal("Berta", customers[0].Name);
+
+			// a number typed as text is parsed to the type of the field.
+			grid.CurrentCell = grid[1, 0];
+			grid.BeginEdit(false);
+			grid.EditingControl.Text = "55";
+			Assert.True(grid.EndEdit());
+			Assert.Equal(55, customers[0].Age);
+		}
+
+		[Fact]
+		public void ValueInTheNewRowAddsAnItemToTheList()
+		{
+			var customers = new BindingList<Customer> { new Customer { Name = "Anna" } };
+			var grid = CreateBoundGrid(customers);
+			Assert.Equal(1, grid.NewRowIndex);
+
+			grid.CurrentCell = grid[0, grid.NewRowIndex];
+			grid.BeginEdit(false);
+			grid.EditingControl.Text = "Dora";
+			Assert.True(grid.EndEdit());
+
+			Assert.Equal(2, customers.Count);
+			Assert.Equal("Dora", customers[1].Name);
+			Assert.Equal(2, grid.NewRowIndex);
+		}
+
+		[Fact]
+		public void CellFormattingAndColumnFormatShapeTheDisplayedValue()
+		{
+			var grid = new DataGridView();
+			grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Amount", ValueType = typeof(decimal) });
+			grid.Columns[0].DefaultCellStyle.Format = "0000";
+			grid.Rows.Add(42m);
+
+			Assert.Equal("0042", grid[0, 0].FormattedValue);
+
+			grid.CellFormatting += (s, e) => { e.Value = "n/a"; e.FormattingApplied = true; };
+			Assert.Equal("n/a", grid[0, 0].FormattedValue);
+		}
+	}
+}
+#endif
