@@ -1936,7 +1936,7 @@ namespace Wisej.Web
 			if (this.actions.Count > 0)
 			{
 				context.Response.ContentType = "application/json";
-				context.Response.Write(WisejSerializer.Serialize(actions, WisejSerializerOptions.Compact));
+				context.Response.Write(WisejSerializer.Serialize(actions, WisejSerializerOptions.None));
 				this.actions.Clear();
 			}
 		}

@@ -147,7 +147,7 @@ namespace Wisej.Core
 		/// <summary>
 		/// Gets the object containing the client supported features.
 		/// </summary>
-		public object Features { get; private set; }
+		public dynamic Features { get; private set; }
 
 		/// <summary>
 		/// Gets the client browser user agent.

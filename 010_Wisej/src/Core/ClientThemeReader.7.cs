@@ -9,7 +9,7 @@ namespace Wisej.Core {
 		/// <summary>
 		/// Reads the State and Appearances considering the inheritance.
 		/// </summary>
-		private static object GetState(this ClientTheme theme, string appearanceKey, string stateName="default") {
+		private static dynamic GetState(this ClientTheme theme, string appearanceKey, string stateName="default") {
 
 			if (string.IsNullOrEmpty(appearanceKey))
 				return null;

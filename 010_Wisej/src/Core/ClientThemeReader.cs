@@ -68,7 +68,7 @@ namespace Wisej.Core
             var key = "settings.overlapped-scrollbars";
             // The comparison is made on a dynamic value, so only a value equal to true counts; a
             // missing or false setting caches false.
-            return theme.ReadFromMetricsCache<object>(key, () => theme.Settings["overlapped-scrollbars"] == true);
+            return theme.ReadFromMetricsCache<bool>(key, () => theme.Settings["overlapped-scrollbars"] == true);
         }
         #endregion
     }

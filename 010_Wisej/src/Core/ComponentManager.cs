@@ -521,7 +521,7 @@ namespace Wisej.Core
 					// throws if the type has none.
 					if (paramList != null && paramList.Length == 1 && paramList[0].ParameterType == typeof(object))
 					{
-						var options = WisejSerializer.Parse(type, data.args);
+						var options = WisejSerializer.Parse(data.args);
 						return (IWisejComponent)constructor.Invoke(new object[] { options });
 					}
 				}

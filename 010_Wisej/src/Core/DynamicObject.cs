@@ -1139,7 +1139,7 @@ namespace Wisej.Core
 		/// <param name="formatted"></param>
 		public string ToJSON(bool formatted = true)
 		{
-			return WisejSerializer.Serialize(this, formatted ? WisejSerializerOptions.Formated : WisejSerializerOptions.Default);
+			return WisejSerializer.Serialize(this, formatted ? WisejSerializerOptions.Formatted : WisejSerializerOptions.None);
 		}
 
 		/// <summary>

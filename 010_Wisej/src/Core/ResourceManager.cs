@@ -816,7 +816,7 @@ namespace Wisej.Core {
 		/// </summary>
 		/// <param name="base64"></param>
 		/// <returns></returns>
-		internal static object FromBase64(string base64) {
+		internal static dynamic FromBase64(string base64) {
 
 			if (string.IsNullOrEmpty(base64) || base64.Length > MAX_BASE64_LENGTH)
 				return null;

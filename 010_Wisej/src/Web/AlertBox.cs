@@ -42,14 +42,14 @@ public class AlertBox : Component {
 		config.showCloseButton = showCloseButton;
 		config.alignment = alignment;
 		config.autoCloseDelay = autoCloseDelay;
-		config.message = TextUtils.EscapeTextInternal(text, allowHtml);
+		config.message = TextUtils.EscapeText(text, allowHtml);
 		// Left out when null so the client decides, showing the bar only while auto closing.
 		if (showProgressBar != null) {
 			config.showProgressBar = showProgressBar;
 		}
 
 		if (closeProxy != null)
-			config.closeProxy = closeProxy.Id;
+			config.closeProxy = ((IWisejComponent)closeProxy).Id;
 
 		// The instance is rendered once and then disposed; the close callback lives on in the
 		// separate proxy, which is referenced by id and disposes itself after the close event.

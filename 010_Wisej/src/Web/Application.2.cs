@@ -129,7 +129,7 @@ namespace Wisej.Web
 			if (string.IsNullOrEmpty(function))
 				throw new ArgumentNullException(nameof(function));
 
-			ComponentManager.RegisterClientFunction(Application.Current, function, args, clientSerialization: false);
+			ComponentManager.RegisterClientFunction(Application.Current, function, args);
 		}
 
 		/// <summary>
@@ -146,7 +146,7 @@ namespace Wisej.Web
 			if (callback == null)
 				throw new ArgumentNullException(nameof(callback));
 
-			ComponentManager.RegisterClientFunction(Application.Current, function, callback, args, clientSerialization: false);
+			ComponentManager.RegisterClientFunction(Application.Current, function, callback, args);
 		}
 
 		/// <summary>

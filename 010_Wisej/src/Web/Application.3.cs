@@ -83,7 +83,7 @@ namespace Wisej.Web
 				// The theme is rebuilt with forceNew so the mixins are applied to a fresh instance
 				// instead of piling onto the shared one.
 				if (mixins.Count > 0)
-					Theme = ClientTheme.GetInstance(Theme.Name, forceNew: true)
+					Theme = ClientTheme.GetInstance(Theme.Name, reload: true)
 						.ApplyThemeMixins(false, mixins.ToArray());
 
 				if (resources.Count > 0)

@@ -800,7 +800,7 @@ namespace Wisej.Web
 		/// </remarks>
 		protected override void OnWebRender(dynamic config)
 		{
-			base.OnWebRender(config);
+			base.OnWebRender((object)config);
 
 			var control = this as IWisejControl;
 			// set the client-side control class name.

@@ -22,6 +22,22 @@ namespace Wisej.Core {
     /// <summary>
     /// Don't include null values.
     ///   </summary>
-    IgnoreNulls = 4
+    IgnoreNulls = 4,
+    /// <summary>
+    /// Don't include properties that have their default value.
+    ///   </summary>
+    IgnoreDefaults = 8,
+    /// <summary>
+    /// Apply the options set on the serialized objects with <see cref="WisejSerializerOptionsAttribute"/>.
+    ///   </summary>
+    UseOptionsAttribute = 16,
+    /// <summary>
+    /// Write floating point numbers with their decimal part.
+    ///   </summary>
+    PreserveDecimal = 32,
+    /// <summary>
+    /// Write the property names in the VB form.
+    ///   </summary>
+    ToVBProperties = 64
   }
 }

@@ -1433,7 +1433,7 @@ namespace Wisej.Core
 		/// </summary>
 		/// <param name="json">The JSON string to parse.</param>
 		/// <returns>A dynamic object representing the JSON string.</returns>
-		public static object Parse(string json)
+		public static dynamic Parse(string json)
 		{
 			if (String.IsNullOrEmpty(json))
 				return null;
@@ -1446,7 +1446,7 @@ namespace Wisej.Core
 		/// </summary>
 		/// <param name="stream">The JSON stream to parse.</param>
 		/// <returns>A dynamic object representing the JSON string.</returns>
-		public static object Parse(Stream stream)
+		public static dynamic Parse(Stream stream)
 		{
 			if (stream == null)
 				return null;

@@ -85,6 +85,11 @@ namespace Wisej.License
 		public string CustomerName { get; private set; }
 
 		/// <summary>
+		/// Gets the MAC value reported by the license server.
+		/// </summary>
+		public string MAC { get; private set; }
+
+		/// <summary>
 		/// Gets the unique machine name.
 		/// </summary>
 		public string MachineName { get; internal set; }
@@ -196,6 +201,7 @@ namespace Wisej.License
 			this.IsEmpty = false;
 			this.LastValidated = DateTime.Now;
 			this.Status = DetermineStatus(response);
+			this.MAC = GetValue(response, "mac") ?? this.MAC;
 			this.SKU = GetValue(response, "sku") ?? String.Empty;
 			// Only the exact text "True" counts as success, because this compares the value's
 			// ToString output. The status check below can still force this back to false.

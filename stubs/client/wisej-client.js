@@ -1,0 +1,806 @@
+/*
+ * wisej-client.js: a stand-in for the framework's browser client library, which is not in the tree.
+ *
+ * The framework (010_Wisej) runs the application on the server and only describes the controls to a
+ * renderer in the browser. This plain script (no libraries, no build step) is that renderer in its
+ * plainest form. The host serves it beside the app folder; an app's Default.html loads it with
+ * <script src="wisej-client.js"></script>.
+ *
+ * It speaks the framework's JSON protocol against app.wx (POST, JSON body, one request at a time):
+ *  - Load {type:1, clientId, browser fields}; Init (action 1) gives the session id, the theme and
+ *    keepAliveInterval (KeepAlive {type:8} is sent on it).
+ *  - Create (2) / Update (3) configs become absolutely positioned HTML elements keyed by id, attached
+ *    under their "parent" (windows, pages and message boxes under <body>); Destroy (4) removes them;
+ *    Eval (5) runs the few calls the server makes on these controls and answers callbacks with the
+ *    app event "callback"; Exit (9) clears the page; Data (10) answers DataCount/DataRead; Exception
+ *    (11) is shown.
+ *  - User actions go back as Event {type:2, state:[{id,...}], application:[{id:"app",...}],
+ *    events:[{id,type,args}]}, with the keys each control's OnWebUpdate/OnWebEvent reads: "execute"
+ *    where the control wires it, else "tap"; typed text as state {id,value}; focus changes as the app
+ *    state {version, focusedControl, activeWindow} (the server raises Enter/Leave/Validating from
+ *    it) plus the wired focusin/focusout events; list/combo/grid/tree selections and grid cell edits
+ *    as the events those controls wire; window close and move.
+ * Only the class names and keys the server writes are handled; the only styling is position, size,
+ * visibility and the colours and fonts the configs send (theme colours and fonts are looked up).
+ */
+(function () {
+	"use strict";
+
+	var clientId = Math.random().toString(36).slice(2) + Date.now().toString(36);
+	var sid = null, theme = {}, comps = {}, owners = {}, pending = {}, queue = Promise.resolve();
+	var appVersion = null, focused = null, wantFocus, settingFocus = false, topZ = 100, keepAlive = null;
+
+	// ---- helpers ----
+	function el(tag, css, parent) {
+		var e = document.createElement(tag);
+		if (css) e.style.cssText = css;
+		if (parent) parent.appendChild(e);
+		return e;
+	}
+	function list(d) { return d === undefined || d === null ? [] : (Array.isArray(d) ? d : [d]); }
+	function text(html) { var e = el("div"); e.innerHTML = html || ""; return e.textContent; }
+	function wired(o, name) {
+		return (o.c.wiredEvents || []).some(function (w) { return w === name || w.indexOf(name + "(") === 0; });
+	}
+	function color(v) {
+		for (var n = 0; typeof v === "string" && theme.colors && theme.colors[v] != null && n < 5; n++) v = theme.colors[v];
+		return typeof v === "string" ? v : "";
+	}
+	function font(s, f) {
+		if (typeof f === "string") f = theme.fonts && theme.fonts[f];
+		f = f || {};
+		s.fontFamily = f.family ? [].concat(f.family).join(",") : "";
+		s.fontSize = f.size ? f.size + (f.unit || "px") : "";
+		s.fontWeight = f.bold ? "bold" : "";
+		s.fontStyle = f.italic ? "italic" : "";
+		s.textDecoration = f.decoration || "";
+	}
+	function align(s, a) { // ContentAlignment / HorizontalAlignment names into flex alignment.
+		a = String(a || "middleLeft").toLowerCase();
+		s.alignItems = a.indexOf("top") === 0 ? "flex-start" : a.indexOf("bottom") === 0 ? "flex-end" : "center";
+		s.justifyContent = /right$/.test(a) ? "flex-end" : /center$/.test(a) ? "center" : "flex-start";
+		s.textAlign = /right$/.test(a) ? "right" : /center$/.test(a) ? "center" : "left";
+	}
+	function border(s, b) { s.border = !b || b === "none" ? "" : "1px " + (b === "dotted" || b === "dashed" ? b : "solid") + " #999"; }
+
+	// ---- transport ----
+	function send(msg) {
+		var p = queue.then(function () {
+			if (msg.type !== 1) msg.sid = sid;
+			msg.clientId = clientId;
+			return fetch("app.wx", { method: "POST", headers: { "Content-Type": "application/json" }, body: JSON.stringify(msg) })
+				.then(function (r) { return r.text(); })
+				.then(function (t) { return t ? process(JSON.parse(t)) : undefined; });
+		});
+		queue = p.catch(function (e) { showError(String(e)); });
+		return p;
+	}
+	function flush() {
+		var st = Object.keys(pending).map(function (id) { return pending[id]; });
+		pending = {};
+		return st;
+	}
+	function post(events, app) {
+		var msg = { type: 2, state: flush(), events: events || [] };
+		if (app) msg.application = [Object.assign({ id: "app", version: appVersion }, app)];
+		return send(msg);
+	}
+	function fire(id, type, args) {
+		var o = comps[id];
+		if (o && o.c.enabled === false) return;
+		post([{ id: id, type: type, args: args || {} }]);
+	}
+	function windowOf(id) {
+		for (var o = comps[id]; o; o = comps[o.c.parent]) if (o.c.topLevel) return o.c.id;
+		return null;
+	}
+
+	// ---- responses ----
+	function process(actions) {
+		var data, dirty = {}, evals = [];
+		list(actions).forEach(function (a) {
+			switch (a.type) {
+				case 1: init(a.data); break;
+				case 2: case 3: list(a.data).forEach(function (c) { merge(c, a.type === 2); dirty[c.id] = 1; }); break;
+				case 4: list(a.data).forEach(function (id) { destroy(id, dirty); }); break;
+				case 5: evals = evals.concat(list(a.data)); break;
+				case 9: exit(); break;
+				case 10: data = a.data; break;
+				case 11: list(a.data).forEach(function (x) { showError(text(x.message), x.nosession); }); break;
+			}
+		});
+		render(dirty);
+		evals.forEach(evaluate);
+		return data;
+	}
+	function init(d) {
+		sid = d.sessionId;
+		theme = d.theme || {};
+		clearInterval(keepAlive);
+		if (d.keepAliveInterval > 0) keepAlive = setInterval(function () { send({ type: 8 }); }, d.keepAliveInterval);
+	}
+	function merge(c, create) {
+		if (c.id === "app") {
+			if ("version" in c) appVersion = c.version;
+			if (c.focusedControl) wantFocus = c.focusedControl;
+			if (c.activeWindow && comps[c.activeWindow]) front(comps[c.activeWindow]);
+			return;
+		}
+		var o = comps[c.id];
+		if (!o || create) {
+			if (o && o.el) remove(o);
+			o = comps[c.id] = { c: {}, kids: o && o.kids };
+		}
+		if ("items" in c) { items(o, c.items); c = Object.assign({}, c); delete c.items; }
+		["columns", "panels"].forEach(function (k) { if (c[k] === null) { c = Object.assign({}, c); delete c[k]; } });
+		Object.assign(o.c, c);
+		o.d = Object.assign(o.d || {}, c);
+		if ("nodes" in c) o.kids = (c.nodes || []).slice();
+		var p = comps[c.parentNode]; // a tree node added later names its parent and index.
+		if (p && "index" in c) {
+			p.kids = p.kids || [];
+			if (p.kids.indexOf(c.id) < 0) p.kids.splice(c.index, 0, c.id);
+		}
+	}
+	function items(o, d) { // applies the {clear, deleted, modified, added} batch of a list or combo box.
+		if (!d) return;
+		var old = d.clear ? [] : (o.items || []), res = [], add = {}, mod = {}, del = {}, max = -1, p = 0, i;
+		(d.added || []).forEach(function (x) { add[x.index] = x; max = Math.max(max, x.index); });
+		(d.modified || []).forEach(function (x) { mod[x.index] = x; });
+		(d.deleted || []).forEach(function (x) { del[x] = 1; max = Math.max(max, x); });
+		for (i = 0; i <= max || p < old.length; i++) {
+			if (add[i]) res.push(add[i]);
+			else if (del[i]) p++;
+			else if (p < old.length) res.push(mod[i] || old[p++]);
+		}
+		o.items = res;
+	}
+	function destroy(id, dirty) {
+		var o = comps[id];
+		if (!o || o.c.className === "wisej.web.AlertBox") return; // an alert box closes by itself.
+		remove(o);
+		delete comps[id];
+		var p = comps[o.c.parentNode];
+		if (p && p.kids && p.kids.indexOf(id) > -1) p.kids.splice(p.kids.indexOf(id), 1);
+		if (owners[id]) dirty[owners[id]] = 1;
+	}
+	function remove(o) {
+		[o.el, o.mask].forEach(function (e) { if (e && e.parentNode) e.parentNode.removeChild(e); });
+	}
+	function exit() {
+		clearInterval(keepAlive);
+		Object.keys(comps).forEach(function (id) { remove(comps[id]); });
+		comps = {};
+		sid = null;
+	}
+	function showError(message, nosession) {
+		var e = el("div", "position:fixed;top:8px;left:50%;transform:translateX(-50%);z-index:100000;background:#fee;" +
+			"border:1px solid #c00;color:#900;padding:8px 12px;max-width:80%;cursor:pointer", document.body);
+		e.textContent = message + (nosession ? " (the session is no longer valid: reload the page)" : "");
+		e.onclick = function () { e.parentNode.removeChild(e); };
+	}
+
+	// ---- rendering ----
+	function render(dirty) {
+		var upd = {};
+		Object.keys(dirty).forEach(function (id) {
+			var o = comps[id];
+			if (!o) return;
+			if (hasElement(o)) { build(o); upd[id] = 1; }
+			else if (K[o.c.className] && K[o.c.className].noel) upd[id] = 1;
+			for (var x = id, n = 0; owners[x] && n < 50; n++) upd[x = owners[x]] = 1;
+		});
+		Object.keys(comps).forEach(function (id) { if (comps[id].el) attach(comps[id]); });
+		Object.keys(upd).forEach(function (id) {
+			var o = comps[id], k = o && K[o.c.className];
+			if (k && k.upd) k.upd(o);
+		});
+		Object.keys(comps).forEach(function (id) { // containers that lay out their children.
+			var o = comps[id], k = K[o.c.className];
+			if (k && k.post && o.el) k.post(o);
+		});
+		if (wantFocus !== undefined) {
+			var t = comps[wantFocus];
+			focused = wantFocus;
+			wantFocus = undefined;
+			if (t && t.inp && t.inp.focus) { settingFocus = true; t.inp.focus(); settingFocus = false; }
+		}
+	}
+	function hasElement(o) {
+		var k = K[o.c.className];
+		return k ? !k.noel : "width" in o.c;
+	}
+	function build(o) {
+		var c = o.c, k = K[c.className] || {};
+		if (!o.el) {
+			o.el = o.box = el("div", "position:absolute;box-sizing:border-box");
+			o.el._wid = c.id;
+			if (k.make) k.make(o);
+			o.disp = o.el.style.display;
+			o.el.addEventListener("click", function (ev) {
+				if (ev._done) return;
+				ev._done = true;
+				if (k.click) k.click(o, ev);
+				else if (wired(o, "execute")) fire(c.id, "execute");
+				else if (wired(o, "tap")) fire(c.id, "tap");
+			});
+		}
+		var s = o.el.style;
+		if (!k.own) {
+			var d = o.d || {}; // geometry only from what this response changed (a window may have been centered).
+			if (d.x != null) s.left = d.x + "px";
+			if (d.y != null) s.top = d.y + "px";
+			if (d.width != null) s.width = d.width + "px";
+			if (d.height != null) s.height = d.height + "px";
+		}
+		s.display = c.visible === false ? "none" : o.disp;
+		s.backgroundColor = color(c.backgroundColor);
+		s.color = color(c.textColor);
+		font(s, c.font);
+		o.el.title = c.toolTipText ? text(c.toolTipText) : "";
+		s.opacity = c.enabled === false ? "0.6" : "";
+		if (o.inp) o.inp.disabled = c.enabled === false;
+		o.d = null;
+	}
+	function attach(o) {
+		var c = o.c, p = comps[c.parent], target = p && p.el ? p.box : (c.topLevel ? document.body : null);
+		if (!target) {
+			if (o.el.parentNode && !c.topLevel && !p) o.el.parentNode.removeChild(o.el);
+			return;
+		}
+		if (o.el.parentNode !== target) target.appendChild(o.el);
+		if (c.topLevel && !o.z) front(o);
+		var i = p && p.c.controls ? p.c.controls.indexOf(c.id) : -1; // the first child is on top.
+		if (i > -1) o.el.style.zIndex = p.c.controls.length - i;
+	}
+	function front(o) {
+		o.z = topZ += 2;
+		if (o.el) o.el.style.zIndex = o.z;
+		if (o.mask) o.mask.style.zIndex = o.z - 1;
+	}
+	function mask(o, on) {
+		if (on && !o.mask) o.mask = el("div", "position:fixed;left:0;top:0;right:0;bottom:0;background:rgba(0,0,0,.15)", document.body);
+		if (o.mask) { o.mask.style.display = on && o.c.visible !== false ? "" : "none"; o.mask.style.zIndex = (o.z || topZ) - 1; }
+	}
+	function input(o, tag, css) {
+		o.inp = el(tag, "box-sizing:border-box;width:100%;height:100%;font:inherit;margin:0;" + (css || ""), o.el);
+		return o.inp;
+	}
+	function check(o, type) {
+		o.el.style.cssText += ";display:flex;align-items:center;cursor:default";
+		o.inp = el("input", "margin:0 4px 0 0", o.el);
+		o.inp.type = type;
+		o.lbl = el("span", "", o.el);
+	}
+	function caption(o, h) { // a header bar with a text and a client box under it.
+		o.cap = el("div", "height:" + h + "px;line-height:" + h + "px;padding:0 6px;overflow:hidden;white-space:nowrap;user-select:none", o.el);
+		o.capText = el("span", "", o.cap);
+		o.box = el("div", "position:absolute;left:0;right:0;bottom:0;top:" + h + "px;overflow:hidden", o.el);
+	}
+	function drag(o) { // moves a window by its caption and tells the server the new location.
+		o.cap.addEventListener("mousedown", function (ev) {
+			if (ev.target !== o.cap && ev.target !== o.capText || o.c.movable === false) return;
+			var x = ev.clientX - o.el.offsetLeft, y = ev.clientY - o.el.offsetTop, moved = false;
+			function move(e) { moved = true; o.el.style.left = e.clientX - x + "px"; o.el.style.top = e.clientY - y + "px"; }
+			function up() {
+				document.removeEventListener("mousemove", move);
+				document.removeEventListener("mouseup", up);
+				if (moved && wired(o, "move")) fire(o.c.id, "move", { Location: { left: o.el.offsetLeft, top: o.el.offsetTop } });
+			}
+			document.addEventListener("mousemove", move);
+			document.addEventListener("mouseup", up);
+		});
+	}
+	function place(o) { // first placement of a top-level window.
+		var c = o.c, s = o.el.style;
+		if (c.windowState === "maximized") { s.left = s.top = "0"; s.width = "100%"; s.height = "100%"; return; }
+		if (!o.placed && /^center/.test(c.startLocation || "")) {
+			s.left = Math.round(Math.max(0, (innerWidth - (c.width || 300)) / 2)) + "px";
+			s.top = Math.round(Math.max(0, (innerHeight - (c.height || 200)) / 2)) + "px";
+			if (wired(o, "move")) fire(c.id, "move", { Location: { left: o.el.offsetLeft, top: o.el.offsetTop } });
+		}
+		o.placed = true;
+	}
+
+	// ---- menus (main menu of a form, menu bar control) ----
+	function menuBar(bar, menuId, ownerId) {
+		bar.innerHTML = "";
+		var m = comps[menuId];
+		if (!m) return 0;
+		owners[menuId] = ownerId;
+		menuItems(bar, m.c.menuItems, ownerId, true);
+		return 24;
+	}
+	function menuItems(box, ids, ownerId, horizontal) {
+		(ids || []).forEach(function (id) {
+			var m = comps[id];
+			if (!m) return;
+			owners[id] = ownerId;
+			var c = m.c, e = el(horizontal ? "span" : "div", "display:" + (horizontal ? "inline-block" : "block") +
+				";padding:0 10px;position:relative;cursor:default;white-space:nowrap" + (c.visible === false ? ";display:none" : ""), box);
+			if (/Separator$/.test(c.className)) { e.innerHTML = horizontal ? "|" : "<hr style='margin:2px 0'>"; return; }
+			e.innerHTML = (c.checked ? "\u2713 " : "") + (c.label || "");
+			if (c.enabled === false) e.style.color = "#999";
+			e.addEventListener("click", function (ev) {
+				ev._done = true;
+				ev.stopPropagation();
+				if (c.enabled === false) return;
+				if ((c.menuItems || []).length) {
+					if (e._popup) { closeMenus(); return; }
+					closeMenus(e);
+					e._popup = el("div", "position:absolute;z-index:100000;background:#fff;border:1px solid #999;line-height:22px;" +
+						(horizontal ? "left:0;top:100%" : "left:100%;top:0"), e);
+					e._popup.setAttribute("data-popup", "");
+					menuItems(e._popup, c.menuItems, ownerId, false);
+					if (wired(m, "popup")) fire(id, "popup");
+				}
+				else { closeMenus(); fire(id, "execute"); }
+			});
+		});
+	}
+	function closeMenus(keep) {
+		[].forEach.call(document.querySelectorAll("[data-popup]"), function (p) {
+			if (keep && p.contains(keep)) return;
+			p.parentNode._popup = null;
+			p.parentNode.removeChild(p);
+		});
+	}
+	document.addEventListener("click", function () { closeMenus(); });
+
+	// ---- grid ----
+	function gridColumns(o) {
+		var cols = (o.c.columns || []).map(function (id, i) { owners[id] = o.c.id; return { i: i, c: (comps[id] || { c: {} }).c }; });
+		return cols.filter(function (x) { return x.i === 0 ? o.c.rowHeadersVisible !== false : x.c.visible !== false; })
+			.sort(function (a, b) { return a.i === 0 ? -1 : b.i === 0 ? 1 : (a.c.position || a.i) - (b.c.position || b.i); });
+	}
+	function gridLoad(o) {
+		var id = o.c.id;
+		send({ type: 13, storeId: id }).then(function (count) {
+			if (!(count > 0)) { o.rows = []; gridDraw(o); return; }
+			return send({ type: 12, storeId: id, first: 0, last: count - 1 }).then(function (rows) { o.rows = rows || []; gridDraw(o); });
+		});
+	}
+	function gridDraw(o) {
+		var cols = gridColumns(o), t = o.table, rh = o.c.rowHeight || 22;
+		t.innerHTML = "";
+		var hr = el("tr", "height:" + (o.c.headerCellHeight || rh) + "px;background:" + (color(o.c.headerBackColor) || "#eee"), el("thead", "", t));
+		if (o.c.headerCellsVisible === false) hr.style.display = "none";
+		cols.forEach(function (x) {
+			var th = el("th", "border:1px solid #ccc;font-weight:normal;padding:0 4px;position:sticky;top:0;background:inherit;" +
+				"width:" + (x.c.width || 80) + "px;min-width:" + (x.c.width || 20) + "px", hr);
+			th.innerHTML = x.c.label || "";
+		});
+		var body = el("tbody", "", t);
+		(o.rows || []).forEach(function (r, ri) {
+			var tr = el("tr", "height:" + (r.height || rh) + "px" + (ri === o.sel ? ";background:#cde" : ""), body);
+			cols.forEach(function (x) {
+				var v = r.data && r.data[x.i], td = el("td", "border:1px solid #ddd;padding:0 4px;white-space:nowrap;overflow:hidden", tr);
+				td.textContent = x.i === 0 ? (r.newRow ? "*" : "") : v == null || typeof v === "object" ? "" : String(v);
+				var ta = x.c.style && x.c.style.textAlign;
+				if (ta) td.style.textAlign = /right$/i.test(ta) ? "right" : /center$/i.test(ta) ? "center" : "left";
+				td.addEventListener("click", function (ev) {
+					ev._done = true;
+					if (o.c.enabled === false) return;
+					o.sel = ri;
+					[].forEach.call(body.rows, function (row, n) { row.style.background = n === ri ? "#cde" : ""; });
+					post([{ id: o.c.id, type: "focusCellChanged", args: { Data: { row: ri, col: x.i } } },
+						{ id: o.c.id, type: "selectionChanged", args: { Data: [{ minIndex: ri, maxIndex: ri }] } },
+						{ id: o.c.id, type: "gridCellTap", args: { Data: { row: ri, col: x.i } } }]);
+				});
+				td.addEventListener("dblclick", function () {
+					if (x.i === 0 || x.c.editable === false || o.c.readOnly || o.c.enabled === false || td.firstChild && td.firstChild.tagName) return;
+					var box = el("input", "box-sizing:border-box;width:100%;font:inherit;border:0;margin:0;padding:0", null), done = false;
+					box.value = td.textContent;
+					td.textContent = "";
+					td.appendChild(box);
+					box.focus();
+					fire(o.c.id, "beginEdit", { Data: { row: ri, col: x.i } });
+					function end(ok) {
+						if (done) return;
+						done = true;
+						td.textContent = ok ? box.value : (v == null ? "" : String(v));
+						fire(o.c.id, ok ? "endEdit" : "cancelEdit", { Data: ok ? { row: ri, col: x.i, value: box.value } : { row: ri, col: x.i } });
+					}
+					box.addEventListener("keydown", function (e) { if (e.key === "Enter") end(true); if (e.key === "Escape") end(false); });
+					box.addEventListener("blur", function () { end(true); });
+				});
+			});
+		});
+	}
+
+	// ---- tree ----
+	function treeDraw(o) {
+		o.box.innerHTML = "";
+		var root = comps[o.c.rootNode], sel = o.c.selectedNodes || [];
+		if (root) { owners[root.c.id] = o.c.id; treeNodes(o, el("ul", "list-style:none;margin:0;padding:0 0 0 4px", o.box), root.kids, sel); }
+	}
+	function treeNodes(o, ul, ids, sel) {
+		(ids || []).forEach(function (id) {
+			var n = comps[id];
+			if (!n) return;
+			owners[id] = o.c.id;
+			var c = n.c, li = el("li", c.visible === false ? "display:none" : "", ul), row = el("div", "white-space:nowrap;cursor:default;line-height:20px", li);
+			var exp = el("span", "display:inline-block;width:14px", row), open = c.expanded;
+			if (c.canExpand || (n.kids || []).length) exp.textContent = open ? "\u25be" : "\u25b8";
+			exp.addEventListener("click", function (ev) {
+				ev._done = true;
+				if (!exp.textContent) return;
+				c.expanded = !open;
+				treeDraw(o);
+				fire(o.c.id, open ? "collapse" : "expand", { Node: id });
+			});
+			if (c.checkBox) {
+				var cb = el("input", "margin:0 4px 0 0", row);
+				cb.type = "checkbox";
+				cb.checked = c.checkState === true;
+				cb.indeterminate = c.checkState === null;
+				cb.addEventListener("click", function (ev) { ev._done = true; fire(o.c.id, "nodeCheck", { Node: id, Checked: cb.checked }); });
+			}
+			var lbl = el("span", "padding:0 2px" + (sel.indexOf(id) > -1 ? ";background:#cde" : ""), row);
+			lbl.innerHTML = c.label || "";
+			lbl.addEventListener("click", function (ev) {
+				ev._done = true;
+				if (o.c.enabled === false || c.enabled === false) return;
+				o.c.selectedNodes = [id];
+				treeDraw(o);
+				post([{ id: o.c.id, type: "selectionChanged", args: { Nodes: [id] } }, { id: o.c.id, type: "nodeClick", args: { Node: id } }]);
+			});
+			if (open) treeNodes(o, el("ul", "list-style:none;margin:0;padding:0 0 0 16px", li), n.kids, sel);
+		});
+	}
+
+	// ---- the classes: make (elements), upd (config into elements), click, post (layout after attach) ----
+	var textBox = {
+		make: function (o) {
+			var t = input(o, o.c.className === "wisej.web.TextArea" ? "textarea" : "input", "padding:1px 3px;resize:none");
+			t.addEventListener("input", function () { pending[o.c.id] = { id: o.c.id, value: t.value }; });
+			t.addEventListener("change", function () { setTimeout(function () { if (pending[o.c.id]) post([]); }, 0); });
+		},
+		upd: function (o) {
+			var c = o.c, t = o.inp;
+			if (!pending[c.id] && t.value !== (c.value || "")) t.value = c.value || "";
+			t.readOnly = !!c.readOnly;
+			t.placeholder = c.placeholder || "";
+			if (c.maxLength > 0) t.maxLength = c.maxLength;
+			if (c.inputType && /password/i.test(c.inputType.type || c.inputType)) t.type = "password";
+			t.style.textAlign = c.textAlign || "";
+			t.style.borderColor = c.valid === false ? "#d00" : "";
+			t.title = c.valid === false && c.invalidMessage ? text(c.invalidMessage) : "";
+		},
+		click: function (o) { if (wired(o, "tap")) fire(o.c.id, "tap"); }
+	};
+	var listBox = {
+		make: function (o) {
+			if (/Checked/.test(o.c.className)) { o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff"; return; }
+			var s = input(o, "select");
+			s.size = 2;
+			s.addEventListener("change", function () {
+				var sel = [].filter.call(s.options, function (x) { return x.selected; }).map(function (x) { return x.index; });
+				fire(o.c.id, "selectionChanged", { Data: sel });
+			});
+		},
+		upd: function (o) {
+			var c = o.c, sel = c.selectedIndices || [];
+			if (!o.inp) { // checked list box: rows with a check box each.
+				o.el.innerHTML = "";
+				var checked = {};
+				(c.checkedItems || []).forEach(function (x) { checked[x.index] = x.state; });
+				(o.items || []).forEach(function (it, i) {
+					var row = el("div", "white-space:nowrap;cursor:default" + (sel.indexOf(i) > -1 ? ";background:#cde" : ""), o.el), cb = el("input", "margin:0 4px", row);
+					cb.type = "checkbox";
+					cb.checked = checked[i] === "true";
+					cb.indeterminate = i in checked && checked[i] === null;
+					el("span", "", row).innerHTML = it.text || "";
+					cb.addEventListener("click", function (ev) { ev._done = true; fire(c.id, "itemCheckChanged", { Item: { index: i, state: cb.checked } }); });
+					row.addEventListener("click", function (ev) { if (!ev._done) { ev._done = true; fire(c.id, "selectionChanged", { Data: [i] }); } });
+				});
+				return;
+			}
+			o.inp.multiple = /^multi/.test(c.selectionMode || "");
+			o.inp.innerHTML = "";
+			(o.items || []).forEach(function (it, i) { var op = el("option", "", o.inp); op.innerHTML = it.text || ""; op.selected = sel.indexOf(i) > -1; });
+		},
+		click: function () { }
+	};
+	var container = {
+		make: function (o) { o.el.style.overflow = "hidden"; },
+		upd: function (o) { border(o.el.style, o.c.borderStyle); }
+	};
+	var K = {
+		"wisej.web.Form": {
+			make: function (o) {
+				o.el.style.cssText += ";border:1px solid #789;background:#f4f4f4;box-shadow:0 2px 10px rgba(0,0,0,.3);overflow:hidden";
+				caption(o, 28);
+				o.cap.style.cssText += ";background:#3a6ea5;color:#fff;cursor:move";
+				o.menu = el("div", "position:absolute;left:0;right:0;top:28px;line-height:24px;background:#eee", o.el);
+				o.menu.onclick = function (ev) { ev._done = true; };
+				var x = el("span", "float:right;cursor:pointer;padding:0 4px;font-size:16px", o.cap);
+				x.textContent = "\u00d7";
+				x.onclick = function (ev) { ev._done = true; fire(o.c.id, "close"); };
+				o.closeBtn = x;
+				o.el.addEventListener("mousedown", function () { if (o.c.topLevel) front(o); });
+				drag(o);
+			},
+			upd: function (o) {
+				var c = o.c, h = c.showCaption === false ? 0 : 28;
+				o.capText.textContent = c.caption || "";
+				o.cap.style.display = h ? "" : "none";
+				o.cap.style.backgroundColor = color(c.headerBackgroundColor) || "#3a6ea5";
+				o.closeBtn.style.display = c.showClose === false ? "none" : "";
+				o.menu.style.top = h + "px";
+				o.box.style.top = h + menuBar(o.menu, c.mainMenu, c.id) + "px";
+				o.box.style.pointerEvents = c.contentEnabled === false ? "none" : "";
+				if (c.topLevel) { place(o); mask(o, c.modal); }
+			}
+		},
+		"wisej.web.ScrollablePage": {
+			own: true,
+			make: function (o) { o.el.style.cssText += ";position:fixed;left:0;top:0;right:0;bottom:0;overflow:auto"; resize(o); }
+		},
+		"wisej.web.Desktop": {
+			own: true,
+			make: function (o) { o.el.style.cssText += ";position:fixed;left:0;top:0;right:0;bottom:0;overflow:hidden;background:#5a7d9a"; resize(o); }
+		},
+		"wisej.web.Label": {
+			make: function (o) { o.el.style.cssText += ";display:flex;overflow:hidden;white-space:pre-wrap"; o.lbl = el("span", "", o.el); },
+			upd: function (o) { o.lbl.innerHTML = o.c.text || ""; align(o.el.style, o.c.textAlign); border(o.el.style, o.c.borderStyle); }
+		},
+		"wisej.web.LinkLabel": {
+			make: function (o) { o.el.style.cssText += ";display:flex;overflow:hidden;white-space:pre-wrap"; o.lbl = el("span", "", o.el); },
+			upd: function (o) {
+				var c = o.c, t = text(c.text), a = c.linkArea || {}, s = a.start != null ? a.start : a.Start || 0, n = a.length != null ? a.length : a.Length;
+				if (n == null || n < 0) n = t.length - s;
+				o.lbl.innerHTML = "";
+				o.lbl.appendChild(document.createTextNode(t.slice(0, s)));
+				var link = el("a", "cursor:pointer;text-decoration:underline;color:" + (color(c.linkColor) || "#00e"), o.lbl);
+				link.textContent = t.substr(s, n);
+				o.lbl.appendChild(document.createTextNode(t.slice(s + n)));
+				link.onclick = function (ev) { ev._done = true; fire(c.id, "linkClick", { Text: link.textContent }); };
+				align(o.el.style, c.textAlign);
+			},
+			click: function (o) { fire(o.c.id, "labelClick"); }
+		},
+		"wisej.web.Button": {
+			make: function (o) { input(o, "button", "cursor:pointer;overflow:hidden"); },
+			upd: function (o) { o.inp.innerHTML = o.c.text || ""; }
+		},
+		"wisej.web.CheckBox": {
+			make: function (o) { check(o, "checkbox"); },
+			upd: function (o) { o.inp.checked = o.c.checkedState === true; o.inp.indeterminate = o.c.checkedState === null; o.lbl.innerHTML = o.c.text || ""; },
+			click: function (o, ev) { ev.preventDefault(); fire(o.c.id, "execute"); } // the server toggles and sends the new state.
+		},
+		"wisej.web.RadioButton": {
+			make: function (o) { check(o, "radio"); },
+			upd: function (o) { o.inp.checked = !!o.c.checked; o.lbl.innerHTML = o.c.text || ""; },
+			click: function (o, ev) { ev.preventDefault(); fire(o.c.id, "execute"); }
+		},
+		"wisej.web.TextBox": textBox, "wisej.web.TextArea": textBox, "wisej.web.MaskedTextBox": textBox,
+		"wisej.web.ComboBox": {
+			make: function (o) {
+				var s = input(o, "select");
+				s.addEventListener("change", function () { fire(o.c.id, "selectionChanged", { Index: s.selectedIndex }); });
+			},
+			upd: function (o) {
+				o.inp.innerHTML = "";
+				(o.items || []).forEach(function (it) { el("option", "", o.inp).innerHTML = it.text || ""; });
+				o.inp.selectedIndex = o.c.selectedIndex == null ? -1 : o.c.selectedIndex;
+			},
+			click: function () { }
+		},
+		"wisej.web.ListBox": listBox, "wisej.web.VirtualListBox": listBox,
+		"wisej.web.CheckedListBox": listBox, "wisej.web.VirtualCheckedListBox": listBox,
+		"wisej.web.DataGrid": {
+			make: function (o) {
+				o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff";
+				o.table = el("table", "border-collapse:collapse;table-layout:fixed;font:inherit", o.el);
+				o.box = el("div"); // child controls (editors) are not shown.
+				gridLoad(o);
+			},
+			upd: function (o) { gridDraw(o); },
+			click: function () { }
+		},
+		"wisej.web.TreeView": {
+			make: function (o) { o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff"; },
+			upd: function (o) { treeDraw(o); },
+			click: function () { }
+		},
+		"wisej.web.Panel": {
+			make: function (o) { o.el.style.overflow = "hidden"; caption(o, 24); o.cap.style.background = "#dde"; },
+			upd: function (o) {
+				var c = o.c, h = c.showCaption ? 24 : 0;
+				o.cap.style.display = h ? "" : "none";
+				o.box.style.top = h + "px";
+				o.capText.textContent = c.caption || "";
+				o.cap.style.backgroundColor = color(c.headerBackgroundColor);
+				border(o.el.style, c.borderStyle);
+			}
+		},
+		"wisej.web.GroupBox": {
+			make: function (o) {
+				o.el.style.cssText += ";border:1px solid #aaa;margin-top:0";
+				o.lbl = el("div", "position:absolute;left:8px;top:-9px;padding:0 3px;white-space:nowrap;z-index:1", o.el);
+				o.inp = el("input", "margin:0 3px 0 0;display:none", o.lbl);
+				o.inp.type = "checkbox";
+				o.inp.addEventListener("click", function (ev) { ev._done = true; fire(o.c.id, "changeValue", { Checked: o.inp.checked }); });
+				o.txt = el("span", "", o.lbl);
+			},
+			upd: function (o) {
+				o.txt.innerHTML = o.c.label || "";
+				o.lbl.style.background = color(o.c.labelBackgroundColor) || "#f4f4f4";
+				o.inp.style.display = o.c.showCheckBox ? "" : "none";
+				o.inp.checked = !!o.c.checked;
+			}
+		},
+		"wisej.web.TabControl": {
+			make: function (o) {
+				o.el.style.overflow = "hidden";
+				o.strip = el("div", "position:absolute;left:0;right:0;top:0;height:24px;white-space:nowrap;overflow:hidden", o.el);
+				o.box = el("div", "position:absolute;left:0;right:0;bottom:0;top:24px;border:1px solid #999;overflow:hidden", o.el);
+			},
+			post: function (o) {
+				var pages = (o.c.controls || []).filter(function (id) { return comps[id] && comps[id].c.className === "wisej.web.tabcontrol.TabPage"; });
+				o.strip.innerHTML = "";
+				pages.forEach(function (id, i) {
+					var p = comps[id], on = i === o.c.selectedIndex;
+					if (p.el) p.el.style.display = on && p.c.visible !== false ? "" : "none";
+					if (p.c.hidden) return;
+					var t = el("span", "display:inline-block;padding:3px 10px;border:1px solid #999;border-bottom:0;cursor:pointer;margin-right:2px;background:" +
+						(on ? "#fff" : "#e4e4e4"), o.strip);
+					t.innerHTML = p.c.caption || "";
+					t.onclick = function (ev) { ev._done = true; if (!on) fire(o.c.id, "beforeChange", { TabPage: id }); };
+				});
+			}
+		},
+		"wisej.web.tabcontrol.TabPage": container,
+		"wisej.web.MenuBar": {
+			make: function (o) { o.el.style.cssText += ";line-height:24px;background:#eee;overflow:visible"; },
+			upd: function (o) { menuBar(o.el, o.c.menuBar, o.c.id); },
+			click: function () { }
+		},
+		"wisej.web.StatusBar": {
+			make: function (o) { o.el.style.cssText += ";display:flex;align-items:center;background:#eee;border-top:1px solid #bbb;padding:0 4px;overflow:hidden"; },
+			upd: function (o) {
+				var c = o.c;
+				o.el.innerHTML = "";
+				if (!c.showPanels) { o.el.textContent = c.text || ""; return; }
+				(c.panels || []).forEach(function (id) {
+					var p = comps[id];
+					if (!p) return;
+					owners[id] = c.id;
+					var e = el("span", "border:1px solid #bbb;padding:0 6px;margin-right:2px;white-space:nowrap;overflow:hidden" +
+						(p.c.width ? ";width:" + p.c.width + "px" : ";flex:1"), o.el);
+					e.innerHTML = p.c.label || "";
+					e.onclick = function (ev) { ev._done = true; fire(c.id, "panelClick", { Panel: id }); };
+				});
+			}
+		},
+		"wisej.web.MessageBox": {
+			own: true,
+			make: function (o) {
+				o.el.style.cssText += ";position:fixed;left:50%;top:40%;transform:translate(-50%,-50%);min-width:260px;max-width:80%;" +
+					"background:#f4f4f4;border:1px solid #789;box-shadow:0 2px 10px rgba(0,0,0,.3)";
+				caption(o, 28);
+				o.cap.style.cssText += ";background:#3a6ea5;color:#fff";
+				o.box.style.cssText = "padding:14px";
+				o.msg = el("div", "white-space:pre-wrap;margin-bottom:14px", o.box);
+				o.btns = el("div", "text-align:right", o.box);
+			},
+			upd: function (o) {
+				var c = o.c;
+				o.capText.textContent = c.title || "";
+				o.msg.innerHTML = c.message || "";
+				o.btns.innerHTML = "";
+				Object.keys(c.buttons || {}).forEach(function (b) {
+					var e = el("button", "font:inherit;margin-left:6px;min-width:70px", o.btns);
+					e.textContent = c.buttons[b];
+					e.onclick = function (ev) { ev._done = true; fire(c.id, "close", { Button: b }); };
+					if (b === c.defaultButton) setTimeout(function () { e.focus(); }, 0);
+				});
+				mask(o, c.modal);
+			},
+			click: function () { }
+		},
+		"wisej.web.AlertBox": {
+			own: true,
+			make: function (o) {
+				var c = o.c, a = String(c.alignment || "bottomRight"), n = document.querySelectorAll("[data-alert]").length;
+				o.el.setAttribute("data-alert", "");
+				o.el.style.cssText += ";position:fixed;width:280px;padding:10px 24px 10px 10px;background:#fff;border:1px solid #789;" +
+					"box-shadow:0 2px 10px rgba(0,0,0,.3);white-space:pre-wrap;" + (/^top/.test(a) ? "top:" : "bottom:") + (10 + n * 70) + "px;" +
+					(/Left$/.test(a) ? "left:10px" : /Right$/.test(a) ? "right:10px" : "left:calc(50% - 140px)");
+				el("div", "", o.el).innerHTML = c.message || "";
+				function close() {
+					if (!o.el.parentNode) return;
+					remove(o);
+					delete comps[c.id];
+					if (c.closeProxy) fire(c.closeProxy, "close");
+				}
+				if (c.showCloseButton) {
+					var x = el("span", "position:absolute;right:6px;top:4px;cursor:pointer", o.el);
+					x.textContent = "\u00d7";
+					x.onclick = close;
+				}
+				if (c.autoCloseDelay > 0) setTimeout(close, c.autoCloseDelay);
+			},
+			click: function () { }
+		},
+		"wisej.web.extender.ErrorProvider": {
+			noel: true,
+			upd: function (o) { // a red mark beside each control with an error; the message is its tooltip.
+				(o.marks || []).forEach(function (m) { if (m.parentNode) m.parentNode.removeChild(m); });
+				o.marks = [];
+				(o.c.errors || []).forEach(function (x) {
+					var t = comps[x.key];
+					if (!t || !t.el || !x.message) return;
+					var m = el("span", "position:absolute;left:100%;top:50%;margin:-8px 0 0 " + (x.distance || 4) + "px;width:16px;height:16px;" +
+						"border-radius:50%;background:#d00;color:#fff;font:bold 12px/16px sans-serif;text-align:center;cursor:default", t.el);
+					m.textContent = "!";
+					m.title = text(x.message);
+					m.setAttribute("data-error", m.title);
+					o.marks.push(m);
+				});
+			}
+		}
+	};
+	K["wisej.web.SplitButton"] = K["wisej.web.Button"];
+	K["wisej.web.UserControl"] = K["wisej.web.Control"] = K["wisej.web.FlowLayoutPanel"] = container;
+	K["wisej.web.ScrollableControl"] = container;
+
+	// ---- page-level events ----
+	function resize(o) { if (wired(o, "resize")) fire(o.c.id, "resize", { Size: { width: innerWidth, height: innerHeight } }); }
+	function evaluate(x) {
+		var o = comps[x.id], a = x.args || x.parameters || [], result = null, error = null;
+		try {
+			switch (x.name || x.command) {
+				case "setTitle": document.title = a[0]; break;
+				case "navigate": if (a[0]) window.open(a[0], a[1] || "_self"); break;
+				case "reload": location.reload(); break;
+				case "updateSessionId": sid = a[0]; break;
+				case "reloadData": if (o && o.table) gridLoad(o); break;
+				case "updateRows":
+					if (o && o.table) { list(a[0]).forEach(function (r) { (o.rows = o.rows || [])[r.index] = r.row; }); gridDraw(o); }
+					break;
+				default:
+					if (x.script) result = new Function(x.script).call(o ? o.el : null);
+			}
+		}
+		catch (e) { error = String(e && e.message || e); }
+		if (x.callback) post([{ id: "app", type: "callback", args: { callback: x.callback, result: result === undefined ? null : result, error: error } }]);
+	}
+	document.addEventListener("focusin", function (ev) {
+		if (settingFocus) return;
+		var e = ev.target;
+		while (e && !e._wid) e = e.parentNode;
+		var id = e && e._wid, o = comps[id];
+		if (!o || id === focused || o.c.focusable === false) return;
+		var events = [], prev = comps[focused];
+		if (prev && wired(prev, "focusout")) events.push({ id: prev.c.id, type: "focusout", args: {} });
+		if (wired(o, "focusin")) events.push({ id: id, type: "focusin", args: {} });
+		focused = id;
+		post(events, { focusedControl: id, activeWindow: windowOf(id) });
+	});
+	window.addEventListener("resize", function () {
+		if (!sid) return;
+		var events = [{ id: "app", type: "resize", args: {} }];
+		Object.keys(comps).forEach(function (id) {
+			var o = comps[id];
+			if (/ScrollablePage|Desktop/.test(o.c.className) && wired(o, "resize")) events.push({ id: id, type: "resize", args: { Size: { width: innerWidth, height: innerHeight } } });
+		});
+		post(events, { browserSize: { width: innerWidth, height: innerHeight }, screenSize: { width: screen.width, height: screen.height }, pixelRatio: devicePixelRatio });
+	});
+	window.addEventListener("hashchange", function () { if (sid) fire("app", "hashChanged", { hash: location.hash.replace(/^#/, "") }); });
+
+	function start() {
+		document.body.style.cssText += ";margin:0;font:13px sans-serif";
+		send({
+			type: 1, title: document.title, hash: location.hash.replace(/^#/, ""), language: navigator.language,
+			os: navigator.platform, browser: (navigator.userAgent.match(/Firefox|Edg|Chrome|Safari/) || [""])[0], device: "Desktop",
+			isSecure: location.protocol === "https:", darkMode: !!(window.matchMedia && matchMedia("(prefers-color-scheme: dark)").matches),
+			fullScreen: false, timezoneOffset: new Date().getTimezoneOffset(), pixelRatio: devicePixelRatio,
+			browserSize: { width: innerWidth, height: innerHeight }, screenSize: { width: screen.width, height: screen.height },
+			features: { webSocket: false, arrayBuffer: false }, userData: {}
+		});
+	}
+	if (document.readyState === "loading") document.addEventListener("DOMContentLoaded", start);
+	else start();
+})();
