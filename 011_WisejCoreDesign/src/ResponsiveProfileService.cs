@@ -8,21 +8,22 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using Wisej.Base;
 using System.ComponentModel.Design.Serialization;
+using Wisej.Core;
 
-namespace Wisej.Core.Design
+namespace Wisej.Design
 {
     /// <summary>
     /// Lets the designer edit responsive properties per screen profile by swapping the values of
     /// every cached control when the active profile changes.
     /// </summary>
-    internal class ResponsiveProfileService : Wisej.Core.Design.IResponsiveProfileService
+    internal class ResponsiveProfileService
     {
         bool enabled = false;
         bool serializing;
         IDesignerHost host;
         IComponentChangeService changeService;
         UndoEngine undoEngine;
-        Wisej.Core.Design.DocumentDesigner designer;
+        DocumentDesigner designer;
         ISelectionService selectionService;
         DesignerSerializationManager serializationManager;
 
@@ -73,7 +74,7 @@ namespace Wisej.Core.Design
         {
             // Removing the control from the cache keeps later profile switches from touching
             // deleted components.
-            var control = e.Component as Control;
+            var control = e.Component as IHasResponsiveProfiles;
             if (control != null)
             {
                 PropertyCache.Remove(control);
@@ -189,7 +190,7 @@ namespace Wisej.Core.Design
             {
                 // prevent other props from being edited while switching
                 // responsive designs.
-                selectionService.SetSelectedComponents(new Component[0]);
+                selectionService.SetSelectedComponents(new System.ComponentModel.Component[0]);
 
                 var container = this.designer.Control;
                 container.SuspendLayout();
@@ -197,47 +198,16 @@ namespace Wisej.Core.Design
                 // flicker.
                 Wisej.Base.WinSDK.LockWindowUpdate(container.Handle);
 
+                var oldName = _profile;
+                this.ChangingProfile = true;
                 try
                 {
-                    // Leaving the default profile first stores the current values as defaults so
-                    // they can be restored later.
-                    if (this.IsDefault)
+                    // Each control saves its default values when it leaves the default profile and
+                    // falls back to them when it returns or when the new profile lacks a value.
+                    ForEachControl(c =>
                     {
-                        // save the default values for all controls.
-                        ForEachControl(c =>
-                        {
-                            c.ResponsiveProfiles.SaveDefaultValues();
-                        });
-                    }
-                    else if (name != null)
-                    {
-                        // restore the default values before saving the previous profile values.
-                        ForEachControl(c =>
-                        {
-                            // Switching between two responsive profiles resets to the defaults
-                            // first, so values the new profile lacks do not carry over from the
-                            // old one.
-                            c.ResponsiveProfiles.LoadDefaultProfile();
-                        });
-
-                        container.PerformLayout();
-                    }
-
-                    // restore the new profile values.
-                    if (name == null)
-                    {
-                        ForEachControl(c =>
-                        {
-                            c.ResponsiveProfiles.LoadDefaultProfile();
-                        });
-                    }
-                    else
-                    {
-                        ForEachControl(c =>
-                        {
-                            c.ResponsiveProfiles.LoadResponsiveProfile(name);
-                        });
-                    }
+                        c.ResponsiveProfiles.Change(oldName, name);
+                    });
 
                     _profile = name;
                 }
@@ -248,6 +218,7 @@ namespace Wisej.Core.Design
                 }
                 finally
                 {
+                    this.ChangingProfile = false;
                     container.ResumeLayout();
                     // Assumes the container has a parent; the redraw is unlocked only after the
                     // layout resumes.
@@ -262,13 +233,13 @@ namespace Wisej.Core.Design
         /// <summary>
         /// Runs a method in each control in the cache.
         /// </summary>
-        private void ForEachControl(Action<ControlBase> callback)
+        private void ForEachControl(Action<IHasResponsiveProfiles> callback)
         {
             // Only controls already passed through PostFilterProperties are in the cache, so other
             // controls keep their values when profiles change.
             foreach (var container in this.PropertyCache)
             {
-                callback((ControlBase)container.Key);
+                callback(container.Key);
             }
         }
 
@@ -309,7 +280,7 @@ namespace Wisej.Core.Design
         /// <summary>
         /// Returns true when the default profile is selected, false for a responsive profile.
         /// </summary>
-        public bool IsDefault
+        public bool IsDefaultProfile
         {
             get
             {
@@ -341,6 +312,29 @@ namespace Wisej.Core.Design
         }
 
         /// <summary>
+        /// True while a new component is initialized: its values go to the default profile.
+        /// </summary>
+        public bool InInitializeNewComponent { get; set; }
+
+        /// <summary>
+        /// True while the active profile is being changed.
+        /// </summary>
+        public bool ChangingProfile { get; private set; }
+
+        /// <summary>
+        /// Called when a control gets the active profile created by a first value set in it: the
+        /// control switches to it, so its default values come back when the profile is left.
+        /// </summary>
+        public void OnProfileCreated(string name)
+        {
+            ForEachControl(c =>
+            {
+                if (c.ResponsiveProfiles.CurrentProfile == null && c.ResponsiveProfiles[name] != null)
+                    c.ResponsiveProfiles.Change(null, name);
+            });
+        }
+
+        /// <summary>
         /// Event fired when the ActiveProfile property is changed.
         /// </summary>
         public event EventHandler ActiveProfileChanged;
@@ -351,7 +345,7 @@ namespace Wisej.Core.Design
         /// <summary>
         /// Cache of control/properies.
         /// </summary>
-        private Dictionary<Control, List<ResponsivePropertyDescriptor>> PropertyCache = new Dictionary<Control, List<ResponsivePropertyDescriptor>>();
+        private Dictionary<IHasResponsiveProfiles, List<ResponsivePropertyDescriptor>> PropertyCache = new Dictionary<IHasResponsiveProfiles, List<ResponsivePropertyDescriptor>>();
 
         /// <summary>
         /// Called by the form designer to replace ResponsiveProperties in the designer property grid with
@@ -359,7 +353,7 @@ namespace Wisej.Core.Design
         /// </summary>
         /// <param name="control"></param>
         /// <param name="properties"></param>
-        public void PostFilterProperties(Control control, IDictionary properties)
+        public void PostFilterProperties(IHasResponsiveProfiles control, IDictionary properties)
         {
             if (!this.enabled)
                 return;
@@ -393,7 +387,7 @@ namespace Wisej.Core.Design
                 //
                 if (filtered.Count > 0)
                 {
-                    ((Wisej.Base.ControlBase)(object)control).ResponsiveProfiles.LoadProperties(properties);
+                    control.ResponsiveProfiles.LoadProperties(properties.Values);
                 }
             }
 

@@ -2,9 +2,10 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using Wisej.Core;
 
 
-namespace Wisej.Core.Design {
+namespace Wisej.Design {
 	/// <summary>
 	/// Renders SVG images using a webbrowser control.
 	/// </summary>

@@ -9,7 +9,7 @@ using System.Linq;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell.Interop;
 
-namespace Wisej.Core.Design {
+namespace Wisej.Design {
 	/// <summary>
 	/// Utility class to access the visual studio shell.
 	/// </summary>
@@ -60,7 +60,7 @@ namespace Wisej.Core.Design {
 			return null;
 		}
 
-		internal static Color GetThemedColor(object key) {
+		internal static Color GetThemedColor(this object key) {
 			// Color.Empty stands for "no theme available" as well as for a null key.
 			if (vsColorThemeGetThemedColor == null || key == null) {
 				return Color.Empty;
@@ -89,6 +89,27 @@ namespace Wisej.Core.Design {
 			}
 
 			return new ToolStripProfessionalRenderer();
+		}
+
+		/// <summary>
+		/// Renders the tool strip like the IDE's tool windows.
+		/// </summary>
+		internal static void UpdateToolStripUI(this ToolStrip toolStrip, IUIService uiSvc) {
+			toolStrip.Renderer = GetToolStripProfessionalRenderer(uiSvc, "VsToolWindowRenderer");
+		}
+
+		/// <summary>
+		/// Gets the themed background color of the toolbox and property grid, or Color.Empty outside the IDE.
+		/// </summary>
+		internal static Color GetVisualStudioToolboxBackgroundColor() {
+			return GetThemedColor(GetEnvironmentColor("ToolboxBackgroundColorKey"));
+		}
+
+		/// <summary>
+		/// Gets the themed background color of the IDE's dialogs, or Color.Empty outside the IDE.
+		/// </summary>
+		internal static Color GetVisualStudioDialogColor() {
+			return GetThemedColor(GetEnvironmentColor("SystemButtonFaceColorKey"));
 		}
 
 		/// <summary>

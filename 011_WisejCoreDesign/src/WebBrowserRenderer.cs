@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Wisej.Core;
 
-namespace Wisej.Core.Design {
+namespace Wisej.Design {
 
 	internal class WebBrowserRenderer : WebBrowser, IWebBrowserRenderer {
 		private bool ready = false;

@@ -7,8 +7,9 @@ using System.ComponentModel.Design;
 using Wisej.Core;
 using Microsoft.VisualStudio.Shell.Interop;
 using Wisej.Base;
+using Wisej.Core.Design;
 
-namespace Wisej.Core.Design
+namespace Wisej.Design
 {
 	/// <summary>
 	/// Class that handles the WndProc calls and draws the control.

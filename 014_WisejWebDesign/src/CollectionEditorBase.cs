@@ -8,7 +8,8 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using Wisej.Base;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	/// <summary>
 	/// Base class to return the interface members.
 	/// </summary>

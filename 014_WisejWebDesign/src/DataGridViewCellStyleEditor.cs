@@ -4,7 +4,8 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	/// <summary>
 	/// Provides a UI for DataGridViewCellStyleEditor.
 	///</summary>
@@ -13,8 +14,8 @@ namespace Wisej.Web.Design {
 		/// <summary>
 		/// Gets the edit style.
 		///</summary>
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
-			return UITypeEditorEditStyle.Modal;
+		public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
+			return System.Drawing.Design.UITypeEditorEditStyle.Modal;
 		}
 
 		/// <summary>
@@ -88,7 +89,7 @@ namespace Wisej.Web.Design {
 			serviceProvider = provider;
 			// Throws if context is null, since context.Instance is read here; the site lets the
 			// inner grid reach the designer's services for the component being edited.
-			propertyGrid.Site = new Core.Design.DesignerUtils.PropertyGridSite(provider, context.Instance as IComponent);
+			propertyGrid.Site = new DesignerUtils.PropertyGridSite(provider, context.Instance as IComponent);
 		}
 
 		/// <summary>
@@ -99,7 +100,7 @@ namespace Wisej.Web.Design {
 			base.OnLoad(e);
 			// Bounds are restored after the base load so they override the size and position
 			// applied by the base form.
-			Core.Design.DesignerUtils.RestoreDialogBounds(this);
+			DesignerUtils.RestoreDialogBounds(this);
 		}
 
 		/// <summary>
@@ -110,7 +111,7 @@ namespace Wisej.Web.Design {
 			base.OnClosing(e);
 			// Bounds are saved even when closing is cancelled by a handler, because e.Cancel is
 			// not checked.
-			Core.Design.DesignerUtils.SaveDialogBounds(this);
+			DesignerUtils.SaveDialogBounds(this);
 		}
 
 		/// <summary>
@@ -147,13 +148,13 @@ namespace Wisej.Web.Design {
 			previewCell.BackColor = _style.BackColor;
 			previewCell.ForeColor = _style.ForeColor;
 			previewCell.Font = _style.Font;
-			previewCell.Padding = _style.Padding;
+			previewCell.Padding = (System.Windows.Forms.Padding)_style.Padding;
 
 			// Adjust alignment
 			if (_style.Alignment != DataGridViewContentAlignment.NotSet) {
 				// NotSet keeps the label's current alignment instead of applying an undefined
 				// value.
-				this.previewCell.TextAlign = _style.Alignment;
+				this.previewCell.TextAlign = (System.Drawing.ContentAlignment)_style.Alignment;
 			}
 
 			// Format text
@@ -161,7 +162,7 @@ namespace Wisej.Web.Design {
 			if (string.IsNullOrEmpty(previewText))
 				previewText = "Abc 123";
 
-			previewCell.Text = Formatter.FormatObject(
+			previewCell.Text = (string)Formatter.FormatObject(
 				null, // source
 				typeof(string), // targetType
 				null, // targetConverter
@@ -170,7 +171,8 @@ namespace Wisej.Web.Design {
 				_style.Format, // formatString
 				_style.FormatProvider, // formatInfo
 				// Value
-				previewText);
+				previewText,
+				null); // dataSourceNullValue
 		}
 
 		/// <summary>

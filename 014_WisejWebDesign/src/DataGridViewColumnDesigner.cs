@@ -9,7 +9,8 @@ using Wisej.Web;
 using Wisej.Core.Design;
 using Wisej.Base;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	/// <summary>
 	/// Designer for a grid column; keeps the header text in step with renames and offers a
 	/// ColumnType property that swaps the column for a new instance.

@@ -5,7 +5,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using Wisej.Core;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 
 	/// <summary>
 	/// Reused the standard WinForms data source list editor.
@@ -48,8 +49,8 @@ namespace Wisej.Web.Design {
 		/// <summary>
 		/// Gets the edit style.
 		///</summary>
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
-			return UITypeEditorEditStyle.DropDown; 
+		public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
+			return System.Drawing.Design.UITypeEditorEditStyle.DropDown; 
 		}
 	}
 

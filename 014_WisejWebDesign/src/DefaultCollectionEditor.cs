@@ -7,8 +7,9 @@ using System.Drawing.Design;
 using System.Linq;
 using Wisej.Core.Design;
 
-namespace Wisej.Web.Design
+namespace Wisej.Design
 {
+	using Wisej.Web;
 	/// <summary>
 	/// Generic collection editor.
 	/// </summary>

@@ -4,8 +4,9 @@ using Wisej.Core;
 using Wisej.Web;
 using Wisej.Core.Design;
 
-namespace Wisej.Web.Design
+namespace Wisej.Design
 {
+	using Wisej.Web;
 	/// <summary>
 	/// Defines a collection editor for collections of <see cref="FileDialogRootCollection"/>.
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace Wisej.Web.Design
+namespace Wisej.Design
 {
 	partial class ImageSourceEditorUI
 	{

@@ -16,7 +16,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 
-namespace Wisej.Web.Design
+namespace Wisej.Design
 {
 	internal partial class ImageSourceEditorUI : Form
 	{

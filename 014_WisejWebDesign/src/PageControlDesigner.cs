@@ -6,11 +6,12 @@ using System.Windows.Forms.Design.Behavior;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	/// <summary>
 	/// Controls using this designer can never be placed inside another designer.
 	/// </summary>
-	class PageControlDesigner : Core.Design.ControlDesigner {
+	class PageControlDesigner : ControlDesigner {
 		public override void Initialize(IComponent component) {
 			base.Initialize(component);
 		}

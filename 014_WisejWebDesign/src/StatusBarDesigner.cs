@@ -11,8 +11,9 @@ using Wisej.Base;
 using Wisej.Web;
 
 
-namespace Wisej.Web.Design {
-	class StatusBarDesigner : Core.Design.ControlDesigner {
+namespace Wisej.Design {
+	using Wisej.Web;
+	class StatusBarDesigner : ControlDesigner {
 
 		public StatusBarDesigner() {
 			this.AutoResizeHandles = true;
@@ -43,7 +44,7 @@ namespace Wisej.Web.Design {
 			}
 		}
 		internal class ActionList : DesignerActionList {
-			public ActionList(Core.Design.ControlDesigner designer)
+			public ActionList(ControlDesigner designer)
 				: base(designer.Component) {
 			}
 			public override bool AutoShow {
@@ -66,7 +67,7 @@ namespace Wisej.Web.Design {
 			public void EditPanels() {
 				// Opens the editor of the Panels property as if it were chosen in the property
 				// grid.
-				Core.Design.DesignerUtils.EditValue(Component, "Panels");
+				DesignerUtils.EditValue(Component, "Panels");
 			}
 			public bool SizingGrip {
 				get {

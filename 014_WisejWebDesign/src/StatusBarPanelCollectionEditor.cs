@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 
 	/// <summary>
 	/// Defines an editor for the DesktopTaskBar.Items collection.

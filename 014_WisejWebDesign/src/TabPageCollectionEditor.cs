@@ -3,7 +3,8 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using Wisej.Core.Design;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	
 	class TabPageCollectionEditor : CollectionEditorBase<TabPage, TabControl.TabPageCollection> {
 

@@ -5,7 +5,8 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 
 	/// <summary>
 	/// Serializes the controls in a <see cref="TableLayoutControlCollection"/>.

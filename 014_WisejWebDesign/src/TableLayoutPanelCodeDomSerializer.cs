@@ -7,7 +7,8 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Reflection;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	/// <summary>
 	/// Serializes the TableLayoutPanel
 	/// </summary>

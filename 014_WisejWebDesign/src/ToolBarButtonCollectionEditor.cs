@@ -3,7 +3,8 @@ using System.Windows.Forms;
 using Wisej.Base;
 using Wisej.Core.Design;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	/// <summary>
 	/// Defines an editor for the ToolBar.Buttons collection.
 	/// </summary>

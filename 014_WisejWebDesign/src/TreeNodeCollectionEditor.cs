@@ -7,7 +7,8 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using Wisej.Core.Design;
 
-namespace Wisej.Web.Design {
+namespace Wisej.Design {
+	using Wisej.Web;
 	
 	/// <summary>
 	/// Defines an editor for the TreeNodeCollection.
@@ -21,9 +22,9 @@ namespace Wisej.Web.Design {
 		/// <summary>
 		/// Returns how the value will be shown, as a modal window.
 		///</summary>
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
+		public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
 
-			return UITypeEditorEditStyle.Modal;
+			return System.Drawing.Design.UITypeEditorEditStyle.Modal;
 		}
 
 		/// <summary>

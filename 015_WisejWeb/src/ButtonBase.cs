@@ -402,6 +402,21 @@ namespace Wisej.Web {
 			return base.GetPreferredSizeCore(proposedSize) + this.Padding.Size;
 		}
 
+		/// <summary>
+		/// Gets the preferred size of a check box or radio button: the text and padding plus the check glyph,
+		/// 20 pixels beside the text, or above/below it when the check is centered.
+		/// </summary>
+		internal Size GetCheckRadioPreferredSize(Size proposedSize, ContentAlignment checkAlign, ContentAlignment textAlign) {
+			var size = base.GetPreferredSizeCore(proposedSize) + this.Padding.Size;
+			if ((checkAlign & (ContentAlignment.TopCenter | ContentAlignment.MiddleCenter | ContentAlignment.BottomCenter)) != 0)
+				size.Height += 20;
+			else {
+				size.Width += 20;
+				size.Height += 5;
+			}
+			return size;
+		}
+
 		internal bool GetButtonState(uint flag) {
 			// Returns true when any bit of the mask is set, not only when all of them are.
 			return buttonState[flag];

@@ -369,6 +369,21 @@ namespace Wisej.Web
 		public ListView ListView { get; internal set; }
 
 		/// <summary>
+		/// Gets or sets the name of the data field shown in this column when the <see cref="ListView"/> is data bound.
+		/// </summary>
+		[DefaultValue("")]
+		[SRCategory("CatData")]
+		public string DisplayPropertyName { get; set; } = "";
+
+		/// <summary>
+		/// Returns the index of the data field shown in this column, or -1 when the column shows none.
+		/// </summary>
+		internal int DisplayBoundIndex
+		{
+			get { return this.ListView?.MapToDataBoundField(this.DisplayPropertyName) ?? -1; }
+		}
+
+		/// <summary>
 		/// Gets or sets the name of the column header.
 		/// </summary>
 		[

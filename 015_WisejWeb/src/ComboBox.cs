@@ -106,6 +106,11 @@ namespace Wisej.Web
 		private ComponentToolCollection _tools;
 		private object _configuration;
 		private int _dropDownHeight = 200;
+		private int _dropDownWidth;
+		private int _itemHeight = -1;
+		private bool _incrementalSelection = true;
+		private bool _lazyLoading;
+		private bool _virtualScroll;
 		private int _selectedIndex = -1;
 		private ComboBoxStyle _dropDownStyle = ComboBoxStyle.DropDown;
 
@@ -502,6 +507,126 @@ namespace Wisej.Web
 				if (_dropDownHeight != value)
 				{
 					_dropDownHeight = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the width in pixels of the drop-down portion of the control; 0 uses the width of the control.
+		/// </summary>
+		[DefaultValue(0)]
+		[SRCategory("CatBehavior")]
+		[SRDescription("ComboBoxDropDownWidthDescr")]
+		public int DropDownWidth
+		{
+			get { return _dropDownWidth; }
+			set
+			{
+				if (value < 0)
+					throw new ArgumentOutOfRangeException("DropDownWidth", SR.GetString("InvalidArgument", "DropDownWidth", value));
+
+				if (_dropDownWidth != value)
+				{
+					_dropDownWidth = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the height of each item in the drop-down list; -1 uses the height set by the theme.
+		/// </summary>
+		[DefaultValue(-1)]
+		[SRCategory("CatBehavior")]
+		[SRDescription("ComboBoxItemHeightDescr")]
+		public virtual int ItemHeight
+		{
+			get { return _itemHeight; }
+			set
+			{
+				if (_itemHeight != value)
+				{
+					_itemHeight = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether typing in the control selects the first item that starts with the typed text.
+		/// </summary>
+		[DefaultValue(true)]
+		[SRCategory("CatBehavior")]
+		public bool IncrementalSelection
+		{
+			get { return _incrementalSelection; }
+			set
+			{
+				if (_incrementalSelection != value)
+				{
+					_incrementalSelection = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the items are sent to the client only when the drop-down list opens the first time.
+		/// </summary>
+		[DefaultValue(false)]
+		[SRCategory("CatBehavior")]
+		public bool LazyLoading
+		{
+			get { return _lazyLoading; }
+			set
+			{
+				if (_lazyLoading != value)
+				{
+					_lazyLoading = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the control is in an invalid state.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public virtual bool Invalid
+		{
+			get { return this.state[StateInvalid]; }
+			set
+			{
+				if (this.Invalid != value)
+				{
+					this.state[StateInvalid] = value;
+					// once set, the valid flag is sent with every render.
+					this.state[StateValidated] = true;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Returns true once the drop-down list of a <see cref="LazyLoading"/> control has been opened and its items are due to the client.
+		/// </summary>
+		internal bool WaitForLazyLoad { get; private set; }
+
+		/// <summary>
+		/// Gets or sets whether the drop-down list renders only the visible items.
+		/// </summary>
+		[DefaultValue(false)]
+		[SRCategory("CatBehavior")]
+		public bool VirtualScroll
+		{
+			get { return _virtualScroll; }
+			set
+			{
+				if (_virtualScroll != value)
+				{
+					_virtualScroll = value;
 					this.Update();
 				}
 			}
@@ -1621,6 +1746,14 @@ namespace Wisej.Web
 			if (this.DroppedDown != open)
 			{
 				this.SetListControlState(2u, open);
+
+				// the lazy items are sent the first time the list opens.
+				if (open && this.LazyLoading && !this.WaitForLazyLoad)
+				{
+					this.WaitForLazyLoad = true;
+					this.Update();
+				}
+
 				if (open)
 					this.OnDropDown(EventArgs.Empty);
 				else
@@ -1785,7 +1918,7 @@ namespace Wisej.Web
 
 			// client class.
 			IWisejControl control = this;
-			config.className = "wisej.web.ComboBox";
+			config.className = this.VirtualScroll ? "wisej.web.VirtualComboBox" : "wisej.web.ComboBox";
 
 			// readOnly
 			config.readOnly = this.ReadOnly;
@@ -1804,6 +1937,15 @@ namespace Wisej.Web
 
 			// height of the drop down
 			config.maxListHeight = this.DropDownHeight;
+
+			// width of the drop down, height of the items, incremental selection and lazy loading.
+			config.dropDownWidth = this.DropDownWidth;
+			config.itemHeight = this.ItemHeight;
+			config.incrementalSelection = this.IncrementalSelection;
+			config.lazyLoading = this.LazyLoading;
+
+			if (this.state[StateValidated])
+				config.valid = !this.Invalid;
 
 			// character casing.
 			config.characterCasing = this.CharacterCasing;
@@ -1860,6 +2002,10 @@ namespace Wisej.Web
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		protected virtual void RenderItems(dynamic config)
 		{
+			// lazy items wait, dirty, until the list opens.
+			if (this.LazyLoading && !this.WaitForLazyLoad)
+				return;
+
 			// send the items or the delta of the items since the last update.
 			config.items = this.Items.Render();
 		}
@@ -2357,6 +2503,15 @@ namespace Wisej.Web
 					owner.OnSelectedItemChanged(System.EventArgs.Empty);
 					owner.OnSelectedIndexChanged(System.EventArgs.Empty);
 				}
+			}
+
+			/// <summary>
+			/// Replaces the items with the specified list.
+			/// </summary>
+			internal void FillItems(IList items)
+			{
+				this.ClearInternal();
+				this.AddRangeInternal(items);
 			}
 
 			internal void AddRangeInternal(IList items)

@@ -16,6 +16,9 @@ namespace Wisej.Web {
 		public Component() {
 		}
 
+		public Component(bool embedded) : base(embedded) {
+		}
+
 		/// <summary>
 		/// Created lazily on first access, so a component with no handlers never allocates the
 		/// list.

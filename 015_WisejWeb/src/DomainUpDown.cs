@@ -43,7 +43,7 @@ namespace Wisej.Web
 				this.owner = owner;
 				IsDirty = true;
 
-				items = new Wisej.Core.SynchronizedList<object>(boundTo: this);
+				items = new Wisej.Core.SynchronizedList<object>(syncLock: this);
 
 			}
 

@@ -1,3 +1,4 @@
+using System.Linq;
 namespace Wisej.Web
 {
 	using System;
@@ -127,8 +128,8 @@ namespace Wisej.Web
 			if (_flowLayoutSettingsCtor == null)
 			{
 				// The constructor takes the internal IArrangedElement interface, which is why it
-				// is found by reflection; the delegate is cached after the first call.
-				_flowLayoutSettingsCtor = Core.LambdaUtils.GetConstructor(typeof(System.Windows.Forms.FlowLayoutSettings), typeof(System.Windows.Forms.Control).Assembly.GetType("System.Windows.Forms.Layout.IArrangedElement"));
+				// (a Control on Mono) is found by reflection; the delegate is cached after the first call.
+				_flowLayoutSettingsCtor = Core.LambdaUtils.GetConstructor(typeof(System.Windows.Forms.FlowLayoutSettings), typeof(System.Windows.Forms.FlowLayoutSettings).GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Single(c => c.GetParameters().Length == 1).GetParameters()[0].ParameterType);
 			}
 			return (System.Windows.Forms.FlowLayoutSettings)_flowLayoutSettingsCtor.DynamicInvoke(owner);
 		}

@@ -15,6 +15,7 @@ namespace Wisej.Web
 		private string _min;
 		private string _max;
 		private int? _step;
+		private TextBoxMode _mode = TextBoxMode.Text;
 
 		/// <summary>
 		/// Initializes a new instance of the InputType class to default values.
@@ -27,6 +28,23 @@ namespace Wisej.Web
 				throw new ArgumentNullException("owner");
 
 			this.owner = owner;
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the InputType class not attached to a control, as the data grid cells use it.
+		/// </summary>
+		public InputType()
+		{
+		}
+
+		/// <summary>
+		/// Returns a copy of this InputType, not attached to any control.
+		/// </summary>
+		public object Clone()
+		{
+			var clone = (InputType)this.MemberwiseClone();
+			clone.owner = null;
+			return clone;
 		}
 
 		/// <summary>
@@ -108,6 +126,33 @@ namespace Wisej.Web
 					Update();
 				}
 			}
+		}
+
+		/// <summary>
+		/// Specifies the kind of virtual keyboard the browser shows for the input.
+		/// </summary>
+		[DefaultValue(TextBoxMode.Text)]
+		[Description("Specifies the kind of virtual keyboard the browser shows for the input.")]
+		public TextBoxMode Mode
+		{
+			get { return _mode; }
+			set
+			{
+				if (_mode != value)
+				{
+					_mode = value;
+					Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the control that owns this input type.
+		/// </summary>
+		internal TextBoxBase Owner
+		{
+			get { return this.owner; }
+			set { this.owner = value; }
 		}
 
 		/// <summary>

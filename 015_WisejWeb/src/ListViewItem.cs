@@ -36,16 +36,17 @@ namespace Wisej.Web
 
 		private static int _contextMenuKey = PropertyStore.NewKey;
 
-		private int state;
+		internal BitState32 itemState;
 
 		/// <summary>
 		/// Bit flags combined in the state field; each must stay a distinct power of two for
 		/// GetItemState and SetItemState to work.
 		/// </summary>
 		internal const int ITEM_SELECTED = 0x01;
-		internal const int ITEM_CHECKED = 0x02;
+		internal const int ITEM_CHECKED = 0x08;
 		internal const int ITEM_ALLOWHTML = 0x04;
-		internal const int ITEM_EDITING = 0x08;
+		internal const int ITEM_EDITING = 0x40;
+		internal const int ITEM_HIDDEN = 0x20;
 
 		private string _text = null;
 		private ListViewSubItemCollection _subItems = null;
@@ -312,7 +313,7 @@ namespace Wisej.Web
 					{
 						// The ListView may veto the change; the state bit and the changed
 						// notification happen only when OnItemCheckedChanging returns true.
-						if (this.ListView.OnItemCheckedChanging(this))
+						if (this.ListView.OnItemCheckedChanging(this, value) == value)
 						{
 							SetItemState(ITEM_CHECKED, value);
 							this.ListView.OnItemCheckedChanged(this);
@@ -621,6 +622,39 @@ namespace Wisej.Web
 		/// </summary>
 		[Browsable(false)]
 		public int Index { get; internal set; }
+
+		/// <summary>
+		/// Gets or sets the checked state through the owner <see cref="ListView"/>, which raises the check events.
+		/// </summary>
+		internal bool CheckedState
+		{
+			get { return this.Checked; }
+			set { this.Checked = value; }
+		}
+
+		/// <summary>
+		/// Returns true when the item was created for a row of the data source.
+		/// </summary>
+		internal bool IsDataBound { get; set; }
+
+		/// <summary>
+		/// Gets or sets whether the item is shown by the <see cref="ListView"/>.
+		/// </summary>
+		[DefaultValue(true)]
+		public bool Visible
+		{
+			get { return !GetItemState(ITEM_HIDDEN); }
+			set
+			{
+				if (Visible != value)
+				{
+					if (this.ListView == null)
+						SetItemState(ITEM_HIDDEN, !value);
+					else
+						this.ListView.SetItemState(this.Index, ListView.ItemStateHidden, !value, true, this);
+				}
+			}
+		}
 
 		/// <summary>
 		/// Gets or sets the text to display when the mouse is paused over the control. Specifies the ToolTip text for the item.
@@ -1218,15 +1252,12 @@ namespace Wisej.Web
 		internal bool GetItemState(int flag)
 		{
 			// Works as a single-bit test because every ITEM_ flag is a distinct power of two.
-			return (state & flag) > 0;
+			return itemState[flag];
 		}
 
 		internal void SetItemState(int flag, bool value)
 		{
-			if (value)
-				state |= flag;
-			else
-				state &= ~flag;
+			itemState[flag] = value;
 		}
 
 		/// <summary>

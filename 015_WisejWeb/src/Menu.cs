@@ -13,7 +13,7 @@ namespace Wisej.Web {
 	/// </summary>
 	[ListBindable(false)]
 	[DefaultEvent("MenuItemClicked")]
-	public abstract class Menu : Component, ICloneable {
+	public abstract class Menu : BindableComponent, ICloneable {
 
 		#region Fields
 

@@ -1465,7 +1465,7 @@ namespace Wisej.Web {
 			config.maxSelectionCount = this.MaxSelectionCount;
 			// The browser is asked to auto-size only under the same conditions in which
 			// UpdateMetrics applies the reported size.
-			config.autoSize = this.AutoSize && !Layout.LayoutEngine.IsWidthDynamic(this) && !Layout.LayoutEngine.IsHeightDynamic(this);
+			config.autoSize = this.AutoSize && !Wisej.Web.Layout.LayoutEngine.IsWidthDynamic(this) && !Wisej.Web.Layout.LayoutEngine.IsHeightDynamic(this);
 
 			// Tools are sent only once the collection has been created, because reading Tools
 			// creates it.

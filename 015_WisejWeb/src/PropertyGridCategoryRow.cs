@@ -1,12 +1,15 @@
 namespace Wisej.Web
 {
+    public partial class PropertyGrid
+    {
     /// <summary>
-    /// Row type for property categories; adds nothing beyond DataGridViewRow.
+    /// Row type for property categories (the rest of the class is in PropertyGrid.cs).
     /// </summary>
-    internal class PropertyGridCategoryRow : DataGridViewRow
+    internal partial class PropertyGridCategoryRow : PropertyGridDataRow
     {
         public PropertyGridCategoryRow()
         {
         }
+    }
     }
 }

@@ -1,12 +1,15 @@
 namespace Wisej.Web
 {
+    public partial class PropertyGrid
+    {
     /// <summary>
-    /// Grid type for the property grid; adds nothing beyond DataGridView.
+    /// Grid type for the property grid (the rest of the class is in PropertyGrid.cs).
     /// </summary>
-    internal class PropertyGridDataGrid : DataGridView
+    internal partial class PropertyGridDataGrid : DataGridView
     {
         public PropertyGridDataGrid()
         {
         }
+    }
     }
 }

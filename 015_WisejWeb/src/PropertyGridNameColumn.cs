@@ -1,12 +1,15 @@
 namespace Wisej.Web
 {
+    public partial class PropertyGrid
+    {
     /// <summary>
-    /// Column type for property names; adds nothing beyond DataGridViewColumn.
+    /// Column type for property names (the rest of the class is in PropertyGrid.cs).
     /// </summary>
-    internal class PropertyGridNameColumn : DataGridViewColumn
+    internal partial class PropertyGridNameColumn : DataGridViewColumn
     {
         public PropertyGridNameColumn()
         {
         }
+    }
     }
 }

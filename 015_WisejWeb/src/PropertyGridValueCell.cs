@@ -1,12 +1,15 @@
 namespace Wisej.Web
 {
+    public partial class PropertyGrid
+    {
     /// <summary>
-    /// Cell type for property values; adds nothing beyond DataGridViewCell.
+    /// Cell type for property values (the rest of the class is in PropertyGrid.cs).
     /// </summary>
-    internal class PropertyGridValueCell : DataGridViewCell
+    internal partial class PropertyGridValueCell : DataGridViewCell
     {
         public PropertyGridValueCell()
         {
         }
+    }
     }
 }

@@ -1,12 +1,15 @@
 namespace Wisej.Web
 {
+    public partial class PropertyGrid
+    {
     /// <summary>
-    /// Column type for property values; adds nothing beyond DataGridViewColumn.
+    /// Column type for property values (the rest of the class is in PropertyGrid.cs).
     /// </summary>
-    internal class PropertyGridValueColumn : DataGridViewColumn
+    internal partial class PropertyGridValueColumn : DataGridViewColumn
     {
         public PropertyGridValueColumn()
         {
         }
+    }
     }
 }

@@ -1,12 +1,15 @@
 namespace Wisej.Web
 {
+    public partial class PropertyGrid
+    {
     /// <summary>
-    /// Row type for property values; adds nothing beyond DataGridViewRow.
+    /// Row type for property values (the rest of the class is in PropertyGrid.cs).
     /// </summary>
-    internal class PropertyGridValueRow : DataGridViewRow
+    internal partial class PropertyGridValueRow : PropertyGridDataRow
     {
         public PropertyGridValueRow()
         {
         }
+    }
     }
 }

@@ -1719,6 +1719,22 @@ namespace Wisej.Web {
 		}
 
 		/// <summary>
+		/// Selects a page shown again when no other page is selected.
+		/// </summary>
+		internal void ShowTabPage(TabPage page) {
+			if (_selectedIndex == -1)
+				this.SelectedTab = page;
+
+			Update();
+		}
+
+		/// <summary>
+		/// Gets the scroll offset of the tabs, reported by the client with the tab rectangles.
+		/// </summary>
+		internal int ScrollX { get; private set; }
+		internal int ScrollY { get; private set; }
+
+		/// <summary>
 		/// Moves the selection off a page being hidden, looking forward for the next visible page
 		/// and then backward when none is found.
 		/// </summary>
@@ -1763,25 +1779,8 @@ namespace Wisej.Web {
 				tabPages[selectedIndex].VisibleInternal = true;
 				// Focus is moved only when the control already had focus, so selecting in code
 				// does not take focus from elsewhere.
-				if (updateFocus && !Focused) {
-					if (!tabPages[selectedIndex].SelectNextControl(null, true, true, false, false)) { // Select the first child of TabPage
-						IContainerControl container = GetContainerControl();
-						if (container != null && !this.DesignMode)
-							container.ActiveControl = this; // If none of the children are selctable, set the focus to the tab control
-					}
-					else if (!ContainsFocus) {
-						IContainerControl container = GetContainerControl();
-						if (container != null) {
-							// Descends through nested container controls to the innermost active
-							// control, which is the one that takes focus.
-							while (container.ActiveControl is ContainerControl)
-								container = (ContainerControl)container.ActiveControl;
-
-							if (container.ActiveControl != null) {
-								container.ActiveControl.Focus();
-							}
-						}
-					}
+				if (updateFocus && !Focused && this.AutoActivateFirstChild) {
+					FocusFirstChild();
 				}
 			}
 
@@ -1790,6 +1789,39 @@ namespace Wisej.Web {
 			for (int i = 0; i < tabPages.Count; i++) {
 				if (i != SelectedIndex)
 					tabPages[i].VisibleInternal = false;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the first child of the selected page is activated automatically.
+		/// </summary>
+		[DefaultValue(true)]
+		[SRCategory("CatBehavior")]
+		public bool AutoActivateFirstChild { get; set; } = true;
+
+		/// <summary>
+		/// Moves the focus to the first child of the selected page, or to the tab control when no child can take it.
+		/// </summary>
+		protected virtual void FocusFirstChild() {
+			var tabPages = TabPages;
+			var selectedIndex = SelectedIndex;
+			if (!tabPages[selectedIndex].SelectNextControl(null, true, true, false, false)) { // Select the first child of TabPage
+				IContainerControl container = GetContainerControl();
+				if (container != null && !this.DesignMode)
+					container.ActiveControl = this; // If none of the children are selctable, set the focus to the tab control
+			}
+			else if (!ContainsFocus) {
+				IContainerControl container = GetContainerControl();
+				if (container != null) {
+					// Descends through nested container controls to the innermost active
+					// control, which is the one that takes focus.
+					while (container.ActiveControl is ContainerControl)
+						container = (ContainerControl)container.ActiveControl;
+
+					if (container.ActiveControl != null) {
+						container.ActiveControl.Focus();
+					}
+				}
 			}
 		}
 
@@ -1808,6 +1840,9 @@ namespace Wisej.Web {
 					_pageInsets.Bottom = metrics.pageInsets.bottom;
 					ResizePages();
 				}
+
+				this.ScrollX = (int)(metrics.scrollX ?? 0);
+				this.ScrollY = (int)(metrics.scrollY ?? 0);
 
 				if (metrics.tabRects != null) {
 					dynamic[] tabRects = metrics.tabRects;

@@ -71,7 +71,7 @@ namespace Wisej.Web
 			// The conversion to the base TableLayoutStyle comes first and returns the wrapped
 			// native style. The cast to ColumnStyle then narrows it. A wrapper that holds another
 			// native style type would throw InvalidCastException here.
-			return (System.Windows.Forms.ColumnStyle)(System.Windows.Forms.TableLayoutStyle)value;
+			return (System.Windows.Forms.ColumnStyle)(System.Windows.Forms.TableLayoutStyle)(TableLayoutStyle)value;
 		}
 	}
 
@@ -138,7 +138,7 @@ namespace Wisej.Web
 		{
 			// This converts through the base TableLayoutStyle to reach the wrapped native object,
 			// then narrows it to a RowStyle.
-			return (System.Windows.Forms.RowStyle)(System.Windows.Forms.TableLayoutStyle)value;
+			return (System.Windows.Forms.RowStyle)(System.Windows.Forms.TableLayoutStyle)(TableLayoutStyle)value;
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace Wisej.Web
 			this.Location = new System.Drawing.Point(this.X, this.Y);
 			// Any axis value other than "x" is treated as vertical, and a missing axis counts as
 			// horizontal.
-			this.Axis = (dp.axis ?? "x") == "x" ? SwipeAxis.Horizontal : SwipeAxis.Vertical;
+			this.Axis = (dp.axis ?? "x") == "x" ? SwipeAxis.X : SwipeAxis.Y;
 		}
 
 		/// <summary>

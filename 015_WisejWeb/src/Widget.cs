@@ -404,6 +404,11 @@ namespace Wisej.Web
 			/// Gets/Sets the source URL of the package.
 			/// </summary>
 			public string Source { get; set; }
+
+			/// <summary>
+			/// Gets/Sets the integrity hash the browser checks the package against.
+			/// </summary>
+			public string Integrity { get; set; }
 		}
 	}
 }

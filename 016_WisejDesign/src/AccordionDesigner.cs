@@ -447,7 +447,7 @@ namespace Wisej.Design
 
             public Wisej.Web.ImageList ImageList
             {
-                get { return DesignerUtils.ReadProperty<Wisej.Web.ImageList>(this.Component, "ImageList"); }
+                get { return DesignerUtils.ReadProperty<Wisej.Web.ImageList>(this.Component, "ImageList", null); }
                 set { DesignerUtils.WriteProperty<Wisej.Web.ImageList>(this.Component, "ImageList", value); }
             }
 

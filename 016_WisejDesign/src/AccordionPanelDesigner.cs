@@ -140,7 +140,7 @@ namespace Wisej.Design
 
             public System.Drawing.Image Image 
             {
-                get { return DesignerUtils.ReadProperty<System.Drawing.Image>(this.Component, nameof(Image)); }
+                get { return DesignerUtils.ReadProperty<System.Drawing.Image>(this.Component, nameof(Image), null); }
                 set { DesignerUtils.WriteProperty<System.Drawing.Image>(this.Component, nameof(Image), value); }
             }
 

@@ -163,14 +163,14 @@ namespace Wisej.Design
 			public override DesignerActionItemCollection GetSortedActionItems()
 			{
 				var items = new DesignerActionItemCollection();
-				items.Add(new DesignerActionPropertyItem("AutoSize", SR.GetString(SR.AutoSizeDisplayName), SR.GetString(SR.CatLayout), SR.GetString(SR.ControlAutoSizeDescr)));
-				items.Add(new DesignerActionPropertyItem("AllowHtml", SR.GetString(SR.AllowHtmlDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.AllowHtmlDescr)));
-				items.Add(new DesignerActionPropertyItem("Text", SR.GetString(SR.TextDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ControlTextDescr)));
-				items.Add(new DesignerActionPropertyItem("Image", SR.GetString(SR.ImageDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ButtonImageDescr)));
-				items.Add(new DesignerActionPropertyItem("ImageSource", SR.GetString(SR.ImageSourceDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ButtonImageSourceDescr)));
-				items.Add(new DesignerActionPropertyItem("ImageAlign", SR.GetString(SR.ImageAlignDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ButtonImageAlignDescr)));
-				items.Add(new DesignerActionPropertyItem("TextAlign", SR.GetString(SR.TextAlignDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ButtonTextAlignDescr)));
-				items.Add(new DesignerActionPropertyItem("Padding", SR.GetString(SR.PaddingDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ControlPaddingDescr)));
+				items.Add(new DesignerActionPropertyItem("AutoSize", SR.GetString("AutoSizeDisplayName"), SR.GetString("CatLayout"), SR.GetString("ControlAutoSizeDescr")));
+				items.Add(new DesignerActionPropertyItem("AllowHtml", SR.GetString("AllowHtmlDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.AllowHtmlDescr)));
+				items.Add(new DesignerActionPropertyItem("Text", SR.GetString("TextDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.ControlTextDescr)));
+				items.Add(new DesignerActionPropertyItem("Image", SR.GetString("ImageDisplayName"), SR.GetString("CatAppearance"), SR.GetString("ButtonImageDescr")));
+				items.Add(new DesignerActionPropertyItem("ImageSource", SR.GetString("ImageSourceDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.ButtonImageSourceDescr)));
+				items.Add(new DesignerActionPropertyItem("ImageAlign", SR.GetString("ImageAlignDisplayName"), SR.GetString("CatAppearance"), SR.GetString("ButtonImageAlignDescr")));
+				items.Add(new DesignerActionPropertyItem("TextAlign", SR.GetString("TextAlignDisplayName"), SR.GetString("CatAppearance"), SR.GetString("ButtonTextAlignDescr")));
+				items.Add(new DesignerActionPropertyItem("Padding", SR.GetString("PaddingDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.ControlPaddingDescr)));
 				return items;
 			}
 

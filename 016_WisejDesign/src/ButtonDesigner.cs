@@ -70,7 +70,7 @@ namespace Wisej.Design
 			{
 				var items = new DesignerActionItemCollection();
 				// Only TextImageRelation is here; the other shortcuts come from the base list.
-				items.Add(new DesignerActionPropertyItem("TextImageRelation", SR.GetString(SR.TextImageRelationDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ButtonTextImageRelationDescr)));
+				items.Add(new DesignerActionPropertyItem("TextImageRelation", SR.GetString("TextImageRelationDisplayName"), SR.GetString("CatAppearance"), SR.GetString("ButtonTextImageRelationDescr")));
 				return items;
 			}
 

@@ -5,7 +5,6 @@ using System.Windows.Forms.ComponentModel;
 using System.Windows.Forms.Design;
 using Wisej.Base;
 using Wisej.Design;
-using Wisej.Design.IconEditor;
 using Wisej.Web;
 
 namespace Wisej.Design

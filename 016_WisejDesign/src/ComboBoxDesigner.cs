@@ -116,20 +116,20 @@ namespace Wisej.Design
 				var control = ((Wisej.Web.ListControl)this.Component);
 
 				DesignerActionItemCollection items = new DesignerActionItemCollection();
-				items.Add(new DesignerActionPropertyItem("AutoSize", SR.GetString(SR.AutoSizeDisplayName), SR.GetString(SR.CatLayout), SR.GetString(SR.ControlAutoSizeDescr)));
-				items.Add(new DesignerActionPropertyItem("AllowHtml", SR.GetString(SR.AllowHtmlDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.AllowHtmlDescr)));
+				items.Add(new DesignerActionPropertyItem("AutoSize", SR.GetString("AutoSizeDisplayName"), SR.GetString("CatLayout"), SR.GetString("ControlAutoSizeDescr")));
+				items.Add(new DesignerActionPropertyItem("AllowHtml", SR.GetString("AllowHtmlDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.AllowHtmlDescr)));
 
 				// Sorted is offered only without a DataSource, since bound items come from the
 				// source.
 				if (control.DataSource == null)
 				{
-					items.Add(new DesignerActionPropertyItem("Sorted", SR.GetString(SR.SortedDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ComboBoxSortedDescr)));
+					items.Add(new DesignerActionPropertyItem("Sorted", SR.GetString("SortedDisplayName"), SR.GetString("CatAppearance"), SR.GetString("ComboBoxSortedDescr")));
 
 				}
 
-				items.Add(new DesignerActionPropertyItem("Label", SR.GetString(SR.LabelDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.LabelWrapperDescr)));
-				items.Add(new DesignerActionPropertyItem("DropDownStyle", SR.GetString(SR.DropDownStyleDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ComboBoxStyleDescr)));
-				items.Add(new DesignerActionPropertyItem("Watermark", SR.GetString(SR.WatermarkDisplayName), SR.GetString(SR.CatAppearance), SR.GetString(SR.ControlWatermarkDescr)));
+				items.Add(new DesignerActionPropertyItem("Label", SR.GetString("LabelDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.LabelWrapperDescr)));
+				items.Add(new DesignerActionPropertyItem("DropDownStyle", SR.GetString("DropDownStyleDisplayName"), SR.GetString("CatAppearance"), SR.GetString("ComboBoxStyleDescr")));
+				items.Add(new DesignerActionPropertyItem("Watermark", SR.GetString("WatermarkDisplayName"), SR.GetString("CatAppearance"), SR.GetString(SR.ControlWatermarkDescr)));
 				return items;
 			}
 

@@ -8,6 +8,7 @@ using System.Windows.Forms.Design;
 using Wisej.Base;
 using Wisej.Core;
 using Wisej.Web;
+using Wisej.Core.Design;
 
 namespace Wisej.Design
 {
@@ -16,7 +17,7 @@ namespace Wisej.Design
 	/// </summary>
 	public class ComponentDesigner : System.ComponentModel.Design.ComponentDesigner, IWisejDesigner
 	{
-		IResponsiveProfileService profileService;
+		ResponsiveProfileService profileService;
 		object _userData;
 		
 		public override void Initialize(IComponent component)
@@ -46,7 +47,7 @@ namespace Wisej.Design
 				{
 					// The service is looked up lazily and cached. It stays null, and no filtering
 					// runs, when the host offers none.
-					this.profileService = (IResponsiveProfileService)GetService(typeof(IResponsiveProfileService));
+					this.profileService = (ResponsiveProfileService)GetService(typeof(ResponsiveProfileService));
 				}
 
 				if (this.profileService != null)

@@ -5,7 +5,6 @@ using System.Windows.Forms.ComponentModel;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
 using Wisej.Design;
-using Wisej.Design.Designers;
 using System.ComponentModel.Design;
 using Wisej.Base;
 using System.Collections.Generic;

@@ -16,6 +16,8 @@ using System.Windows.Forms.Design.Behavior;
 using Wisej.Core;
 using Wisej.Design.Wizards;
 using Wisej.License;
+using Wisej.Core.Design;
+using Wisej.Base;
 
 namespace Wisej.Design {
 
@@ -67,7 +69,7 @@ namespace Wisej.Design {
 		internal static LicenseInfo CurrentLicense {
 			get {
 				if (_currentLicense == null) {
-					_currentLicense = Wisej.License.LicenseManager.Read(LicenseType.Debug);
+					_currentLicense = Wisej.License.LicenseManager.Read(LicenseType.Developer);
 				}
 				return _currentLicense;
 			}
@@ -260,7 +262,7 @@ namespace Wisej.Design {
 		/// </summary>
 		public static ArrayList GetSortedDragControls(IDataObject dataObject, ref int index) {
 			if (_getSortedDragControls == null) {
-				_getSortedDragControls = LambdaUtils.GetFunctionInvoker(typeof(Behavior).Assembly.GetType("System.Windows.Forms.Design.Behavior.DropSourceBehavior+BehaviorDataObject"), "GetSortedDragControls", new Type[] { typeof(int).MakeByRefType() });
+				_getSortedDragControls = LambdaUtils.GetFunctionInvoker(typeof(System.Windows.Forms.Design.Behavior.Behavior).Assembly.GetType("System.Windows.Forms.Design.Behavior.DropSourceBehavior+BehaviorDataObject"), "GetSortedDragControls", new Type[] { typeof(int).MakeByRefType() });
 			}
 			if (_getSortedDragControls != null) {
 				try {
@@ -280,7 +282,7 @@ namespace Wisej.Design {
 
 		public static ArrayList GetDragControls(IDataObject dataObject) {
 			if (_dragComponents == null) {
-				_dragComponents = LambdaUtils.GetPropertyReader(typeof(Behavior).Assembly.GetType("System.Windows.Forms.Design.Behavior.DropSourceBehavior+BehaviorDataObject"), "DragComponents");
+				_dragComponents = LambdaUtils.GetPropertyReader(typeof(System.Windows.Forms.Design.Behavior.Behavior).Assembly.GetType("System.Windows.Forms.Design.Behavior.DropSourceBehavior+BehaviorDataObject"), "DragComponents");
 			}
 			if (_dragComponents != null) {
 				return (ArrayList)_dragComponents.DynamicInvoke(dataObject);
@@ -689,7 +691,7 @@ namespace Wisej.Design {
 				}
 			}
 			catch (Exception ex) {
-				VisualStudioUtils.Log((EnvDTE.DTE)context.GetService(typeof(EnvDTE.DTE)), ex.Message);
+				VisualStudio.Log((EnvDTE.DTE)context.GetService(typeof(EnvDTE.DTE)), ex.Message);
 			}
 
 			return null;
@@ -948,11 +950,11 @@ namespace Wisej.Design {
 		}
 
 		// eats up exceptions on the inheritedProps in older IDEs.
-		static Func<ComponentDesigner, Hashtable> _getInheritedProps;
-		static Action<ComponentDesigner, bool> _initializeInheritedProperties;
+		static Func<System.ComponentModel.Design.ComponentDesigner, Hashtable> _getInheritedProps;
+		static Action<System.ComponentModel.Design.ComponentDesigner, bool> _initializeInheritedProperties;
 		static bool _inheritedSet = false;
 
-		internal static void InitializeInheritedProperties(ComponentDesigner designer) {
+		internal static void InitializeInheritedProperties(System.ComponentModel.Design.ComponentDesigner designer) {
 			// fail fast if we are in an inherited form from wisej.web.dll.
 			if (designer.Component.GetType().Assembly == typeof(Wisej.Web.Control).Assembly)
 				return;
@@ -965,8 +967,8 @@ namespace Wisej.Design {
 				// null and the calls below are skipped.
 				if (!_inheritedSet) {
 					_inheritedSet = true;
-					_getInheritedProps = LambdaUtils.GetFieldReader<ComponentDesigner, Hashtable>("inheritedProps");
-					_initializeInheritedProperties = LambdaUtils.GetActionInvoker<ComponentDesigner, bool>("InitializeInheritedProperties");
+					_getInheritedProps = LambdaUtils.GetFieldReader<System.ComponentModel.Design.ComponentDesigner, Hashtable>("inheritedProps");
+					_initializeInheritedProperties = LambdaUtils.GetActionInvoker<System.ComponentModel.Design.ComponentDesigner, bool>("InitializeInheritedProperties");
 				}
 
 				_initializeInheritedProperties?.Invoke(designer, false);
@@ -988,7 +990,7 @@ namespace Wisej.Design {
 		internal static void CloseAllDesigners(IServiceProvider provider, bool cancel) {
 			var dte = (EnvDTE.DTE)provider?.GetService(typeof(EnvDTE.DTE));
 			if (dte != null) {
-				VisualStudioUtils.CloseAllDesigners(dte, cancel);
+				VisualStudio.CloseAllDesigners(dte, cancel);
 			}
 		}
 

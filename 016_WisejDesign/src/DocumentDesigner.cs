@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using Wisej.Web;
+using Wisej.Core.Design;
 
 namespace Wisej.Design {
 	/// <summary>
@@ -28,7 +29,7 @@ namespace Wisej.Design {
 
 		private IDesignerHost host;
 		private DesignSurfaceBar designerBar;
-		private IResponsiveProfileService profileService;
+		private ResponsiveProfileService profileService;
 		private HtmlRenderingService htmlRenderingService;
 		private RulerSnapLinesService rulerSnapLineService;
 		private DesignerActionListCollection actionLists;
@@ -297,8 +298,8 @@ namespace Wisej.Design {
 			// since AddService fails when one is already registered.
 			if(profileService == null && host != null) {
 				profileService = new ResponsiveProfileService(this);
-				this.host.RemoveService(typeof(IResponsiveProfileService));
-				this.host.AddService(typeof(IResponsiveProfileService), profileService);
+				this.host.RemoveService(typeof(ResponsiveProfileService));
+				this.host.AddService(typeof(ResponsiveProfileService), profileService);
 			}
 
 			if(profileService != null) {
@@ -695,9 +696,9 @@ namespace Wisej.Design {
 		protected override void WndProc(ref System.Windows.Forms.Message m) {
 			if(m.Msg == WM_LBUTTONDOWN) {
 				var target = this.Control as IWisejDesignTarget;
-				// X and Y come from lParam as signed values; when the target reports the click
-				// handled, the message never reaches the base designer.
-				if(target != null && target.OnMouseClick(new Point(WinSDK.GET_X_LPARAM(m.LParam), WinSDK.GET_Y_LPARAM(m.LParam))))
+				// When the target reports the click handled, the message never reaches the base
+				// designer.
+				if(target != null && target.DesignerWndProc(ref m))
 					return;
 			}
 			base.WndProc(ref m);

@@ -116,7 +116,7 @@ namespace Wisej.Design
             AssemblyCache = new Dictionary<string, Assembly>();
 
             // get the assemblies from the project.
-            var projectAssemblies = VisualStudioUtils.GetAssemblies(dte);
+            var projectAssemblies = VisualStudio.GetAssemblies(dte);
 
             // use the type resolution service to load the project assemblies.
             var typeResolution = (ITypeResolutionService)provider.GetService(typeof(ITypeResolutionService));
@@ -151,7 +151,7 @@ namespace Wisej.Design
                 var assemblyName = args.Name;
                 var assemblyDll = Path.Combine(ResourceManager.GetRootPath(), ResourceManager.GetOutputPath(), assemblyName) + ".dll";
                 if (File.Exists(assemblyDll))
-                    return VisualStudioUtils.LoadDynamicAssembly(dte, assemblyDll);
+                    return VisualStudio.LoadDynamicAssembly(dte, assemblyDll);
             }
 
             return null;

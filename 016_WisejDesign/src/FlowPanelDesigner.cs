@@ -1,7 +1,6 @@
 namespace Wisej.Design
 {
     using Wisej.Web;
-    using Wisej.Design.Behaviors;
     using System;
     using System.Collections;
     using System.ComponentModel;

@@ -316,7 +316,7 @@ namespace Wisej.Design
 					// The clone is given the original font name again when the source font has
 					// one.
 					if (!string.IsNullOrEmpty(originalFontName))
-						PlatformLayer.SetOriginalFontName(fontCopy, originalFontName);
+						Wisej.Base.PlatformLayer.SetOriginalFontName(fontCopy, originalFontName);
 					DesignerUtils.WriteProperty<Font>(arr[i], name, fontCopy);
 				}
 			}

@@ -6,6 +6,7 @@ using System.ComponentModel.Design;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
+using Wisej.Base;
 
 namespace Wisej.Design
 {

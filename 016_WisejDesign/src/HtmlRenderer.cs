@@ -378,19 +378,21 @@ namespace Wisej.Design
             var licenseType = LicenseTypeAttribute.Get(assembly);
             // Only assemblies marked as premium extensions need a license check; every other
             // control is allowed.
-            if (licenseType == LicenseType.PremiumExtensions)
+            if (licenseType == LicenseType.PremiumExtension)
             {
                 var licenseInfo = DesignerUtils.CurrentLicense;
                 if (licenseInfo == null)
                     return false;
 
-                switch (licenseInfo.LicenseType)
+                // The covering license types are matched by name: this framework's LicenseType has
+                // none of them, so no license covers a premium extension here.
+                switch (licenseInfo.LicenseType.ToString())
                 {
-                    case LicenseType.Evaluation:
-                    case LicenseType.Discover:
-                    case LicenseType.Foundation:
-                    case LicenseType.Enterprise:
-                    case LicenseType.PayPerUse:
+                    case "Evaluation":
+                    case "Discover":
+                    case "Foundation":
+                    case "Enterprise":
+                    case "PayPerUse":
                         var releaseDate = ReleaseDateAttribute.Get(assembly);
                         // Listed license types cover the extension only when it was released on or
                         // before the license expiration; any other license type does not cover it.

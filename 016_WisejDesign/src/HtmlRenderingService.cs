@@ -17,6 +17,7 @@ using System.Web;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using Wisej.Core;
+using Wisej.Core.Design;
 
 namespace Wisej.Design
 {
@@ -94,10 +95,10 @@ namespace Wisej.Design
 		private void SyncDesigner()
 		{
 			Wisej.Web.Application.Theme = this.Theme ?? Wisej.Web.Application.Theme;
-			WisejConfiguration.OutputPath = VisualStudioUtils.GetOutputPath(this.dte);
-			WisejConfiguration.AssemblyName = VisualStudioUtils.GetAssemblyName(this.dte);
-			WisejConfiguration.DefaultNamespace = VisualStudioUtils.GetDefaultNamespace(this.dte);
-			string projectPath = VisualStudioUtils.GetProjectPath(this.dte);
+			WisejConfiguration.OutputPath = VisualStudio.GetOutputPath(this.dte);
+			WisejConfiguration.AssemblyName = VisualStudio.GetAssemblyName(this.dte);
+			WisejConfiguration.DefaultNamespace = VisualStudio.GetDefaultNamespace(this.dte);
+			string projectPath = VisualStudio.GetProjectPath(this.dte);
 			WisejConfiguration.ProjectPath = projectPath;
 			ClientTheme.ProjectPath = projectPath;
 		}
@@ -148,6 +149,11 @@ namespace Wisej.Design
 
 		public ClientTheme Theme { get; private set; }
 
+		/// <summary>
+		/// The controls in rendering order; the framework sets it to null when the order changes.
+		/// </summary>
+		public IList<IWisejControl> OrderedControls { get; set; }
+
 		public ClientTheme DefaultTheme
 		{
 			get { return DesignerUtils.ReadDefaultThemeFromRegistry(); }
@@ -190,7 +196,7 @@ namespace Wisej.Design
 			}
 		}
 
-		public void Render(IWisejControl control, DynamicObject config, Action<object, object> callback)
+		public void Render(IWisejControl control, DynamicObject config, Action<System.Drawing.Image, object> callback)
 		{
 			if (this.extenderListService != null)
 			{
@@ -259,7 +265,7 @@ namespace Wisej.Design
 		/// <param name="showOutput">True to show the Output window.</param>
 		public void Log(string error, bool showOutput = false)
 		{
-			VisualStudioUtils.Log(this.dte, error);
+			VisualStudio.Log(this.dte, error);
 
 			// show the output window.
 			if (showOutput)

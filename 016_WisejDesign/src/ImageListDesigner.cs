@@ -48,14 +48,13 @@ namespace Wisej.Design {
 			}
 
 			public override DesignerActionItemCollection GetSortedActionItems() {
-				return new DesignerActionItemCollection(
-					new DesignerActionItem[] {
+				return new DesignerActionItemCollection {
 						new DesignerActionPropertyItem("ImageSize",
 							SR.GetString("ImageSizeDisplayName"),
 							SR.GetString("CatAppearance"),
 							SR.GetString("ImageListSizeDescr")),
 						new DesignerActionMethodItem(this, "EditImages",
-							SR.GetString("EditImages"), true)});
+							SR.GetString("EditImages"), true)};
 			}
 
 			public void EditImages() {

@@ -61,9 +61,9 @@ namespace Wisej.Design
 		/// <summary>
 		/// Called to find out how much painting and interactivity we do with the default call to EditValue.
 		/// </summary>
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+		public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
 		{
-			return UITypeEditorEditStyle.Modal;
+			return System.Drawing.Design.UITypeEditorEditStyle.Modal;
 		}
 
 		public override bool GetPaintValueSupported(System.ComponentModel.ITypeDescriptorContext context)

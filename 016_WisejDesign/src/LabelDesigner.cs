@@ -120,8 +120,7 @@ namespace Wisej.Design {
 			}
 
 			public override DesignerActionItemCollection GetSortedActionItems() {
-				return new DesignerActionItemCollection(
-					new DesignerActionItem[] {
+				return new DesignerActionItemCollection {
 						new DesignerActionPropertyItem("AutoSize",
 							SR.GetString("AutoSizeDisplayName"),
 							SR.GetString("CatLayout"),
@@ -154,7 +153,7 @@ namespace Wisej.Design {
 							SR.GetString("PaddingDisplayName"),
 							SR.GetString("CatAppearance"),
 							SR.GetString("ControlPaddingDescr")),
-					});
+					};
 			}
 
 			public String Text {

@@ -25,10 +25,10 @@ namespace Wisej.Design
         /// </summary>
         /// <param name="context">An ITypeDescriptorContext that can be used to gain additional context information.</param>
         /// <returns>Returns Modal.</returns>
-        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+        public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
             // Modal makes the property grid show an ellipsis button that opens the dialog.
-            return UITypeEditorEditStyle.Modal;
+            return System.Drawing.Design.UITypeEditorEditStyle.Modal;
         }
 
         /// <summary>

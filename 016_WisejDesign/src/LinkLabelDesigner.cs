@@ -37,11 +37,10 @@ namespace Wisej.Design {
 			}
 
 			public override DesignerActionItemCollection GetSortedActionItems() {
-				return new DesignerActionItemCollection(
-					new DesignerActionItem[] {
+				return new DesignerActionItemCollection {
                         new DesignerActionMethodItem(this, "EditLinkArea",
                             SR.GetString("EditLinkArea"), true),
-                });
+                };
 			}
 
 			public void EditLinkArea() {

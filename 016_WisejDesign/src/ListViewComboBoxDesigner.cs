@@ -91,8 +91,7 @@ namespace Wisej.Design {
 			}
 
 			public override DesignerActionItemCollection GetSortedActionItems() {
-				return new DesignerActionItemCollection(
-					new DesignerActionItem[] {
+				return new DesignerActionItemCollection {
 						new DesignerActionMethodItem(this, "EditColumns",
 							SR.GetString("ListViewActionListEditColumnsDisplayName"), true),
 						new DesignerActionMethodItem(this, "EditItems",
@@ -105,7 +104,7 @@ namespace Wisej.Design {
 							SR.GetString("ViewDisplayName"),
 							SR.GetString("CatAppearance"),
 							SR.GetString("ListViewViewDescr")),
-					});
+					};
 			}
 
 			public void EditColumns() {

@@ -125,8 +125,7 @@ namespace Wisej.Design {
 			}
 
 			public override DesignerActionItemCollection GetSortedActionItems() {
-				return new DesignerActionItemCollection(
-					new DesignerActionItem[] {
+				return new DesignerActionItemCollection {
 						new DesignerActionMethodItem(this, "EditColumns",
 							SR.GetString("ListViewActionListEditColumnsDisplayName"), true),
 						new DesignerActionMethodItem(this, "EditItems",
@@ -147,7 +146,7 @@ namespace Wisej.Design {
 							SR.GetString("SelectionModeDisplayName"),
 							SR.GetString("CatBehavior"),
 							SR.GetString("ListViewSelectionModeDescr")),
-                    });
+                    };
 			}
 
 			public void EditColumns() {

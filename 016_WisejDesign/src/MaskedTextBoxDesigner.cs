@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 
 using Wisej.Base;
-using Wisej.Design.Common;
 using Wisej.Web;
 
 namespace Wisej.Design

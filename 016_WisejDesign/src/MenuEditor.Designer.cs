@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Wisej.Base;
 using Wisej.Design.Controls;
-using Wisej.Design.Properties;
 
 namespace Wisej.Design
 {

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Wisej.Base;
 using Wisej.Design.Controls;
-using Wisej.Design.Properties;
 using Menu = Wisej.Web.Menu;
 using MenuItem = Wisej.Web.MenuItem;
 

@@ -4,8 +4,6 @@ using System.ComponentModel.Design;
 using System.Web.UI.Design;
 using System.Windows.Forms.Design;
 using Wisej.Base;
-using Wisej.Design.Common;
-using Wisej.Design.Design.Behavior;
 using Wisej.Web;
 
 namespace Wisej.Design

@@ -4,8 +4,6 @@ using System.Drawing.Design;
 using System.Web.UI.Design;
 
 using Wisej.Base;
-using Wisej.Design.Common;
-using Wisej.Design.Design.Behavior;
 
 namespace Wisej.Design
 {

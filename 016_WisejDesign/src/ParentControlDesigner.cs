@@ -12,6 +12,7 @@ using Wisej.Base;
 using Wisej.Core;
 using Wisej.Design.Behavior;
 using Wisej.Web;
+using Wisej.Core.Design;
 
 namespace Wisej.Design
 {
@@ -27,7 +28,7 @@ namespace Wisej.Design
 		/// InitializeNewComponent only sets the InInitializeNewComponent flag once properties have
 		/// been filtered at least once.
 		/// </summary>
-		private IResponsiveProfileService profileService;
+		private ResponsiveProfileService profileService;
 		private NestedDesignersManager nestedDesignersManager;
 		private PropertyDescriptor _anchorProperty;
 		private DesignerActionListCollection actionLists;
@@ -148,7 +149,7 @@ namespace Wisej.Design
 			var control = this.Control;
 
 			if (this.profileService == null)
-				this.profileService = (IResponsiveProfileService)GetService(typeof(IResponsiveProfileService));
+				this.profileService = (ResponsiveProfileService)GetService(typeof(ResponsiveProfileService));
 
 			if (this.profileService != null)
 				this.profileService.PostFilterProperties(control, properties);
@@ -270,7 +271,7 @@ namespace Wisej.Design
 		/// Processes paint adornments information for the designer.
 		/// </summary>
 		/// <param name="pe"></param>
-		protected override void OnPaintAdornments(PaintEventArgs pe)
+		protected override void OnPaintAdornments(System.Windows.Forms.PaintEventArgs pe)
 		{
 			if (this.ShouldDrawBorder())
 				this.DrawBorder(pe.Graphics);
@@ -366,8 +367,7 @@ namespace Wisej.Design
 			{
 				if (Control is IWisejDesignTarget target)
 				{
-					var position = new Point(WinSDK.GET_X_LPARAM(m.LParam), WinSDK.GET_Y_LPARAM(m.LParam));
-					if (target.OnMouseClick(position) == true)
+					if (target.DesignerWndProc(ref m))
 						return;
 				}
 			}

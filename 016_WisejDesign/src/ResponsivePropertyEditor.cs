@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
-using Svg;
 using Wisej.Web;
 
 namespace Wisej.Design {
@@ -60,8 +59,8 @@ namespace Wisej.Design {
 		/// </summary>
 		/// <param name="context"></param>
 		/// <returns></returns>
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
-			return editor?.GetEditStyle(context) ?? UITypeEditorEditStyle.None;
+		public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
+			return editor?.GetEditStyle(context) ?? System.Drawing.Design.UITypeEditorEditStyle.None;
 		}
 
 		/// <summary>

@@ -384,7 +384,7 @@ namespace Wisej.Design
 			if(count > 0) {
 				// Control.MousePosition is in screen coordinates, while GetTabRect returns client
 				// coordinates. The point must be converted before testing, or no tab would match.
-				Point p = Control.MousePosition;
+				Point p = System.Windows.Forms.Control.MousePosition;
 				p = this.tabControl.PointToClient(p);
 				for(int i = 0; i < count; i++) {
 					Rectangle r = this.tabControl.GetTabRect(i);

@@ -13,7 +13,7 @@ namespace Wisej.Design {
 	/// </summary>
 	/// <typeparam name="TStyle"></typeparam>
 	/// <typeparam name="TCollection"></typeparam>
-	internal abstract class TableLayoutPanelStylesCollectionEditor<TStyle, TCollection> : CollectionEditorBase<TStyle, TCollection> where TStyle : TableLayoutStyle {
+	internal abstract class TableLayoutPanelStylesCollectionEditor<TStyle, TCollection> : CollectionEditorBase<TStyle, TCollection> where TStyle : Wisej.Web.TableLayoutStyle {
 		private System.Windows.Forms.ListBox listbox;
 		private System.Windows.Forms.Button upButton;
 		private System.Windows.Forms.Button downButton;
@@ -154,7 +154,7 @@ namespace Wisej.Design {
 		/// <summary>
 		/// Resume the recreation of default styles.
 		/// </summary>
-		private void Form_FormClosed(object sender, FormClosedEventArgs e) {
+		private void Form_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e) {
 			// Default styles are ensured again only when the dialog closes with OK; on cancel the
 			// designer only resumes.
 			ResumeEnsureAvailableStyles(((System.Windows.Forms.Form)sender).DialogResult == System.Windows.Forms.DialogResult.OK);
@@ -201,7 +201,7 @@ namespace Wisej.Design {
 		/// <param name="instance"></param>
 		protected override void DestroyInstance(object instance) {
 			if (designer != null)
-				designer.RemoveStyle((TableLayoutStyle)instance);
+				designer.RemoveStyle((Wisej.Web.TableLayoutStyle)instance);
 		}
 
 		/// <summary>
@@ -216,9 +216,9 @@ namespace Wisej.Design {
 		}
 	}
 
-	internal class TableLayoutPanelRowStylesCollectionEditor : TableLayoutPanelStylesCollectionEditor<Wisej.Web.RowStyle, TableLayoutRowStyleCollection> {
+	internal class TableLayoutPanelRowStylesCollectionEditor : TableLayoutPanelStylesCollectionEditor<Wisej.Web.RowStyle, Wisej.Web.TableLayoutRowStyleCollection> {
 	} // eof TableLayoutPanelRowStylesCollectionEditor
 
-	internal class TableLayoutPanelColStylesCollectionEditor : TableLayoutPanelStylesCollectionEditor<Wisej.Web.ColumnStyle, TableLayoutColumnStyleCollection> {
+	internal class TableLayoutPanelColStylesCollectionEditor : TableLayoutPanelStylesCollectionEditor<Wisej.Web.ColumnStyle, Wisej.Web.TableLayoutColumnStyleCollection> {
 	} // eof TableLayoutPanelColStylesCollectionEditor
 }

@@ -92,7 +92,7 @@ namespace Wisej.Design
 			// buttonAddNodeEx
 			// 
 			this.buttonAddNodeEx.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonAddNodeEx.Image = global::Resources.add;
+			this.buttonAddNodeEx.Image = global::Wisej.Design.Resources.add;
 			resources.ApplyResources(this.buttonAddNodeEx, "buttonAddNodeEx");
 			this.buttonAddNodeEx.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonAddNodeEx.Name = "buttonAddNodeEx";
@@ -101,7 +101,7 @@ namespace Wisej.Design
 			// buttonAddChildEx
 			// 
 			this.buttonAddChildEx.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonAddChildEx.Image = global::Resources.addnode;
+			this.buttonAddChildEx.Image = global::Wisej.Design.Resources.addnode;
 			resources.ApplyResources(this.buttonAddChildEx, "buttonAddChildEx");
 			this.buttonAddChildEx.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonAddChildEx.Name = "buttonAddChildEx";
@@ -110,7 +110,7 @@ namespace Wisej.Design
 			// buttonAddNode
 			// 
 			this.buttonAddNode.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonAddNode.Image = global::Resources.add;
+			this.buttonAddNode.Image = global::Wisej.Design.Resources.add;
 			resources.ApplyResources(this.buttonAddNode, "buttonAddNode");
 			this.buttonAddNode.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonAddNode.Name = "buttonAddNode";
@@ -120,7 +120,7 @@ namespace Wisej.Design
 			// buttonAddChild
 			// 
 			this.buttonAddChild.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonAddChild.Image = global::Resources.addnode;
+			this.buttonAddChild.Image = global::Wisej.Design.Resources.addnode;
 			resources.ApplyResources(this.buttonAddChild, "buttonAddChild");
 			this.buttonAddChild.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonAddChild.Name = "buttonAddChild";
@@ -136,7 +136,7 @@ namespace Wisej.Design
 			// buttonMoveUp
 			// 
 			this.buttonMoveUp.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonMoveUp.Image = global::Resources.up;
+			this.buttonMoveUp.Image = global::Wisej.Design.Resources.up;
 			resources.ApplyResources(this.buttonMoveUp, "buttonMoveUp");
 			this.buttonMoveUp.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonMoveUp.Name = "buttonMoveUp";
@@ -146,7 +146,7 @@ namespace Wisej.Design
 			// buttonMoveDown
 			// 
 			this.buttonMoveDown.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonMoveDown.Image = global::Resources.down;
+			this.buttonMoveDown.Image = global::Wisej.Design.Resources.down;
 			this.buttonMoveDown.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonMoveDown.Name = "buttonMoveDown";
 			this.buttonMoveDown.Padding = new System.Windows.Forms.Padding(0, 1, 0, 2);
@@ -162,7 +162,7 @@ namespace Wisej.Design
 			// buttonDelete
 			// 
 			this.buttonDelete.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this.buttonDelete.Image = global::Resources.delete;
+			this.buttonDelete.Image = global::Wisej.Design.Resources.delete;
 			resources.ApplyResources(this.buttonDelete, "buttonDelete");
 			this.buttonDelete.Margin = new System.Windows.Forms.Padding(2, 1, 2, 2);
 			this.buttonDelete.Name = "buttonDelete";

@@ -216,7 +216,10 @@
 			o.el = o.box = el("div", "position:absolute;box-sizing:border-box");
 			o.el._wid = c.id;
 			if (k.make) k.make(o);
+			o.face = o.face || o.el; // the element that takes the colours.
 			o.disp = o.el.style.display;
+			o.bg = o.face.style.backgroundColor;
+			o.fg = o.face.style.color;
 			o.el.addEventListener("click", function (ev) {
 				if (ev._done) return;
 				ev._done = true;
@@ -234,8 +237,8 @@
 			if (d.height != null) s.height = d.height + "px";
 		}
 		s.display = c.visible === false ? "none" : o.disp;
-		s.backgroundColor = color(c.backgroundColor);
-		s.color = color(c.textColor);
+		o.face.style.backgroundColor = color(c.backgroundColor) || o.bg;
+		o.face.style.color = color(c.textColor) || o.fg;
 		font(s, c.font);
 		o.el.title = c.toolTipText ? text(c.toolTipText) : "";
 		s.opacity = c.enabled === false ? "0.6" : "";
@@ -263,8 +266,7 @@
 		if (o.mask) { o.mask.style.display = on && o.c.visible !== false ? "" : "none"; o.mask.style.zIndex = (o.z || topZ) - 1; }
 	}
 	function input(o, tag, css) {
-		o.inp = el(tag, "box-sizing:border-box;width:100%;height:100%;font:inherit;margin:0;" + (css || ""), o.el);
-		return o.inp;
+		return o.face = o.inp = el(tag, "box-sizing:border-box;width:100%;height:100%;font:inherit;margin:0;" + (css || ""), o.el);
 	}
 	function check(o, type) {
 		o.el.style.cssText += ";display:flex;align-items:center;cursor:default";
@@ -652,6 +654,32 @@
 			}
 		},
 		"wisej.web.tabcontrol.TabPage": container,
+		"wisej.web.SplitContainer": {
+			make: function (o) { // the server lays out the two panels; the splitter between them can be dragged.
+				o.el.style.overflow = "hidden";
+				o.bar = el("div", "position:absolute;z-index:10;background:#ccc", o.el);
+				o.bar.addEventListener("mousedown", function (ev) {
+					var v = o.c.orientation !== "horizontal", start = v ? ev.clientX : ev.clientY, d0 = o.c.splitterDistance || 0, d = d0;
+					function move(e) { d = Math.max(0, d0 + (v ? e.clientX : e.clientY) - start); o.bar.style[v ? "left" : "top"] = d + "px"; }
+					function up() {
+						document.removeEventListener("mousemove", move);
+						document.removeEventListener("mouseup", up);
+						if (d === d0) return;
+						o.c.splitterDistance = d;
+						pending[o.c.id] = { id: o.c.id, splitterDistance: d };
+						post([]);
+					}
+					ev.preventDefault();
+					document.addEventListener("mousemove", move);
+					document.addEventListener("mouseup", up);
+				});
+			},
+			upd: function (o) {
+				var v = o.c.orientation !== "horizontal", w = (o.c.splitterWidth || 4) + "px", d = (o.c.splitterDistance || 0) + "px";
+				o.bar.style.cssText += v ? ";top:0;bottom:0;cursor:col-resize;height:auto;right:auto;width:" + w + ";left:" + d
+					: ";left:0;right:0;cursor:row-resize;width:auto;bottom:auto;height:" + w + ";top:" + d;
+			}
+		},
 		"wisej.web.MenuBar": {
 			make: function (o) { o.el.style.cssText += ";line-height:24px;background:#eee;overflow:visible"; },
 			upd: function (o) { menuBar(o.el, o.c.menuBar, o.c.id); },

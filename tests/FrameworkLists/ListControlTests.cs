@@ -93,7 +93,7 @@ namespace Wisej.Tests.FrameworkLists
 			Assert.True((bool)config.items.clear);
 			Assert.Equal(new[] { "a", "&lt;b&gt;" }, ((IEnumerable<object>)config.items.added).Select(i => (string)((dynamic)i).text));
 
-			((IWisejComponent)listBox).IsNew = false;
+			((IWisejComponent)listBox).Configuration = config;
 			listBox.Items.RemoveAt(0);
 			listBox.Items[0] = "c";
 			config = new DynamicObject();

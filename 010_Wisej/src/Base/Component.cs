@@ -296,6 +296,14 @@ namespace Wisej.Base
 			return ComponentManager.GetComponent((int)h) as Component;
 		}
 
+		internal bool GetState(uint flag) {
+			return state[flag];
+		}
+
+		internal void SetState(uint flag, bool value) {
+			state[flag] = value;
+		}
+
 		#region IWisejComponent
 
 		#region Id

@@ -215,7 +215,7 @@ namespace Wisej.Web
 			{
 				app._invalidPremiumAlertDisplayed = true;
 				AlertBox.Show(Wisej.Base.SR.GetString("InvalidPremiumExtensionAlert"), MessageBoxIcon.Error,
-					useSystemIcon: true, alignment: ContentAlignment.TopCenter);
+					alignment: ContentAlignment.TopCenter);
 			}
 		}
 
@@ -300,7 +300,7 @@ namespace Wisej.Web
 
 							if (current != null && current.LicenseType == LicenseType.ExpressServer)
 								AlertBox.Show("Powered by\r\nWisej.NET Server Express", MessageBoxIcon.Information,
-									useSystemIcon: true, timeout: 5000, alignment: ContentAlignment.BottomRight);
+									autoCloseDelay: 5000, alignment: ContentAlignment.BottomRight);
 
 							return;
 						}
@@ -378,7 +378,7 @@ namespace Wisej.Web
 			{
 				AlertBox.Show(
 					Wisej.Base.SR.GetString("LicenseMissingAlert"),
-					MessageBoxIcon.Error, useSystemIcon: false, timeout: 0, alignment: ContentAlignment.TopCenter);
+					MessageBoxIcon.Error, autoCloseDelay: 0, alignment: ContentAlignment.TopCenter);
 
 				RaiseLicenseError(LicenseStatus.Invalid.ToString());
 				return;
@@ -420,13 +420,13 @@ namespace Wisej.Web
 					}
 
 					AlertBox.Show(message, icon,
-						useSystemIcon: true, alignment: ContentAlignment.BottomRight);
+						alignment: ContentAlignment.BottomRight);
 				}
 				else
 				{
 					AlertBox.Show(
 						Wisej.Base.SR.GetString("LicenseInvalidAlert", status, expirationDate, version),
-						MessageBoxIcon.Error, useSystemIcon: false, timeout: 0, alignment: ContentAlignment.TopCenter);
+						MessageBoxIcon.Error, autoCloseDelay: 0, alignment: ContentAlignment.TopCenter);
 				}
 			}
 			finally

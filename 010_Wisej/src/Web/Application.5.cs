@@ -39,7 +39,7 @@ namespace Wisej.Web
             if (this._hash != hash)
             {
                 this._hash = hash;
-                this.RaiseHashChanged(hash);
+                Application.RaiseHashChanged(hash);
             }
         }
 

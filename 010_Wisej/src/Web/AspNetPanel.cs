@@ -88,7 +88,7 @@ public class AspNetPanel : IFramePanel {
 		try {
 			var designType = System.Type.GetType("Wisej.Design.PanelDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171");
 			if (designType != null) {
-				var file = ResourceManager.GetResourcePath("aspx-32.png", assemblyOrType: designType.Assembly);
+				var file = ResourceManager.GetResourcePath("aspx-32.png", null, designType.Assembly);
 				if (!string.IsNullOrEmpty(file)) {
 					// The image is disposed after encoding to release the file handle.
 					using (var image = System.Drawing.Image.FromFile(file)) {

@@ -51,6 +51,17 @@ namespace Wisej.Web
 			((EventHandler)Events[nameof(BindingContextChanged)])?.Invoke(this, e);
 		}
 
+		/// <summary>
+		/// Called by the owner when its binding context changes: a component without its own binding context
+		/// inherits the new one.
+		/// </summary>
+		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
+		internal void OnParentBindingContextChanged(EventArgs e)
+		{
+			if (_bindingContext == null)
+				OnBindingContextChanged(e);
+		}
+
 		#endregion
 
 		#region Properties

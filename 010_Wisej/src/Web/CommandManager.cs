@@ -257,11 +257,11 @@ namespace Wisej.Web
 			if( control.HasDataBindings )
 			{
 				// get the binding for the Command.
-				var binding = control.DataBindings[ nameof( Button.Command ) ];
+				var binding = control.DataBindings[ nameof( ICommandSource.Command ) ];
 				if( binding != null )
 				{
 					// get the data type of the command.
-					var commandType = TypeDescriptor.GetProperties( control )[ nameof( Button.Command ) ]?.PropertyType;
+					var commandType = TypeDescriptor.GetProperties( control )[ nameof( ICommandSource.Command ) ]?.PropertyType;
 					if( commandType != null )
 					{
 						if( typeof( ICommand ).IsAssignableFrom( commandType ) )

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 
 using Wisej.Base;
 using Wisej.Core;
@@ -21,6 +22,10 @@ namespace Wisej.Web
 		private Control _activeControl;
 		private AutoValidate _autoValidate = AutoValidate.Inherit;
 		private bool _rightToLeftLayout;
+		private AutoScaleMode _autoScaleMode;
+		private SizeF _autoScaleDimensions = SizeF.Empty;
+		private bool _autoScalePending;
+		private Keys[] _accelerators;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ContainerControl"/> class.
@@ -53,9 +58,49 @@ namespace Wisej.Web
 			((EventHandler)Events[nameof(AutoValidateChanged)])?.Invoke(this, e);
 		}
 
+		/// <summary>
+		/// Occurs when the user presses one of the keys in <see cref="Accelerators"/>.
+		/// </summary>
+		[SRCategory("CatKey")]
+		[SRDescription("ContainerControlAcceleratorDescr")]
+		public event AcceleratorEventHandler Accelerator
+		{
+			add { AddHandler(nameof(Accelerator), value); }
+			remove { RemoveHandler(nameof(Accelerator), value); }
+		}
+
+		/// <summary>
+		/// Raises the <see cref="Accelerator"/> event.
+		/// </summary>
+		/// <param name="e">An <see cref="AcceleratorEventArgs"/> that contains the event data.</param>
+		protected virtual void OnAccelerator(AcceleratorEventArgs e)
+		{
+			((AcceleratorEventHandler)Events[nameof(Accelerator)])?.Invoke(this, e);
+		}
+
 		#endregion
 
 		#region Properties
+
+		/// <summary>
+		/// Gets or sets the keys that raise the <see cref="Accelerator"/> event when pressed in the container.
+		/// </summary>
+		[DefaultValue(null)]
+		[SRCategory("CatBehavior")]
+		[SRDescription("ContainerControlAcceleratorsDescr")]
+		[Editor("Wisej.Design.AcceleratorsEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+		public Keys[] Accelerators
+		{
+			get { return _accelerators; }
+			set
+			{
+				if (_accelerators != value)
+				{
+					_accelerators = value;
+					Update();
+				}
+			}
+		}
 
 		/// <summary>
 		/// Gets or sets the active control on the container control.
@@ -154,6 +199,77 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
+		/// Gets or sets the automatic scaling mode of the container.
+		/// </summary>
+		/// <remarks>
+		/// With <see cref="AutoScaleMode.Font"/> or <see cref="AutoScaleMode.Dpi"/>, the container and its children
+		/// are scaled by the ratio between <see cref="CurrentAutoScaleDimensions"/> and <see cref="AutoScaleDimensions"/>
+		/// when the layout resumes.
+		/// </remarks>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		[SRCategory("CatLayout")]
+		[SRDescription("ContainerControlAutoScaleModeDescr")]
+		public AutoScaleMode AutoScaleMode
+		{
+			get { return _autoScaleMode; }
+			set
+			{
+				if (_autoScaleMode != value)
+				{
+					_autoScaleMode = value;
+					_autoScalePending = true;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the dimensions the container was designed for.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		[Localizable(true)]
+		public SizeF AutoScaleDimensions
+		{
+			get { return _autoScaleDimensions; }
+			set
+			{
+				if (value.Width < 0 || value.Height < 0)
+					throw new ArgumentOutOfRangeException(nameof(value), SR.GetString("ContainerControlInvalidAutoScaleDimensions"));
+
+				if (_autoScaleDimensions != value)
+				{
+					_autoScaleDimensions = value;
+					_autoScalePending = true;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets the current dimensions of the container: the average size of the characters of its font in
+		/// <see cref="AutoScaleMode.Font"/> mode, or the resolution of the page in <see cref="AutoScaleMode.Dpi"/> mode.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		public SizeF CurrentAutoScaleDimensions
+		{
+			get
+			{
+				switch (_autoScaleMode)
+				{
+					case AutoScaleMode.Font:
+						return GetFontAutoScaleDimensions();
+
+					case AutoScaleMode.Dpi:
+						return new SizeF(96, 96);
+
+					default:
+						return _autoScaleDimensions;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Returns the innermost container along the chain of active controls, starting with this one.
 		/// </summary>
 		internal ContainerControl InnerMostActiveContainerControl
@@ -171,6 +287,26 @@ namespace Wisej.Web
 		#endregion
 
 		#region Methods
+
+		/// <summary>
+		/// Validates the active control and its ancestors up through, but not including, this container.
+		/// </summary>
+		/// <returns>true if validation is successful; otherwise, false.</returns>
+		public bool Validate()
+		{
+			return Validate(false);
+		}
+
+		/// <summary>
+		/// Validates the active control and its ancestors up through, but not including, this container,
+		/// depending on whether automatic validation is enabled.
+		/// </summary>
+		/// <param name="checkAutoValidate">If true, nothing is validated when the <see cref="AutoValidate"/> of the active control is <see cref="AutoValidate.Disable"/>.</param>
+		/// <returns>true if validation is successful; otherwise, false.</returns>
+		public bool Validate(bool checkAutoValidate)
+		{
+			return ValidateInternal(checkAutoValidate, out _);
+		}
 
 		/// <summary>
 		/// Validates the active control and the containers between it and this container.
@@ -271,6 +407,50 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
+		/// Clears the active control of this container and of the nested containers along the chain of active controls.
+		/// </summary>
+		internal void ResetActiveAndFocusedControlsRecursive()
+		{
+			if (_activeControl is ContainerControl container && container != this)
+				container.ResetActiveAndFocusedControlsRecursive();
+
+			_activeControl = null;
+		}
+
+		/// <summary>
+		/// Resumes the layout, first scaling the container when the scaling settings have changed.
+		/// </summary>
+		/// <param name="performLayout">true to execute the pending layout requests.</param>
+		public override void ResumeLayout(bool performLayout)
+		{
+			if (_autoScalePending)
+			{
+				_autoScalePending = false;
+				PerformAutoScale();
+			}
+
+			base.ResumeLayout(performLayout);
+		}
+
+		private void PerformAutoScale()
+		{
+			if (this.DesignMode || (_autoScaleMode != AutoScaleMode.Font && _autoScaleMode != AutoScaleMode.Dpi))
+				return;
+
+			var design = _autoScaleDimensions;
+			var current = this.CurrentAutoScaleDimensions;
+			if (design.Width <= 0 || design.Height <= 0 || current.Width <= 0 || current.Height <= 0)
+				return;
+
+			var factor = new SizeF(current.Width / design.Width, current.Height / design.Height);
+			if (factor.Width != 1f || factor.Height != 1f)
+				Scale(factor);
+
+			// the container is now laid out for the current dimensions.
+			_autoScaleDimensions = current;
+		}
+
+		/// <summary>
 		/// Suspends the layout of <paramref name="start"/> and of all the controls it contains.
 		/// </summary>
 		internal void SuspendAllLayout(Control start)
@@ -344,6 +524,24 @@ namespace Wisej.Web
 			base.OnWebRender((object)config);
 
 			config.rtlLayout = this.RightToLeftLayout;
+
+			if (_accelerators != null && _accelerators.Length > 0)
+			{
+				config.accelerators = _accelerators;
+				config.wiredEvents.Add("accelerator");
+			}
+		}
+
+		/// <summary>
+		/// Raises the <see cref="Accelerator"/> event for the key sent by the client.
+		/// </summary>
+		/// <param name="e">A <see cref="WisejEventArgs"/> that contains the event data.</param>
+		protected override void OnWebEvent(WisejEventArgs e)
+		{
+			if (e.Type == "accelerator")
+				OnAccelerator(new AcceleratorEventArgs(e.Keyboard.KeyData, e.OriginalTarget ?? e.Target));
+			else
+				base.OnWebEvent(e);
 		}
 
 		#endregion

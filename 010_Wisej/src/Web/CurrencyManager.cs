@@ -210,13 +210,13 @@ public class CurrencyManager
 	/// <summary>
 	/// Resets the current row from the underlying data.
 	/// </summary>
-	public override void ResetCurrentItem()
+	public virtual void ResetCurrentItem()
 		=> this.ResetItem(this.Position);
 	
 	/// <summary>
 	/// Resets the column from the underlying data.
 	/// </summary>
-	public override void ResetItem(int itemIndex)
+	public virtual void ResetItem(int itemIndex)
 		=> PlatformLayer.FireListChanged(@base, new ListChangedEventArgs(ListChangedType.ItemChanged, itemIndex));
 
 	// Ported from BindingSource to handle "dumb" collections that don't implement IBindingList,

@@ -79,4 +79,44 @@ namespace Wisej.Web {
 	/// Represents the method that will handle the LicenseError event of the <see cref="Application"/>.
 	/// </summary>
 	public delegate void LicenseErrorEventHandler(object sender, LicenseErrorEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the CacheVirtualItems event of a <see cref="ListView"/>.
+	/// </summary>
+	public delegate void CacheVirtualItemsEventHandler(object sender, CacheVirtualItemsEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the ColumnClick events of a <see cref="ListView"/>.
+	/// </summary>
+	public delegate void ColumnClickEventHandler(object sender, ColumnClickEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the ColumnReordered event of a <see cref="ListView"/>.
+	/// </summary>
+	public delegate void ColumnReorderedEventHandler(object sender, ColumnReorderedEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the ColumnWidthChanged event of a <see cref="ListView"/>.
+	/// </summary>
+	public delegate void ColumnWidthChangedEventHandler(object sender, ColumnWidthChangedEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the DateChanged, DateSelected and DisplayRangeChanged events of a <see cref="MonthCalendar"/>.
+	/// </summary>
+	public delegate void DateRangeEventHandler(object sender, DateRangeEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the ItemChecked event of a <see cref="ListView"/>.
+	/// </summary>
+	public delegate void ItemCheckedEventHandler(object sender, ItemCheckedEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the BeforeLabelEdit and AfterLabelEdit events of a <see cref="ListView"/>.
+	/// </summary>
+	public delegate void LabelEditEventHandler(object sender, LabelEditEventArgs e);
+
+	/// <summary>
+	/// Represents the method that will handle the LinkClicked event of a <see cref="LinkLabel"/>.
+	/// </summary>
+	public delegate void LinkLabelLinkClickedEventHandler(object sender, LinkLabelLinkClickedEventArgs e);
 }

@@ -29,6 +29,16 @@ namespace Wisej.Web
 
 		private Wisej.Core.BitState32 groupBoxState = new Core.BitState32();
 
+		/// <summary>
+		/// Bits of the control state used by the group box.
+		/// </summary>
+		internal static new class States
+		{
+			internal const long UseMnemonic = STATE_USEMNEMONIC;
+			internal const long AllowHtmlText = STATE_ALLOWHTML;
+			internal const long RightToLeftLayout = STATE_RTLLAYOUT;
+		}
+
 		private Rectangle _restoreBounds;
 		private Rectangle _collapsedBounds;
 

@@ -245,7 +245,7 @@ namespace Wisej.Web {
 				// Outside design mode a bitmap is not sent inline. The control gets a postback URL
 				// carrying the index as "i", and the browser then fetches the image through
 				// ProcessRequest below.
-				return this.GetPostbackURL($"i={index}");
+				return Core.IWisejHandlerExtension.GetPostbackURL(this, $"i={index}");
 			}
 			return entry.ImageSource?.Replace("\\", "/");
 		}

@@ -20,6 +20,21 @@ namespace Wisej.Web
 	{
 		#region Fields
 
+		/// <summary>
+		/// Bits of the control state used by the label.
+		/// </summary>
+		internal static new class States
+		{
+			internal const long SelfAutoSize = 1L << 46;
+			internal const long InitAutoSize = 1L << 47;
+			internal const long OnInitializedChanged = 1L << 48;
+			internal const long RaiseClick = STATE_CLICKED;
+			internal const long AutoEllipsis = STATE_AUTOELLIPSIS;
+			internal const long AutoToolTip = STATE_AUTOTOOLTIP;
+			internal const long UseMnemonic = STATE_USEMNEMONIC;
+			internal const long AllowHtml = STATE_ALLOWHTML;
+		}
+
 		static bool _selfSizeDefault;
 		BorderStyle _borderStyle;
 		internal ImagePropertySettings _imageSettings;
@@ -803,7 +818,7 @@ namespace Wisej.Web
 			{
 				// An explicit image size wins. Otherwise the theme's default icon size is used, so
 				// an image with no set size still reserves room.
-				var isize = _imageSettings.GetImageSize() ?? theme.GetSize(this, "iconSize", "default");
+				var isize = (Size)(_imageSettings.GetImageSize() ?? theme.GetSize(this, "iconSize", "default"));
 
 				// add the icon width only when the image and the text share the same alignment.
 				if (!isize.IsEmpty && ImageAlign == TextAlign)

@@ -1034,7 +1034,7 @@ namespace Wisej.Web
 			config.autoEllipsis = this.AutoEllipsis;
 			// Escaping follows AllowHtml and UseMnemonic, so the mnemonic ampersand is handled the
 			// same way the text was measured.
-			config.text = TextUtils.EscapeTextInternal(this.RenderText, this.AllowHtml, this.UseMnemonic, escape: true);
+			config.text = TextUtils.EscapeTextInternal(this.RenderText, this.AllowHtml, this.UseMnemonic, true);
 			// A mnemonic key is sent only for plain text; with HTML allowed there is none.
 			config.mnemonic = this.UseMnemonic && !AllowHtml ? TextUtils.GetMnemonicInternal(this.Text) : null;
 			// Colour, padding and font are sent only when set explicitly. Null leaves the client

@@ -36,8 +36,15 @@ namespace Wisej.Web
 		private const uint StateHScroll = 0x04000000;
 		private const uint StateVScroll = 0x08000000;
 
+		private const uint StateSettingDataConnection = LISTVIEWSTATE_INSETDATACONNECTION;
+		private const uint StateDataSourceInitialized = LISTVIEWSTATE_DATASOURCEINITIALIZED;
+		private const uint StateDataSourceInitHooked = LISTVIEWSTATE_DATASOURCEINITHOOKED;
+		private const uint StatePreventItemSelectionUpdate = ListViewStates.ignoreSelectionEvent;
+
 		// flags stored in the item state.
 		private const uint ItemStateSelected = 0x01;
+		internal const uint ItemStateChecked = (uint)ListViewItemStates.Checked;
+		internal const uint ItemStateHidden = 0x20;
 
 		/// <summary>
 		/// Gets or sets the zero-based index of the item or subitem that has the focus.

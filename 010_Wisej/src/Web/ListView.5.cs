@@ -50,7 +50,7 @@ public partial class ListView : Control,
             foreach (var index in this.SelectedIndices)
             {
                 if ((userSelection == null || !userSelection.Contains(index)) && index > -1)
-                    this.SetItemState(index, ListViewItemStates.Selected, false, true, null);
+                    this.SetItemState(index, (uint)ListViewItemStates.Selected, false, true, null);
             }
 
             // In virtual mode the whole range 0..VirtualListSize is reported as deselected before
@@ -69,7 +69,7 @@ public partial class ListView : Control,
                 for (int i = 0; i < userSelection.Count; i++)
                 {
                     if (userSelection[i] != -1)
-                        this.SetItemState(userSelection[i], ListViewItemStates.Selected, true, true, null);
+                        this.SetItemState(userSelection[i], (uint)ListViewItemStates.Selected, true, true, null);
                 }
 
                 this.OnSelectedIndexChanged(EventArgs.Empty);

@@ -132,7 +132,7 @@ namespace Wisej.Web
 					// When CheckBoxes is off the collection always looks empty, whatever state the
 					// items carry.
 					if (this.owner.CheckBoxes)
-						return this.owner.GetItemStateCount((uint)ListView.ItemState.Checked);
+						return this.owner.GetItemStateCount((uint)ListViewItemStates.Checked);
 
 					return 0;
 				}
@@ -145,7 +145,7 @@ namespace Wisej.Web
 					if (index < 0 || index > this.Count)
 						throw new ArgumentOutOfRangeException("index", SR.GetString("InvalidArgument", "index", index));
 
-					return this.owner.GetItemStateIndex(index, (uint)ListView.ItemState.Checked);
+					return this.owner.GetItemStateIndex(index, (uint)ListViewItemStates.Checked);
 				}
 				set
 				{
@@ -169,11 +169,11 @@ namespace Wisej.Web
 				{
 					// The checked indexes are fetched as an array first, so clearing each item's
 					// state does not disturb the loop.
-					var items = owner.GetItemStateIndexes((uint)ListView.ItemState.Checked);
+					var items = owner.GetItemStateIndexes((uint)ListViewItemStates.Checked);
 					for (int i = 0; i < items.Length; i++)
 					{
 						var index = items[i];
-						owner.SetItemState(index, (uint)ListView.ItemState.Checked, false, true);
+						owner.SetItemState(index, (uint)ListViewItemStates.Checked, false, true);
 					}
 				}
 			}
@@ -183,7 +183,7 @@ namespace Wisej.Web
 				if (!this.owner.CheckBoxes)
 					return false;
 
-				return this.owner.GetItemState(checkedIndex)[(uint)ListView.ItemState.Checked];
+				return this.owner.GetItemState(checkedIndex)[(uint)ListViewItemStates.Checked];
 			}
 
 			public int IndexOf(int checkedIndex)
@@ -193,7 +193,7 @@ namespace Wisej.Web
 
 				// Returns the position of the item index among the checked items, or -1 when
 				// checkboxes are off.
-				return this.owner.GetItemStatePosition(checkedIndex, (uint)ListView.ItemState.Checked);
+				return this.owner.GetItemStatePosition(checkedIndex, (uint)ListViewItemStates.Checked);
 			}
 
 			public int Add(int index)
@@ -205,7 +205,7 @@ namespace Wisej.Web
 
 				// Without CheckBoxes the call is a no-op and only the current count is returned.
 				if (this.owner.CheckBoxes)
-					this.owner.SetItemState(index, (uint)ListView.ItemState.Checked, true, true);
+					this.owner.SetItemState(index, (uint)ListViewItemStates.Checked, true, true);
 
 				return this.Count;
 			}
@@ -216,7 +216,7 @@ namespace Wisej.Web
 					throw new ArgumentOutOfRangeException("itemIndex", SR.GetString("InvalidArgument", "itemIndex", index));
 
 				if (this.owner.CheckBoxes)
-					this.owner.SetItemState(index, (uint)ListView.ItemState.Checked, false, true);
+					this.owner.SetItemState(index, (uint)ListViewItemStates.Checked, false, true);
 			}
 
 			public void CopyTo(int[] array, int index)
@@ -224,14 +224,14 @@ namespace Wisej.Web
 				// Nothing is written to the array when there are no checked items or checkboxes
 				// are off.
 				if (this.owner.CheckBoxes && this.Count > 0)
-					this.owner.GetItemStateIndexes((uint)ListView.ItemState.Checked).CopyTo(array, index);
+					this.owner.GetItemStateIndexes((uint)ListViewItemStates.Checked).CopyTo(array, index);
 			}
 
 			public IEnumerator<int> GetEnumerator()
 			{
 				// Enumerates a snapshot array, so changing checked state while iterating does not
 				// affect the running loop.
-				var indexes = this.Count == 0 ? new int[0] : this.owner.GetItemStateIndexes((uint)ListView.ItemState.Checked);
+				var indexes = this.Count == 0 ? new int[0] : this.owner.GetItemStateIndexes((uint)ListViewItemStates.Checked);
 				return ((IEnumerable<int>)indexes).GetEnumerator();
 			}
 

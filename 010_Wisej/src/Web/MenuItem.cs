@@ -123,8 +123,8 @@ namespace Wisej.Web
 		[SRDescription("MenuItemOnSelectDescr")]
 		public event EventHandler Select
 		{
-			add { this.AddHandler("Select", value, true); }
-			remove { this.RemoveHandler("Select", value, true); }
+			add { this.AddHandler("Select", value); }
+			remove { this.RemoveHandler("Select", value); }
 		}
 
 		/// <summary>
@@ -1177,7 +1177,7 @@ namespace Wisej.Web
 				if (control == null)
 					return contextMenu != null;
 				else
-					return control.CanExecute;
+					return Control.CanExecute(control);
 			}
 
 			return false;

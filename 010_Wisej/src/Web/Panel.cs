@@ -1036,7 +1036,7 @@ namespace Wisej.Web
         {
             var theme = this.GetTheme();
             var borderKey = "border" + this.BorderStyle.ToString();
-            var borderInsets = ClientThemeReader.GetInsets(theme, this, borderKey, insets: true);
+            var borderInsets = ClientThemeReader.GetInsets(theme, this, borderKey, includePadding: true);
 
             // When display is true, only the size shrinks and the origin stays put. The result is
             // used as a size, not as a position inside the panel.
@@ -1131,7 +1131,7 @@ namespace Wisej.Web
                 }
 
                 var borderKey = "border" + this.BorderStyle.ToString();
-                var borderInsets = ClientThemeReader.GetInsets(theme, this, borderKey, insets: true);
+                var borderInsets = ClientThemeReader.GetInsets(theme, this, borderKey, includePadding: true);
                 // The border thickness across the collapsed strip is added, so the strip holds
                 // both the header and the border.
                 if (this.IsVertical)
@@ -1265,7 +1265,7 @@ namespace Wisej.Web
             var size = clientSize;
             var theme = this.GetTheme();
             var borderKey = "border" + this.BorderStyle.ToString();
-            var borderInsets = ClientThemeReader.GetInsets(theme, this, borderKey , insets: true);
+            var borderInsets = ClientThemeReader.GetInsets(theme, this, borderKey , includePadding: true);
 
             size.Width += borderInsets.Horizontal;
             size.Height += borderInsets.Vertical;

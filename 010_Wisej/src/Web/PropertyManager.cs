@@ -69,7 +69,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Raises the current-item change on the wrapped manager through the platform layer.
 		/// </summary>
-		public override void ResetCurrentItem()
+		public virtual void ResetCurrentItem()
 		{
 			Wisej.Base.PlatformLayer.FireCurrentItemChanged(@base);
 		}

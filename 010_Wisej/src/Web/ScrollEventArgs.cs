@@ -43,7 +43,7 @@ namespace Wisej.Web
 				case "step":
 					// An equal value counts as an increment; only a strictly smaller value is a
 					// decrement.
-					this.Type = (this.NewValue < this.OldValue) ? ScrollEventType.SmallDecrement : ScrollEventType.SmallIncrement;
+					this.Type = (this.NewValue < this.OldValue) ? ScrollEventType.Decrement : ScrollEventType.Increment;
 					break;
 			}
 		}

@@ -28,7 +28,7 @@ namespace Wisej.Web
 	[Designer("Wisej.Design.StatusBarDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
     [ApiCategory("Containers")]
     [SRDescription("DescriptionStatusBar")]
-	public class StatusBar : Control
+	public class StatusBar : Control, IWisejControl
     {
 		#region Constructors
 

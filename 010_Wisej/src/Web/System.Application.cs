@@ -411,8 +411,8 @@ namespace Wisej.Web
                     // The shared instance gets empty collections so that QueryString, Browser,
                     // Cookies and ServerVariables never return null outside a session.
                     _sharedApp._args = new NameValueCollection();
-                    _sharedApp._browser = new ClientBrowser();
-                    _sharedApp._cookies = new CookieCollection();
+                    _sharedApp._browser = new ClientBrowser(null);
+                    _sharedApp._cookies = new CookieCollection(null);
                     _sharedApp._serverVars = new NameValueCollection();
                 }
                 return _sharedApp;

@@ -27,6 +27,18 @@ namespace Wisej.Web
 		/// </summary>
 		internal const int TABPAGESTATE_SHOWINVISMENU = 0x0000000000002000;
 
+		/// <summary>
+		/// Bits of the control state used by the page.
+		/// </summary>
+		internal static new class States
+		{
+			internal const long AllowMnemonic = 1L << 46;
+			internal const long UseMnemonic = STATE_USEMNEMONIC;
+			internal const long AllowHtml = STATE_ALLOWHTML;
+			internal const long ContextMenu = STATE_HASCONTEXTMENU;
+			internal const long ChildIndexChanged = STATE_ZINDEXCHANGED;
+		}
+
 		TabControl _tabControl;
 		CharacterCasing _characterCasing;
 		Rectangle _tabRect;
@@ -219,7 +231,7 @@ namespace Wisej.Web
 
 		internal override string RenderText
 		{
-			get => this.Text.ApplyCharacterCasing(this.CharacterCasing);
+			get => TextUtils.ApplyCharacterCasing(this.Text, this.CharacterCasing);
 		}
 
 		/// <summary>
@@ -1059,7 +1071,7 @@ namespace Wisej.Web
 			// The caption is built from RenderText, which applies CharacterCasing, so changing the
 			// casing resends the caption. The mnemonic on the next line is read from the raw Text
 			// instead, so casing never changes which character it picks.
-			config.caption = this.RenderText.EscapeTextInternal(this.AllowHtml, this.UseMnemonic, forceBr2NewLine: false);
+			config.caption = TextUtils.EscapeTextInternal(this.RenderText, this.AllowHtml, this.UseMnemonic, false);
 			config.mnemonic = this.UseMnemonic ? TextUtils.GetMnemonicInternal(this.Text) : null;
 
 			IWisejComponent parent = this.Parent;

@@ -60,7 +60,7 @@ namespace Wisej.Web
         {
 			this.requestedSize = this.Size;
 			this.AutoSize = true;
-			this.state[STATE_CANNOTFOCUSABLE] = true;
+			this.state[STATE_SELECTABLE] = true;
 			this.textBoxState[TEXTBOXSTATE_WORDWRAP] = true; 
 			this.SetAutoSizeMode(AutoSizeMode.GrowAndShrink);
 		}
@@ -923,12 +923,12 @@ namespace Wisej.Web
 
 			// if the layout control is offering the entire width and the control is not anchored to
 			// both left and right, then expand to whatever width offered.
-			if (proposedSize.Width != int.MaxValue && Layout.LayoutEngine.IsWidthDynamic(this))
+			if (proposedSize.Width != int.MaxValue && Wisej.Web.Layout.LayoutEngine.IsWidthDynamic(this))
 			{
 				autoSize.Width = proposedSize.Width;
 			}
 
-			if (Multiline && proposedSize.Height != int.MaxValue && Layout.LayoutEngine.IsHeightDynamic(this))
+			if (Multiline && proposedSize.Height != int.MaxValue && Wisej.Web.Layout.LayoutEngine.IsHeightDynamic(this))
 			{
 				autoSize.Height = proposedSize.Height;
 			}
@@ -1139,7 +1139,7 @@ namespace Wisej.Web
 
 			// MaxLength is passed along so the incoming value is cut to the limit here as well; a
 			// MaxLength of 0 means no limit.
-			string text = TextUtils.ConvertToText(state.value, this.MaxLength);
+			string text = TextUtils.ConvertToText(this, state.value, this.MaxLength);
 
 			if (text != null)
 			{

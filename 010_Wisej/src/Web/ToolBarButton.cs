@@ -927,7 +927,7 @@ namespace Wisej.Web
 					// always escaped, without HTML, regardless of AllowHtml, which applies only to
 					// the label.
 					config.toolTipText = (Parent.ShowToolTips) ? TextUtils.EscapeTextInternal(ToolTipText, false, false, true) : null;
-					config.iconPosition = Parent.TextAlign == ToolBarTextAlign.Top ? "top" : "left";
+					config.iconPosition = Parent.TextAlign == ToolBarTextAlign.Underneath ? "top" : "left";
 				}
 
 				config.margin = this.Margin;

@@ -6,12 +6,6 @@ namespace Wisej.Web
 	[ApiCategory("Lists & Grids/TreeView")]
 	public class TreeNodeMouseClickEventArgs : MouseEventArgs
 	{
-		public TreeNodeMouseClickEventArgs(TreeNode node, MouseButtons button, int clicks, int x, int y)
-			: base(button, clicks, x, y, 0)
-		{
-			this.Node = node;
-		}
-
 		public TreeNodeMouseClickEventArgs(TreeNode node, MouseButtons button, int clicks, int x, int y, string role)
 			: base(button, clicks, x, y, 0, role)
 		{

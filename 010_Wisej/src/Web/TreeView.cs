@@ -35,6 +35,8 @@ namespace Wisej.Web
 		private string _pathSeparator = "\\";
 		private bool _sorted;
 		private bool _labelEdit;
+		private bool _checkBoxes;
+		private bool _showPlusMinus = true;
 		private bool _virtualScroll;
 		private int _prefetchItems;
 
@@ -558,6 +560,42 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
+		/// Gets or sets whether the nodes show a check box; a node's own <see cref="TreeNode.CheckBox"/> overrides it.
+		/// </summary>
+		[DefaultValue(false)]
+		[SRCategory(nameof(SR.CatAppearance))]
+		public bool CheckBoxes
+		{
+			get { return this._checkBoxes; }
+			set
+			{
+				if (this._checkBoxes != value)
+				{
+					this._checkBoxes = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the expand and collapse buttons are shown next to the parent nodes.
+		/// </summary>
+		[DefaultValue(true)]
+		[SRCategory(nameof(SR.CatBehavior))]
+		public bool ShowPlusMinus
+		{
+			get { return this._showPlusMinus; }
+			set
+			{
+				if (this._showPlusMinus != value)
+				{
+					this._showPlusMinus = value;
+					this.Update();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Gets or sets whether the client loads the nodes only when they scroll into view.
 		/// </summary>
 		[DefaultValue(false)]
@@ -953,9 +991,24 @@ namespace Wisej.Web
 			base.OnWebRender((object)config);
 
 			config.className = "wisej.web.TreeView";
-			config.rootNode = ((IWisejComponent)this._root).Id;
+
+			IWisejComponent root = this._root;
+			if (((IWisejComponent)this).DesignMode)
+			{
+				// the designer gets the nodes inline, all expanded.
+				dynamic rootConfig = new DynamicObject();
+				root.DesignMode = true;
+				root.Render(rootConfig);
+				config.rootNode = rootConfig;
+			}
+			else
+			{
+				config.rootNode = root.Id;
+			}
 			config.selectionMode = this.SelectionMode;
 			config.labelEdit = this.LabelEdit;
+			config.checkBoxes = this.CheckBoxes;
+			config.showPlusMinus = this.ShowPlusMinus;
 			config.virtualScroll = this.VirtualScroll;
 			config.prefetchItems = this.PrefetchItems;
 

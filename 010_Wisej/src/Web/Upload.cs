@@ -591,7 +591,7 @@ namespace Wisej.Web
 		private void ProcessErrorWebEvent(WisejEventArgs e)
 		{
 			// when a client-side error occurs we receive a "fileTooLarge" type
-			UploadErrorType errorType = e.Parameters.Error.error == "fileTooLarge" ? UploadErrorType.FileTooLarge : UploadErrorType.Other;
+			UploadErrorType errorType = e.Parameters.Error.error == "fileTooLarge" ? UploadErrorType.FileTooLarge : UploadErrorType.Upload;
 			string[] fileNames = e.Parameters.Error.fileNames;
 			long[] fileSizes = ToLongArray(e.Parameters.Error.fileSizes);
 			// For FileTooLarge the message is built on the server from the names and sizes, and

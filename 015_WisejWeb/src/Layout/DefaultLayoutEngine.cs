@@ -17,7 +17,7 @@ namespace Wisej.Web.Layout {
 
 		//================================================================
 
-		private static LayoutEngine _default;
+		private static System.Windows.Forms.Layout.LayoutEngine _default;
 		private static DefaultLayoutEngine _instance;
 
 		static DefaultLayoutEngine() {
@@ -27,7 +27,7 @@ namespace Wisej.Web.Layout {
 
 		private DefaultLayoutEngine() { }
 
-		internal static LayoutEngine Default {
+		internal static System.Windows.Forms.Layout.LayoutEngine Default {
 			get {
 				return _default;
 			}
@@ -42,16 +42,16 @@ namespace Wisej.Web.Layout {
 		//================================================================
 
 		public override void InitLayout(object child, BoundsSpecified specified) {
-			_default.InitLayout(child, specified);
+			_default.InitLayout(child, (System.Windows.Forms.BoundsSpecified)specified);
 		}
 
 		public override bool Layout(object container, LayoutEventArgs args) {
 			// When AutoSize changes, the affected child's size layout state is initialized again
 			// before the pass.
 			if (args.AffectedProperty == Wisej.Base.PropertyNames.AutoSize) {
-				_default.InitLayout(args.AffectedControl, BoundsSpecified.Size);
+				_default.InitLayout(args.AffectedControl, System.Windows.Forms.BoundsSpecified.Size);
 			}
-			return _default.Layout(container, args);
+			return _default.Layout(container, new System.Windows.Forms.LayoutEventArgs(args.AffectedComponent, args.AffectedProperty));
 		}
 
 		public override Size GetPreferredSize(IComponent component, Size proposedSize) {
@@ -60,13 +60,13 @@ namespace Wisej.Web.Layout {
 
 		//================================================================
 
-		internal static LayoutEngine GetDefaultDefaultLayoutEngine() {
+		internal static System.Windows.Forms.Layout.LayoutEngine GetDefaultDefaultLayoutEngine() {
 			if (_defaultLayoutEngineInstance == null) {
 				var type = typeof(LayoutEngine).Assembly.GetType("System.Windows.Forms.Layout.DefaultLayout");
 				// The field reader is built once, but the Instance value is read on every call.
 				_defaultLayoutEngineInstance = LambdaUtils.GetFieldReader(type, "Instance");
 			}
-			return (LayoutEngine)_defaultLayoutEngineInstance.DynamicInvoke();
+			return (System.Windows.Forms.Layout.LayoutEngine)_defaultLayoutEngineInstance.DynamicInvoke();
 		}
 		static Delegate _defaultLayoutEngineInstance;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Windows;
 using AnchorStyles = Wisej.Web.AnchorStyles;
 using Wisej.Web.Design;
 

@@ -403,7 +403,7 @@ namespace Wisej.Design.Wizards
 				}
 
 				// load the shared types only.
-				foreach (Type type in VisualStudioUtils.GetTypes(dte, this.BaseType))
+				foreach (Type type in VisualStudio.GetTypes(dte, this.BaseType))
 				{
 					if (!this.Visible)
 					{

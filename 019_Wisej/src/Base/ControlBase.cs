@@ -2626,7 +2626,7 @@ namespace Wisej.Base
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public object UserData
+		public dynamic UserData
 		{
 			get
 			{

@@ -31,7 +31,7 @@ namespace Wisej.Core {
 			if (state != null) {
 				result = ReadFromMetricsCache(theme, cacheKey, () =>
 				{
-					return GetRectGroup(typeof(ClientThemeReader), theme, state.properties, "margin");
+					return GetRectGroup(theme, state.properties, "margin");
 				});
 			}
 
@@ -126,7 +126,7 @@ namespace Wisej.Core {
 				if (font == null)
 					return null;
 
-				return TranslateFont(typeof(ClientThemeReader), theme, font, name);
+				return TranslateFont(theme, font, name);
 			});
 		}
 
@@ -143,7 +143,7 @@ namespace Wisej.Core {
 				if (font == null)
 					return 0;
 
-				dynamic image = TranslateFont(typeof(ClientThemeReader), theme, font, name);
+				dynamic image = TranslateFont(theme, font, name);
 				// The translated object is disposed once its height is read, so only the integer
 				// stays in the cache.
 				using (image) {

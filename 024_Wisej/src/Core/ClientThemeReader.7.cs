@@ -2,6 +2,7 @@ using System.Drawing;
 using ExCSS;
 using Wisej.Design;
 using Wisej.Theme;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace Wisej.Core
 {

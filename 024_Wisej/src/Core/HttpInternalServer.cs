@@ -240,7 +240,7 @@ namespace Wisej.Core {
 			while (path.Length > 0 && path[0] == Path.DirectorySeparatorChar)
 				path = path.Substring(1);
 
-			string basePath = Path.GetFullPath(ResourceManager.GetTempPath());
+			string basePath = Path.GetFullPath(Wisej.ThemeBuilder.ThemeResources.GetTempPath());
 			// The trailing separator stops a sibling folder whose name starts with the same text
 			// from passing the prefix test below.
 			if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))

@@ -1710,8 +1710,8 @@ namespace Wisej.ThemeBuilder
 		{
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ThemeBuilder));
-			treeImageList = new ImageList(components);
-			tabsImageList = new ImageList(components);
+			treeImageList = new System.Windows.Forms.ImageList(components);
+			tabsImageList = new System.Windows.Forms.ImageList(components);
 			this.toolStrip = new Wisej.ThemeBuilder.Controls.ToolStripWithoutBorder();
 			this.createNewTheme = new ToolStripButton();
 			this.loadTheme = new ToolStripSplitButton();
@@ -2169,14 +2169,14 @@ namespace Wisej.ThemeBuilder
 		private ToolStripButton deleteProperty;
 		private StatusStrip statusStrip;
 		private ToolStripStatusLabel themeInfo;
-		private ImageList buttonImageList;
+		private System.Windows.Forms.ImageList buttonImageList;
 		private ToolStripSeparator toolStripSeparator3;
 		private ToolStripButton showHelp;
 		private TabPage tabBrowser;
 		private Preview.PreviewBrowser previewBrowser;
 		private Preview.PreviewImages previewImages;
 		private ToolStripButton saveThemeAs;
-		private ImageList treeImageList;
+		private System.Windows.Forms.ImageList treeImageList;
 		private ToolStripButton moveUp;
 		private ToolStripButton moveDown;
 		private ToolStripButton refresh;
@@ -2187,7 +2187,7 @@ namespace Wisej.ThemeBuilder
 		private ToolStripButton liveUpdate;
 		private ToolStripLabel version;
 		private ToolStripButton rightToLeft;
-		private ImageList tabsImageList;
+		private System.Windows.Forms.ImageList tabsImageList;
 		private ToolStripLabel toolStripLabel1;
 		private ToolStripLabel toolStripLabel2;
 		private ToolStripButton showLicense;

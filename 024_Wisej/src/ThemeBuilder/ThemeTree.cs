@@ -138,7 +138,7 @@ namespace Wisej.ThemeBuilder
                 return null;
 
             var text = type.ToString();
-            var node = new ThemeTreeNode(typeof(ThemeTreeNode), text, type, properties, this.ImageList);
+            var node = new ThemeTreeNode(text, type, properties, this.ImageList);
 
             this.Nodes.Add(node);
             HideCheckBox(this, node);
@@ -170,7 +170,7 @@ namespace Wisej.ThemeBuilder
                     if (value != null)
                     {
                         // create the appearance node.
-                        var node = new ThemeTreeNode(typeof(ThemeTreeNode), name, ThemePropertyType.Appearance, value, this.ImageList);
+                        var node = new ThemeTreeNode(name, ThemePropertyType.Appearance, value, this.ImageList);
                         parent.Nodes.Add(node);
                         HideCheckBox(this, node);
 
@@ -206,7 +206,7 @@ namespace Wisej.ThemeBuilder
                     if (value != null)
                     {
                         // create the state node.
-                        var node = new ThemeTreeNode(typeof(ThemeTreeNode), name, ThemePropertyType.State, value, this.ImageList);
+                        var node = new ThemeTreeNode(name, ThemePropertyType.State, value, this.ImageList);
                         // Nodes for the default state are checked. Other state nodes keep a
                         // visible, unchecked checkbox because HideCheckBox is not called for them.
                         if (node.Name == "default")
@@ -221,7 +221,7 @@ namespace Wisej.ThemeBuilder
                         if (styles == null)
                             styles = value.styles = new DynamicObject();
 
-                        var snode = new ThemeTreeNode(typeof(ThemeTreeNode), "Styles", ThemePropertyType.Styles, styles, this.ImageList);
+                        var snode = new ThemeTreeNode("Styles", ThemePropertyType.Styles, styles, this.ImageList);
 
                         // add the styles to the state node.
                         node.Nodes.Add(snode);
@@ -232,7 +232,7 @@ namespace Wisej.ThemeBuilder
                         if (properties == null)
                             properties = value.properties = new DynamicObject();
 
-                        var pnode = new ThemeTreeNode(typeof(ThemeTreeNode), "Properties", ThemePropertyType.Properties, properties, this.ImageList);
+                        var pnode = new ThemeTreeNode("Properties", ThemePropertyType.Properties, properties, this.ImageList);
 
                         // add the properties to the state node.
                         node.Nodes.Add(pnode);
@@ -264,7 +264,7 @@ namespace Wisej.ThemeBuilder
                     if (value != null)
                     {
                         // create the component node.
-                        var node = new ThemeTreeNode(typeof(ThemeTreeNode), name, ThemePropertyType.Component, value, this.ImageList);
+                        var node = new ThemeTreeNode(name, ThemePropertyType.Component, value, this.ImageList);
                         parent.Nodes.Add(node);
                         HideCheckBox(this, node);
 

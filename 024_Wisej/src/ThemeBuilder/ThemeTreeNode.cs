@@ -10,7 +10,7 @@ namespace Wisej.ThemeBuilder
 	/// </summary>
 	internal class ThemeTreeNode : TreeNode
 	{
-		public object Property { get; private set; }
+		public dynamic Property { get; private set; }
 		public ThemePropertyType PropertyType { get; private set; }
 
 		public new ThemeTreeNode Parent

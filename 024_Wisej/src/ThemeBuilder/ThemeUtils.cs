@@ -30,7 +30,7 @@ namespace Wisej.ThemeBuilder
 		static ThemeUtils()
 		{
 
-			_definition = WisejSerializer.Parse(ResourceManager.GetResource("Properties.json"));
+			_definition = WisejSerializer.Parse(ThemeResources.GetResource("Properties.json"));
 		}
 
 		/// <summary>
@@ -48,7 +48,7 @@ namespace Wisej.ThemeBuilder
 				Directory.CreateDirectory(folder);
 
 			// Runs on every call, after the folder is guaranteed to exist.
-			ResourceManager.ExportThemes(folder);
+			ThemeResources.ExportThemes(folder);
 
 			return folder;
 		}

@@ -124,7 +124,7 @@ namespace Wisej.ThemeBuilder.Editors {
         private void buttonBrowseFile_Click(object sender, EventArgs e) {
 
             var ofd = new OpenFileDialog() {
-                Title = Resources.Choose_Image_File,
+                Title = Wisej.ThemeBuilder.Properties.Resources.Choose_Image_File,
                 Multiselect = false,
                 Filter = "PNG Files (*.png)|*.png|JPEG Files (*.jpg;*.jpeg)|*.jpg;*.jpeg|GIF Files (*.gif)|*.gif|SVG Files (*.svg)|*.svg|All Files (*.*)|*.*",
                 FilterIndex = lastFilterIndex,

@@ -278,7 +278,7 @@ namespace Wisej.ThemeBuilder.Preview
 					// checks whether this page already has the loader from an earlier injection.
 					if (!await Exists("__WisejLoadTheme", TimeSpan.FromMilliseconds(10)))
 					{
-						var script = Wisej.Core.ResourceManager.GetResource("LoadTheme.js");
+						var script = ThemeResources.GetResource("LoadTheme.js");
 						await this.browser.InvokeScriptAsync(script);
 					}
 

@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Microsoft.Web.WebView2.Core;
+using Wisej.Design;
 
 namespace Wisej.ThemeBuilder.Preview
 {

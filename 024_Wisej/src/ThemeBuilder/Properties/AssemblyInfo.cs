@@ -1,0 +1,3 @@
+using Wisej.License;
+
+[assembly: LicenseType(LicenseType.Developer)]

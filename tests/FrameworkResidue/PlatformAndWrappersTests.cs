@@ -1,0 +1,92 @@
+// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
+#if WISEJ_FRAMEWORK
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Http;
+using Wisej.Base;
+using Wisej.Core;
+using Wisej.Web;
+using Xunit;
+
+namespace Wisej.Tests.FrameworkResidue
+{
+	public class PlatformAndWrappersTests
+	{
+		// The platform layer reaches the toolkit's private members (Mono's names where the .NET ones are absent).
+		[Fact]
+		public void PlatformLayer_ChangesToolkitControlState()
+		{
+			var parent = new System.Windows.Forms.Control();
+			var child = new System.Windows.Forms.Control();
+
+			PlatformLayer.AddToControls(parent.Controls, child);
+			PlatformLayer.SetParent(child, parent);
+			Assert.Same(child, parent.Controls[0]);
+			Assert.Same(parent, child.Parent);
+
+			PlatformLayer.SetTabIndex(child, 7);
+			PlatformLayer.SetClientSize(child, new Size(33, 44));
+			PlatformLayer.SetVisible(child, false);
+			PlatformLayer.SetEnabled(child, false);
+			Assert.Equal(7, child.TabIndex);
+			Assert.Equal(new Size(33, 44), child.ClientSize);
+			Assert.False(child.Visible);
+			Assert.False(PlatformLayer.GetEnabled(child));
+
+			PlatformLayer.RemoveFromControls(parent.Controls, child);
+			Assert.Empty(parent.Controls);
+		}
+
+		// An image list serves its images over http: the index comes from the query string.
+		[Fact]
+		public void ImageList_TransmitsTheRequestedImage()
+		{
+			var list = new ImageList();
+			Image image = new Bitmap(4, 4);
+			list.Images.Add(image);
+			var context = new DefaultHttpContext();
+			context.Request.QueryString = new QueryString("?i=0");
+			context.Response.Body = new MemoryStream();
+
+			((IWisejHandler)list).ProcessRequest(new Wisej.Core.HttpContext(context));
+
+			Assert.Equal("private, max-age=86400", context.Response.Headers["Cache-Control"].ToString());
+			var body = ((MemoryStream)context.Response.Body).ToArray();
+			Assert.True(body.Length > 8);
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { body[0], body[1], body[2], body[3] });
+		}
+
+		// Event parameters are read as dynamic: a scroll step backwards is a decrement on the vertical bar.
+		[Fact]
+		public void ScrollEventArgs_ReadsTheEventParameters()
+		{
+			var e = new WisejEventArgs(null, "scroll", WisejSerializer.Parse("{\"Data\":{\"type\":\"step\",\"old\":5,\"scrollY\":3}}"));
+
+			var args = new Wisej.Web.ScrollEventArgs(e);
+
+			Assert.Equal(ScrollEventType.Decrement, args.Type);
+			Assert.Equal(ScrollOrientation.VerticalScroll, args.ScrollOrientation);
+			Assert.Equal(3, args.NewValue);
+			Assert.Equal(5, args.OldValue);
+		}
+
+		// The list keeps the item flags in the item: a checked item added to the list is counted, a hidden one is not shown.
+		[Fact]
+		public void ListView_ReadsCheckedAndHiddenItemFlags()
+		{
+			var listView = new ListView { CheckBoxes = true };
+			var first = new ListViewItem("a") { Checked = true };
+			var second = new ListViewItem("b");
+			listView.Items.Add(first);
+			listView.Items.Add(second);
+
+			Assert.Equal(new[] { 0 }, listView.CheckedIndices.Cast<int>());
+
+			second.Visible = false;
+			Assert.False(second.Visible);
+			Assert.True(first.Checked);
+		}
+	}
+}
+#endif

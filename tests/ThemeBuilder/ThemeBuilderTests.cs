@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Wisej.Core;
+using Wisej.License;
+using Wisej.ThemeBuilder;
+using Xunit;
+using Builder = Wisej.ThemeBuilder.ThemeBuilder;
+
+namespace Wisej.Tests.ThemeBuilder
+{
+    // The theme builder's jobs on its own main window, under Xvfb and without a licence: the check
+    // refuses and closes the window; the editing jobs run on a window that was never shown.
+    public class ThemeBuilderTests : IDisposable
+    {
+        private const string ThemeJson = @"{
+            ""name"": ""Test"",
+            ""colors"": { ""primary"": ""#007bff"" },
+            ""fonts"": { ""default"": { ""size"": 14, ""family"": [""Arial""] } },
+            ""images"": { ""baseUrl"": """" },
+            ""appearances"": {
+                ""button"": { ""states"": { ""default"": { ""styles"": { ""backgroundColor"": ""primary"" }, ""properties"": {} } } }
+            },
+            ""stylesheet"": { ""rules"": [] }
+        }";
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "themes-" + Guid.NewGuid().ToString("N"));
+        private readonly Builder builder = new Builder();
+
+        public ThemeBuilderTests()
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Test.theme"), ThemeJson);
+            // creating the window's handle sets up the theme folder and the default theme.
+            var handle = builder.Handle;
+        }
+
+        public void Dispose()
+        {
+            builder.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        private static object Call(object target, string name, params object[] args) =>
+            typeof(Builder).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(target, args);
+
+        private T Field<T>(string name) =>
+            (T)typeof(Builder).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(builder);
+
+        // Opens the test theme as the Open button does and shows it in the tree.
+        private ClientTheme Open()
+        {
+            var theme = (ClientTheme)Call(null, "LoadThemeFromFile", Path.Combine(folder, "Test.theme"));
+            Builder.CurrentTheme = theme;
+            builder.UpdateTheme();
+            return theme;
+        }
+
+        // Selects the tree node at the path, which shows it in the property grid.
+        private ThemeTreeNode Select(string path)
+        {
+            TreeNodeCollection nodes = Field<ThemeTree>("themeTree").Nodes;
+            TreeNode node = null;
+            foreach (var name in path.Split('/'))
+            {
+                node = nodes[name];
+                nodes = node.Nodes;
+            }
+            Field<ThemeTree>("themeTree").SelectedNode = node;
+            return (ThemeTreeNode)node;
+        }
+
+        private GridItem GridRoot()
+        {
+            var item = Field<ThemeTreeProperties>("themeTreeProperties").SelectedGridItem;
+            while (item.Parent != null)
+                item = item.Parent;
+            return item;
+        }
+
+        private static GridItem Item(GridItem parent, string label) =>
+            parent.GridItems.Cast<GridItem>().First(o => o.Label == label);
+
+        private dynamic SaveAs(ClientTheme theme, string name)
+        {
+            theme.FilePath = Path.Combine(folder, name + ".theme");
+            Call(builder, "SaveTheme", theme);
+            return WisejSerializer.Parse(File.ReadAllText(theme.FilePath));
+        }
+
+        [Fact]
+        public void Without_a_licence_the_check_shows_the_registration_and_closing_it_closes_the_builder()
+        {
+            Assert.Null(LicenseManager.CheckLicense(null, typeof(Builder).Assembly));
+
+            var closed = false;
+            builder.FormClosed += (s, e) => closed = true;
+            // what the window runs when it is shown.
+            Call(builder, "CheckDeveloperLicense", false);
+            Application.DoEvents();
+
+            var licenseForm = Application.OpenForms.OfType<LicenseForm>().Single();
+            Assert.Contains(licenseForm.Controls.Cast<Control>(), o => o is LicenseRegistrationPanel);
+
+            licenseForm.Close();
+            Application.DoEvents();
+            Assert.True(closed);
+        }
+
+        [Fact]
+        public void A_colour_and_a_property_edited_in_the_grid_are_saved_as_json()
+        {
+            var theme = Open();
+
+            Select("Colors");
+            var primary = Item(GridRoot(), "primary");
+            primary.PropertyDescriptor.SetValue(primary.Parent.Value, "#ff0000");
+
+            Select("Appearances/button/default");
+            Call(builder, "AddNewProperty", Item(GridRoot(), "properties"), "padding", "[1, 2]");
+            Call(builder, "AddNewStyle", Item(GridRoot(), "styles"), "opacity", "0.5");
+
+            var json = SaveAs(theme, "Saved");
+
+            Assert.Equal("Saved", (string)json.name);
+            Assert.Equal("#ff0000", (string)json.colors.primary);
+            var state = json.appearances.button.states["default"];
+            Assert.Equal(new object[] { 1.0, 2.0, null, null }, ((Array)state.properties.padding).Cast<object>().Select(o => o == null ? null : (object)Convert.ToDouble(o)));
+            Assert.Equal(0.5, Convert.ToDouble(state.styles.opacity));
+            Assert.False(builder.Modified);
+        }
+
+        [Fact]
+        public void Appearances_and_states_are_added_renamed_and_saved()
+        {
+            var theme = Open();
+
+            Call(builder, "AddNewElement", Select("Appearances"), "My Button", ThemePropertyType.Appearance);
+            Call(builder, "AddNewElement", Select("Appearances/my-button"), "hovered", ThemePropertyType.State);
+
+            var state = Select("Appearances/my-button/hovered");
+            Call(builder, "themeTree_AfterLabelEdit", null, new NodeLabelEditEventArgs(state, "Pressed Down"));
+
+            var json = SaveAs(theme, "Elements");
+            var appearance = json.appearances["my-button"];
+            Assert.Equal("My Button", (string)appearance.text);
+            Assert.NotNull(appearance.states["pressed-down"]);
+            Assert.Null(appearance.states["hovered"]);
+        }
+
+        [Fact]
+        public void Typed_values_are_read_as_numbers_booleans_text_arrays_or_filled_groups()
+        {
+            object Translate(string text, string property) =>
+                Call(builder, "TranslateValue", text, property == null ? null : ThemeUtils.Properties[property]);
+
+            Assert.Equal(12f, Translate("12", null));
+            Assert.Equal(true, Translate("true", null));
+            Assert.Equal("abc", Translate("\"abc\"", null));
+            Assert.Equal(" abc ", Translate(" abc ", null));
+            Assert.Null(Translate("  ", null));
+            Assert.Equal(new object[] { 1f, " x" }, Translate("[1, x]", null));
+            Assert.Equal(new object[] { 4f, 4f, 4f, 4f }, Translate("4", "padding"));
+        }
+    }
+}
