@@ -11,5 +11,10 @@ namespace Wisej.Web.Ext.ChartJS
         public Scale()
         {
         }
+
+        /// <summary>
+        /// Gets or sets how the axis places its values.
+        /// </summary>
+        public ScaleType Type { get; set; }
     }
 }

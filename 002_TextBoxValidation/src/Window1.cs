@@ -151,7 +151,7 @@ namespace TextBoxValidation {
 
 		void btnOK_Click(object sender, EventArgs e) {
 			// Ends the whole application, not just this form.
-			ApplicationBase.Exit();
+			Application.Exit();
 		}
 		
 		#region IUserControl Implementation

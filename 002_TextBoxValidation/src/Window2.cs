@@ -140,7 +140,7 @@ namespace TextBoxValidation {
 		/// </summary>
 		private void dgv_CellValidating(object sender, DataGridViewCellValidatingEventArgs e) {
 			// validate Customer ID is not null/empty
-			if (e.ColumnIndex == dgv.Columns["CustomerID"].Index && string.IsNullOrEmpty(e.FormattedValue)) {
+			if (e.ColumnIndex == dgv.Columns["CustomerID"].Index && string.IsNullOrEmpty(e.FormattedValue as string)) {
 				// reset
 				e.Cancel = true;
 			}

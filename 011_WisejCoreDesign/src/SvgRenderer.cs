@@ -40,7 +40,7 @@ namespace Wisej.Design {
 			// create a webbrowser control.
 			var html = RendererHtml;
 
-			IWebBrowserRenderer renderer = new WebBrowserRenderer();
+			IWebBrowserRenderer renderer = WebBrowserRendererFactory.CreateInstance();
 			renderer.Html = html;
 
 			// make sure that the webbrowser object has a dispatch.
@@ -91,10 +91,11 @@ namespace Wisej.Design {
 			try {
 				// The single renderer is resized for each call, so callers are expected to be on
 				// the UI thread and one at a time.
-				renderer.Size = size;
-				renderer.InvokeScript("RenderSVG", new object[] { svg, size.Width, size.Height, color });
+				var task = renderer.RenderSVG(svg, size, color);
+				while (!task.IsCompleted)
+					System.Windows.Forms.Application.DoEvents();
 
-				var result = renderer.Bitmap;
+				var result = task.Result;
 				// The tag marks the bitmap as produced from SVG for code that checks it.
 				result.Tag = "svg";
 

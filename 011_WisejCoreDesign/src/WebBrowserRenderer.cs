@@ -4,12 +4,16 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Wisej.Core;
 
 namespace Wisej.Design {
 
-	internal class WebBrowserRenderer : WebBrowser, IWebBrowserRenderer {
+	/// <summary>
+	/// The legacy Internet Explorer renderer, used when the Edge (WebView2) runtime is not in use.
+	/// </summary>
+	internal class WebBrowserRendererInternetExplorer : WebBrowser, IWebBrowserRenderer {
 		private bool ready = false;
 		private IViewObject viewObject;
 		private HtmlDocument document;
@@ -17,11 +21,12 @@ namespace Wisej.Design {
 		private object _metrics;
 		private Size _size;
 		private Form _debugForm;
+		private int _zoom = 100;
 
 		/// <summary>
 		/// Static constructor used to set the emulation version for the IE rendering engine.
 		/// </summary>
-		static WebBrowserRenderer() {
+		static WebBrowserRendererInternetExplorer() {
 			// The static constructor runs before the first instance exists, so the FeatureControl
 			// registry values are in place before the browser engine reads them.
 			SetEmulationVersion();
@@ -30,7 +35,7 @@ namespace Wisej.Design {
 		/// <summary>
 		/// Initialize the component
 		/// </summary>
-		internal WebBrowserRenderer() {
+		internal WebBrowserRendererInternetExplorer() {
 			ScrollBarsEnabled = false;
 			AllowWebBrowserDrop = false;
 			ScriptErrorsSuppressed = true;
@@ -95,9 +100,9 @@ namespace Wisej.Design {
 
 		#region Rendering Methods
 
-		Bitmap IWebBrowserRenderer.Bitmap {
+		Bitmap Bitmap {
 			get {
-				var size = this.Size;
+				var size = base.Size;
 				var bounds = new Rectangle(0, 0, size.Width, size.Height);
 
 				// A Bitmap cannot have a zero or negative size, so an empty control returns null
@@ -142,7 +147,7 @@ namespace Wisej.Design {
 			}
 		}
 
-		object IWebBrowserRenderer.Metrics {
+		object Metrics {
 			get {
 				return _metrics;
 			}
@@ -161,7 +166,7 @@ namespace Wisej.Design {
 			}
 		}
 
-		void IWebBrowserRenderer.Load(string url) {
+		void IWebBrowserRenderer.Load(Uri url) {
 			if (IsDisposed)
 				throw new ObjectDisposedException("WebBrowserRenderer");
 			// Clearing ready lets the next completed document raise RendererReady again.
@@ -175,15 +180,15 @@ namespace Wisej.Design {
 			}
 		}
 
-		Size IWebBrowserRenderer.Size {
+		new Size Size {
 			get {
-				return this.Size;
+				return base.Size;
 			}
 			set {
 				// Resizing happens only when the size actually changes. The debug form's client
 				// area is kept equal to the renderer's size.
 				if (_size != value) {
-					this.Size = _size = value;
+					base.Size = _size = value;
 					if (_debugForm != null)
 						_debugForm.ClientSize = value;
 				}
@@ -227,16 +232,16 @@ namespace Wisej.Design {
 				// makes sure all the events are flushed.
 				Application.DoEvents();
 				// fires the wisej event.
-				_renderingCompleted(this, EventArgs.Empty);
+				_renderingCompleted(this, new RenderingCompletedArgs() { Bitmap = this.Bitmap, Metrics = _metrics });
 			}
 		}
 
 		/// <summary>
 		/// Fire when the browser has finished rendering the document.
 		/// </summary>
-		event EventHandler _renderingCompleted;
+		event RenderingCompletedHandler _renderingCompleted;
 
-		event EventHandler IWebBrowserRenderer.RenderingCompleted {
+		event RenderingCompletedHandler IWebBrowserRenderer.RenderingCompleted {
 			add {
 				if (IsDisposed)
 					throw new ObjectDisposedException("WebBrowserRenderer");
@@ -277,8 +282,51 @@ namespace Wisej.Design {
 			}
 		}
 
-		object IWebBrowserRenderer.InvokeScript(string name, params object[] args) {
+		object InvokeScript(string name, params object[] args) {
 			return document.InvokeScript(name, args);
+		}
+
+		/// <summary>
+		/// This property is used by the WebBrowserRendererFactory to track if the instance is currently in the pool or in use.
+		/// </summary>
+		bool IWebBrowserRenderer.IsPooled { get; set; }
+
+		void IWebBrowserRenderer.RenderWidget(string json, Size size) {
+			this.Size = size;
+			this.InvokeScript("__WisejRender", json);
+		}
+
+		void IWebBrowserRenderer.LoadCulture(string json) {
+			this.InvokeScript("__WisejRenderLoadCulture", json);
+		}
+
+		void IWebBrowserRenderer.LoadTheme(string json) {
+			this.InvokeScript("__WisejRenderLoadTheme", json);
+		}
+
+		Task<Image> IWebBrowserRenderer.RenderSVG(string svg, Size size, string color) {
+			this.Size = size;
+
+			Bitmap bitmap = null;
+			try {
+				// the legacy browser runs the script synchronously, the page is drawn when it returns.
+				this.InvokeScript("RenderSVG", svg, size.Width, size.Height, color);
+				bitmap = this.Bitmap;
+			}
+			catch {
+				// return image should not throw.
+			}
+
+			return Task.FromResult<Image>(bitmap);
+		}
+
+		int IWebBrowserRenderer.Zoom {
+			get { return _zoom; }
+			set {
+				_zoom = value;
+				// OLECMDID_OPTICAL_ZOOM = 63, OLECMDEXECOPT_DONTPROMPTUSER = 2.
+				try { ((dynamic)this.ActiveXInstance).ExecWB(63, 2, value, IntPtr.Zero); } catch { }
+			}
 		}
 
 		void IWebBrowserRenderer.Reset() {
@@ -288,7 +336,7 @@ namespace Wisej.Design {
 			// leaves null.
 			this._rendererReady = (EventHandler)Delegate.RemoveAll(_rendererReady, _rendererReady);
 			this._renderingError = (EventHandler)Delegate.RemoveAll(_rendererReady, _rendererReady);
-			this._renderingCompleted = (EventHandler)Delegate.RemoveAll(_renderingCompleted, _renderingCompleted);
+			this._renderingCompleted = (RenderingCompletedHandler)Delegate.RemoveAll(_renderingCompleted, _renderingCompleted);
 		}
 
 		/// <summary>
@@ -411,9 +459,9 @@ namespace Wisej.Design {
 	[ComVisible(true)]
 	public class ScriptManager {
 
-		WebBrowserRenderer renderer;
+		WebBrowserRendererInternetExplorer renderer;
 
-		internal ScriptManager(WebBrowserRenderer renderer) {
+		internal ScriptManager(WebBrowserRendererInternetExplorer renderer) {
 			this.renderer = renderer;
 		}
 

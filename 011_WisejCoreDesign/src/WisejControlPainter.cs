@@ -14,7 +14,7 @@ namespace Wisej.Design
 	/// <summary>
 	/// Class that handles the WndProc calls and draws the control.
 	/// </summary>
-	internal class WisejControlPainter : IWisejDesignPainter
+	internal class WisejControlPainter : IWisejDesignPainter, IWisejDesignPainter2
 	{
 		/// <summary>
 		/// Storage for the last image sent to the designer.
@@ -186,7 +186,7 @@ namespace Wisej.Design
 
 					// load the new document size into the control instance.
 					if (designMetrics != null)
-						this.SetDesignMetrics(control, designMetrics);
+						this.SetDesignMetrics(control, (DynamicObject)designMetrics);
 
 					// force a repaint of this control's frame.
 					WinSDK.RedrawWindow(this.Control.Handle, IntPtr.Zero, IntPtr.Zero,
@@ -406,6 +406,32 @@ namespace Wisej.Design
 			}
 			return null;
 		}
+		#endregion
+
+		#region Overlapped background
+
+		/// <summary>
+		/// Returns the part of the parent's last design image that lies under the control, or null
+		/// when the parent has no image yet.
+		/// </summary>
+		Image IWisejDesignPainter2.GetOverlappedBackground()
+		{
+			var parentImage = ((this.Control.Parent as ControlBase)?.Painter as WisejControlPainter)?.LastImage;
+			if (parentImage == null)
+				return null;
+
+			var bounds = Rectangle.Intersect(this.Control.Bounds, new Rectangle(Point.Empty, parentImage.Size));
+			if (bounds.Width <= 0 || bounds.Height <= 0)
+				return null;
+
+			var image = new Bitmap(bounds.Width, bounds.Height);
+			using (var g = Graphics.FromImage(image))
+			{
+				g.DrawImage(parentImage, new Rectangle(Point.Empty, bounds.Size), bounds, GraphicsUnit.Pixel);
+			}
+			return image;
+		}
+
 		#endregion
 
 		#region WndProc

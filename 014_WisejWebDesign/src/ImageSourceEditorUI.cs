@@ -87,7 +87,7 @@ namespace Wisej.Design
 		private ClientTheme FindCurrentTheme(IWisejControl control)
 		{
 			if (control == null)
-				return ApplicationBase.Theme;
+				return Wisej.Web.Application.Theme;
 
 			return control.Theme;
 		}

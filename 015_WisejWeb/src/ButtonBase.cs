@@ -11,7 +11,7 @@ namespace Wisej.Web {
 	/// <summary>
 	/// Implements the basic functionality common to button controls.
 	/// </summary>
-	[Designer("Wisej.Web.Design.ButtonBaseDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.ButtonBaseDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public abstract class ButtonBase : Control {
 
 		/// <summary>
@@ -183,8 +183,8 @@ namespace Wisej.Web {
 		[Localizable(true)]
 		[SRCategory(nameof(SR.CatAppearance))]
 		[SRDescription(nameof(SR.ButtonImageSourceDescr))]
-		[TypeConverter("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design")]
-		[Editor("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		[TypeConverter("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
+		[Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		public string ImageSource {
 			get {
 				if (_imageSettings != null)
@@ -241,7 +241,7 @@ namespace Wisej.Web {
 		[SRCategory(nameof(SR.CatAppearance))]
 		[SRDescription(nameof(SR.ButtonImageIndexDescr))]
 		[TypeConverter(typeof(ImageIndexConverter))]
-		[Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public int ImageIndex {
 			get { return this.GetImageIndex(); }
 			set { this.SetImageIndex(value); }
@@ -266,7 +266,7 @@ namespace Wisej.Web {
 		[SRCategory(nameof(SR.CatAppearance))]
 		[SRDescription(nameof(SR.ButtonImageKeyDescr))]
 		[TypeConverter(typeof(ImageKeyConverter))]
-		[Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public string ImageKey {
 			get { return this.GetImageKey(); }
 			set { this.SetImageKey(value); }
@@ -345,7 +345,7 @@ namespace Wisej.Web {
 		/// Overridden. Overrides <see cref="Control.Text"/>. Indicates
 		/// that this property is set to "Bindable" as the default value.
 		/// </summary>
-		[SettingsBindable(true), Editor("Wisej.Web.Design.MultilineStringEditorWithAllowHtml, Wisej.Web.Design", typeof(UITypeEditor))]
+		[SettingsBindable(true), Editor("Wisej.Design.MultilineStringEditorWithAllowHtml, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public override string Text {
 			get { return base.Text; }
 			set { base.Text = value; }

@@ -15,7 +15,7 @@ namespace Wisej.Web
 	/// </summary>
 	[ToolboxItem(true)]
 	[ToolboxBitmap(typeof(Canvas))]
-	[Designer("Wisej.Web.Design.ViewerControlDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.ViewerControlDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public class Canvas
 		: Wisej.Web.Control, IWisejControl, IWisejHandler
 	{
@@ -1883,7 +1883,7 @@ namespace Wisej.Web
 			{
 				// The type is looked up by name only to locate the design assembly that holds the
 				// icon resource; when that assembly is absent the lookup returns null.
-				var designerClass = System.Type.GetType("Wisej.Web.Design.PanelDesigner, Wisej.Web.Design");
+				var designerClass = System.Type.GetType("Wisej.Design.PanelDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171");
 				if (designerClass != null)
 				{
 					var resourcePath = Wisej.Core.ResourceManager.GetResourcePath("html5-32.png", null, designerClass.Assembly);

@@ -229,8 +229,8 @@ namespace Wisej.Web
 		RefreshProperties(RefreshProperties.Repaint),
 		SRCategory("CatAppearance"),
 		SRDescription("ColumnHeaderImageSourceDescr"),
-		TypeConverter("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design"),
-		Editor("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(UITypeEditor))
+		TypeConverter("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171"),
+		Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))
 		]
 		public string ImageSource
 		{
@@ -266,7 +266,7 @@ namespace Wisej.Web
 		[SRDescription("ColumnHeaderImageIndexDescr")]
 		[TypeConverter(typeof(ImageIndexConverter))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public int ImageIndex
 		{
 			get
@@ -305,7 +305,7 @@ namespace Wisej.Web
 		[SRCategory("CatAppearance")]
 		[SRDescription("ColumnHeaderImageKeyDescr")]
 		[TypeConverter(typeof(ImageKeyConverter))]
-		[Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public string ImageKey
 		{
 			get

@@ -21,7 +21,7 @@ namespace Wisej.Web
 	[DefaultBindingProperty("Text")]
 	[DefaultEvent("SelectedIndexChanged")]
 	[DefaultProperty("Items")]
-	[Designer("Wisej.Web.Design.ComboBoxDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.ComboBoxDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	[SRDescription("DescriptionComboBox")]
 	public class ComboBox : ListControl, IWisejControl
 	{

@@ -197,7 +197,7 @@ namespace Wisej.Web {
 		[DefaultValue(null)]
 		[SRCategory(nameof(SR.CatAppearance))]
 		[SRDescription(nameof(SR.ControlBackgroundImageSourceDescr))]
-		[Editor("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		public virtual string BackgroundImageSource {
 			get { return _backgroundImageSource; }
 			set {

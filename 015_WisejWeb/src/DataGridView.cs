@@ -17,7 +17,7 @@ namespace Wisej.Web
     [Docking(DockingBehavior.Ask)]
     [ComplexBindingProperties("DataSource", "DataMember")]
     [SRDescription("DescriptionDataGridView")]
-    [Designer("Wisej.Web.Design.DataGridViewDesigner, Wisej.Web.Design")]
+    [Designer("Wisej.Design.DataGridViewDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
     public partial class DataGridView : Control, ISupportInitialize
     {
         #region Events

@@ -30,7 +30,7 @@ namespace Wisej.Web
 		/// The default is System.Decimal.
 		/// </returns>
 		/// <exception cref="ArgumentException">The assigned value is not derived from, or stored as, a System.Decimal.</exception>
-		[TypeConverter("Wisej.Web.Design.ValueTypeConverter, Wisej.Web.Design")]
+		[TypeConverter("Wisej.Design.ValueTypeConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 		public override Type ValueType
 		{
 			get { return base.ValueType ?? typeof(decimal); }

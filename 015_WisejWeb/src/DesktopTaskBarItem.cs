@@ -81,8 +81,8 @@ namespace Wisej.Web
 		/// </summary>
 		[Localizable(true)]
 		[SRDescription(nameof(SR.DesktopTaskBarItemImageSourceDescr))]
-		[TypeConverter("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design")]
-		[Editor("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[TypeConverter("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
+		[Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public virtual string ImageSource
 		{
 			get { return _imageSettings?.ImageSource; }

@@ -19,7 +19,7 @@ namespace Wisej.Web
 	/// </summary>
 	[ToolboxItem(true)]
 	[DefaultProperty("Items"), DefaultEvent("SelectedItemChanged"), DefaultBindingProperty("SelectedItem")]
-	[Designer("Wisej.Web.Design.DomainUpDownDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.DomainUpDownDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	[ToolboxBitmap(typeof(System.Windows.Forms.DomainUpDown))]
 	[SRDescription("DescriptionDomainUpDown")]
 	public class DomainUpDown : UpDownBase

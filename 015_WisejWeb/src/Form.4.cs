@@ -210,7 +210,7 @@ namespace Wisej.Web {
 				}
 				
 				// The names in parentheses are the values the client reports back with each event.
-				config.wiredEvents.Add("beforeClose", "close", "maximize", "minimize", "restore", "move(Location)", "resize(Size)", "toolClick(Tool)");
+				config.wiredEvents.Add("beforeClose", "close", "maximize", "minimize", "restore", "move(Location)", "sizeChanged(Size)", "toolClick(Tool)");
 			}
 
 			this.RenderMainMenu(config);

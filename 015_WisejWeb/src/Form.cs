@@ -15,7 +15,7 @@ namespace Wisej.Web
 	/// Represents a window or dialog box that makes up an application's user interface.
 	/// </summary>
 	[DefaultEvent("Load")]
-	[Designer("Wisej.Web.Design.FormDocumentDesigner, Wisej.Web.Design", typeof(IRootDesigner))]
+	[Designer("Wisej.Design.FormDocumentDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(IRootDesigner))]
 	[DesignerCategory("Form")]
 	[DesignTimeVisible(false)]
 	[ToolboxItem(false)]
@@ -749,8 +749,8 @@ namespace Wisej.Web
 		/// </summary>
 		[Localizable(true)]
 		[RelatedImageSettings("IconSettings")]
-		[TypeConverterAttribute("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design")]
-		[EditorAttribute("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[TypeConverterAttribute("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
+		[EditorAttribute("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		[SRCategory("CatAppearance"), SRDescription("FormIconSourceDescr")]
 		public string IconSource
 		{
@@ -821,8 +821,8 @@ namespace Wisej.Web
 		/// </summary>
 		[Localizable(true)]
 		[RelatedImageSettings("IconLargeSettings")]
-		[TypeConverterAttribute("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design")]
-		[EditorAttribute("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[TypeConverterAttribute("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
+		[EditorAttribute("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		[SRCategory("CatAppearance"), SRDescription("FormIconLargeSourceDescr")]
 		public string IconLargeSource
 		{

@@ -115,7 +115,7 @@ namespace Wisej.Web
 		[DefaultValue("")]
 		[Localizable(true)]
 		[DisplayName("JavaScript")]
-		[Editor("Wisej.Web.Design.CodeEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[Editor("Wisej.Design.CodeEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public string GetJavaScript(Control control)
 		{
 			if (!this.HasScriptEntry(control))
@@ -170,7 +170,7 @@ namespace Wisej.Web
 		[DefaultValue("")]
 		[Localizable(true)]
 		[DisplayName("JavaScriptSource")]
-		[Editor("Wisej.Web.Design.JsFileSourceEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[Editor("Wisej.Design.JsFileSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public string GetJavaScriptSource(Control control)
 		{
 			if (!this.HasScriptEntry(control))
@@ -256,7 +256,7 @@ namespace Wisej.Web
 			/// </summary>
 			[SRDescription("JavaScriptClientEventJavaScriptDescr")]
 			[DefaultValue("")]
-			[Editor("Wisej.Web.Design.CodeEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+			[Editor("Wisej.Design.CodeEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 			public string JavaScript
 			{
 				get { return this._javaScript; }

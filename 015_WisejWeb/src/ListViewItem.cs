@@ -801,11 +801,11 @@ namespace Wisej.Web
 		///  The image name or index of the image assigned to the item.
 		/// </summary>
 		[Localizable(true),
-		  TypeConverter("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design"),
+		  TypeConverter("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171"),
 		  SRCategory(nameof(SR.CatAppearance)),
 		  SRDescription(nameof(SR.ListViewItemImageSourceDescr)),
 		  RefreshProperties(RefreshProperties.Repaint),
-		  Editor("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		  Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		public string ImageSource
 		{
 			get
@@ -847,7 +847,7 @@ namespace Wisej.Web
 		 SRCategory(nameof(SR.CatAppearance)),
 		 SRDescription(nameof(SR.ListViewItemImageIndexDescr)),
 		 RefreshProperties(RefreshProperties.Repaint),
-		 Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))
+		 Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))
 		]
 		public int ImageIndex
 		{
@@ -893,7 +893,7 @@ namespace Wisej.Web
 		SRCategory(nameof(SR.CatAppearance)),
 		SRDescription(nameof(SR.ListViewItemImageIndexDescr)),
 		RefreshProperties(RefreshProperties.Repaint),
-		Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))
+		Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))
 		]
 		public string ImageKey
 		{
@@ -932,11 +932,11 @@ namespace Wisej.Web
 		///  The image name or index of the image assigned to the item.
 		/// </summary>
 		[Localizable(true),
-		  TypeConverter("Wisej.Web.Design.ImageSourceConverter, Wisej.Web.Design"),
+		  TypeConverter("Wisej.Design.ImageSourceConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171"),
 		  SRCategory(nameof(SR.CatAppearance)),
 		  SRDescription(nameof(SR.ListViewItemImageSourceDescr)),
 		  RefreshProperties(RefreshProperties.Repaint),
-		  Editor("Wisej.Web.Design.ImageSourceEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		  Editor("Wisej.Design.ImageSourceEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		public string StateImageSource
 		{
 			get
@@ -978,7 +978,7 @@ namespace Wisej.Web
 		 SRCategory(nameof(SR.CatAppearance)),
 		 SRDescription(nameof(SR.ListViewItemImageIndexDescr)),
 		 RefreshProperties(RefreshProperties.Repaint),
-		 Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))
+		 Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))
 		]
 		public int StateImageIndex
 		{
@@ -1022,7 +1022,7 @@ namespace Wisej.Web
 		SRCategory(nameof(SR.CatAppearance)),
 		SRDescription(nameof(SR.ListViewItemImageIndexDescr)),
 		RefreshProperties(RefreshProperties.Repaint),
-		Editor("Wisej.Web.Design.ImageIndexEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))
+		Editor("Wisej.Design.ImageIndexEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))
 		]
 		public string StateImageKey
 		{

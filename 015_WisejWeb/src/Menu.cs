@@ -584,7 +584,7 @@ namespace Wisej.Web {
 		/// <summary>
 		///      Contains a collection of MenuItem. This class cannot be inherited.
 		/// </summary>
-		[ListBindable(false), Editor("Wisej.Web.Design.MenuItemCollectionEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		[ListBindable(false), Editor("Wisej.Design.MenuItemCollectionEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		public class MenuItemCollection : IList, ICollection {
 
 			private Menu owner;

@@ -17,7 +17,7 @@ namespace Wisej.Web {
 	[DefaultEvent("DateChanged")]
 	[DefaultProperty("SelectionRange")]
 	[SRDescription("DescriptionMonthCalendar")]
-	[Designer("Wisej.Web.Design.MonthCalendarDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.MonthCalendarDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public class MonthCalendar : Control, IWisejControl {
 		private BorderStyle _borderStyle = BorderStyle.Solid;
 		private SynchronizedList<DateTime> _annuallyBoldedDates = new SynchronizedList<DateTime>();

@@ -19,7 +19,7 @@ namespace Wisej.Web
 	[DefaultEvent("CheckedChanged")]
 	[DefaultProperty("Checked")]
 	[SRDescription("DescriptionRadioButton")]
-	[Designer("Wisej.Web.Design.RadioButtonDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.RadioButtonDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public class RadioButton : ButtonBase, IWisejControl
 	{
 		// button state flags.

@@ -16,7 +16,7 @@ namespace Wisej.Web
 	/// <summary>
 	///   Implements the basic functionality of a control that can scroll.
 	/// </summary>
-	[ic.Designer("Wisej.Web.Design.ScrollableControlDesigner, Wisej.Web.Design")]
+	[ic.Designer("Wisej.Design.ScrollableControlDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public class ScrollableControl : Control, IWisejControl
 	{
 		private HScrollProperties _horizontalScroll = null;

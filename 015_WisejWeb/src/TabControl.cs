@@ -20,7 +20,7 @@ namespace Wisej.Web {
 	[DefaultProperty("TabPages")]
 	[DefaultEvent("SelectedIndexChanged")]
 	[SRDescription("DescriptionTabControl")]
-	[Designer("Wisej.Web.Design.TabControlDesigner, Wisej.Web.Design")]
+	[Designer("Wisej.Design.TabControlDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public class TabControl : Control, IWisejControl {
 
 		#region Nested Types
@@ -28,7 +28,7 @@ namespace Wisej.Web {
 		/// <summary>
 		/// Represents the collection of tab pages in a Tabbed control. 
 		/// </summary>
-		[ListBindable(false), Editor("Wisej.Web.Design.TabPageCollectionEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+		[ListBindable(false), Editor("Wisej.Design.TabPageCollectionEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 		public class TabPageCollection : IList, IList<TabPage> {
 
 			private TabControl owner;

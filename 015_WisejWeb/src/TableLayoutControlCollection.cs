@@ -9,7 +9,7 @@ namespace Wisej.Web
 	/// Represents the controls contained in a <see cref="TableLayoutPanel"/> panel.
 	/// </summary>
 	[ListBindable(false)]
-	[DesignerSerializer("Wisej.Web.Design.TableLayoutControlCollectionCodeDomSerializer, Wisej.Web.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+	[DesignerSerializer("Wisej.Design.TableLayoutControlCollectionCodeDomSerializer, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 	public class TableLayoutControlCollection : Control.ControlCollection
 	{
 		TableLayoutPanel _container;

@@ -7,7 +7,7 @@ namespace Wisej.Web
 	/// <summary>
 	///  Specifies the position of a cell in a TableLayoutPanel
 	/// </summary>
-	[TypeConverter("Wisej.Web.Design.TableLayoutPanelCellPositionTypeConverter, Wisej.Web.Design")]
+	[TypeConverter("Wisej.Design.TableLayoutPanelCellPositionTypeConverter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public struct TableLayoutPanelCellPosition
 	{
 		private int _column;

@@ -8,7 +8,7 @@ namespace Wisej.Web
 	/// <summary>
 	///  Collection of <see cref="RowStyle"/> objects.
 	/// </summary>
-	[Editor("Wisej.Web.Design.TableLayoutPanelRowStylesCollectionEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+	[Editor("Wisej.Design.TableLayoutPanelRowStylesCollectionEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
 	public class TableLayoutRowStyleCollection : TableLayoutStyleCollection
 	{
 		/// <summary>

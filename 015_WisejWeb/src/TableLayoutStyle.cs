@@ -145,7 +145,7 @@ namespace Wisej.Web
 	/// <summary>
 	/// Represents the collection of Column styles in a TableLayoutPanel. 
 	/// </summary>
-	[Editor("Wisej.Web.Design.TableLayoutPanelColStylesCollectionEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+	[Editor("Wisej.Design.TableLayoutPanelColStylesCollectionEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 	public class TableLayoutColumnStyleCollection : TableLayoutStyleCollection
 	{
 		// Only TableLayoutSettings creates this.

@@ -11,7 +11,7 @@ namespace Wisej.Web
     using Wisej.Core;
 
     /// <include file='doc\TreeNodeCollection.uex' path='docs/doc[@for="TreeNodeCollection"]/*' />
-    [ListBindable(false), Editor("Wisej.Web.Design.TreeNodeCollectionEditor, Wisej.Web.Design", typeof(UITypeEditor))]
+    [ListBindable(false), Editor("Wisej.Design.TreeNodeCollectionEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(UITypeEditor))]
     public class TreeNodeCollection : IList, ICollection, IEnumerable, IList<TreeNode>, ICollection<TreeNode>, IEnumerable<TreeNode>
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Wisej.Web
 	[ToolboxItem(true)]
 	[ToolboxBitmap(typeof(System.Windows.Forms.UserControl))]
 	[DefaultEvent("Load")]
-	[Designer("Wisej.Web.Design.UserControlDocumentDesigner, Wisej.Web.Design", typeof(IRootDesigner))]
+	[Designer("Wisej.Design.UserControlDocumentDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(IRootDesigner))]
 	[DesignerCategory("UserControl")]
 	public class UserControl : ContainerControl
 	{

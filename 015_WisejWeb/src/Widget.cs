@@ -36,8 +36,8 @@ namespace Wisej.Web
 	[ToolboxItem(true),
 	ToolboxBitmap(typeof(Widget)),
 	DefaultEvent(nameof(WidgetEvent)),
-	Designer("Wisej.Core.Design.ControlDesigner, Wisej.Core.Design"),
-	Designer("Wisej.Web.Design.UserControlDocumentDesigner, Wisej.Web.Design", typeof(IRootDesigner))]
+	Designer("Wisej.Design.ControlDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171"),
+	Designer("Wisej.Design.UserControlDocumentDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(IRootDesigner))]
 	public class Widget : Control, IWisejHandler
 	{
 		BorderStyle _borderStyle;
@@ -132,7 +132,7 @@ namespace Wisej.Web
 		/// helper function 'getResourceURL(name)' that is used to get the URL of the embedded resources
 		/// that need to be loaded with the packages, if any.
 		/// </remarks>
-		[Editor("Wisej.Web.Design.CodeEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor("Wisej.Design.CodeEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		[DesignerActionList, SRCategory(nameof(SR.CatBehavior)), SRDescription(nameof(SR.WidgetInitScriptDescr)), MergableProperty(false)]
 		public virtual string InitScript
 		{
@@ -180,7 +180,7 @@ namespace Wisej.Web
 		/// Gets/Sets the option map to pass to the javascript custom control.
 		/// LiveUpdate.
 		/// </summary>
-		[Editor("Wisej.Web.Design.CodeEditor, Wisej.Web.Design", typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor("Wisej.Design.CodeEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
 		[DesignerActionList, SRCategory(nameof(SR.CatBehavior)), SRDescription(nameof(SR.WidgetOptionsDescr)), MergableProperty(false)]
 		[TypeConverter(typeof(DynamicObjectConverter))]
 		public virtual object Options

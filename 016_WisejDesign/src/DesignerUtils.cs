@@ -922,6 +922,16 @@ namespace Wisej.Design {
 			}
 		}
 
+		public static string ReadRendererPluginLocation() {
+			try {
+				return Convert.ToString(DesignerRegistryKey.GetValue("RendererPlugin"));
+			}
+			catch {
+				// never fail.
+			}
+			return null;
+		}
+
 		internal static void AddControl(Wisej.Web.Control parent, Point location) {
 			if (parent == null)
 				return;

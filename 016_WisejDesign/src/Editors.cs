@@ -125,7 +125,7 @@ namespace Wisej.Design {
 							form.SyntaxCheck = false;
 						} else {
 							form.SyntaxCheck = true;
-							form.Value = WisejSerializer.Serialize(value, WisejSerializerOptions.JavaScript);
+							form.Value = WisejSerializer.Serialize(value, WisejSerializerOptions.Formatted);
 						}
 						if (editorService.ShowDialog(form) == DialogResult.OK) {
 							if (textPropertyEditor) {

@@ -324,7 +324,7 @@ namespace Wisej.Design
                 try
                 {
                     var task = currentTask;
-                    var config = WisejSerializer.Serialize(task.Configuration, WisejSerializerOptions.ForSerialization);
+                    var config = WisejSerializer.Serialize(task.Configuration, WisejSerializerOptions.CamelCase);
                     this.browser.RenderWidget(config, task.ControlSize);
                 }
                 catch (Exception ex)
@@ -338,7 +338,7 @@ namespace Wisej.Design
         {
             if (this.browser != null)
             {
-                var config = WisejSerializer.Serialize(theme, WisejSerializerOptions.ForSerialization);
+                var config = WisejSerializer.Serialize(theme, WisejSerializerOptions.CamelCase);
                 this.browser.LoadTheme(config);
             }
         }

@@ -23,7 +23,7 @@ namespace Wisej.Design
 
 		static private IWebBrowserRenderer CreateRendererImpl()
 		{
-			return new WebBrowserRenderer();
+			return WebBrowserRendererFactory.CreateInstance();
 		}
 
 		private static void LoadExternalRenderer()

@@ -175,7 +175,7 @@ namespace Wisej.Design
 
 			ClientTheme.ProjectPath = WisejConfiguration.ProjectPath;
 			this.settings = new HtmlRendererSettings(this.control, this.Platform);
-			this.Theme.ApplyThemeMixins();
+			this.Theme.ApplyThemeMixins(true);
 		}
 
 		public void LoadTheme(string name)
@@ -187,7 +187,7 @@ namespace Wisej.Design
 				Wisej.Web.Application.Theme = theme;
 				this.Theme = theme;
 
-				this.Theme.ApplyThemeMixins();
+				this.Theme.ApplyThemeMixins(true);
 				this.Renderers_LoadTheme(theme);
 
 				this.DefaultTheme = theme;

@@ -5,6 +5,7 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
 using Wisej.Web;
+using LinkArea = System.Windows.Forms.LinkArea;
 
 namespace Wisej.Design
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms.Design;
 
 using Wisej.Base;
 using Wisej.Web;
+using Day = System.Windows.Forms.Day;
 
 namespace Wisej.Design
 {

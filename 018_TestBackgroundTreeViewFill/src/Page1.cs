@@ -29,7 +29,10 @@ namespace Test_BackgroundTreeViewFill
             try {
                 onFinished += BackgroundCompleted_Handler;
 
-                this.DocRoot = @"C:\temp";
+                // The "docRoot" setting of Default.json (a path under the app folder) replaces the
+                // Windows folder where it is set.
+                string docRoot = Application.Configuration?.Settings.docRoot;
+                this.DocRoot = docRoot != null ? Application.MapPath(docRoot) : @"C:\temp";
                 Init_TreeView();
 
             } catch (Exception ex) {

@@ -23,13 +23,13 @@ namespace SessionTest2
 
         private void Window1_Load(object sender, EventArgs e)
         {
-            Wisej.Base.ApplicationBase.Session.UserCode = "admin";
+            Wisej.Web.Application.Session.UserCode = "admin";
         }
 
         private void Button1_Click(object sender, EventArgs e)
         {
-            string user = Conversions.ToString(Wisej.Base.ApplicationBase.Session.UserCode);
-            string user2 = Conversions.ToString(Wisej.Base.ApplicationBase.Session["UserCode"]);
+            string user = Conversions.ToString(Wisej.Web.Application.Session.UserCode);
+            string user2 = Conversions.ToString(Wisej.Web.Application.Session["UserCode"]);
 
         }
 

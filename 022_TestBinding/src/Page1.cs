@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Drawing;
-using Wisej.Data;
 using Wisej.Web;
 
 namespace TestBinding {

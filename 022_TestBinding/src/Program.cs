@@ -1,5 +1,4 @@
 using Wisej.Web;
-using Wisej.Data;
 
 namespace TestBinding {
     static class Program {

@@ -12,16 +12,18 @@
  *  - Create (2) / Update (3) configs become absolutely positioned HTML elements keyed by id, attached
  *    under their "parent" (windows, pages and message boxes under <body>); Destroy (4) removes them;
  *    Eval (5) runs the few calls the server makes on these controls and answers callbacks with the
- *    app event "callback"; Exit (9) clears the page; Data (10) answers DataCount/DataRead; Exception
- *    (11) is shown.
+ *    app event "callback"; Exit (9) clears the page; Data (10) answers DataCount (13) / DataRead (12),
+ *    which fill the grid; Exception (11) is shown.
  *  - User actions go back as Event {type:2, state:[{id,...}], application:[{id:"app",...}],
  *    events:[{id,type,args}]}, with the keys each control's OnWebUpdate/OnWebEvent reads: "execute"
  *    where the control wires it, else "tap"; typed text as state {id,value}; focus changes as the app
- *    state {version, focusedControl, activeWindow} (the server raises Enter/Leave/Validating from
- *    it) plus the wired focusin/focusout events; list/combo/grid/tree selections and grid cell edits
- *    as the events those controls wire; window close and move.
+ *    state {version, focusedControl, activeWindow} (from which the server moves the focus) plus the
+ *    wired focusin/focusout events; list/combo/grid/tree selections and grid cell edits as the events
+ *    those controls wire; window close and move; the splitter distance as state.
  * Only the class names and keys the server writes are handled; the only styling is position, size,
- * visibility and the colours and fonts the configs send (theme colours and fonts are looked up).
+ * visibility, borders and the colours and fonts the configs send (theme colours and fonts looked up).
+ * The server sizes a window's client area as the window less a 1px border, so the caption and main
+ * menu drawn here are added to the window's height.
  */
 (function () {
 	"use strict";
@@ -37,11 +39,11 @@
 		if (parent) parent.appendChild(e);
 		return e;
 	}
+	function field(type, parent, css) { var e = el("input", css || "margin:0 4px 0 0", parent); e.type = type; return e; }
+	function clk(e, f) { e.addEventListener("click", function (ev) { if (!ev._done) { ev._done = true; f(ev); } }); return e; } // innermost handler wins.
 	function list(d) { return d === undefined || d === null ? [] : (Array.isArray(d) ? d : [d]); }
 	function text(html) { var e = el("div"); e.innerHTML = html || ""; return e.textContent; }
-	function wired(o, name) {
-		return (o.c.wiredEvents || []).some(function (w) { return w === name || w.indexOf(name + "(") === 0; });
-	}
+	function wired(o, name) { return (o.c.wiredEvents || []).some(function (w) { return w === name || w.indexOf(name + "(") === 0; }); }
 	function color(v) {
 		for (var n = 0; typeof v === "string" && theme.colors && theme.colors[v] != null && n < 5; n++) v = theme.colors[v];
 		return typeof v === "string" ? v : "";
@@ -55,7 +57,7 @@
 		s.fontStyle = f.italic ? "italic" : "";
 		s.textDecoration = f.decoration || "";
 	}
-	function align(s, a) { // ContentAlignment / HorizontalAlignment names into flex alignment.
+	function align(s, a) { // ContentAlignment names into flex alignment.
 		a = String(a || "middleLeft").toLowerCase();
 		s.alignItems = a.indexOf("top") === 0 ? "flex-start" : a.indexOf("bottom") === 0 ? "flex-end" : "center";
 		s.justifyContent = /right$/.test(a) ? "flex-end" : /center$/.test(a) ? "center" : "flex-start";
@@ -75,20 +77,14 @@
 		queue = p.catch(function (e) { showError(String(e)); });
 		return p;
 	}
-	function flush() {
-		var st = Object.keys(pending).map(function (id) { return pending[id]; });
+	function post(events, app) { // pending state goes with every event.
+		var msg = { type: 2, state: Object.keys(pending).map(function (id) { return pending[id]; }), events: events || [] };
 		pending = {};
-		return st;
-	}
-	function post(events, app) {
-		var msg = { type: 2, state: flush(), events: events || [] };
 		if (app) msg.application = [Object.assign({ id: "app", version: appVersion }, app)];
 		return send(msg);
 	}
 	function fire(id, type, args) {
-		var o = comps[id];
-		if (o && o.c.enabled === false) return;
-		post([{ id: id, type: type, args: args || {} }]);
+		if (!(comps[id] && comps[id].c.enabled === false)) post([{ id: id, type: type, args: args || {} }]);
 	}
 	function windowOf(id) {
 		for (var o = comps[id]; o; o = comps[o.c.parent]) if (o.c.topLevel) return o.c.id;
@@ -131,8 +127,10 @@
 			if (o && o.el) remove(o);
 			o = comps[c.id] = { c: {}, kids: o && o.kids };
 		}
-		if ("items" in c) { items(o, c.items); c = Object.assign({}, c); delete c.items; }
-		["columns", "panels"].forEach(function (k) { if (c[k] === null) { c = Object.assign({}, c); delete c[k]; } });
+		c = Object.assign({}, c);
+		if ("items" in c) { items(o, c.items); delete c.items; } // a batch of changes, applied once.
+		if (c.columns === null) delete c.columns; // null: unchanged.
+		if (c.panels === null) delete c.panels;
 		Object.assign(o.c, c);
 		o.d = Object.assign(o.d || {}, c);
 		if ("nodes" in c) o.kids = (c.nodes || []).slice();
@@ -164,9 +162,7 @@
 		if (p && p.kids && p.kids.indexOf(id) > -1) p.kids.splice(p.kids.indexOf(id), 1);
 		if (owners[id]) dirty[owners[id]] = 1;
 	}
-	function remove(o) {
-		[o.el, o.mask].forEach(function (e) { if (e && e.parentNode) e.parentNode.removeChild(e); });
-	}
+	function remove(o) { [o.el, o.mask].forEach(function (e) { if (e && e.parentNode) e.parentNode.removeChild(e); }); }
 	function exit() {
 		clearInterval(keepAlive);
 		Object.keys(comps).forEach(function (id) { remove(comps[id]); });
@@ -174,7 +170,7 @@
 		sid = null;
 	}
 	function showError(message, nosession) {
-		var e = el("div", "position:fixed;top:8px;left:50%;transform:translateX(-50%);z-index:100000;background:#fee;" +
+		var e = el("div", "position:fixed;top:8px;left:50%;transform:translateX(-50%);z-index:100001;background:#fee;" +
 			"border:1px solid #c00;color:#900;padding:8px 12px;max-width:80%;cursor:pointer", document.body);
 		e.textContent = message + (nosession ? " (the session is no longer valid: reload the page)" : "");
 		e.onclick = function () { e.parentNode.removeChild(e); };
@@ -184,34 +180,29 @@
 	function render(dirty) {
 		var upd = {};
 		Object.keys(dirty).forEach(function (id) {
-			var o = comps[id];
+			var o = comps[id], k = o && K[o.c.className];
 			if (!o) return;
-			if (hasElement(o)) { build(o); upd[id] = 1; }
-			else if (K[o.c.className] && K[o.c.className].noel) upd[id] = 1;
+			if (k ? !k.noel : "width" in o.c) build(o); // components without geometry are parts of their owner.
+			upd[id] = 1;
 			for (var x = id, n = 0; owners[x] && n < 50; n++) upd[x = owners[x]] = 1;
 		});
 		Object.keys(comps).forEach(function (id) { if (comps[id].el) attach(comps[id]); });
 		Object.keys(upd).forEach(function (id) {
 			var o = comps[id], k = o && K[o.c.className];
-			if (k && k.upd) k.upd(o);
+			if (k && k.upd && (o.el || k.noel)) k.upd(o);
 		});
 		Object.keys(comps).forEach(function (id) { // containers that lay out their children.
 			var o = comps[id], k = K[o.c.className];
 			if (k && k.post && o.el) k.post(o);
 		});
 		if (wantFocus !== undefined) {
-			var t = comps[wantFocus];
-			focused = wantFocus;
+			var t = comps[focused = wantFocus];
 			wantFocus = undefined;
-			if (t && t.inp && t.inp.focus) { settingFocus = true; t.inp.focus(); settingFocus = false; }
+			if (t && t.inp) { settingFocus = true; t.inp.focus(); settingFocus = false; }
 		}
 	}
-	function hasElement(o) {
-		var k = K[o.c.className];
-		return k ? !k.noel : "width" in o.c;
-	}
 	function build(o) {
-		var c = o.c, k = K[c.className] || {};
+		var c = o.c, k = K[c.className] || {}, s, d = o.d || {};
 		if (!o.el) {
 			o.el = o.box = el("div", "position:absolute;box-sizing:border-box");
 			o.el._wid = c.id;
@@ -220,17 +211,14 @@
 			o.disp = o.el.style.display;
 			o.bg = o.face.style.backgroundColor;
 			o.fg = o.face.style.color;
-			o.el.addEventListener("click", function (ev) {
-				if (ev._done) return;
-				ev._done = true;
+			clk(o.el, function (ev) {
 				if (k.click) k.click(o, ev);
 				else if (wired(o, "execute")) fire(c.id, "execute");
 				else if (wired(o, "tap")) fire(c.id, "tap");
 			});
 		}
-		var s = o.el.style;
-		if (!k.own) {
-			var d = o.d || {}; // geometry only from what this response changed (a window may have been centered).
+		s = o.el.style;
+		if (!k.own) { // geometry only from what this response changed (a window may have been centered).
 			if (d.x != null) s.left = d.x + "px";
 			if (d.y != null) s.top = d.y + "px";
 			if (d.width != null) s.width = d.width + "px";
@@ -247,17 +235,17 @@
 	}
 	function attach(o) {
 		var c = o.c, p = comps[c.parent], target = p && p.el ? p.box : (c.topLevel ? document.body : null);
-		if (!target) {
-			if (o.el.parentNode && !c.topLevel && !p) o.el.parentNode.removeChild(o.el);
+		if (!target) { // no parent (an embedded editor, a removed control): not shown.
+			if (o.el.parentNode && !p) o.el.parentNode.removeChild(o.el);
 			return;
 		}
 		if (o.el.parentNode !== target) target.appendChild(o.el);
-		if (c.topLevel && !o.z) front(o);
+		if (c.topLevel) { if (!o.z) front(o); o.el.style.zIndex = o.z; }
 		var i = p && p.c.controls ? p.c.controls.indexOf(c.id) : -1; // the first child is on top.
 		if (i > -1) o.el.style.zIndex = p.c.controls.length - i;
 	}
-	function front(o) {
-		o.z = topZ += 2;
+	function front(o) { // pages and desktops stay under the windows.
+		o.z = K[o.c.className] && K[o.c.className].under ? 1 : topZ += 2;
 		if (o.el) o.el.style.zIndex = o.z;
 		if (o.mask) o.mask.style.zIndex = o.z - 1;
 	}
@@ -265,96 +253,87 @@
 		if (on && !o.mask) o.mask = el("div", "position:fixed;left:0;top:0;right:0;bottom:0;background:rgba(0,0,0,.15)", document.body);
 		if (o.mask) { o.mask.style.display = on && o.c.visible !== false ? "" : "none"; o.mask.style.zIndex = (o.z || topZ) - 1; }
 	}
-	function input(o, tag, css) {
-		return o.face = o.inp = el(tag, "box-sizing:border-box;width:100%;height:100%;font:inherit;margin:0;" + (css || ""), o.el);
-	}
+	function input(o, tag, css) { return o.face = o.inp = el(tag, "box-sizing:border-box;width:100%;height:100%;font:inherit;margin:0;" + (css || ""), o.el); }
 	function check(o, type) {
-		o.el.style.cssText += ";display:flex;align-items:center;cursor:default";
-		o.inp = el("input", "margin:0 4px 0 0", o.el);
-		o.inp.type = type;
+		o.el.style.cssText += ";display:flex;align-items:center;cursor:default;white-space:nowrap";
+		o.inp = field(type, o.el);
 		o.lbl = el("span", "", o.el);
 	}
-	function caption(o, h) { // a header bar with a text and a client box under it.
-		o.cap = el("div", "height:" + h + "px;line-height:" + h + "px;padding:0 6px;overflow:hidden;white-space:nowrap;user-select:none", o.el);
+	function caption(o, h, css) { // a header bar with a text, and a client box under it.
+		o.cap = el("div", "height:" + h + "px;line-height:" + h + "px;padding:0 6px;overflow:hidden;white-space:nowrap;user-select:none;" + css, o.el);
 		o.capText = el("span", "", o.cap);
 		o.box = el("div", "position:absolute;left:0;right:0;bottom:0;top:" + h + "px;overflow:hidden", o.el);
+	}
+	function track(ev, move, up) { // follows the mouse until the button is released.
+		function m(e) { move(e); }
+		function u(e) { document.removeEventListener("mousemove", m); document.removeEventListener("mouseup", u); up(e); }
+		ev.preventDefault();
+		document.addEventListener("mousemove", m);
+		document.addEventListener("mouseup", u);
 	}
 	function drag(o) { // moves a window by its caption and tells the server the new location.
 		o.cap.addEventListener("mousedown", function (ev) {
 			if (ev.target !== o.cap && ev.target !== o.capText || o.c.movable === false) return;
 			var x = ev.clientX - o.el.offsetLeft, y = ev.clientY - o.el.offsetTop, moved = false;
-			function move(e) { moved = true; o.el.style.left = e.clientX - x + "px"; o.el.style.top = e.clientY - y + "px"; }
-			function up() {
-				document.removeEventListener("mousemove", move);
-				document.removeEventListener("mouseup", up);
+			track(ev, function (e) { moved = true; o.el.style.left = e.clientX - x + "px"; o.el.style.top = e.clientY - y + "px"; }, function () {
 				if (moved && wired(o, "move")) fire(o.c.id, "move", { Location: { left: o.el.offsetLeft, top: o.el.offsetTop } });
-			}
-			document.addEventListener("mousemove", move);
-			document.addEventListener("mouseup", up);
+			});
 		});
 	}
 	function place(o) { // first placement of a top-level window.
 		var c = o.c, s = o.el.style;
-		if (c.windowState === "maximized") { s.left = s.top = "0"; s.width = "100%"; s.height = "100%"; return; }
+		if (c.windowState === "maximized") { s.left = s.top = "0"; s.width = s.height = "100%"; return; }
 		if (!o.placed && /^center/.test(c.startLocation || "")) {
 			s.left = Math.round(Math.max(0, (innerWidth - (c.width || 300)) / 2)) + "px";
-			s.top = Math.round(Math.max(0, (innerHeight - (c.height || 200)) / 2)) + "px";
+			s.top = Math.round(Math.max(0, (innerHeight - (c.height || 200) - (o.extra || 0)) / 2)) + "px";
 			if (wired(o, "move")) fire(c.id, "move", { Location: { left: o.el.offsetLeft, top: o.el.offsetTop } });
 		}
 		o.placed = true;
 	}
 
-	// ---- menus (main menu of a form, menu bar control) ----
+	// ---- menus (main menu of a form, menu bar control); the popups are put in <body> ----
 	function menuBar(bar, menuId, ownerId) {
 		bar.innerHTML = "";
-		var m = comps[menuId];
-		if (!m) return 0;
+		if (!comps[menuId]) return 0;
 		owners[menuId] = ownerId;
-		menuItems(bar, m.c.menuItems, ownerId, true);
+		menuItems(bar, comps[menuId].c.menuItems, ownerId, true);
 		return 24;
 	}
-	function menuItems(box, ids, ownerId, horizontal) {
+	function menuItems(box, ids, ownerId, bar) {
 		(ids || []).forEach(function (id) {
-			var m = comps[id];
+			var m = comps[id], c = m && m.c;
 			if (!m) return;
 			owners[id] = ownerId;
-			var c = m.c, e = el(horizontal ? "span" : "div", "display:" + (horizontal ? "inline-block" : "block") +
-				";padding:0 10px;position:relative;cursor:default;white-space:nowrap" + (c.visible === false ? ";display:none" : ""), box);
-			if (/Separator$/.test(c.className)) { e.innerHTML = horizontal ? "|" : "<hr style='margin:2px 0'>"; return; }
+			var e = el(bar ? "span" : "div", "display:" + (c.visible === false ? "none" : bar ? "inline-block" : "block") +
+				";padding:0 10px;cursor:default;white-space:nowrap" + (c.enabled === false ? ";color:#999" : ""), box);
+			if (/Separator$/.test(c.className)) { e.innerHTML = bar ? "|" : "<hr style='margin:2px 0'>"; return; }
 			e.innerHTML = (c.checked ? "\u2713 " : "") + (c.label || "");
-			if (c.enabled === false) e.style.color = "#999";
 			e.addEventListener("click", function (ev) {
 				ev._done = true;
 				ev.stopPropagation();
 				if (c.enabled === false) return;
-				if ((c.menuItems || []).length) {
-					if (e._popup) { closeMenus(); return; }
-					closeMenus(e);
-					e._popup = el("div", "position:absolute;z-index:100000;background:#fff;border:1px solid #999;line-height:22px;" +
-						(horizontal ? "left:0;top:100%" : "left:100%;top:0"), e);
-					e._popup.setAttribute("data-popup", "");
-					menuItems(e._popup, c.menuItems, ownerId, false);
-					if (wired(m, "popup")) fire(id, "popup");
-				}
-				else { closeMenus(); fire(id, "execute"); }
+				if (!(c.menuItems || []).length) { closeMenus(); fire(id, "execute"); return; }
+				if (e._popup) { closeMenus(); return; }
+				closeMenus(e);
+				var r = e.getBoundingClientRect(), pop = e._popup = el("div", "position:fixed;z-index:100000;background:#fff;border:1px solid #999;" +
+					"line-height:22px;left:" + (bar ? r.left : r.right) + "px;top:" + (bar ? r.bottom : r.top) + "px", document.body);
+				pop.setAttribute("data-popup", "");
+				pop._owner = e;
+				menuItems(pop, c.menuItems, ownerId, false);
+				if (wired(m, "popup")) fire(id, "popup");
 			});
 		});
 	}
 	function closeMenus(keep) {
 		[].forEach.call(document.querySelectorAll("[data-popup]"), function (p) {
 			if (keep && p.contains(keep)) return;
-			p.parentNode._popup = null;
+			p._owner._popup = null;
 			p.parentNode.removeChild(p);
 		});
 	}
 	document.addEventListener("click", function () { closeMenus(); });
 
-	// ---- grid ----
-	function gridColumns(o) {
-		var cols = (o.c.columns || []).map(function (id, i) { owners[id] = o.c.id; return { i: i, c: (comps[id] || { c: {} }).c }; });
-		return cols.filter(function (x) { return x.i === 0 ? o.c.rowHeadersVisible !== false : x.c.visible !== false; })
-			.sort(function (a, b) { return a.i === 0 ? -1 : b.i === 0 ? 1 : (a.c.position || a.i) - (b.c.position || b.i); });
-	}
+	// ---- grid: columns are components, rows are read with DataCount/DataRead; cells keyed by client column index ----
 	function gridLoad(o) {
 		var id = o.c.id;
 		send({ type: 13, storeId: id }).then(function (count) {
@@ -363,45 +342,47 @@
 		});
 	}
 	function gridDraw(o) {
-		var cols = gridColumns(o), t = o.table, rh = o.c.rowHeight || 22;
+		var c = o.c, t = o.table, rh = c.rowHeight || 22, cols = (c.columns || []).map(function (id, i) {
+			owners[id] = c.id;
+			return { i: i, c: (comps[id] || { c: {} }).c };
+		}).filter(function (x) { return x.i === 0 ? c.rowHeadersVisible !== false : x.c.visible !== false; })
+			.sort(function (a, b) { return a.i === 0 ? -1 : b.i === 0 ? 1 : (a.c.position || a.i) - (b.c.position || b.i); });
 		t.innerHTML = "";
-		var hr = el("tr", "height:" + (o.c.headerCellHeight || rh) + "px;background:" + (color(o.c.headerBackColor) || "#eee"), el("thead", "", t));
-		if (o.c.headerCellsVisible === false) hr.style.display = "none";
+		var hr = el("tr", "height:" + (c.headerCellHeight || rh) + "px;background:" + (color(c.headerBackColor) || "#eee"), el("thead", "", t));
+		if (c.headerCellsVisible === false) hr.style.display = "none";
 		cols.forEach(function (x) {
-			var th = el("th", "border:1px solid #ccc;font-weight:normal;padding:0 4px;position:sticky;top:0;background:inherit;" +
-				"width:" + (x.c.width || 80) + "px;min-width:" + (x.c.width || 20) + "px", hr);
-			th.innerHTML = x.c.label || "";
+			el("th", "border:1px solid #ccc;font-weight:normal;padding:0 4px;position:sticky;top:0;background:inherit;width:" +
+				(x.c.width || 80) + "px;min-width:" + (x.c.width || 20) + "px", hr).innerHTML = x.c.label || "";
 		});
 		var body = el("tbody", "", t);
 		(o.rows || []).forEach(function (r, ri) {
 			var tr = el("tr", "height:" + (r.height || rh) + "px" + (ri === o.sel ? ";background:#cde" : ""), body);
 			cols.forEach(function (x) {
-				var v = r.data && r.data[x.i], td = el("td", "border:1px solid #ddd;padding:0 4px;white-space:nowrap;overflow:hidden", tr);
+				var v = r.data && r.data[x.i], cell = { row: ri, col: x.i }, ta = String(x.c.style && x.c.style.textAlign || "");
+				var td = el("td", "border:1px solid #ddd;padding:0 4px;white-space:nowrap;overflow:hidden;text-align:" +
+					(/right$/i.test(ta) ? "right" : /center$/i.test(ta) ? "center" : "left"), tr);
 				td.textContent = x.i === 0 ? (r.newRow ? "*" : "") : v == null || typeof v === "object" ? "" : String(v);
-				var ta = x.c.style && x.c.style.textAlign;
-				if (ta) td.style.textAlign = /right$/i.test(ta) ? "right" : /center$/i.test(ta) ? "center" : "left";
-				td.addEventListener("click", function (ev) {
-					ev._done = true;
-					if (o.c.enabled === false) return;
+				clk(td, function () {
+					if (c.enabled === false) return;
 					o.sel = ri;
 					[].forEach.call(body.rows, function (row, n) { row.style.background = n === ri ? "#cde" : ""; });
-					post([{ id: o.c.id, type: "focusCellChanged", args: { Data: { row: ri, col: x.i } } },
-						{ id: o.c.id, type: "selectionChanged", args: { Data: [{ minIndex: ri, maxIndex: ri }] } },
-						{ id: o.c.id, type: "gridCellTap", args: { Data: { row: ri, col: x.i } } }]);
+					post([{ id: c.id, type: "focusCellChanged", args: { Data: cell } },
+						{ id: c.id, type: "selectionChanged", args: { Data: [{ minIndex: ri, maxIndex: ri }] } },
+						{ id: c.id, type: "gridCellTap", args: { Data: cell } }]);
 				});
-				td.addEventListener("dblclick", function () {
-					if (x.i === 0 || x.c.editable === false || o.c.readOnly || o.c.enabled === false || td.firstChild && td.firstChild.tagName) return;
-					var box = el("input", "box-sizing:border-box;width:100%;font:inherit;border:0;margin:0;padding:0", null), done = false;
+				td.addEventListener("dblclick", function () { // edits the cell in place; the value goes back with endEdit.
+					if (x.i === 0 || x.c.editable === false || c.readOnly || c.enabled === false || td.firstChild && td.firstChild.tagName) return;
+					var box = el("input", "box-sizing:border-box;width:100%;font:inherit;border:0;margin:0;padding:0"), done = false;
 					box.value = td.textContent;
 					td.textContent = "";
 					td.appendChild(box);
 					box.focus();
-					fire(o.c.id, "beginEdit", { Data: { row: ri, col: x.i } });
+					fire(c.id, "beginEdit", { Data: cell });
 					function end(ok) {
 						if (done) return;
 						done = true;
 						td.textContent = ok ? box.value : (v == null ? "" : String(v));
-						fire(o.c.id, ok ? "endEdit" : "cancelEdit", { Data: ok ? { row: ri, col: x.i, value: box.value } : { row: ri, col: x.i } });
+						fire(c.id, ok ? "endEdit" : "cancelEdit", { Data: ok ? { row: ri, col: x.i, value: box.value } : cell });
 					}
 					box.addEventListener("keydown", function (e) { if (e.key === "Enter") end(true); if (e.key === "Escape") end(false); });
 					box.addEventListener("blur", function () { end(true); });
@@ -410,48 +391,46 @@
 		});
 	}
 
-	// ---- tree ----
+	// ---- tree: the nodes are components under the root node ----
 	function treeDraw(o) {
 		o.box.innerHTML = "";
-		var root = comps[o.c.rootNode], sel = o.c.selectedNodes || [];
-		if (root) { owners[root.c.id] = o.c.id; treeNodes(o, el("ul", "list-style:none;margin:0;padding:0 0 0 4px", o.box), root.kids, sel); }
+		var root = comps[o.c.rootNode];
+		if (root) { owners[root.c.id] = o.c.id; treeNodes(o, el("ul", "list-style:none;margin:0;padding:0 0 0 4px", o.box), root.kids); }
 	}
-	function treeNodes(o, ul, ids, sel) {
+	function treeNodes(o, ul, ids) {
 		(ids || []).forEach(function (id) {
-			var n = comps[id];
+			var n = comps[id], c = n && n.c, tree = o.c.id;
 			if (!n) return;
-			owners[id] = o.c.id;
-			var c = n.c, li = el("li", c.visible === false ? "display:none" : "", ul), row = el("div", "white-space:nowrap;cursor:default;line-height:20px", li);
+			owners[id] = tree;
+			var li = el("li", c.visible === false ? "display:none" : "", ul), row = el("div", "white-space:nowrap;cursor:default;line-height:20px", li);
 			var exp = el("span", "display:inline-block;width:14px", row), open = c.expanded;
 			if (c.canExpand || (n.kids || []).length) exp.textContent = open ? "\u25be" : "\u25b8";
-			exp.addEventListener("click", function (ev) {
-				ev._done = true;
+			clk(exp, function () {
 				if (!exp.textContent) return;
 				c.expanded = !open;
 				treeDraw(o);
-				fire(o.c.id, open ? "collapse" : "expand", { Node: id });
+				fire(tree, open ? "collapse" : "expand", { Node: id });
 			});
 			if (c.checkBox) {
-				var cb = el("input", "margin:0 4px 0 0", row);
-				cb.type = "checkbox";
+				var cb = field("checkbox", row);
 				cb.checked = c.checkState === true;
 				cb.indeterminate = c.checkState === null;
-				cb.addEventListener("click", function (ev) { ev._done = true; fire(o.c.id, "nodeCheck", { Node: id, Checked: cb.checked }); });
+				clk(cb, function () { fire(tree, "nodeCheck", { Node: id, Checked: cb.checked }); });
 			}
-			var lbl = el("span", "padding:0 2px" + (sel.indexOf(id) > -1 ? ";background:#cde" : ""), row);
+			var lbl = el("span", "padding:0 2px" + ((o.c.selectedNodes || []).indexOf(id) > -1 ? ";background:#cde" : ""), row);
 			lbl.innerHTML = c.label || "";
-			lbl.addEventListener("click", function (ev) {
-				ev._done = true;
+			clk(lbl, function () {
 				if (o.c.enabled === false || c.enabled === false) return;
 				o.c.selectedNodes = [id];
 				treeDraw(o);
-				post([{ id: o.c.id, type: "selectionChanged", args: { Nodes: [id] } }, { id: o.c.id, type: "nodeClick", args: { Node: id } }]);
+				post([{ id: tree, type: "selectionChanged", args: { Nodes: [id] } }, { id: tree, type: "nodeClick", args: { Node: id } }]);
 			});
-			if (open) treeNodes(o, el("ul", "list-style:none;margin:0;padding:0 0 0 16px", li), n.kids, sel);
+			if (open) treeNodes(o, el("ul", "list-style:none;margin:0;padding:0 0 0 16px", li), n.kids);
 		});
 	}
 
-	// ---- the classes: make (elements), upd (config into elements), click, post (layout after attach) ----
+	// ---- the classes: make (elements), upd (config into elements), click, post (after all are attached) ----
+	var none = function () { };
 	var textBox = {
 		make: function (o) {
 			var t = input(o, o.c.className === "wisej.web.TextArea" ? "textarea" : "input", "padding:1px 3px;resize:none");
@@ -468,8 +447,7 @@
 			t.style.textAlign = c.textAlign || "";
 			t.style.borderColor = c.valid === false ? "#d00" : "";
 			t.title = c.valid === false && c.invalidMessage ? text(c.invalidMessage) : "";
-		},
-		click: function (o) { if (wired(o, "tap")) fire(o.c.id, "tap"); }
+		}
 	};
 	var listBox = {
 		make: function (o) {
@@ -477,49 +455,42 @@
 			var s = input(o, "select");
 			s.size = 2;
 			s.addEventListener("change", function () {
-				var sel = [].filter.call(s.options, function (x) { return x.selected; }).map(function (x) { return x.index; });
-				fire(o.c.id, "selectionChanged", { Data: sel });
+				fire(o.c.id, "selectionChanged", { Data: [].filter.call(s.options, function (x) { return x.selected; }).map(function (x) { return x.index; }) });
 			});
 		},
 		upd: function (o) {
-			var c = o.c, sel = c.selectedIndices || [];
-			if (!o.inp) { // checked list box: rows with a check box each.
-				o.el.innerHTML = "";
-				var checked = {};
-				(c.checkedItems || []).forEach(function (x) { checked[x.index] = x.state; });
-				(o.items || []).forEach(function (it, i) {
-					var row = el("div", "white-space:nowrap;cursor:default" + (sel.indexOf(i) > -1 ? ";background:#cde" : ""), o.el), cb = el("input", "margin:0 4px", row);
-					cb.type = "checkbox";
-					cb.checked = checked[i] === "true";
-					cb.indeterminate = i in checked && checked[i] === null;
-					el("span", "", row).innerHTML = it.text || "";
-					cb.addEventListener("click", function (ev) { ev._done = true; fire(c.id, "itemCheckChanged", { Item: { index: i, state: cb.checked } }); });
-					row.addEventListener("click", function (ev) { if (!ev._done) { ev._done = true; fire(c.id, "selectionChanged", { Data: [i] }); } });
-				});
+			var c = o.c, sel = c.selectedIndices || [], checked = {};
+			if (o.inp) {
+				o.inp.multiple = /^multi/.test(c.selectionMode || "");
+				o.inp.innerHTML = "";
+				(o.items || []).forEach(function (it, i) { var op = el("option", "", o.inp); op.innerHTML = it.text || ""; op.selected = sel.indexOf(i) > -1; });
 				return;
 			}
-			o.inp.multiple = /^multi/.test(c.selectionMode || "");
-			o.inp.innerHTML = "";
-			(o.items || []).forEach(function (it, i) { var op = el("option", "", o.inp); op.innerHTML = it.text || ""; op.selected = sel.indexOf(i) > -1; });
+			o.el.innerHTML = ""; // checked list box: rows with a check box each.
+			(c.checkedItems || []).forEach(function (x) { checked[x.index] = x.state; });
+			(o.items || []).forEach(function (it, i) {
+				var row = el("div", "white-space:nowrap;cursor:default" + (sel.indexOf(i) > -1 ? ";background:#cde" : ""), o.el), cb = field("checkbox", row, "margin:0 4px");
+				cb.checked = checked[i] === "true";
+				cb.indeterminate = i in checked && checked[i] === null;
+				el("span", "", row).innerHTML = it.text || "";
+				clk(cb, function () { fire(c.id, "itemCheckChanged", { Item: { index: i, state: cb.checked } }); });
+				clk(row, function () { fire(c.id, "selectionChanged", { Data: [i] }); });
+			});
 		},
-		click: function () { }
+		click: none
 	};
-	var container = {
-		make: function (o) { o.el.style.overflow = "hidden"; },
-		upd: function (o) { border(o.el.style, o.c.borderStyle); }
-	};
+	var container = { make: function (o) { o.el.style.overflow = "hidden"; }, upd: function (o) { border(o.el.style, o.c.borderStyle); } };
+	var window_ = "border:1px solid #789;background:#f4f4f4;box-shadow:0 2px 10px rgba(0,0,0,.3)", title = "background:#3a6ea5;color:#fff;";
 	var K = {
 		"wisej.web.Form": {
 			make: function (o) {
-				o.el.style.cssText += ";border:1px solid #789;background:#f4f4f4;box-shadow:0 2px 10px rgba(0,0,0,.3);overflow:hidden";
-				caption(o, 28);
-				o.cap.style.cssText += ";background:#3a6ea5;color:#fff;cursor:move";
+				o.el.style.cssText += ";overflow:hidden;" + window_;
+				caption(o, 28, title + "cursor:move");
 				o.menu = el("div", "position:absolute;left:0;right:0;top:28px;line-height:24px;background:#eee", o.el);
-				o.menu.onclick = function (ev) { ev._done = true; };
-				var x = el("span", "float:right;cursor:pointer;padding:0 4px;font-size:16px", o.cap);
-				x.textContent = "\u00d7";
-				x.onclick = function (ev) { ev._done = true; fire(o.c.id, "close"); };
-				o.closeBtn = x;
+				clk(o.menu, none);
+				o.closeBtn = el("span", "float:right;cursor:pointer;padding:0 4px;font-size:16px", o.cap);
+				o.closeBtn.textContent = "\u00d7";
+				clk(o.closeBtn, function () { fire(o.c.id, "close"); });
 				o.el.addEventListener("mousedown", function () { if (o.c.topLevel) front(o); });
 				drag(o);
 			},
@@ -530,17 +501,18 @@
 				o.cap.style.backgroundColor = color(c.headerBackgroundColor) || "#3a6ea5";
 				o.closeBtn.style.display = c.showClose === false ? "none" : "";
 				o.menu.style.top = h + "px";
-				o.box.style.top = h + menuBar(o.menu, c.mainMenu, c.id) + "px";
+				o.box.style.top = (o.extra = h + menuBar(o.menu, c.mainMenu, c.id)) + "px";
+				if (c.height != null) o.el.style.height = c.height + o.extra + "px";
 				o.box.style.pointerEvents = c.contentEnabled === false ? "none" : "";
 				if (c.topLevel) { place(o); mask(o, c.modal); }
 			}
 		},
 		"wisej.web.ScrollablePage": {
-			own: true,
+			own: true, under: true,
 			make: function (o) { o.el.style.cssText += ";position:fixed;left:0;top:0;right:0;bottom:0;overflow:auto"; resize(o); }
 		},
 		"wisej.web.Desktop": {
-			own: true,
+			own: true, under: true,
 			make: function (o) { o.el.style.cssText += ";position:fixed;left:0;top:0;right:0;bottom:0;overflow:hidden;background:#5a7d9a"; resize(o); }
 		},
 		"wisej.web.Label": {
@@ -552,12 +524,11 @@
 			upd: function (o) {
 				var c = o.c, t = text(c.text), a = c.linkArea || {}, s = a.start != null ? a.start : a.Start || 0, n = a.length != null ? a.length : a.Length;
 				if (n == null || n < 0) n = t.length - s;
-				o.lbl.innerHTML = "";
-				o.lbl.appendChild(document.createTextNode(t.slice(0, s)));
+				o.lbl.textContent = t.slice(0, s);
 				var link = el("a", "cursor:pointer;text-decoration:underline;color:" + (color(c.linkColor) || "#00e"), o.lbl);
 				link.textContent = t.substr(s, n);
 				o.lbl.appendChild(document.createTextNode(t.slice(s + n)));
-				link.onclick = function (ev) { ev._done = true; fire(c.id, "linkClick", { Text: link.textContent }); };
+				clk(link, function () { fire(c.id, "linkClick", { Text: link.textContent }); });
 				align(o.el.style, c.textAlign);
 			},
 			click: function (o) { fire(o.c.id, "labelClick"); }
@@ -566,10 +537,10 @@
 			make: function (o) { input(o, "button", "cursor:pointer;overflow:hidden"); },
 			upd: function (o) { o.inp.innerHTML = o.c.text || ""; }
 		},
-		"wisej.web.CheckBox": {
+		"wisej.web.CheckBox": { // the server toggles the state on "execute" and sends it back.
 			make: function (o) { check(o, "checkbox"); },
 			upd: function (o) { o.inp.checked = o.c.checkedState === true; o.inp.indeterminate = o.c.checkedState === null; o.lbl.innerHTML = o.c.text || ""; },
-			click: function (o, ev) { ev.preventDefault(); fire(o.c.id, "execute"); } // the server toggles and sends the new state.
+			click: function (o, ev) { ev.preventDefault(); fire(o.c.id, "execute"); }
 		},
 		"wisej.web.RadioButton": {
 			make: function (o) { check(o, "radio"); },
@@ -587,7 +558,7 @@
 				(o.items || []).forEach(function (it) { el("option", "", o.inp).innerHTML = it.text || ""; });
 				o.inp.selectedIndex = o.c.selectedIndex == null ? -1 : o.c.selectedIndex;
 			},
-			click: function () { }
+			click: none
 		},
 		"wisej.web.ListBox": listBox, "wisej.web.VirtualListBox": listBox,
 		"wisej.web.CheckedListBox": listBox, "wisej.web.VirtualCheckedListBox": listBox,
@@ -595,35 +566,34 @@
 			make: function (o) {
 				o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff";
 				o.table = el("table", "border-collapse:collapse;table-layout:fixed;font:inherit", o.el);
-				o.box = el("div"); // child controls (editors) are not shown.
+				o.box = el("div"); // child controls (cell editors) are not shown: cells are edited in place.
 				gridLoad(o);
 			},
-			upd: function (o) { gridDraw(o); },
-			click: function () { }
+			upd: gridDraw,
+			click: none
 		},
 		"wisej.web.TreeView": {
 			make: function (o) { o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff"; },
-			upd: function (o) { treeDraw(o); },
-			click: function () { }
+			upd: treeDraw,
+			click: none
 		},
 		"wisej.web.Panel": {
-			make: function (o) { o.el.style.overflow = "hidden"; caption(o, 24); o.cap.style.background = "#dde"; },
+			make: function (o) { o.el.style.overflow = "hidden"; caption(o, 24, "background:#dde"); },
 			upd: function (o) {
 				var c = o.c, h = c.showCaption ? 24 : 0;
 				o.cap.style.display = h ? "" : "none";
 				o.box.style.top = h + "px";
 				o.capText.textContent = c.caption || "";
-				o.cap.style.backgroundColor = color(c.headerBackgroundColor);
+				o.cap.style.backgroundColor = color(c.headerBackgroundColor) || "#dde";
 				border(o.el.style, c.borderStyle);
 			}
 		},
 		"wisej.web.GroupBox": {
 			make: function (o) {
-				o.el.style.cssText += ";border:1px solid #aaa;margin-top:0";
+				o.el.style.border = "1px solid #aaa";
 				o.lbl = el("div", "position:absolute;left:8px;top:-9px;padding:0 3px;white-space:nowrap;z-index:1", o.el);
-				o.inp = el("input", "margin:0 3px 0 0;display:none", o.lbl);
-				o.inp.type = "checkbox";
-				o.inp.addEventListener("click", function (ev) { ev._done = true; fire(o.c.id, "changeValue", { Checked: o.inp.checked }); });
+				o.inp = field("checkbox", o.lbl, "margin:0 3px 0 0;display:none");
+				clk(o.inp, function () { fire(o.c.id, "changeValue", { Checked: o.inp.checked }); });
 				o.txt = el("span", "", o.lbl);
 			},
 			upd: function (o) {
@@ -639,39 +609,31 @@
 				o.strip = el("div", "position:absolute;left:0;right:0;top:0;height:24px;white-space:nowrap;overflow:hidden", o.el);
 				o.box = el("div", "position:absolute;left:0;right:0;bottom:0;top:24px;border:1px solid #999;overflow:hidden", o.el);
 			},
-			post: function (o) {
-				var pages = (o.c.controls || []).filter(function (id) { return comps[id] && comps[id].c.className === "wisej.web.tabcontrol.TabPage"; });
+			post: function (o) { // shows the selected page; a tab click asks the server to change it.
 				o.strip.innerHTML = "";
-				pages.forEach(function (id, i) {
+				(o.c.controls || []).filter(function (id) { return comps[id] && comps[id].c.className === "wisej.web.tabcontrol.TabPage"; }).forEach(function (id, i) {
 					var p = comps[id], on = i === o.c.selectedIndex;
 					if (p.el) p.el.style.display = on && p.c.visible !== false ? "" : "none";
 					if (p.c.hidden) return;
 					var t = el("span", "display:inline-block;padding:3px 10px;border:1px solid #999;border-bottom:0;cursor:pointer;margin-right:2px;background:" +
 						(on ? "#fff" : "#e4e4e4"), o.strip);
 					t.innerHTML = p.c.caption || "";
-					t.onclick = function (ev) { ev._done = true; if (!on) fire(o.c.id, "beforeChange", { TabPage: id }); };
+					clk(t, function () { if (!on) fire(o.c.id, "beforeChange", { TabPage: id }); });
 				});
 			}
 		},
 		"wisej.web.tabcontrol.TabPage": container,
-		"wisej.web.SplitContainer": {
-			make: function (o) { // the server lays out the two panels; the splitter between them can be dragged.
+		"wisej.web.SplitContainer": { // the server lays out the two panels; the splitter between them can be dragged.
+			make: function (o) {
 				o.el.style.overflow = "hidden";
 				o.bar = el("div", "position:absolute;z-index:10;background:#ccc", o.el);
 				o.bar.addEventListener("mousedown", function (ev) {
 					var v = o.c.orientation !== "horizontal", start = v ? ev.clientX : ev.clientY, d0 = o.c.splitterDistance || 0, d = d0;
-					function move(e) { d = Math.max(0, d0 + (v ? e.clientX : e.clientY) - start); o.bar.style[v ? "left" : "top"] = d + "px"; }
-					function up() {
-						document.removeEventListener("mousemove", move);
-						document.removeEventListener("mouseup", up);
+					track(ev, function (e) { d = Math.max(0, d0 + (v ? e.clientX : e.clientY) - start); o.bar.style[v ? "left" : "top"] = d + "px"; }, function () {
 						if (d === d0) return;
-						o.c.splitterDistance = d;
-						pending[o.c.id] = { id: o.c.id, splitterDistance: d };
+						pending[o.c.id] = { id: o.c.id, splitterDistance: o.c.splitterDistance = d };
 						post([]);
-					}
-					ev.preventDefault();
-					document.addEventListener("mousemove", move);
-					document.addEventListener("mouseup", up);
+					});
 				});
 			},
 			upd: function (o) {
@@ -681,34 +643,31 @@
 			}
 		},
 		"wisej.web.MenuBar": {
-			make: function (o) { o.el.style.cssText += ";line-height:24px;background:#eee;overflow:visible"; },
+			make: function (o) { o.el.style.cssText += ";line-height:24px;background:#eee"; },
 			upd: function (o) { menuBar(o.el, o.c.menuBar, o.c.id); },
-			click: function () { }
+			click: none
 		},
 		"wisej.web.StatusBar": {
 			make: function (o) { o.el.style.cssText += ";display:flex;align-items:center;background:#eee;border-top:1px solid #bbb;padding:0 4px;overflow:hidden"; },
 			upd: function (o) {
 				var c = o.c;
-				o.el.innerHTML = "";
-				if (!c.showPanels) { o.el.textContent = c.text || ""; return; }
-				(c.panels || []).forEach(function (id) {
+				o.el.textContent = c.showPanels ? "" : c.text || "";
+				(c.showPanels && c.panels || []).forEach(function (id) {
 					var p = comps[id];
 					if (!p) return;
 					owners[id] = c.id;
 					var e = el("span", "border:1px solid #bbb;padding:0 6px;margin-right:2px;white-space:nowrap;overflow:hidden" +
 						(p.c.width ? ";width:" + p.c.width + "px" : ";flex:1"), o.el);
 					e.innerHTML = p.c.label || "";
-					e.onclick = function (ev) { ev._done = true; fire(c.id, "panelClick", { Panel: id }); };
+					clk(e, function () { fire(c.id, "panelClick", { Panel: id }); });
 				});
 			}
 		},
 		"wisej.web.MessageBox": {
 			own: true,
 			make: function (o) {
-				o.el.style.cssText += ";position:fixed;left:50%;top:40%;transform:translate(-50%,-50%);min-width:260px;max-width:80%;" +
-					"background:#f4f4f4;border:1px solid #789;box-shadow:0 2px 10px rgba(0,0,0,.3)";
-				caption(o, 28);
-				o.cap.style.cssText += ";background:#3a6ea5;color:#fff";
+				o.el.style.cssText += ";position:fixed;left:50%;top:40%;transform:translate(-50%,-50%);min-width:260px;max-width:80%;" + window_;
+				caption(o, 28, title);
 				o.box.style.cssText = "padding:14px";
 				o.msg = el("div", "white-space:pre-wrap;margin-bottom:14px", o.box);
 				o.btns = el("div", "text-align:right", o.box);
@@ -721,21 +680,20 @@
 				Object.keys(c.buttons || {}).forEach(function (b) {
 					var e = el("button", "font:inherit;margin-left:6px;min-width:70px", o.btns);
 					e.textContent = c.buttons[b];
-					e.onclick = function (ev) { ev._done = true; fire(c.id, "close", { Button: b }); };
+					clk(e, function () { fire(c.id, "close", { Button: b }); });
 					if (b === c.defaultButton) setTimeout(function () { e.focus(); }, 0);
 				});
 				mask(o, c.modal);
 			},
-			click: function () { }
+			click: none
 		},
 		"wisej.web.AlertBox": {
 			own: true,
 			make: function (o) {
 				var c = o.c, a = String(c.alignment || "bottomRight"), n = document.querySelectorAll("[data-alert]").length;
 				o.el.setAttribute("data-alert", "");
-				o.el.style.cssText += ";position:fixed;width:280px;padding:10px 24px 10px 10px;background:#fff;border:1px solid #789;" +
-					"box-shadow:0 2px 10px rgba(0,0,0,.3);white-space:pre-wrap;" + (/^top/.test(a) ? "top:" : "bottom:") + (10 + n * 70) + "px;" +
-					(/Left$/.test(a) ? "left:10px" : /Right$/.test(a) ? "right:10px" : "left:calc(50% - 140px)");
+				o.el.style.cssText += ";position:fixed;width:280px;padding:10px 24px 10px 10px;white-space:pre-wrap;" + window_ + ";background:#fff;" +
+					(/^top/.test(a) ? "top:" : "bottom:") + (10 + n * 70) + "px;" + (/Left$/.test(a) ? "left:10px" : /Right$/.test(a) ? "right:10px" : "left:calc(50% - 140px)");
 				el("div", "", o.el).innerHTML = c.message || "";
 				function close() {
 					if (!o.el.parentNode) return;
@@ -743,38 +701,31 @@
 					delete comps[c.id];
 					if (c.closeProxy) fire(c.closeProxy, "close");
 				}
-				if (c.showCloseButton) {
-					var x = el("span", "position:absolute;right:6px;top:4px;cursor:pointer", o.el);
-					x.textContent = "\u00d7";
-					x.onclick = close;
-				}
+				if (c.showCloseButton) clk(el("span", "position:absolute;right:6px;top:4px;cursor:pointer", o.el), close).textContent = "\u00d7";
 				if (c.autoCloseDelay > 0) setTimeout(close, c.autoCloseDelay);
 			},
-			click: function () { }
+			click: none
 		},
+		"wisej.web.datagrid.ColumnHeader": { noel: true }, "wisej.web.statusbar.Panel": { noel: true },
 		"wisej.web.extender.ErrorProvider": {
 			noel: true,
 			upd: function (o) { // a red mark beside each control with an error; the message is its tooltip.
 				(o.marks || []).forEach(function (m) { if (m.parentNode) m.parentNode.removeChild(m); });
-				o.marks = [];
-				(o.c.errors || []).forEach(function (x) {
-					var t = comps[x.key];
-					if (!t || !t.el || !x.message) return;
+				o.marks = (o.c.errors || []).filter(function (x) { return comps[x.key] && comps[x.key].el && x.message; }).map(function (x) {
 					var m = el("span", "position:absolute;left:100%;top:50%;margin:-8px 0 0 " + (x.distance || 4) + "px;width:16px;height:16px;" +
-						"border-radius:50%;background:#d00;color:#fff;font:bold 12px/16px sans-serif;text-align:center;cursor:default", t.el);
+						"border-radius:50%;background:#d00;color:#fff;font:bold 12px/16px sans-serif;text-align:center;cursor:default", comps[x.key].el);
 					m.textContent = "!";
 					m.title = text(x.message);
 					m.setAttribute("data-error", m.title);
-					o.marks.push(m);
+					return m;
 				});
 			}
 		}
 	};
 	K["wisej.web.SplitButton"] = K["wisej.web.Button"];
-	K["wisej.web.UserControl"] = K["wisej.web.Control"] = K["wisej.web.FlowLayoutPanel"] = container;
-	K["wisej.web.ScrollableControl"] = container;
+	K["wisej.web.Control"] = K["wisej.web.UserControl"] = K["wisej.web.FlowLayoutPanel"] = K["wisej.web.ScrollableControl"] = container;
 
-	// ---- page-level events ----
+	// ---- calls from the server, focus, browser size ----
 	function resize(o) { if (wired(o, "resize")) fire(o.c.id, "resize", { Size: { width: innerWidth, height: innerHeight } }); }
 	function evaluate(x) {
 		var o = comps[x.id], a = x.args || x.parameters || [], result = null, error = null;
@@ -785,11 +736,10 @@
 				case "reload": location.reload(); break;
 				case "updateSessionId": sid = a[0]; break;
 				case "reloadData": if (o && o.table) gridLoad(o); break;
-				case "updateRows":
-					if (o && o.table) { list(a[0]).forEach(function (r) { (o.rows = o.rows || [])[r.index] = r.row; }); gridDraw(o); }
+				case "updateRows": // args: the {index, row} items.
+					if (o && o.table) { [].concat.apply([], a).forEach(function (r) { (o.rows = o.rows || [])[r.index] = r.row; }); gridDraw(o); }
 					break;
-				default:
-					if (x.script) result = new Function(x.script).call(o ? o.el : null);
+				default: if (x.script) result = new Function(x.script).call(o ? o.el : null);
 			}
 		}
 		catch (e) { error = String(e && e.message || e); }
@@ -797,11 +747,9 @@
 	}
 	document.addEventListener("focusin", function (ev) {
 		if (settingFocus) return;
-		var e = ev.target;
-		while (e && !e._wid) e = e.parentNode;
-		var id = e && e._wid, o = comps[id];
+		for (var e = ev.target; e && !e._wid;) e = e.parentNode;
+		var id = e && e._wid, o = comps[id], prev = comps[focused], events = [];
 		if (!o || id === focused || o.c.focusable === false) return;
-		var events = [], prev = comps[focused];
 		if (prev && wired(prev, "focusout")) events.push({ id: prev.c.id, type: "focusout", args: {} });
 		if (wired(o, "focusin")) events.push({ id: id, type: "focusin", args: {} });
 		focused = id;
@@ -809,12 +757,11 @@
 	});
 	window.addEventListener("resize", function () {
 		if (!sid) return;
-		var events = [{ id: "app", type: "resize", args: {} }];
+		var size = { width: innerWidth, height: innerHeight }, events = [{ id: "app", type: "resize", args: {} }];
 		Object.keys(comps).forEach(function (id) {
-			var o = comps[id];
-			if (/ScrollablePage|Desktop/.test(o.c.className) && wired(o, "resize")) events.push({ id: id, type: "resize", args: { Size: { width: innerWidth, height: innerHeight } } });
+			if (K[comps[id].c.className] && K[comps[id].c.className].under && wired(comps[id], "resize")) events.push({ id: id, type: "resize", args: { Size: size } });
 		});
-		post(events, { browserSize: { width: innerWidth, height: innerHeight }, screenSize: { width: screen.width, height: screen.height }, pixelRatio: devicePixelRatio });
+		post(events, { browserSize: size, screenSize: { width: screen.width, height: screen.height }, pixelRatio: devicePixelRatio });
 	});
 	window.addEventListener("hashchange", function () { if (sid) fire("app", "hashChanged", { hash: location.hash.replace(/^#/, "") }); });
 

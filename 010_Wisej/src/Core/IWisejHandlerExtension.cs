@@ -25,8 +25,8 @@ namespace Wisej.Core
 			if (handlerCom.Id == null)
 				ComponentManager.Register(handlerCom);
 
-			// encode component id.
-			var encoded = ResourceManager.ToBase64(handlerCom.Id);
+			// encode component id (read back as "id" by ResponseManager.OnPostback).
+			var encoded = ResourceManager.ToBase64(new { id = handlerCom.Id });
 
 			// optional paramters.
 			var extraArgs = "";
@@ -63,8 +63,8 @@ namespace Wisej.Core
 			if (handlerCom.Id == null)
 				ComponentManager.Register(handlerCom);
 
-			// encode the component id.
-			var encoded = ResourceManager.ToBase64(handlerCom.Id);
+			// encode the component id (read back as "id" by ResponseManager.OnPostback).
+			var encoded = ResourceManager.ToBase64(new { id = handlerCom.Id });
 
 			// optional paramters.
 			var extraArgs = "";

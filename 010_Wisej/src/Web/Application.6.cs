@@ -86,6 +86,11 @@ namespace Wisej.Web {
 								// only if this is still the last control requested.
 								_focusedControlChanged = false;
 							}
+							else {
+								// the focus was refused (a failed validation): send the focused control back.
+								_focusedControlChanged = true;
+								IsDirty = true;
+							}
 						}
 					}
 				}

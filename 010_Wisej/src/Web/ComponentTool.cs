@@ -45,6 +45,33 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
+		/// Overloaded constructor, written by the designer. Creates a tool showing <paramref name="imageSource"/>;
+		/// the arguments the tool has no property for are accepted and not kept.
+		/// </summary>
+		public ComponentTool(ToolAlignment alignment, string imageSource, Image image, string name, string toolTipText,
+			ToolTipIcon toolTipIcon, int index, object tag, object userData, bool pushed, string text)
+			: this(alignment, imageSource, image, name, toolTipText, toolTipIcon, index, tag, userData, pushed, text, LeftRightAlignment.Right)
+		{
+		}
+
+		/// <summary>
+		/// Overloaded constructor, written by the designer, with the <see cref="Position"/> of the tool.
+		/// </summary>
+		public ComponentTool(ToolAlignment alignment, string imageSource, Image image, string name, string toolTipText,
+			ToolTipIcon toolTipIcon, int index, object tag, object userData, bool pushed, string text, LeftRightAlignment position)
+			: this()
+		{
+			if (imageSource != null)
+				this.ImageSource = imageSource;
+			if (image != null)
+				this.Image = image;
+			this.Name = name;
+			this.ToolTipText = toolTipText;
+			this.Pushed = pushed;
+			this.Position = position;
+		}
+
+		/// <summary>
 		/// Gets or sets the name of the <see cref="ComponentTool"/>.
 		/// </summary>
 		[DefaultValue("")]

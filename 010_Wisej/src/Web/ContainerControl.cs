@@ -25,7 +25,9 @@ namespace Wisej.Web
 		private AutoScaleMode _autoScaleMode;
 		private SizeF _autoScaleDimensions = SizeF.Empty;
 		private bool _autoScalePending;
+		private int _layoutSuspendCount;
 		private Keys[] _accelerators;
+		private BindingContext _defaultBindingContext;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ContainerControl"/> class.
@@ -156,7 +158,7 @@ namespace Wisej.Web
 		/// Gets or sets the <see cref="BindingContext"/> for the container and its children.
 		/// </summary>
 		/// <remarks>
-		/// A container that neither has nor inherits a binding context creates its own on first access,
+		/// A container that neither has nor inherits a binding context uses one of its own, created on first access,
 		/// so the controls it contains can always bind to a data source.
 		/// </remarks>
 		[Browsable(false)]
@@ -166,13 +168,9 @@ namespace Wisej.Web
 		{
 			get
 			{
-				var context = base.BindingContext;
-				if (context == null)
-				{
-					context = new BindingContext();
-					base.BindingContext = context;
-				}
-				return context;
+				// a container that inherits no context uses its own, kept apart from the assigned one so
+				// that the container still inherits the context of the parent it is added to later.
+				return base.BindingContext ?? (_defaultBindingContext ?? (_defaultBindingContext = new BindingContext()));
 			}
 			set { base.BindingContext = value; }
 		}
@@ -418,12 +416,26 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
+		/// Suspends the layout; the scaling waits for the outermost <see cref="ResumeLayout(bool)"/>.
+		/// </summary>
+		public override void SuspendLayout()
+		{
+			_layoutSuspendCount++;
+			base.SuspendLayout();
+		}
+
+		/// <summary>
 		/// Resumes the layout, first scaling the container when the scaling settings have changed.
 		/// </summary>
 		/// <param name="performLayout">true to execute the pending layout requests.</param>
 		public override void ResumeLayout(bool performLayout)
 		{
-			if (_autoScalePending)
+			// adding a child suspends and resumes the layout inside the designer's own suspension:
+			// the container is scaled only at the outermost resume, when all the children are in.
+			if (_layoutSuspendCount > 0)
+				_layoutSuspendCount--;
+
+			if (_autoScalePending && _layoutSuspendCount == 0)
 			{
 				_autoScalePending = false;
 				PerformAutoScale();
@@ -475,6 +487,11 @@ namespace Wisej.Web
 		{
 			if (value != null && (value == this || !this.Contains(value)))
 				throw new ArgumentException(SR.GetString("CannotActivateControl"));
+
+			// the control losing the focus is validated first: a cancelled validation keeps the focus on it.
+			if (value != null && _activeControl != null && _activeControl != value && value.CausesValidation
+				&& !ValidateInternal(true, out var allowFocusChange) && !allowFocusChange)
+				return;
 
 			_activeControl = value;
 			if (value == null)

@@ -39,6 +39,7 @@ namespace Wisej.Web {
 				if (_dataSource != value) {
 					_dataSource = value;
 					SetDataConnection(false);
+					OnDataSourceChanged(EventArgs.Empty);
 				}
 			}
 		}
@@ -55,6 +56,7 @@ namespace Wisej.Web {
 				if (_dataMember != value) {
 					_dataMember = value;
 					SetDataConnection(false);
+					OnDataMemberChanged(EventArgs.Empty);
 				}
 			}
 		}

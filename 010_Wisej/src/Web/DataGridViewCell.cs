@@ -304,6 +304,7 @@ namespace Wisej.Web {
 					else {
 						// the control is hosted by the grid and placed in the cell by the client.
 						value.SetStyle(ControlStyles.Embedded, true);
+						value.CreateControl();
 						value.Parent = this.DataGridView;
 						this.SetProperty(_controlKey, value);
 					}

@@ -16,7 +16,7 @@ namespace Wisej.Web
 	[ProvideProperty("FillWeight", typeof(Control))]
 	[SRDescription("DescriptionFlexLayoutPanel")]
 	[System.Windows.Forms.Docking(System.Windows.Forms.DockingBehavior.Ask)]
-	[Designer("Wisej.Design.FlexLayoutPanelDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
+	[Designer("Wisej.Design.FlowPanelDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	[ToolboxItem(true)]
 	[ToolboxBitmap(typeof(FlexLayoutPanel))]
 	public class FlexLayoutPanel : Panel, IExtenderProvider

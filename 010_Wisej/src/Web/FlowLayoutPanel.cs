@@ -14,7 +14,7 @@ namespace Wisej.Web
 	[ProvideProperty("FlowBreak", typeof(Control))]
 	[ProvideProperty("FillWeight", typeof(Control))]
 	[SRDescription("DescriptionFlowLayoutPanel")]
-	[Designer("Wisej.Design.FlowLayoutPanelDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
+	[Designer("Wisej.Design.FlowPanelDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public class FlowLayoutPanel : Panel, IExtenderProvider
 	{
 		private FlowLayoutSettings _settings;

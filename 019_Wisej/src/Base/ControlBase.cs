@@ -30,7 +30,7 @@ namespace Wisej.Base
 	/// Defines an object with visual representation.
 	/// </summary>
 	[ToolboxItem(false)]
-	[Designer("Wisej.Core.Design.ControlDesigner, Wisej.Core.Design")]
+	[Designer("Wisej.Design.ControlDesigner, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171")]
 	public abstract class ControlBase : System.Windows.Forms.ScrollableControl,
 		Wisej.Web.IBindableComponent,
 		System.Windows.Forms.IBindableComponent,
@@ -5995,7 +5995,7 @@ namespace Wisej.Base
 			// DummyPainter is used. With no usable constructor, every control gets a DummyPainter.
 			if (_painterType == null)
 			{
-				_painterType = Type.GetType("Wisej.Core.Design.WisejControlPainter, Wisej.Core.Design", false);
+				_painterType = Type.GetType("Wisej.Design.WisejControlPainter, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", false);
 
 				if (_painterType != null)
 					_painterCtor = _painterType.GetConstructor(new[] { typeof(ControlBase) });

@@ -57,6 +57,32 @@ namespace Wisej.Base {
             internal static bool GetCreated(Control control) {
                 return GetControlState(control, CONTROLSTATE_CREATED);
             }
+            /// <summary>
+            /// Mono's Binding writes to its data source only for a control with a native handle,
+            /// which these controls never get (the .NET Framework checks the created flag), and it
+            /// does not refresh the other bindings of the value it wrote. There, the control's
+            /// change event writes the value and re-reads the bindings of the same binding manager.
+            /// </summary>
+            internal static void BindOnPropertyChanged(System.Windows.Forms.Binding binding) {
+                var control = binding.BindableComponent as Control;
+                var changed = control == null ? null : TypeDescriptor.GetEvents(control)[binding.PropertyName + "Changed"];
+                if (HasStateMethods() || changed == null)
+                    return;
+
+                var isBinding = typeof(System.Windows.Forms.Binding).GetField("is_binding", BindingFlags.Instance | BindingFlags.NonPublic);
+                changed.AddEventHandler(control, new EventHandler((s, e) => {
+                    var manager = binding.BindingManagerBase;
+                    if (binding.DataSourceUpdateMode != DataSourceUpdateMode.OnPropertyChanged || manager == null || !GetCreated(control))
+                        return;
+
+                    isBinding.SetValue(binding, true);
+                    binding.WriteValue();
+                    foreach (System.Windows.Forms.Binding other in manager.Bindings) {
+                        if (other != binding)
+                            other.ReadValue();
+                    }
+                }));
+            }
             internal static void SetEnabled(Control control, bool value) {
                 SetControlState(control, CONTROLSTATE_ENABLED, value);
             }

@@ -32,6 +32,10 @@ namespace Wisej.Base {
         /// </summary>
         internal static Func<Control, bool> GetCreated = DotNETFramework.GetCreated;
         /// <summary>
+        /// Lets a binding that updates on every change write to its data source on Mono.
+        /// </summary>
+        internal static Action<System.Windows.Forms.Binding> BindOnPropertyChanged = DotNETFramework.BindOnPropertyChanged;
+        /// <summary>
         /// Sets the Control.Enabled flag by calling Control.SetState()
         /// </summary>
         internal static Action<Control, bool> SetEnabled = DotNETFramework.SetEnabled;

@@ -57,8 +57,9 @@ namespace Wisej.Web {
 		public ControlBase Control {
 			get {
 				// Returns null when the owning component is not a ControlBase. Add checks for null
-				// before using it.
-				return base.Control as ControlBase;
+				// before using it. (Mono's base Control is null for a collection made from an
+				// IBindableComponent.)
+				return base.BindableComponent as ControlBase;
 			}
 		}
 
@@ -116,6 +117,7 @@ namespace Wisej.Web {
 					// Registers the binding with the control's own binding context.
 					BindingContext.UpdateBinding(this.Control.BindingContext, binding);
 				}
+				Wisej.Base.PlatformLayer.BindOnPropertyChanged(binding);
 			}
 		}
 

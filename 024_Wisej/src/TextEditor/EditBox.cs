@@ -87,6 +87,11 @@ namespace Wisej.TextEditor
 		public Language Language { get; set; }
 
 		/// <summary>
+		/// Prefix of a line comment in the edited language; null when it has none.
+		/// </summary>
+		public string CommentPrefix { get; set; }
+
+		/// <summary>
 		/// Font size in percent of the normal size.
 		/// </summary>
 		public int Zoom
@@ -134,7 +139,7 @@ namespace Wisej.TextEditor
 			{
 				var text = this.lines[index];
 				var trimmed = text.Trim();
-				var folds = this.Language != Language.Custom;
+				var folds = this.Language == Language.JS;
 				return new Line(
 					text,
 					folds && (trimmed.EndsWith("{") || trimmed.EndsWith("[")) ? trimmed.Substring(trimmed.Length - 1) : null,
@@ -277,6 +282,26 @@ namespace Wisej.TextEditor
 		public void DoCaretVisible()
 		{
 			this.box.ScrollToCaret();
+		}
+
+		/// <summary>
+		/// Indents each line by one tab per block that the brackets { [ ( open around it.
+		/// </summary>
+		public void DoAutoIndent()
+		{
+			var depth = 0;
+			var indented = new List<string>(this.lines.Count);
+			foreach (var line in this.lines)
+			{
+				var trimmed = line.Trim();
+				var opens = trimmed.Count(c => c == '{' || c == '[' || c == '(');
+				var closes = trimmed.Count(c => c == '}' || c == ']' || c == ')');
+				var leadingCloses = trimmed.TakeWhile(c => c == '}' || c == ']' || c == ')').Count();
+				var level = Math.Max(0, depth - leadingCloses);
+				indented.Add(trimmed.Length == 0 ? "" : new string('\t', level) + trimmed);
+				depth = Math.Max(0, depth + opens - closes);
+			}
+			this.Text = string.Join("\r\n", indented);
 		}
 
 		public void Cut() => this.box.Cut();

@@ -5,12 +5,13 @@ using System.Drawing;
 namespace Wisej.TextEditor
 {
 	/// <summary>
-	/// Language of the edited text: JS folds the blocks that { and [ open; Custom folds nothing.
+	/// Language of the edited text: JS folds the blocks that { and [ open; Custom and HTML fold nothing.
 	/// </summary>
 	internal enum Language
 	{
 		Custom,
-		JS
+		JS,
+		HTML
 	}
 
 	/// <summary>

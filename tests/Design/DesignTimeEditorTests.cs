@@ -1,0 +1,134 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Wisej.Design;
+using Wisej.Web;
+using Xunit;
+
+namespace Wisej.Tests.Design
+{
+	// The converters and collection editors that run without the IDE.
+	public class DesignTimeEditorTests
+	{
+		private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
+
+		[Fact]
+		public void CellPositionConvertsToTextAndCodeAndBack()
+		{
+			var converter = new TableLayoutPanelCellPositionTypeConverter();
+			var position = (TableLayoutPanelCellPosition)converter.ConvertFrom(null, Invariant, " 2, 3 ");
+			Assert.Equal(new TableLayoutPanelCellPosition(2, 3), position);
+			Assert.Equal("2, 3", converter.ConvertTo(null, Invariant, position, typeof(string)));
+
+			var code = (InstanceDescriptor)converter.ConvertTo(null, Invariant, position, typeof(InstanceDescriptor));
+			Assert.Equal(position, code.Invoke());
+			Assert.Throws<ArgumentException>(() => converter.ConvertFrom(null, Invariant, "2"));
+		}
+
+		[Fact]
+		public void CursorConvertsByNameAndSerializesAsTheCursorsProperty()
+		{
+			var converter = new CursorConverter();
+			Assert.Same(Cursors.Hand, converter.ConvertFrom(null, Invariant, "hand"));
+			Assert.Equal("SizeAll", converter.ConvertTo(null, Invariant, Cursors.SizeAll, typeof(string)));
+			Assert.Same(Cursors.IBeam, ((InstanceDescriptor)converter.ConvertTo(null, Invariant, Cursors.IBeam, typeof(InstanceDescriptor))).Invoke());
+			Assert.Contains(Cursors.WaitCursor, converter.GetStandardValues(null).Cast<object>());
+			Assert.Throws<ArgumentException>(() => converter.ConvertFrom(null, Invariant, "NoSuchCursor"));
+		}
+
+		[Fact]
+		public void ValueTypeAndRuleAndProfileConverters()
+		{
+			var valueTypes = new ValueTypeConverter();
+			Assert.Equal(typeof(int), valueTypes.ConvertFrom(null, Invariant, "System.Int32"));
+			Assert.Equal(typeof(decimal), valueTypes.ConvertFrom(null, Invariant, "Decimal"));
+			Assert.Equal("System.DateTime", valueTypes.ConvertTo(null, Invariant, typeof(DateTime), typeof(string)));
+
+			var rules = new ValidationRuleConverter();
+			Assert.Equal("DecimalValidationRule", rules.ConvertTo(null, Invariant, new DecimalValidationRule { Name = null }, typeof(string)));
+			Assert.Equal("price", rules.ConvertTo(null, Invariant, new DecimalValidationRule { Name = "price" }, typeof(string)));
+			var code = (InstanceDescriptor)rules.ConvertTo(null, Invariant, new DecimalValidationRule(), typeof(InstanceDescriptor));
+			Assert.False(code.IsComplete);
+			Assert.IsType<DecimalValidationRule>(code.Invoke());
+
+			// without the designer's profile service only the default profile is known.
+			var profiles = new ResponsiveClientProfileConverter();
+			Assert.Same(Wisej.Core.ClientProfile.Default, profiles.ConvertFrom(null, Invariant, "default"));
+			Assert.Single(profiles.GetStandardValues(null));
+		}
+
+		[Fact]
+		public void DesignResourcesAndSurfaceAreEmbedded()
+		{
+			var resources = new System.Resources.ResourceManager("Wisej.Design.Resources", typeof(ControlDesigner).Assembly);
+			Assert.Equal("Bound to Name", string.Format(resources.GetString("DataBoundTooltip"), "Name"));
+			Assert.Equal(new Size(11, 7), ((Bitmap)resources.GetObject("anchorUpGlyph")).Size);
+
+			// the page the renderer loads, found through the framework's HtmlDesignSurface attribute.
+			var surface = Wisej.Design.HtmlDesignSurfaceAttribute.GetSurface(new Button());
+			Assert.Contains("__WisejRender", surface);
+			Assert.Contains("[JavaScripts]", surface);
+		}
+
+		[Theory]
+		[InlineData(typeof(ColumnHeaderCollectionEditor), typeof(ColumnHeader))]
+		[InlineData(typeof(MenuItemCollectionEditor), typeof(MenuItem))]
+		[InlineData(typeof(TabPageCollectionEditor), typeof(TabPage))]
+		[InlineData(typeof(StatusBarPanelCollectionEditor), typeof(StatusBarPanel))]
+		[InlineData(typeof(ToolBarButtonCollectionEditor), typeof(ToolBarButton))]
+		[InlineData(typeof(TableLayoutPanelRowStylesCollectionEditor), typeof(RowStyle))]
+		[InlineData(typeof(TableLayoutPanelColStylesCollectionEditor), typeof(ColumnStyle))]
+		public void CollectionEditorEditsItsItemType(Type editorType, Type itemType)
+		{
+			Assert.Equal(itemType, ItemType((CollectionEditor)Activator.CreateInstance(editorType, true)));
+		}
+
+		[Fact]
+		public void FileSystemRootsEditorTakesTheFirstProviderTheProjectHolds()
+		{
+			var editor = new FileDialogRootCollectionEditor();
+			var discovery = new Discovery(typeof(Wisej.Core.FileSystemProvider));
+			SetContext(editor, new EditorContext(discovery));
+
+			// the item type is an interface: the editor creates the first implementation the project holds.
+			var createItemType = typeof(CollectionEditor).GetMethod("CreateCollectionItemType", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.Equal(typeof(Wisej.Core.FileSystemProvider), createItemType.Invoke(editor, null));
+		}
+
+		private static Type ItemType(CollectionEditor editor)
+		{
+			return (Type)typeof(CollectionEditor).GetProperty("CollectionItemType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+		}
+
+		private static void SetContext(CollectionEditor editor, ITypeDescriptorContext context)
+		{
+			// the context the editor is given by EditValue.
+			typeof(CollectionEditor).GetField("context", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor, context);
+		}
+
+		private class Discovery : ITypeDiscoveryService
+		{
+			private readonly Type[] types;
+			public Discovery(params Type[] types) { this.types = types; }
+			public ICollection GetTypes(Type baseType, bool excludeGlobalTypes) { return this.types; }
+		}
+
+		private class EditorContext : ITypeDescriptorContext
+		{
+			private readonly object service;
+			public EditorContext(object service) { this.service = service; }
+			public object GetService(Type serviceType) { return serviceType.IsInstanceOfType(this.service) ? this.service : null; }
+			public IContainer Container => null;
+			public object Instance => null;
+			public PropertyDescriptor PropertyDescriptor => null;
+			public bool OnComponentChanging() { return true; }
+			public void OnComponentChanged() { }
+		}
+	}
+}

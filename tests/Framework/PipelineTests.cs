@@ -1,0 +1,126 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using Wisej.Core;
+using Wisej.Web;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Framework
+{
+	// The startup method the test app's Default.json names: a form with a label and a button.
+	public static class PipelineApp
+	{
+		public static void Main()
+		{
+			var label = new Label { Name = "label", Text = "Hello" };
+			var button = new Button { Name = "button", Text = "Press", Top = 30 };
+			button.Click += (s, e) => label.Text = "Clicked";
+			var form = new Form { Name = "form", Text = "Pipeline" };
+			form.Controls.Add(label);
+			form.Controls.Add(button);
+			form.Show();
+		}
+	}
+
+	// A program joins the framework through the host: Load, startup, Create actions, events.
+	public class PipelineTests : IDisposable
+	{
+		private readonly string folder = Path.Combine(Path.GetTempPath(), "wisej-pipeline-" + Guid.NewGuid().ToString("N"));
+		private readonly HostedApp app;
+
+		public PipelineTests()
+		{
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Default.json"),
+				"{\"url\":\"Default.html\",\"startup\":\"Wisej.Tests.Framework.PipelineApp.Main, Wisej.Tests\"}");
+			app = new HostedApp(folder);
+		}
+
+		public void Dispose()
+		{
+			app.Dispose();
+			Directory.Delete(folder, true);
+		}
+
+		[Fact]
+		public void LoadRunsTheStartupAndAnExecuteEventRaisesClick()
+		{
+			var load = app.Load();
+			Assert.False(string.IsNullOrEmpty(app.Sid));
+
+			var created = Actions(load, 2).ToList();
+			var form = created.Single(c => (string)c["className"] == "wisej.web.Form");
+			var label = created.Single(c => (string)c["className"] == "wisej.web.Label");
+			var button = created.Single(c => (string)c["className"] == "wisej.web.Button");
+			Assert.Equal("Pipeline", (string)form["caption"]);
+			Assert.Equal("Hello", (string)label["text"]);
+			Assert.Equal("Press", (string)button["text"]);
+			Assert.Equal((string)form["id"], (string)button["parent"]);
+			Assert.Contains("execute", button["wiredEvents"].AsArray().Select(e => (string)e));
+
+			var clicked = app.Event(null, null, new { id = (string)button["id"], type = "execute", args = new { } });
+			Assert.Contains(Actions(clicked, 3), u => (string)u["id"] == (string)label["id"] && (string)u["text"] == "Clicked");
+
+			// nothing changed: the empty reply.
+			Assert.Equal("[{\"type\":0}]", app.Event().ToJsonString());
+		}
+
+		// A session is restored only for its own client; other services need a session.
+		[Fact]
+		public void SessionRestoreRefusesAnotherClientAndAMissingSession()
+		{
+			app.Load();
+			var keepAlive = app.Post(new { type = 8, sid = app.Sid, clientId = app.ClientId });
+			Assert.Equal(8, (int)keepAlive.Single()["type"]);
+
+			var wrongClient = app.Post(new { type = 2, sid = app.Sid, clientId = "another", events = new object[0] });
+			Assert.True((bool)Actions(wrongClient, 11).Single()["nosession"]);
+
+			var noSession = app.Post(new { type = 2, clientId = app.ClientId, events = new object[0] });
+			Assert.True((bool)Actions(noSession, 11).Single()["nosession"]);
+		}
+	}
+
+	public class ConfigurationAndResponseTests
+	{
+		// Defaults, limits, and the unknown key refused by Validate.
+		[Fact]
+		public void ConfigurationAppliesDefaultsAndLimitsAndRefusesUnknownKeys()
+		{
+			var defaults = new Configuration(null);
+			Assert.Equal(120, defaults.SessionTimeout);
+			Assert.Equal(30, defaults.KeepAliveInterval);
+			Assert.Equal(300, defaults.ResponseTimeout);
+			Assert.True(defaults.ValidateClient);
+			Assert.Equal(-1, defaults.MaxSessions);
+			defaults.Validate();
+
+			var limited = new Configuration("{\"sessionTimeout\":30,\"responseTimeout\":100,\"sessionStorage\":\"disk\",\"keepAliveInterval\":5}");
+			Assert.Equal(60, limited.SessionTimeout);
+			Assert.Equal(300, limited.ResponseTimeout);
+			Assert.Equal("session", limited.SessionStorage);
+			Assert.Equal(30, limited.KeepAliveInterval);
+
+			Assert.Throws<ApplicationException>(() => new Configuration("{\"startup\":\"A.B.Main, A\",\"responsive\":true}").Validate());
+		}
+
+		// Actions are grouped per type in type order: a second one makes a list, Init keeps the last.
+		[Fact]
+		public void ResponseActionsGroupByTypeAndKeepTheLastInit()
+		{
+			var actions = new ResponseManager.ResponseActions();
+
+			actions.Add(ResponseManager.ActionType.Update, new { id = "a" });
+			actions.Add(ResponseManager.ActionType.Init, new { n = 1 });
+			actions.Add(ResponseManager.ActionType.Update, new { id = "b" });
+			actions.Add(ResponseManager.ActionType.Init, new { n = 2 });
+			actions.Add(ResponseManager.ActionType.Exit, null);
+
+			Assert.Equal("[{\"type\":1,\"data\":{\"n\":2}},{\"type\":3,\"data\":[{\"id\":\"a\"},{\"id\":\"b\"}]},{\"type\":9}]",
+				WisejSerializer.Serialize(actions));
+		}
+	}
+}
+#endif

@@ -1,0 +1,49 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 004_DGVWithTools served by the host: the grid holds the header panels and the tree, with their tools.
+	public class DGVWithToolsTests
+	{
+		[Fact]
+		public void TheGridHostsResizablePanelsAndATreeWithToolIcons()
+		{
+			using (var app = new HostedApp(SampleFolder.Find("004_DGVWithTools")))
+			{
+				var load = app.Load();
+				var created = Actions(load, 2).ToDictionary(c => (string)c["id"]);
+				var grid = created[Id(load, "dataGridView1")];
+				var tree = created[Id(load, "treeView1")];
+
+				Func<JsonNode, string[]> icons = c => c["tools"].AsArray().Select(t => (string)t["icon"] + ":" + (string)t["position"]).ToArray();
+				Assert.Equal(new[] { "icon-first:right", "icon-last:right", "window-maximize:left", "window-minimize:left" }, icons(grid));
+				Assert.Equal(new[] { "icon-comment:right" }, icons(tree));
+
+				var children = grid["controls"].AsArray().Select(id => created[(string)id]).ToList();
+				Assert.Equal(new[] { "panel3:bottom", "panel2:top", "panel1:right", "treeView1:left" },
+					children.Select(c => (string)c["name"] + ":" + (string)c["resizableEdges"][0]));
+				Assert.All(children.Take(3), c => Assert.True((bool)c["showCaption"]));
+			}
+		}
+	}
+
+	// the folder of a sample app, found upwards from the test output folder.
+	internal static class SampleFolder
+	{
+		public static string Find(string name)
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, name, "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+			return Path.Combine(folder, name);
+		}
+	}
+}
+#endif

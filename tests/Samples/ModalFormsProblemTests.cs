@@ -1,0 +1,41 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 020_ModalFormsProblem (started by its "mainWindow") served by the host, driven with the JSON the browser client sends.
+	public class ModalFormsProblemTests
+	{
+		[Fact]
+		public void TheCheckedModalDialogTurnsTheLabelRedAndResetTurnsItBlack()
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, "020_ModalFormsProblem", "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+
+			using (var app = new HostedApp(Path.Combine(folder, "020_ModalFormsProblem")))
+			{
+				var load = app.Load();
+				Func<string, object> click = id => new { id, type = "execute", args = new { } };
+				string label = Id(load, "Label1");
+
+				var dialog = app.Event(null, null, click(Id(load, "Button1")));
+				Assert.True((bool)Actions(dialog, 2).First(c => (string)c["name"] == "frmModal")["modal"]);
+
+				// the modal call returns when the dialog closes and reads its check box.
+				app.Event(null, null, click(Id(dialog, "chkMakeItRed")));
+				var closed = app.Event(null, null, click(Id(dialog, "Button1")));
+				Assert.Contains(Actions(closed, 3), u => (string)u["id"] == label && (string)u["textColor"] == "red");
+
+				var reset = app.Event(null, null, click(Id(load, "btnReset")));
+				Assert.Contains(Actions(reset, 3), u => (string)u["id"] == label && (string)u["textColor"] == "black");
+			}
+		}
+	}
+}
+#endif

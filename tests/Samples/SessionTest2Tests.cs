@@ -1,0 +1,35 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 021_SessionTest2 served by the host, driven with the JSON the browser client sends.
+	public class SessionTest2Tests
+	{
+		[Fact]
+		public void TheSessionValueWrittenOnLoadIsReadBackByTheButton()
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, "021_SessionTest2", "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+
+			using (var app = new HostedApp(Path.Combine(folder, "021_SessionTest2")))
+			{
+				// Load writes Session.UserCode; the click reads it as a member and through the indexer.
+				var load = app.Load();
+				Assert.Contains(Actions(load, 2), c => (string)c["className"] == "wisej.web.Desktop");
+				var clicked = app.Event(null, null, new { id = Id(load, "Button1"), type = "execute", args = new { } });
+
+				// a failed dynamic call comes back as an Exception action.
+				Assert.Empty(Actions(load, 11));
+				Assert.Empty(Actions(clicked, 11));
+			}
+		}
+	}
+}
+#endif

@@ -1,0 +1,38 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 018_TestBackgroundTreeViewFill served by the host, driven with the JSON the browser client sends.
+	public class TestBackgroundTreeViewFillTests
+	{
+		[Fact]
+		public void TheTreeListsTheFolderAndShadesTheFilesOfHiddenFolders()
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, "018_TestBackgroundTreeViewFill", "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+
+			// the app's path is kept once per process (one app per server): here other apps ran before.
+			typeof(Wisej.Web.Application).GetField("_startupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			using (var app = new HostedApp(Path.Combine(folder, "018_TestBackgroundTreeViewFill")))
+			{
+				var nodes = Actions(app.Load(), 2).Where(c => (string)c["className"] == "wisej.web.TreeNode").ToDictionary(n => (string)n["label"]);
+
+				// the "docRoot" setting names the app's temp folder: its folders, then its files, sorted.
+				var root = nodes["temp"];
+				Assert.True((bool)root["expanded"]);
+				Assert.Equal(new[] { ".hidden", "docs", "readme.txt" }, root["nodes"].AsArray().Select(id => (string)nodes.Values.First(n => (string)n["id"] == (string)id)["label"]));
+				Assert.Equal("lightgray", (string)nodes["secret.txt"]["backgroundColor"]);
+				Assert.Null(nodes["letter.txt"]["backgroundColor"]);
+			}
+		}
+	}
+}
+#endif

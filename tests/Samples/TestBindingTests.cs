@@ -1,0 +1,39 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 022_TestBinding served by the host, driven with the JSON the browser client sends.
+	public class TestBindingTests
+	{
+		[Fact]
+		public void TypingAnIdUpdatesTheOtherBoxBoundToTheSameCustomer()
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, "022_TestBinding", "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+
+			using (var app = new HostedApp(Path.Combine(folder, "022_TestBinding")))
+			{
+				var load = app.Load();
+				var boxes = Actions(load, 2).Where(c => (string)c["className"] == "wisej.web.TextBox").ToList();
+				Assert.Equal(new[] { "1", "1", "anna" }, boxes.Select(b => (string)b["value"]).OrderBy(v => v));
+
+				// the ID box of the top panel and the one of the first tab.
+				string top = (string)boxes.First(b => (string)b["parent"] == Id(load, "Panel1") && (string)b["value"] == "1")["id"];
+				string tab = (string)boxes.First(b => (string)b["id"] != top && (string)b["value"] == "1")["id"];
+
+				var typed = app.Event(new[] { new { id = top, value = "7" } });
+				Assert.Contains(Actions(typed, 3), u => (string)u["id"] == tab && (string)u["value"] == "7");
+				typed = app.Event(new[] { new { id = tab, value = "9" } });
+				Assert.Contains(Actions(typed, 3), u => (string)u["id"] == top && (string)u["value"] == "9");
+			}
+		}
+	}
+}
+#endif

@@ -1,0 +1,60 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 002_TextBoxValidation served by the host, driven with the JSON the browser client sends.
+	public class TextBoxValidationTests
+	{
+		[Fact]
+		public void LeavingTheAgeBoxValidatesItAndTheGridWindowListsTheCustomers()
+		{
+			using (var app = new HostedApp(SampleFolder.Find("002_TextBoxValidation")))
+			{
+				var load = app.Load();
+				string name = Id(load, "txtFullName"), city = Id(load, "txtCity"), age = Id(load, "txtAge");
+				var version = (string)Actions(load, 3).First(u => (string)u["id"] == "app")["version"];
+
+				// the client sends the typed value and the control the focus moved to.
+				JsonArray Leave(string box, string value, string next)
+				{
+					var r = app.Event(new[] { new { id = box, value } },
+						new { id = "app", version, focusedControl = next, activeWindow = Id(load, "Window1") });
+					version = (string)Actions(r, 3).FirstOrDefault(u => (string)u["id"] == "app")?["version"] ?? version;
+					return r;
+				}
+				Leave(name, "Ann", city);
+				Leave(city, "Rome", age);
+				var updates = Actions(Leave(age, "abc", Id(load, "txtPhone")), 3).ToList();
+
+				Assert.Contains(updates, u => (string)u["id"] == age && (bool?)u["valid"] == false);
+				Assert.Contains(updates, u => u["errors"] is JsonArray errors && errors.Any(e =>
+					(string)e["key"] == age && (string)e["message"] == "Please enter the customer's age, as a whole number."));
+				Assert.Contains(updates, u => (string)u["id"] == "app" && (string)u["focusedControl"] == age);
+
+				// a whole number lets "DataGridView" open the grid window; its rows are read as the client reads them.
+				var opened = app.Event(new[] { new { id = age, value = "42" } }, null,
+					new { id = Id(load, "btnDGV"), type = "execute", args = new { } });
+				string grid = Id(opened, "dgv");
+				Func<JsonNode> firstRow = () => Actions(app.Post(new { type = 12, sid = app.Sid, clientId = app.ClientId, storeId = grid, first = 0, last = 4 }), 10).First()["data"];
+				Assert.Equal(new[] { "CUST1", "Company 1", "Contact 1", "Title 1", "Address 1" },
+					Enumerable.Range(1, 5).Select(i => (string)firstRow()[i.ToString()]));
+
+				// an empty Customer ID is refused; another one is kept until Load reloads the customers.
+				Func<string, object> endEdit = value => new { id = grid, type = "endEdit", args = new { Data = new { row = 0, col = 1, value } } };
+				app.Event(null, null, endEdit(""));
+				Assert.Equal("CUST1", (string)firstRow()["1"]);
+				app.Event(null, null, endEdit("X9"));
+				Assert.Equal("X9", (string)firstRow()["1"]);
+				app.Event(null, null, new { id = Id(opened, "btnLoad"), type = "execute", args = new { } });
+				Assert.Equal("CUST1", (string)firstRow()["1"]);
+			}
+		}
+	}
+}
+#endif

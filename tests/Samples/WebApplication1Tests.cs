@@ -1,0 +1,29 @@
+#if WISEJ_FRAMEWORK
+using System.Linq;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 009_WebApplication1 served by the host: a button moved by the user snaps to the 14-px grid.
+	public class WebApplication1Tests
+	{
+		[Fact]
+		public void AMovedButtonSnapsToTheGrid()
+		{
+			using (var app = new HostedApp(SampleFolder.Find("009_WebApplication1")))
+			{
+				var button = Id(app.Load(), "Button1");
+
+				// the client sends the dropped location and the end of the move.
+				var moved = app.Event(new[] { new { id = button, x = 300, y = 45 } }, null, new { id = button, type = "endmove", args = new { } });
+
+				var update = Actions(moved, 3).Single(u => (string)u["id"] == button);
+				Assert.Equal(294, (int)update["x"]);
+				Assert.Equal(42, (int)update["y"]);
+			}
+		}
+	}
+}
+#endif

@@ -1,0 +1,37 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 023_WiseJComboBug served by the host, driven with the JSON the browser client sends.
+	public class WiseJComboBugTests
+	{
+		[Fact]
+		public void TheRadioButtonsSwitchTheLanguageOfTheComboItems()
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, "023_WiseJComboBug", "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+
+			using (var app = new HostedApp(Path.Combine(folder, "023_WiseJComboBug")))
+			{
+				var load = app.Load();
+				string combo = Id(load, "comboBox1");
+				Func<JsonArray, string[]> items = r => Actions(r, 2).Concat(Actions(r, 3)).First(c => (string)c["id"] == combo)["items"]["added"]
+					.AsArray().Select(i => (string)i["text"]).ToArray();
+				Func<string, JsonArray> choose = name => app.Event(null, null, new { id = Id(load, name), type = "execute", args = new { } });
+
+				Assert.Equal(Enumerable.Range(1, 9).Select(i => "Item" + i), items(load));
+				Assert.Equal(Enumerable.Range(1, 9).Select(i => "XItem" + i), items(choose("rbLang2")));
+				Assert.Equal(Enumerable.Range(1, 9).Select(i => "Item" + i), items(choose("rbLang1")));
+			}
+		}
+	}
+}
+#endif

@@ -1,0 +1,34 @@
+#if WISEJ_FRAMEWORK
+using System.Linq;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 012_testDGVChart served by the host: the cell of row "Test 1" hosts a chart.
+	public class testDGVChartTests
+	{
+		[Fact]
+		public void TheRowTest1HostsAChartInItsCell()
+		{
+			using (var app = new HostedApp(SampleFolder.Find("012_testDGVChart")))
+			{
+				var load = app.Load();
+				var rows = Actions(app.Post(new { type = 12, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "DataGridView1"), first = 0, last = 9 }), 10).ToArray();
+
+				Assert.Equal("Test 1", (string)rows[0]["data"]["1"]);
+				var chartId = (string)rows[0]["data"]["2"]["widget"];
+				var chart = Actions(load, 2).Single(c => (string)c["id"] == chartId);
+
+				Assert.Equal("wisej.web.ext.ChartJS", (string)chart["className"]);
+				Assert.Equal(new[] { 2, 4, 6, 25, 22 }, chart["dataSets"][0]["data"].AsArray().Select(v => (int)v));
+				Assert.Equal(new[] { "2", "4", "6", "25", "22" }, chart["labels"].AsArray().Select(v => (string)v));
+				Assert.False((bool)chart["options"]["legend"]["display"]);
+				Assert.Equal("TestData", (string)chart["options"]["scales"]["yAxes"][0]["scaleLabel"]["labelString"]);
+				Assert.Equal("category", (string)chart["options"]["scales"]["xAxes"][0]["type"]);
+			}
+		}
+	}
+}
+#endif

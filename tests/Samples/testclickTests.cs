@@ -1,0 +1,45 @@
+#if WISEJ_FRAMEWORK
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using Wisej.Tests.Framework;
+using Xunit;
+using static Wisej.Tests.Framework.HostedApp;
+
+namespace Wisej.Tests.Samples
+{
+	// 017_testclick served by the host, driven with the JSON the browser client sends.
+	public class testclickTests
+	{
+		[Fact]
+		public void TheChildGridPaintsGreenAndRedChecksAndTheMenuItemShowsTheMessage()
+		{
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(folder, "017_testclick", "Default.json")))
+				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+
+			using (var app = new HostedApp(Path.Combine(folder, "017_testclick")))
+			{
+				var load = app.Load();
+
+				// the rows are read as the client reads them; the user-painted cell is an image url.
+				var rows = Actions(app.Post(new { type = 12, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "dgv1"), first = 0, last = 3 }), 10).ToList();
+				Func<int, Color> painted = row =>
+				{
+					using (var client = new WebClient())
+					using (var image = new Bitmap(new MemoryStream(client.DownloadData(app.BaseUrl + (string)rows[row]["styles"]["2"]["backgroundImages"]["image"]))))
+						return image.GetPixel(0, 0);
+				};
+				Assert.Equal(new[] { "1", "2" }, new[] { (string)rows[0]["data"]["1"], (string)rows[1]["data"]["1"] });
+				Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), painted(0).ToArgb());
+				Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), painted(1).ToArgb());
+
+				var clicked = app.Event(null, null, new { id = Id(load, "MenuItem2"), type = "execute", args = new { } });
+				Assert.Contains(Actions(clicked, 2), c => (string)c["className"] == "wisej.web.MessageBox" && (string)c["message"] == "MenuItem2.Click Fired");
+			}
+		}
+	}
+}
+#endif
