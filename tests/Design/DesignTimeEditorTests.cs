@@ -76,6 +76,19 @@ namespace Wisej.Tests.Design
 			Assert.Contains("[JavaScripts]", surface);
 		}
 
+		[Fact]
+		public void EditorDialogsLayOutFromTheirResources()
+		{
+			using (var code = new CodeEditorUI())
+			using (var html = new HtmlEditorUI())
+			using (var font = new FontEditorUI())
+			{
+				Assert.Equal("100%", code.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.OfType<System.Windows.Forms.ToolStripComboBox>().Single().Text);
+				Assert.Equal(9, html.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.OfType<System.Windows.Forms.ToolStripComboBox>().Single().Items.Count);
+				Assert.Equal("OK", font.AcceptButton is System.Windows.Forms.Button ok ? ok.Text : null);
+			}
+		}
+
 		[Theory]
 		[InlineData(typeof(ColumnHeaderCollectionEditor), typeof(ColumnHeader))]
 		[InlineData(typeof(MenuItemCollectionEditor), typeof(MenuItem))]

@@ -42,6 +42,26 @@ namespace Wisej.Tests.FrameworkMerge
 			Assert.Equal(first.Top, second.Top);
 		}
 
+		// Adding a child suspends and resumes the layout: the form scales only at the designer's own
+		// resume, so every child is scaled, not just the first one added.
+		[Fact]
+		public void AutoScale_ScalesEveryChild()
+		{
+			var form = new Form();
+			var first = new Label { Location = new Point(10, 10) };
+			var second = new Button { Location = new Point(100, 10) };
+			form.SuspendLayout();
+			form.AutoScaleMode = AutoScaleMode.Font;
+			var current = form.CurrentAutoScaleDimensions;
+			form.AutoScaleDimensions = new SizeF(current.Width / 2, current.Height / 2);
+			form.Controls.Add(first);
+			form.Controls.Add(second);
+			form.ResumeLayout(false);
+
+			Assert.Equal(new Point(20, 20), first.Location);
+			Assert.Equal(new Point(200, 20), second.Location);
+		}
+
 		// The control and form flags share state words: each one must sit on its own bit.
 		[Fact]
 		public void StateFlags_AreIndependent()
