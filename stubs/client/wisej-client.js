@@ -216,6 +216,24 @@
 				else if (wired(o, "execute")) fire(c.id, "execute");
 				else if (wired(o, "tap")) fire(c.id, "tap");
 			});
+			o.el.addEventListener("mousedown", function (ev) { // a Movable control (startmove/endmove wired) is dragged; x, y go back as state.
+				if (ev._moving || ev.button || !wired(o, "startmove") || c.allowMove === false) return;
+				ev._moving = true;
+				var x = ev.clientX - o.el.offsetLeft, y = ev.clientY - o.el.offsetTop, moved = false;
+				track(ev, function (e) {
+					if (!moved) fire(c.id, "startmove");
+					moved = true;
+					o.el.style.left = e.clientX - x + "px";
+					o.el.style.top = e.clientY - y + "px";
+				}, function () {
+					if (!moved) return;
+					function stop(e) { e.stopPropagation(); } // no click at the end of a drag.
+					o.el.addEventListener("click", stop, true);
+					setTimeout(function () { o.el.removeEventListener("click", stop, true); }, 0);
+					pending[c.id] = { id: c.id, x: o.el.offsetLeft, y: o.el.offsetTop };
+					fire(c.id, "endmove");
+				});
+			});
 		}
 		s = o.el.style;
 		if (!k.own) { // geometry only from what this response changed (a window may have been centered).
@@ -235,6 +253,7 @@
 	}
 	function attach(o) {
 		var c = o.c, p = comps[c.parent], target = p && p.el ? p.box : (c.topLevel ? document.body : null);
+		if (o.cell || p && p.hold && (p.c.controls || []).indexOf(c.id) < 0) target = o.cell || p.hold; // a grid cell's widget, or embedded in a grid.
 		if (!target) { // no parent (an embedded editor, a removed control): not shown.
 			if (o.el.parentNode && !p) o.el.parentNode.removeChild(o.el);
 			return;
@@ -362,6 +381,13 @@
 				var td = el("td", "border:1px solid #ddd;padding:0 4px;white-space:nowrap;overflow:hidden;text-align:" +
 					(/right$/i.test(ta) ? "right" : /center$/i.test(ta) ? "center" : "left"), tr);
 				td.textContent = x.i === 0 ? (r.newRow ? "*" : "") : v == null || typeof v === "object" ? "" : String(v);
+				var w = v && v.widget && comps[v.widget]; // a cell holding a control ({widget, widgetDock}) shows it.
+				if (w && w.el) {
+					w.cell = td;
+					td.style.cssText += ";position:relative;padding:0";
+					td.appendChild(w.el);
+					if (v.widgetDock === "fill") w.el.style.cssText += ";left:0;top:0;width:100%;height:100%";
+				}
 				clk(td, function () {
 					if (c.enabled === false) return;
 					o.sel = ri;
@@ -388,6 +414,20 @@
 					box.addEventListener("blur", function () { end(true); });
 				});
 			});
+		});
+	}
+
+	function toolBar(o, bar) { // the tools of a control: small buttons; a click sends toolClick with the tool's id.
+		bar.innerHTML = "";
+		bar.style.display = (o.c.tools || []).length ? "" : "none";
+		(o.c.tools || []).forEach(function (t) {
+			var b = el("button", "float:" + (t.position === "left" ? "left" : "right") + ";font:11px sans-serif;margin:1px;padding:0 4px;height:20px" +
+				(t.visible === false ? ";display:none" : "") + (t.pressed ? ";background:#cde" : ""), bar), img = theme.images && theme.images[t.icon];
+			if (img) el("img", "width:14px;height:14px;vertical-align:middle", b).src = img;
+			else b.textContent = t.name || t.icon || "";
+			b.title = text(t.toolTipText);
+			b.disabled = t.enabled === false;
+			clk(b, function () { fire(o.c.id, "toolClick", { Tool: t.id }); });
 		});
 	}
 
@@ -564,17 +604,30 @@
 		"wisej.web.CheckedListBox": listBox, "wisej.web.VirtualCheckedListBox": listBox,
 		"wisej.web.DataGrid": {
 			make: function (o) {
-				o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff";
-				o.table = el("table", "border-collapse:collapse;table-layout:fixed;font:inherit", o.el);
-				o.box = el("div"); // child controls (cell editors) are not shown: cells are edited in place.
+				o.el.style.cssText += ";overflow:hidden;border:1px solid #999;background:#fff";
+				o.cells = el("div", "position:absolute;display:flex;flex-direction:column", o.el); // inside the padding the docked children leave.
+				o.bar = el("div", "flex:none;overflow:hidden;background:#eee", o.cells);
+				o.table = el("table", "border-collapse:collapse;table-layout:fixed;font:inherit;background:#fff", el("div", "flex:1;overflow:auto", o.cells));
+				o.box = el("div", "position:absolute;left:0;top:0", o.el); // the child controls (docked panels...).
+				o.hold = el("div"); // embedded children (cell editors, cell widgets) are not shown here: cells are edited in place.
 				gridLoad(o);
 			},
-			upd: gridDraw,
+			upd: function (o) {
+				var p = o.c.padding || {};
+				["left", "top", "right", "bottom"].forEach(function (k) { o.cells.style[k] = Math.max(0, p[k] || 0) + "px"; });
+				o.cells.style.flexDirection = o.c.toolsPosition === "bottom" ? "column-reverse" : "column";
+				toolBar(o, o.bar);
+				gridDraw(o);
+			},
 			click: none
 		},
 		"wisej.web.TreeView": {
-			make: function (o) { o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff"; },
-			upd: treeDraw,
+			make: function (o) {
+				o.el.style.cssText += ";overflow:auto;border:1px solid #999;background:#fff";
+				o.bar = el("div", "overflow:hidden;background:#eee", o.el);
+				o.box = el("div", "", o.el);
+			},
+			upd: function (o) { toolBar(o, o.bar); treeDraw(o); },
 			click: none
 		},
 		"wisej.web.Panel": {
@@ -724,6 +777,7 @@
 	};
 	K["wisej.web.SplitButton"] = K["wisej.web.Button"];
 	K["wisej.web.Control"] = K["wisej.web.UserControl"] = K["wisej.web.FlowLayoutPanel"] = K["wisej.web.ScrollableControl"] = container;
+	window.WisejClient = { classes: K }; // page scripts add their own classes (e.g. 006's my.FormWithHtmlTitle).
 
 	// ---- calls from the server, focus, browser size ----
 	function resize(o) { if (wired(o, "resize")) fire(o.c.id, "resize", { Size: { width: innerWidth, height: innerHeight } }); }

@@ -82,7 +82,10 @@ namespace Wisej.Tests.Design
 			using (var code = new CodeEditorUI())
 			using (var html = new HtmlEditorUI())
 			using (var font = new FontEditorUI())
+			using (var layout = new AutoLayoutPanel())
+			using (var docked = new DockedEditor())
 			{
+				Assert.Equal(4, layout.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.OfType<System.Windows.Forms.ToolStripComboBox>().Single().Items.Count);
 				Assert.Equal("100%", code.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.OfType<System.Windows.Forms.ToolStripComboBox>().Single().Text);
 				Assert.Equal(9, html.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.OfType<System.Windows.Forms.ToolStripComboBox>().Single().Items.Count);
 				Assert.Equal("OK", font.AcceptButton is System.Windows.Forms.Button ok ? ok.Text : null);
