@@ -19,7 +19,12 @@
  *    where the control wires it, else "tap"; typed text as state {id,value}; focus changes as the app
  *    state {version, focusedControl, activeWindow} (from which the server moves the focus) plus the
  *    wired focusin/focusout events; list/combo/grid/tree selections and grid cell edits as the events
- *    those controls wire; window close and move; the splitter distance as state.
+ *    those controls wire; window close and move; the splitter distance as state; a Movable control
+ *    (startmove/endmove wired) dragged, its x, y as state; the tools of a grid or tree as small buttons
+ *    sending toolClick {Tool: id}.
+ *  - A grid shows its child controls (docked panels...) over it, its cells inside its padding, and a
+ *    cell's {widget, widgetDock} control in the cell.
+ * Page scripts add client classes through window.WisejClient.classes (e.g. chartjs.js, an app's own form).
  * Only the class names and keys the server writes are handled; the only styling is position, size,
  * visibility, borders and the colours and fonts the configs send (theme colours and fonts looked up).
  * The server sizes a window's client area as the window less a 1px border, so the caption and main
