@@ -1,7 +1,7 @@
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using Wisej.Design.Common;
+using Wisej.Design.Wizards;
 using Wisej.Core;
 using Wisej.Web.Design;
 

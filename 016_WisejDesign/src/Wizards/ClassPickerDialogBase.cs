@@ -301,6 +301,7 @@ namespace Wisej.Design.Wizards
 			if (this.imageList.Images.IndexOfKey(key) == -1)
 			{
 				var tbi = new ToolboxItem(type);
+				if (tbi.Bitmap != null)
 				this.imageList.Images.Add(key,
 					(Image)tbi.Bitmap);
 			}
