@@ -84,6 +84,7 @@
 	}
 	function post(events, app) { // pending state goes with every event.
 		var msg = { type: 2, state: Object.keys(pending).map(function (id) { return pending[id]; }), events: events || [] };
+		msg.state.forEach(function (v) { if (comps[v.id]) Object.assign(comps[v.id].c, v); }); // as the server keeps it: not echoed back.
 		pending = {};
 		if (app) msg.application = [Object.assign({ id: "app", version: appVersion }, app)];
 		return send(msg);
@@ -222,7 +223,7 @@
 				else if (wired(o, "tap")) fire(c.id, "tap");
 			});
 			o.el.addEventListener("mousedown", function (ev) { // a Movable control (startmove/endmove wired) is dragged; x, y go back as state.
-				if (ev._moving || ev.button || !wired(o, "startmove") || c.allowMove === false) return;
+				if (ev._moving || ev.button || !wired(o, "startmove") || c.allowMove === false || /^(INPUT|TEXTAREA|SELECT)$/.test(ev.target.tagName)) return;
 				ev._moving = true;
 				var x = ev.clientX - o.el.offsetLeft, y = ev.clientY - o.el.offsetTop, moved = false;
 				track(ev, function (e) {
