@@ -387,6 +387,8 @@
 				var td = el("td", "border:1px solid #ddd;padding:0 4px;white-space:nowrap;overflow:hidden;text-align:" +
 					(/right$/i.test(ta) ? "right" : /center$/i.test(ta) ? "center" : "left"), tr);
 				td.textContent = x.i === 0 ? (r.newRow ? "*" : "") : v == null || typeof v === "object" ? "" : String(v);
+				var bi = r.styles && r.styles[x.i] && r.styles[x.i].backgroundImages; // a cell painted on the server.
+				if (bi && bi.image) td.style.background = "url('" + bi.image + "') no-repeat left top";
 				var w = v && v.widget && comps[v.widget]; // a cell holding a control ({widget, widgetDock}) shows it.
 				if (w && w.el) {
 					w.cell = td;
