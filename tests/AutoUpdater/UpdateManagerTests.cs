@@ -136,7 +136,11 @@ namespace Wisej.Tests.AutoUpdater
             AsyncCompletedEventArgs result = null;
             var progress = new DownloadProgress();
 
-            progress.Download(null, UpdateManager.S3Url("releases/Wisej-1.2.3.exe"), e => result = e);
+            // the download completes on the UI thread, as in the tray program's message loop.
+            var context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            try { progress.Download(null, UpdateManager.S3Url("releases/Wisej-1.2.3.exe"), e => result = e); }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(context); }
 
             try
             {
