@@ -163,7 +163,7 @@ namespace Wisej.Core.License
                             var folder =
                                 Path.Combine(
                                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                                    @"TalleLia\Wisej");
+                                    "TalleLia", "Wisej");
 
                             if (!Directory.Exists(folder))
                             {
