@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Wisej.AutoUpdater;
 using Wisej.AutoUpdater.Controllers;
 using Wisej.AutoUpdater.Model;
@@ -19,7 +20,7 @@ namespace Wisej.Tests.AutoUpdater
         private static readonly string[] Keys =
         {
             "releases/Wisej-0.9.0.exe", "releases/Wisej-1.0.0.exe", "releases/Wisej-1.1.0.exe",
-            "releases/Wisej-1.2.3.exe", "releases/Wisej-1.3.0.txt",
+            "releases/Wisej-1.2.3.exe", "releases/Wisej-1.2.3.txt", "releases/Wisej-1.3.0.txt",
             "builds/Wisej-1.2.4.exe", "beta/Wisej-2.0.0-beta.exe"
         };
 
@@ -128,6 +129,25 @@ namespace Wisej.Tests.AutoUpdater
             // the check just ran: the next is an hour away.
             Tick(manager);
             Assert.Equal(1, popups);
+        }
+
+        [Fact]
+        public void The_build_list_shows_the_release_notes_of_the_selected_build_and_none_for_one_without()
+        {
+            new Settings().Save();
+            using (var form = new UpdateForm())
+            {
+                // showing the window checks for builds and selects the newest.
+                form.Show();
+                var list = (ListView)typeof(UpdateForm).GetField("listViewBuilds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                var notes = (TextBox)typeof(UpdateForm).GetField("textBoxNotes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                Assert.Equal("1.2.3", list.SelectedItems[0].Text);
+                Assert.Equal("installer releases/Wisej-1.2.3.txt", notes.Text);
+
+                list.Items[1].Selected = true;
+                Assert.Equal("1.1.0", list.SelectedItems[0].Text);
+                Assert.Equal("", notes.Text);
+            }
         }
 
         [Fact]

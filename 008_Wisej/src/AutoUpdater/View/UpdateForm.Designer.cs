@@ -35,6 +35,8 @@ namespace Wisej.AutoUpdater.View
 			this.columnVersion = new System.Windows.Forms.ColumnHeader();
 			this.columnType = new System.Windows.Forms.ColumnHeader();
 			this.columnLicense = new System.Windows.Forms.ColumnHeader();
+			this.labelNotes = new System.Windows.Forms.Label();
+			this.textBoxNotes = new System.Windows.Forms.TextBox();
 			this.panelSettings = new System.Windows.Forms.Panel();
 			this.labelFrequency = new System.Windows.Forms.Label();
 			this.comboFrequency = new System.Windows.Forms.ComboBox();
@@ -83,9 +85,10 @@ namespace Wisej.AutoUpdater.View
 			this.listViewBuilds.Location = new System.Drawing.Point(12, 88);
 			this.listViewBuilds.MultiSelect = false;
 			this.listViewBuilds.Name = "listViewBuilds";
-			this.listViewBuilds.Size = new System.Drawing.Size(496, 190);
+			this.listViewBuilds.Size = new System.Drawing.Size(496, 100);
 			this.listViewBuilds.TabIndex = 0;
 			this.listViewBuilds.View = System.Windows.Forms.View.Details;
+			this.listViewBuilds.SelectedIndexChanged += new System.EventHandler(this.listViewBuilds_SelectedIndexChanged);
 			// 
 			// columnVersion
 			// 
@@ -101,6 +104,22 @@ namespace Wisej.AutoUpdater.View
 			// 
 			this.columnLicense.Text = "License";
 			this.columnLicense.Width = 190;
+			// 
+			// labelNotes
+			// 
+			this.labelNotes.Location = new System.Drawing.Point(12, 194);
+			this.labelNotes.Name = "labelNotes";
+			this.labelNotes.Size = new System.Drawing.Size(496, 20);
+			this.labelNotes.Text = Wisej.AutoUpdater.Properties.Resources.ReleaseNotes;
+			// 
+			// textBoxNotes
+			// 
+			this.textBoxNotes.Location = new System.Drawing.Point(12, 214);
+			this.textBoxNotes.Multiline = true;
+			this.textBoxNotes.Name = "textBoxNotes";
+			this.textBoxNotes.ReadOnly = true;
+			this.textBoxNotes.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+			this.textBoxNotes.Size = new System.Drawing.Size(496, 64);
 			// 
 			// panelSettings
 			// 
@@ -215,6 +234,8 @@ namespace Wisej.AutoUpdater.View
 			this.Controls.Add(this.labelTitle);
 			this.Controls.Add(this.labelVersion);
 			this.Controls.Add(this.listViewBuilds);
+			this.Controls.Add(this.labelNotes);
+			this.Controls.Add(this.textBoxNotes);
 			this.Controls.Add(this.labelStatus);
 			this.Controls.Add(this.buttonDownload);
 			this.Controls.Add(this.buttonCheck);
@@ -240,6 +261,8 @@ namespace Wisej.AutoUpdater.View
 		private System.Windows.Forms.ColumnHeader columnVersion;
 		private System.Windows.Forms.ColumnHeader columnType;
 		private System.Windows.Forms.ColumnHeader columnLicense;
+		private System.Windows.Forms.Label labelNotes;
+		private System.Windows.Forms.TextBox textBoxNotes;
 		private System.Windows.Forms.Panel panelSettings;
 		private System.Windows.Forms.Label labelFrequency;
 		private System.Windows.Forms.ComboBox comboFrequency;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Wisej.AutoUpdater.Controllers;
@@ -8,8 +9,8 @@ using Wisej.AutoUpdater.Properties;
 namespace Wisej.AutoUpdater.View
 {
 	/// <summary>
-	/// Lists the builds newer than the installed version, marks the ones the licence covers and
-	/// downloads the selected installer. Also holds the settings panel.
+	/// Lists the builds newer than the installed version, marks the ones the licence covers, shows the
+	/// selected build's release notes and downloads its installer. Also holds the settings panel.
 	/// </summary>
 	public partial class UpdateForm : Form
 	{
@@ -100,6 +101,7 @@ namespace Wisej.AutoUpdater.View
 			this.panelSettings.Visible = false;
 
 			this.listViewBuilds.Items.Clear();
+			this.textBoxNotes.Text = "";
 			foreach (var build in builds)
 			{
 				var item = new ListViewItem(new[] {
@@ -125,6 +127,18 @@ namespace Wisej.AutoUpdater.View
 					+ " " + builds[0].Version + ", current version " + this.settings.CurrentVersion;
 			}
 			this.buttonDownload.Enabled = builds.Length > 0;
+		}
+
+		private void listViewBuilds_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			this.textBoxNotes.Text = "";
+			if (this.listViewBuilds.SelectedItems.Count == 0)
+				return;
+
+			// the notes of a build are a .txt beside its installer; a build without one shows none.
+			var key = Path.ChangeExtension(((Build)this.listViewBuilds.SelectedItems[0].Tag).Key, ".txt");
+			if (UpdateManager.S3ReadFileInfo(key).Exists)
+				this.textBoxNotes.Text = UpdateManager.S3ReadObject(key);
 		}
 
 		private void ShowSettings()
