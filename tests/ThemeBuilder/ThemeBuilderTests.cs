@@ -110,6 +110,18 @@ namespace Wisej.Tests.ThemeBuilder
         }
 
         [Fact]
+        public void While_the_licence_window_is_open_the_tree_and_tool_strip_take_no_input()
+        {
+            Call(builder, "CheckDeveloperLicense", false);
+            Application.DoEvents();
+            var licenseForm = Application.OpenForms.OfType<LicenseForm>().Single();
+
+            Assert.False(Field<ThemeTree>("themeTree").Enabled);
+            Assert.False(Field<ToolStrip>("toolStrip").Enabled);
+            licenseForm.Close();
+        }
+
+        [Fact]
         public void A_colour_and_a_property_edited_in_the_grid_are_saved_as_json()
         {
             var theme = Open();

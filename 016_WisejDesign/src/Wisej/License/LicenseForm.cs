@@ -41,9 +41,6 @@ namespace Wisej.License
 		[DllImport("user32.dll")]
 		private static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
 
-		[DllImport("user32.dll", SetLastError = true)]
-		private static extern bool EnableWindow(IntPtr hWnd, bool enable);
-
 		/// <summary>
 		/// Disposes the previous panel and fills the area below the info panel. For example, with a
 		/// form height of 508 and a top of 315, the height is 193.
@@ -86,7 +83,7 @@ namespace Wisej.License
 		{
 			// Blocks input to the designer while this form is open. FormClosed enables it again.
 			if (DesignerControl.IsHandleCreated)
-				EnableWindow(DesignerControl.Handle, false);
+				DesignerControl.Enabled = false;
 			LoadPanel();
 			licenseInfoPanel.MouseDown += LicenseInfoPanel_MouseDown;
 		}
@@ -150,7 +147,7 @@ namespace Wisej.License
 		private void LicenseForm_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			if (DesignerControl.IsHandleCreated)
-				EnableWindow(DesignerControl.Handle, true);
+				DesignerControl.Enabled = true;
 			var license = License;
 			var failCallback = FailCallback;
 			var validateCallback = ValidateCallback;
