@@ -27,6 +27,17 @@ namespace Wisej.Tests.FrameworkMerge
 			Assert.Null(button.Parent);
 		}
 
+		// An auto-sized label measures its text: its preferred width grows with the text.
+		[Fact]
+		public void AutoSize_LabelPreferredWidthFollowsItsText()
+		{
+			var label = new Label { AutoSize = true, Text = "Red" };
+			var width = label.GetPreferredSize(Size.Empty).Width;
+
+			label.Text = "This Label Should Turn Red";
+			Assert.True(label.GetPreferredSize(Size.Empty).Width > width + 50);
+		}
+
 		// The toolkit lays a panel out with the panel's own engine: a flow panel puts its children in a row.
 		[Fact]
 		public void FlowLayoutPanel_FlowsItsChildren()

@@ -2188,7 +2188,7 @@ namespace Wisej.Base
 		public override bool AutoSize
 		{
 			get => base.AutoSize;
-			set => base.AutoSize = value;
+			set { SetState(STATE_AUTOSIZETEXT, value); base.AutoSize = value; }
 		}
 
 		/// <summary>
