@@ -17,6 +17,7 @@ namespace Wisej.Tests.Framework
 			var label = new Label { Name = "label", Text = "Hello" };
 			var button = new Button { Name = "button", Text = "Press", Top = 30 };
 			button.Click += (s, e) => label.Text = "Clicked";
+			label.Click += (s, e) => { Application.Download("report.txt", null, f => label.Text = f); Application.DownloadAndOpen("_blank", "report.txt"); };
 			var form = new Form { Name = "form", Text = "Pipeline" };
 			form.Controls.Add(label);
 			form.Controls.Add(button);
@@ -65,6 +66,26 @@ namespace Wisej.Tests.Framework
 
 			// nothing changed: the empty reply.
 			Assert.Equal("[{\"type\":0}]", app.Event().ToJsonString());
+		}
+
+		// The label's downloads: the file's bytes with its name (inline when opened), then the callback names it.
+		[Fact]
+		public void DownloadAnswersTheFileWithItsNameAndRunsTheCallback()
+		{
+			File.WriteAllText(Path.Combine(folder, "report.txt"), "the report");
+			var load = app.Load();
+			var urls = Actions(app.Event(null, null, new { id = Id(load, "label"), type = "execute", args = new { } }), 5)
+				.Where(c => (string)c["name"] == "navigate").Select(c => (string)c["args"][0]).ToList();
+			Assert.Equal(2, urls.Count);
+
+			using (var client = new System.Net.WebClient())
+			{
+				Assert.Equal("the report", client.DownloadString(app.BaseUrl + urls[0]));
+				Assert.Equal("attachment; filename=report.txt", client.ResponseHeaders["Content-Disposition"]);
+				Assert.Equal("the report", client.DownloadString(app.BaseUrl + urls[1]));
+				Assert.Equal("inline; filename=report.txt", client.ResponseHeaders["Content-Disposition"]);
+			}
+			Assert.Contains(Actions(app.Event(), 3), u => (string)u["text"] == "report.txt");
 		}
 
 		// A session is restored only for its own client; other services need a session.

@@ -550,10 +550,10 @@ namespace Wisej.Core {
 						return;
 					}
 
-					string file = x.file ?? "";
+					string file = x.path ?? "";
 					string name = x.name ?? "";
-					bool inline = x.inline ?? false;
-					int callback = x.callback ?? -1;
+					bool inline = x.open ?? false;
+					int callback = x.id ?? -1;
 
 					// Return a content file from the content root.
 					if (!string.IsNullOrEmpty(file) && file.Length > 2) {

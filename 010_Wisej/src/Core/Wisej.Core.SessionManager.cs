@@ -292,7 +292,7 @@ namespace Wisej.Core {
 			var request = context.Request;
 
 			// retrieve the session id using the resource id in the query string.
-			if (service == ResponseManager.ServiceType.Load || service == ResponseManager.ServiceType.Postback) {
+			if (service == ResponseManager.ServiceType.Load || service == ResponseManager.ServiceType.Postback || service == ResponseManager.ServiceType.None) {
 				var resourceId = request != null ? (string)request.Query[RESOURCE_ID] : null;
 				if (!string.IsNullOrEmpty(resourceId))
 					ResIdToSessionId.TryGetValue(resourceId, out sessionId);
