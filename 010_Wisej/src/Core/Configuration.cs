@@ -91,7 +91,7 @@ namespace Wisej.Core
 				// on explicit values here.
 				this.NetworkCheckInterval = values.networkCheckInterval ?? MIN_POLLINGINTERVAL;
 				this.DropDuplicateClicks = values.dropDuplicateClicks ?? false;
-				this.DisableMinification = values.disableMinification ?? false;
+				this.DisableMinification = WisejConfiguration.MinificationDisabled = values.disableMinification ?? false;
 				this.DisableClientObjectModel = values.disableClientObjectModel ?? false;
 				this.WebSocketCompressionThreshold = values.webSocketCompressionThreshold ?? 2048;
 				// When "debug" is absent, the global debug mode applies. An explicit value in the
