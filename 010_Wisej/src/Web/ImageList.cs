@@ -626,7 +626,7 @@ namespace Wisej.Web {
 				set {
 					// -1 is allowed and means "no image"; anything below it is rejected.
 					if (value < -1) {
-						throw new ArgumentOutOfRangeException("ImageIndex", SR.GetString(SR.InvalidLowBoundArgumentEx, "ImageIndex", value));
+						throw new ArgumentOutOfRangeException("ImageIndex", SR.GetString(SR.InvalidLowBoundArgumentEx, "ImageIndex", value, -1));
 					}
 					// Index and Key are mutually exclusive: setting one clears the other, and only
 					// an actual change does so.

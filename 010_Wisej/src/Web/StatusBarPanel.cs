@@ -312,7 +312,7 @@ namespace Wisej.Web {
                     // throws. Zero is allowed; any negative value throws and leaves both MinWidth
                     // and Width unchanged.
                     if (value < 0) {
-                        throw new ArgumentOutOfRangeException("MinWidth", SR.GetString(SR.InvalidLowBoundArgumentEx, "MinWidth", value));
+                        throw new ArgumentOutOfRangeException("MinWidth", SR.GetString(SR.InvalidLowBoundArgumentEx, "MinWidth", value, 0));
                     }
 
                     _minWidth = value;
