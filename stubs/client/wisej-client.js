@@ -23,7 +23,8 @@
  *    (startmove/endmove wired) dragged, its x, y as state; the tools of a grid or tree as small buttons
  *    sending toolClick {Tool: id}.
  *  - A grid shows its child controls (docked panels...) over it, its cells inside its padding, and a
- *    cell's {widget, widgetDock} control in the cell.
+ *    cell's {widget, widgetDock} control in the cell; a cell is edited while the server keeps its
+ *    editor open (editCell/closeEditor) and shows the value the server keeps.
  * Page scripts add client classes through window.WisejClient.classes (e.g. chartjs.js, an app's own form).
  * Only the class names and keys the server writes are handled; the only styling is position, size,
  * visibility, borders and the colours and fonts the configs send (theme colours and fonts looked up).
@@ -367,12 +368,14 @@
 		});
 	}
 	function gridDraw(o) {
-		var c = o.c, t = o.table, rh = c.rowHeight || 22, cols = (c.columns || []).map(function (id, i) {
+		var c = o.c, t = o.table, ed = o.edit, focus = ed && document.activeElement === ed.box, rh = c.rowHeight || 22, cols = (c.columns || []).map(function (id, i) {
 			owners[id] = c.id;
 			return { i: i, c: (comps[id] || { c: {} }).c };
 		}).filter(function (x) { return x.i === 0 ? c.rowHeadersVisible !== false : x.c.visible !== false; })
 			.sort(function (a, b) { return a.i === 0 ? -1 : b.i === 0 ? 1 : (a.c.position || a.i) - (b.c.position || b.i); });
+		o.drawing = true; // the editor taken out to be drawn again is not left.
 		t.innerHTML = "";
+		o.drawing = false;
 		var hr = el("tr", "height:" + (c.headerCellHeight || rh) + "px;background:" + (color(c.headerBackColor) || "#eee"), el("thead", "", t));
 		if (c.headerCellsVisible === false) hr.style.display = "none";
 		cols.forEach(function (x) {
@@ -389,6 +392,11 @@
 				td.textContent = x.i === 0 ? (r.newRow ? "*" : "") : v == null || typeof v === "object" ? "" : String(v);
 				var bi = r.styles && r.styles[x.i] && r.styles[x.i].backgroundImages; // a cell painted on the server.
 				if (bi && bi.image) td.style.background = "url('" + bi.image + "') no-repeat left top";
+				if (ed && ed.row === ri && ed.col === x.i) { // the editor the server opened (editCell), until it closes it.
+					if (!ed.box) focus = ed.box = gridEditor(o, ed, td.textContent);
+					td.textContent = "";
+					td.appendChild(ed.box);
+				}
 				var w = v && v.widget && comps[v.widget]; // a cell holding a control ({widget, widgetDock}) shows it.
 				if (w && w.el) {
 					w.cell = td;
@@ -398,31 +406,32 @@
 				}
 				clk(td, function () {
 					if (c.enabled === false) return;
+					if (o.edit && o.edit.box && o.edit.box.parentNode !== td) o.edit.box.blur(); // leaving the editor ends the edit.
 					o.sel = ri;
 					[].forEach.call(body.rows, function (row, n) { row.style.background = n === ri ? "#cde" : ""; });
 					post([{ id: c.id, type: "focusCellChanged", args: { Data: cell } },
 						{ id: c.id, type: "selectionChanged", args: { Data: [{ minIndex: ri, maxIndex: ri }] } },
 						{ id: c.id, type: "gridCellTap", args: { Data: cell } }]);
 				});
-				td.addEventListener("dblclick", function () { // edits the cell in place; the value goes back with endEdit.
+				td.addEventListener("dblclick", function () { // asks to edit the cell: the server opens the editor.
 					if (x.i === 0 || x.c.editable === false || c.readOnly || c.enabled === false || td.firstChild && td.firstChild.tagName) return;
-					var box = el("input", "box-sizing:border-box;width:100%;font:inherit;border:0;margin:0;padding:0"), done = false;
-					box.value = td.textContent;
-					td.textContent = "";
-					td.appendChild(box);
-					box.focus();
 					fire(c.id, "beginEdit", { Data: cell });
-					function end(ok) {
-						if (done) return;
-						done = true;
-						td.textContent = ok ? box.value : (v == null ? "" : String(v));
-						fire(c.id, ok ? "endEdit" : "cancelEdit", { Data: ok ? { row: ri, col: x.i, value: box.value } : cell });
-					}
-					box.addEventListener("keydown", function (e) { if (e.key === "Enter") end(true); if (e.key === "Escape") end(false); });
-					box.addEventListener("blur", function () { end(true); });
 				});
 			});
 		});
+		if (focus) ed.box.focus();
+	}
+	function gridEditor(o, ed, value) { // the value goes back with endEdit; the cell shows what the server keeps.
+		var box = el("input", "box-sizing:border-box;width:100%;font:inherit;border:1px solid #39f;margin:0;padding:0"), sent;
+		box.value = value;
+		function end(type) {
+			if (o.edit !== ed || o.drawing || sent === type + box.value) return;
+			sent = type + box.value;
+			fire(o.c.id, type, { Data: { row: ed.row, col: ed.col, value: type === "endEdit" ? box.value : undefined } });
+		}
+		box.addEventListener("keydown", function (e) { if (e.key === "Enter") end("endEdit"); if (e.key === "Escape") end("cancelEdit"); });
+		box.addEventListener("blur", function () { end("endEdit"); });
+		return box;
 	}
 
 	function toolBar(o, bar) { // the tools of a control: small buttons; a click sends toolClick with the tool's id.
@@ -798,6 +807,8 @@
 				case "reload": location.reload(); break;
 				case "updateSessionId": sid = a[0]; break;
 				case "reloadData": if (o && o.table) gridLoad(o); break;
+				case "editCell": if (o && o.table) { o.edit = { col: a[0], row: a[1] }; gridDraw(o); } break; // args: column, row, editor.
+				case "closeEditor": if (o && o.table) { o.edit = null; gridDraw(o); } break;
 				case "updateRows": // args: the {index, row} items.
 					if (o && o.table) { [].concat.apply([], a).forEach(function (r) { (o.rows = o.rows || [])[r.index] = r.row; }); gridDraw(o); }
 					break;

@@ -526,8 +526,9 @@ namespace Wisej.Web {
 			int row = this.Rows.ToRealIndex((int)(data.row ?? -1));
 			object value = data.value;
 
-			if (!_editing && IsValidCell(col, row)) {
-				if (!SetCurrentCell(col, row) || !BeginEditInternal(false, true))
+			// the value of another cell is not written into the cell being edited.
+			if (!_editing || _currentCellAddress != new Point(col, row)) {
+				if (!IsValidCell(col, row) || !SetCurrentCell(col, row) || !BeginEditInternal(false, true))
 					return;
 			}
 
