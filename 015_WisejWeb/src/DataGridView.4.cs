@@ -86,5 +86,14 @@ namespace Wisej.Web
 			if (!This.DesignMode)
 				WireWebEvents(config);
 		}
+
+		/// <summary>
+		/// Sends the padding again when the docked children are laid out (one resized by the user...).
+		/// </summary>
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			base.OnLayout(e);
+			Update();
+		}
 	}
 }

@@ -20,8 +20,8 @@
  *    state {version, focusedControl, activeWindow} (from which the server moves the focus) plus the
  *    wired focusin/focusout events; list/combo/grid/tree selections and grid cell edits as the events
  *    those controls wire; window close and move; the splitter distance as state; a Movable control
- *    (startmove/endmove wired) dragged, its x, y as state; the tools of a grid or tree as small buttons
- *    sending toolClick {Tool: id}.
+ *    (startmove/endmove wired) dragged, its x, y as state; a resizable edge dragged, the new size as
+ *    state; the tools of a grid or tree as small buttons sending toolClick {Tool: id}.
  *  - A grid shows its child controls (docked panels...) over it, its cells inside its padding, and a
  *    cell's {widget, widgetDock} control in the cell; a cell is edited while the server keeps its
  *    editor open (editCell/closeEditor) and shows the value the server keeps.
@@ -249,6 +249,7 @@
 			if (d.width != null) s.width = d.width + "px";
 			if (d.height != null) s.height = d.height + "px";
 		}
+		if (d.resizableEdges) edges(o, d.resizableEdges);
 		s.display = c.visible === false ? "none" : o.disp;
 		o.face.style.backgroundColor = color(c.backgroundColor) || o.bg;
 		o.face.style.color = color(c.textColor) || o.fg;
@@ -296,6 +297,29 @@
 		ev.preventDefault();
 		document.addEventListener("mousemove", m);
 		document.addEventListener("mouseup", u);
+	}
+	function edges(o, names) { // a resizable edge dragged: the new size (and x or y for the left or top edge) goes back as state.
+		(o.edges || []).forEach(function (h) { o.el.removeChild(h); });
+		o.edges = list(names).map(function (edge) {
+			var v = edge === "left" || edge === "right", size = v ? "width" : "height", pos = v ? "left" : "top", sign = edge === pos ? -1 : 1;
+			var h = el("div", "position:absolute;z-index:20;" + (v ? "top:0;bottom:0;width:5px;cursor:ew-resize;" : "left:0;right:0;height:5px;cursor:ns-resize;") + edge + ":0", o.el);
+			h.addEventListener("mousedown", function (ev) {
+				var s = o.el.style, p = v ? ev.clientX : ev.clientY, s0 = v ? o.el.offsetWidth : o.el.offsetHeight, p0 = v ? o.el.offsetLeft : o.el.offsetTop, n = 0;
+				ev.stopPropagation();
+				track(ev, function (e) {
+					n = Math.max(-s0, ((v ? e.clientX : e.clientY) - p) * sign);
+					s[size] = s0 + n + "px";
+					if (sign < 0) s[pos] = p0 - n + "px";
+				}, function () {
+					if (!n) return;
+					var st = pending[o.c.id] = { id: o.c.id };
+					st[size] = s0 + n;
+					if (sign < 0) st[v ? "x" : "y"] = p0 - n;
+					post([]);
+				});
+			});
+			return h;
+		});
 	}
 	function drag(o) { // moves a window by its caption and tells the server the new location.
 		o.cap.addEventListener("mousedown", function (ev) {

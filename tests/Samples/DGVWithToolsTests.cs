@@ -30,6 +30,11 @@ namespace Wisej.Tests.Samples
 				Assert.Equal(new[] { "panel3:bottom", "panel2:top", "panel1:right", "treeView1:left" },
 					children.Select(c => (string)c["name"] + ":" + (string)c["resizableEdges"][0]));
 				Assert.All(children.Take(3), c => Assert.True((bool)c["showCaption"]));
+
+				// the left panel dragged 60px wider: the grid's cells move with it.
+				var panel1 = (string)grid["controls"][2];
+				var resized = Actions(app.Event(new[] { new { id = panel1, width = (int)created[panel1]["width"] + 60 } }), 3).ToList();
+				Assert.Contains(resized, u => (string)u["id"] == (string)grid["id"] && (int)u["padding"]["left"] == (int)grid["padding"]["left"] + 60);
 			}
 		}
 	}
