@@ -93,7 +93,7 @@ namespace Wisej.Design {
 		}
 	}
 
-	public abstract class CodeEditor : UITypeEditor {
+	public class CodeEditor : UITypeEditor {
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) {
 			return UITypeEditorEditStyle.Modal;
 		}
@@ -117,9 +117,9 @@ namespace Wisej.Design {
 						if (uiService != null)
 							form.Font = (Font)uiService.Styles["DialogFont"] ?? form.Font;
 
-						// Dynamic objects are edited as JavaScript text and parsed back on OK;
-						// other editors pass the string through unchanged.
-						bool textPropertyEditor = !IsDynamicObjectEditor;
+						// Dynamic objects, and any value that is not a string, are edited as
+						// JavaScript text and parsed back on OK; strings pass through unchanged.
+						bool textPropertyEditor = !IsDynamicObjectEditor && (value == null || value is string);
 						if (textPropertyEditor) {
 							form.Value = (string)value;
 							form.SyntaxCheck = false;

@@ -92,6 +92,32 @@ namespace Wisej.Tests.Design
 			}
 		}
 
+		[Fact]
+		public void CodeMembersGetTheCodeEditorAndItEditsDynamicObjects()
+		{
+			// the seven members the framework gives the code editor: the JavaScript extender's through a container.
+			using (var container = new Container())
+			{
+				var button = new Button();
+				container.Add(button);
+				container.Add(new JavaScript());
+				var widget = new Widget();
+				var members = new (object Component, string Name)[] {
+					(new StyleSheet(), "Styles"), (button, "InitScript"), (button, "CssStyle"), (widget, "InitScript"),
+					(widget, "Options"), (button, "JavaScript"), (new JavaScript.ClientEvent(), "JavaScript")
+				};
+				foreach (var member in members)
+					Assert.IsType<CodeEditor>(TypeDescriptor.GetProperties(member.Component)[member.Name].GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+			}
+
+			// a dynamic object goes to the dialog as text and comes back parsed.
+			dynamic options = new Wisej.Core.DynamicObject();
+			options.size = 3;
+			var context = new EditorContext(new OkEditorService());
+			dynamic edited = new CodeEditor().EditValue(context, context, (object)options);
+			Assert.Equal(3, (int)edited.size);
+		}
+
 		[Theory]
 		[InlineData(typeof(ColumnHeaderCollectionEditor), typeof(ColumnHeader))]
 		[InlineData(typeof(MenuItemCollectionEditor), typeof(MenuItem))]
@@ -133,6 +159,13 @@ namespace Wisej.Tests.Design
 			private readonly Type[] types;
 			public Discovery(params Type[] types) { this.types = types; }
 			public ICollection GetTypes(Type baseType, bool excludeGlobalTypes) { return this.types; }
+		}
+
+		private class OkEditorService : System.Windows.Forms.Design.IWindowsFormsEditorService
+		{
+			public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) { return System.Windows.Forms.DialogResult.OK; }
+			public void DropDownControl(System.Windows.Forms.Control control) { }
+			public void CloseDropDown() { }
 		}
 
 		private class EditorContext : ITypeDescriptorContext
