@@ -93,6 +93,23 @@ namespace Wisej.Tests.Design
 		}
 
 		[Fact]
+		public void MenuTreeNodeAndImageSourceDialogsLoadTheirImagesAndNodes()
+		{
+			using (var menu = new MenuEditor())
+			using (var nodes = new TreeNodeCollectionEditorUI())
+			using (var images = new ImageSourceEditorUI())
+			{
+				Assert.Equal(2, menu.Controls.OfType<System.Windows.Forms.TreeView>().Single().ImageList.Images.Count);
+				var tree = nodes.Controls.OfType<System.Windows.Forms.TreeView>().Single();
+				Assert.Equal(new[] { "Node0", "Node1", "Node2", "Node3", "Node4", "Node5" }, tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+				Assert.Equal(2, tree.ImageList.Images.Count);
+				var folders = (System.Windows.Forms.TreeView)images.Controls.Find("treeFolders", true).Single();
+				Assert.Equal(new Size(16, 16), folders.ImageList.Images[1].Size);
+				Assert.Equal(3, ((System.Windows.Forms.TableLayoutPanel)folders.Parent).ColumnStyles.Count);
+			}
+		}
+
+		[Fact]
 		public void CodeMembersGetTheCodeEditorAndItEditsDynamicObjects()
 		{
 			// the seven members the framework gives the code editor: the JavaScript extender's through a container.
