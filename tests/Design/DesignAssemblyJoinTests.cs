@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Wisej.Tests.Design
 {
-	// The framework names its designers, editors, converters and serializers by assembly-qualified strings;
+	// The framework and the design assembly name their designers, editors, converters and serializers by assembly-qualified strings;
 	// each one that names the design assembly must name a type that assembly holds.
 	public class DesignAssemblyJoinTests
 	{
@@ -22,7 +22,7 @@ namespace Wisej.Tests.Design
 			var design = typeof(Wisej.Design.ControlDesigner).Assembly;
 
 			const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
-			var names = framework.GetTypes()
+			var names = framework.GetTypes().Concat(design.GetTypes())
 				.SelectMany(t => new MemberInfo[] { t }.Concat(t.GetMembers(all)))
 				.SelectMany(m => m.GetCustomAttributesData())
 				.Where(a => NamingAttributes.Contains(a.AttributeType) && a.ConstructorArguments.Count > 0)
