@@ -42,22 +42,22 @@ namespace Wisej.Tests.Samples
 					new { id = Id(load, "btnDGV"), type = "execute", args = new { } });
 				string grid = Id(opened, "dgv");
 				Func<int, JsonNode> row = i => Actions(app.Post(new { type = 12, sid = app.Sid, clientId = app.ClientId, storeId = grid, first = 0, last = 4 }), 10).ElementAt(i)["data"];
-				Func<JsonNode> firstRow = () => row(0);
+				var first = row(0);
 				Assert.Equal(new[] { "CUST1", "Company 1", "Contact 1", "Title 1", "Address 1" },
-					Enumerable.Range(1, 5).Select(i => (string)firstRow()[i.ToString()]));
+					Enumerable.Range(1, 5).Select(i => (string)first[i.ToString()]));
 
 				// an empty Customer ID is refused; another one is kept until Load reloads the customers.
 				Func<string, int, object> endEdit = (value, r) => new { id = grid, type = "endEdit", args = new { Data = new { row = r, col = 1, value } } };
 				var refused = app.Event(null, null, endEdit("", 0));
-				Assert.Equal("CUST1", (string)firstRow()["1"]);
+				Assert.Equal("CUST1", (string)row(0)["1"]);
 				Assert.DoesNotContain(Actions(refused, 5), x => (string)x["name"] == "closeEditor");
 				// an edit of another row while the refused one is open changes neither.
 				app.Event(null, null, endEdit("C2X", 1));
-				Assert.Equal(new[] { "CUST1", "CUST2" }, new[] { (string)firstRow()["1"], (string)row(1)["1"] });
+				Assert.Equal(new[] { "CUST1", "CUST2" }, new[] { (string)row(0)["1"], (string)row(1)["1"] });
 				app.Event(null, null, endEdit("X9", 0));
-				Assert.Equal("X9", (string)firstRow()["1"]);
+				Assert.Equal("X9", (string)row(0)["1"]);
 				app.Event(null, null, new { id = Id(opened, "btnLoad"), type = "execute", args = new { } });
-				Assert.Equal("CUST1", (string)firstRow()["1"]);
+				Assert.Equal("CUST1", (string)row(0)["1"]);
 			}
 		}
 	}
