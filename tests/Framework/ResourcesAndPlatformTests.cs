@@ -23,6 +23,37 @@ namespace Wisej.Tests.Framework
 			Assert.Equal(nameof(SR.ButtonImageDescr), SR.GetString(nameof(SR.ButtonImageDescr)));
 		}
 
+		// Each range check below 0 throws its ArgumentOutOfRangeException with the name, the value and the bound.
+		[Fact]
+		public void LowBoundChecks_NameTheValueAndTheBound()
+		{
+			Session.Current = (Session)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Session));
+			try
+			{
+				var checks = new (string Name, System.Action Set)[]
+				{
+					("seconds", () => Wisej.Web.Application.SetSessionTimeout(-1)),
+					("AutoPopDelay", () => new Wisej.Web.HelpTip().AutoPopDelay = -1),
+					("InitialDelay", () => new Wisej.Web.HelpTip().InitialDelay = -1),
+					("MaxLength", () => new Wisej.Web.TextBox().MaxLength = -1),
+					("AutomaticDelay", () => new Wisej.Web.ToolTip().AutomaticDelay = -1),
+					("AutoPopDelay", () => new Wisej.Web.ToolTip().AutoPopDelay = -1),
+					("InitialDelay", () => new Wisej.Web.ToolTip().InitialDelay = -1),
+					("MaxFileSize", () => new Wisej.Web.Upload().MaxFileSize = -1),
+				};
+				foreach (var check in checks)
+				{
+					var e = Assert.Throws<System.ArgumentOutOfRangeException>(check.Set);
+					Assert.Equal(check.Name, e.ParamName);
+					Assert.StartsWith($"Value of '-1' is not valid for '{check.Name}'. '{check.Name}' must be greater than or equal to 0.", e.Message);
+				}
+			}
+			finally
+			{
+				Session.Current = null;
+			}
+		}
+
 		// A compressed response is complete (the final block is written) and the original body is restored;
 		// Brotli is never chosen on this platform.
 		[Fact]

@@ -113,7 +113,7 @@ namespace Wisej.Web
                 // Negative delays are rejected; zero is allowed and is also the default value.
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException(nameof(AutoPopDelay), SR.GetString("InvalidLowBoundArgumentEx", nameof(AutoPopDelay), value));
+                    throw new ArgumentOutOfRangeException(nameof(AutoPopDelay), SR.GetString("InvalidLowBoundArgumentEx", nameof(AutoPopDelay), value, 0));
                 }
 
                 if (this._autoPopDelay != value)
@@ -143,7 +143,7 @@ namespace Wisej.Web
                 // the field changes.
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException(nameof(InitialDelay), SR.GetString("InvalidLowBoundArgumentEx", nameof(InitialDelay), value));
+                    throw new ArgumentOutOfRangeException(nameof(InitialDelay), SR.GetString("InvalidLowBoundArgumentEx", nameof(InitialDelay), value, 0));
                 }
 
                 if (this._initialDelay != value)

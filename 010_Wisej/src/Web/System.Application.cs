@@ -482,7 +482,7 @@ namespace Wisej.Web
                 // Negative values are rejected before clamping, so -1 throws instead of silently
                 // becoming 60.
                 if (seconds < 0)
-                    throw new ArgumentOutOfRangeException("seconds", SR.GetString("InvalidLowBoundArgumentEx", "seconds", seconds));
+                    throw new ArgumentOutOfRangeException("seconds", SR.GetString("InvalidLowBoundArgumentEx", "seconds", seconds, 0));
 
                 // Values from 0 to 59 are raised to 60; for example 30 becomes 60 and 600 stays
                 // 600.

@@ -361,7 +361,7 @@ namespace Wisej.Web
 			{
 				if (value < 0)
 				{
-					throw new ArgumentOutOfRangeException(nameof(MaxLength), SR.GetString("InvalidLowBoundArgumentEx", nameof(MaxLength), value));
+					throw new ArgumentOutOfRangeException(nameof(MaxLength), SR.GetString("InvalidLowBoundArgumentEx", nameof(MaxLength), value, 0));
 				}
 
 				if (this._maxLength != value)

@@ -97,7 +97,7 @@ namespace Wisej.Web
             {
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException(nameof(this.AutomaticDelay), SR.GetString("InvalidLowBoundArgumentEx", "AutomaticDelay", value));
+                    throw new ArgumentOutOfRangeException(nameof(this.AutomaticDelay), SR.GetString("InvalidLowBoundArgumentEx", "AutomaticDelay", value, 0));
                 }
 
                 if (this._automaticDelay != value)
@@ -130,7 +130,7 @@ namespace Wisej.Web
             {
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException(nameof(this.AutoPopDelay), SR.GetString("InvalidLowBoundArgumentEx", "AutoPopDelay", value));
+                    throw new ArgumentOutOfRangeException(nameof(this.AutoPopDelay), SR.GetString("InvalidLowBoundArgumentEx", "AutoPopDelay", value, 0));
                 }
 
                 if (this._autoPopDelay != value)
@@ -169,7 +169,7 @@ namespace Wisej.Web
             {
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException(nameof(this.InitialDelay), SR.GetString("InvalidLowBoundArgumentEx", "InitialDelay", value));
+                    throw new ArgumentOutOfRangeException(nameof(this.InitialDelay), SR.GetString("InvalidLowBoundArgumentEx", "InitialDelay", value, 0));
                 }
 
                 if (this._initialDelay != value)

@@ -431,7 +431,7 @@ namespace Wisej.Web
 					{
 						throw new ArgumentOutOfRangeException(
 							"MaxFileSize",
-							SR.GetString("InvalidLowBoundArgumentEx", 0));
+							SR.GetString("InvalidLowBoundArgumentEx", "MaxFileSize", value, 0));
 					}
 
 					if (this._maxFileSize != value)
