@@ -233,7 +233,7 @@ namespace Wisej.Web
 		public static void StartPolling(int interval)
 		{
 			if (interval <= 0)
-				throw new ArgumentOutOfRangeException(nameof(interval), SR.GetString("InvalidLowBoundArgumentEx", nameof(interval), interval));
+				throw new ArgumentOutOfRangeException(nameof(interval), SR.GetString("InvalidLowBoundArgumentEx", nameof(interval), interval, 1));
 
 			// Polling only applies when the client is not on a WebSocket, so the call is logged
 			// and dropped instead of being sent.
