@@ -53,9 +53,8 @@ namespace Wisej.Design.Wizards
 			// update, so it must be read before anything rewrites the label.
 			this.countTemplate = this.labelCount.Text;
 
-			// LoadTypes and PopulateTypeList run inside Task.Run and touch labelCount and listView
-			// from a worker thread; this static switch stops those calls from throwing, for every
-			// control in the process.
+			// LoadTypes runs inside Task.Run and sets labelCount from a worker thread; this static
+			// switch stops that call from throwing, for every control in the process.
 			System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = false;
 		}
 
@@ -161,8 +160,9 @@ namespace Wisej.Design.Wizards
 		}
 
 		/// <summary>
-		/// When both are set, the provider wins over the DTE. BeginUpdate is held across the
-		/// background load and only released after the filter is reapplied.
+		/// When both are set, the provider wins over the DTE. The types load on a background
+		/// thread and are listed on the dialog's thread; BeginUpdate is held across both and only
+		/// released after the filter is reapplied.
 		/// </summary>
 		private async Task FillTypeList()
 		{
@@ -174,17 +174,24 @@ namespace Wisej.Design.Wizards
 			this.labelCount.Text = string.Format(countTemplate, 0);
 
 			// load the types on a background thread.
-			await Task.Run(() =>
+			Type[] types = await Task.Run(() =>
 			{
 				if (this.provider != null)
 				{
-					this.PopulateTypeList(this.LoadTypes(this.provider));
+					return this.LoadTypes(this.provider);
 				}
 				else if (this.dte != null)
 				{
-					this.PopulateTypeList(this.LoadTypes(this.dte));
+					return this.LoadTypes(this.dte);
 				}
+				return null;
 			});
+
+			// list them on the dialog's thread.
+			if (this.provider != null || this.dte != null)
+			{
+				this.PopulateTypeList(types);
+			}
 
 			// need to apply the filter again 
 			if(this.filter.Text != "")
