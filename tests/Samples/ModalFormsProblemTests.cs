@@ -1,6 +1,5 @@
 #if WISEJ_FRAMEWORK
 using System;
-using System.IO;
 using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
@@ -14,11 +13,7 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TheCheckedModalDialogTurnsTheLabelRedAndResetTurnsItBlack()
 		{
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(folder, "020_ModalFormsProblem", "Default.json")))
-				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-
-			using (var app = new HostedApp(Path.Combine(folder, "020_ModalFormsProblem")))
+			using (var app = new HostedApp(SampleFolder.Find("020_ModalFormsProblem")))
 			{
 				var load = app.Load();
 				Func<string, object> click = id => new { id, type = "execute", args = new { } };

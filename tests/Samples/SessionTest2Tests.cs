@@ -1,6 +1,5 @@
 #if WISEJ_FRAMEWORK
 using System;
-using System.IO;
 using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
@@ -14,11 +13,7 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TheSessionValueWrittenOnLoadIsReadBackByTheButton()
 		{
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(folder, "021_SessionTest2", "Default.json")))
-				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-
-			using (var app = new HostedApp(Path.Combine(folder, "021_SessionTest2")))
+			using (var app = new HostedApp(SampleFolder.Find("021_SessionTest2")))
 			{
 				// Load writes Session.UserCode; the click reads it as a member and through the indexer.
 				var load = app.Load();

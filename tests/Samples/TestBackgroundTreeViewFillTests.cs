@@ -1,6 +1,5 @@
 #if WISEJ_FRAMEWORK
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Wisej.Tests.Framework;
@@ -15,13 +14,9 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TheTreeListsTheFolderAndShadesTheFilesOfHiddenFolders()
 		{
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(folder, "018_TestBackgroundTreeViewFill", "Default.json")))
-				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-
 			// the app's path is kept once per process (one app per server): here other apps ran before.
 			typeof(Wisej.Web.Application).GetField("_startupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			using (var app = new HostedApp(Path.Combine(folder, "018_TestBackgroundTreeViewFill")))
+			using (var app = new HostedApp(SampleFolder.Find("018_TestBackgroundTreeViewFill")))
 			{
 				var nodes = Actions(app.Load(), 2).Where(c => (string)c["className"] == "wisej.web.TreeNode").ToDictionary(n => (string)n["label"]);
 

@@ -1,6 +1,5 @@
 #if WISEJ_FRAMEWORK
 using System;
-using System.IO;
 using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
@@ -14,11 +13,7 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TypingAnIdUpdatesTheOtherBoxBoundToTheSameCustomer()
 		{
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(folder, "022_TestBinding", "Default.json")))
-				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-
-			using (var app = new HostedApp(Path.Combine(folder, "022_TestBinding")))
+			using (var app = new HostedApp(SampleFolder.Find("022_TestBinding")))
 			{
 				var load = app.Load();
 				var boxes = Actions(load, 2).Where(c => (string)c["className"] == "wisej.web.TextBox").ToList();

@@ -1,6 +1,5 @@
 #if WISEJ_FRAMEWORK
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Wisej.Tests.Framework;
@@ -15,11 +14,7 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TheRadioButtonsSwitchTheLanguageOfTheComboItems()
 		{
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(folder, "023_WiseJComboBug", "Default.json")))
-				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-
-			using (var app = new HostedApp(Path.Combine(folder, "023_WiseJComboBug")))
+			using (var app = new HostedApp(SampleFolder.Find("023_WiseJComboBug")))
 			{
 				var load = app.Load();
 				string combo = Id(load, "comboBox1");

@@ -16,11 +16,7 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TheChildGridPaintsGreenAndRedChecksAndTheMenuItemShowsTheMessage()
 		{
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(folder, "017_testclick", "Default.json")))
-				folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-
-			using (var app = new HostedApp(Path.Combine(folder, "017_testclick")))
+			using (var app = new HostedApp(SampleFolder.Find("017_testclick")))
 			{
 				var load = app.Load();
 
