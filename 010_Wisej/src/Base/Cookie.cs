@@ -532,10 +532,16 @@ namespace Wisej.Base
             sb.Append('=');
 
             // A deleted cookie is sent with an empty value and an expiration in 1970 so the
-            // browser discards it. Its other attributes are omitted.
+            // browser discards it. Only its domain and path are kept, to match the original cookie.
             if (this.Deleted)
             {
                 sb.Append(";Expires=Thu, 01 Jan 1970 00:00:00 UTC");
+
+                if (this.Domain != "")
+                    sb.Append(";Domain=").Append(this.Domain);
+
+                if (this.Path != "")
+                    sb.Append(";Path=").Append(this.Path);
             }
             else
             {
