@@ -235,6 +235,8 @@ namespace Wisej.Base
 
 			// Cleared cookies move to the deleted list so Render can send them to the browser as
 			// deletions.
+			foreach (var cookie in cookies)
+				cookie.Deleted = true;
 			deleted.AddRange(cookies);
 			cookies.Clear();
 		}
