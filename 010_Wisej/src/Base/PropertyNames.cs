@@ -9,18 +9,18 @@ namespace Wisej.Base
 	internal static class PropertyNames
 	{
 		/// <summary>
-		/// Text, Appearance and BorderStyle have no initializer and stay null.
+		/// Text, Appearance and BorderStyle are also taken from the shared layout names.
 		/// </summary>
-		public static readonly string Text;
+		public static readonly string Text = System.Windows.Forms.Layout.PropertyNames.Text;
 		public static readonly string Size = System.Windows.Forms.Layout.PropertyNames.Size;
 		public static readonly string Image = System.Windows.Forms.Layout.PropertyNames.Image;
 		public static readonly string Parent = System.Windows.Forms.Layout.PropertyNames.Parent;
 		public static readonly string Bounds = System.Windows.Forms.Layout.PropertyNames.Bounds;
 		public static readonly string Visible = System.Windows.Forms.Layout.PropertyNames.Visible;
 		public static readonly string AutoSize = System.Windows.Forms.Layout.PropertyNames.AutoSize;
-		public static readonly string Appearance;
+		public static readonly string Appearance = System.Windows.Forms.Layout.PropertyNames.Appearance;
 		public static readonly string CheckAlign = System.Windows.Forms.Layout.PropertyNames.CheckAlign;
-		public static readonly string BorderStyle;
+		public static readonly string BorderStyle = System.Windows.Forms.Layout.PropertyNames.BorderStyle;
 		public static readonly string TextAlign = System.Windows.Forms.Layout.PropertyNames.TextAlign;
 
 		public static readonly string RightToLeft = System.Windows.Forms.Layout.PropertyNames.RightToLeft;
