@@ -934,7 +934,7 @@ namespace Wisej.Base
 			return new ResponsiveProfile
 			{
 				Name = this.Name,
-				Values = this.Values
+				Values = new Dictionary<string, object>(this.Values)
 			};
 		}
 
@@ -943,8 +943,8 @@ namespace Wisej.Base
 		/// </summary>
 		object ICloneable.Clone()
 		{
-			// The clone shares this profile's Values dictionary and has no owner until it is added
-			// to a collection.
+			// The clone has its own copy of this profile's Values dictionary and has no owner until
+			// it is added to a collection.
 			return this.Clone();
 		}
 
