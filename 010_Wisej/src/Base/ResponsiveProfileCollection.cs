@@ -199,6 +199,9 @@ public class ResponsiveProfileCollection : SynchronizedList<ResponsiveProfile>, 
 	{
 		if (profile != null)
 		{
+			var existing = FindIndex(o => o.Name == profile.Name);
+			if (existing > -1 && existing < index)
+				index--;
 			Remove(profile.Name);
 			profile.Owner = this;
 			base.Insert(index, profile);
@@ -212,10 +215,13 @@ public class ResponsiveProfileCollection : SynchronizedList<ResponsiveProfile>, 
 	{
 		lock (SyncRoot)
 		{
-			// All same-named profiles are removed before inserting, so removals before the index
-			// shift where the range lands.
+			// All same-named profiles are removed before inserting, and the index moves back for
+			// each removal before it.
 			foreach (var profile in profiles)
 			{
+				var existing = FindIndex(o => o.Name == profile.Name);
+				if (existing > -1 && existing < index)
+					index--;
 				Remove(profile.Name);
 				profile.Owner = this;
 			}
