@@ -227,15 +227,18 @@ public static class TextUtils {
 	[ThreadStatic]
 	private static Graphics? _deviceContext = null;
 
+	[ThreadStatic]
+	private static Bitmap? _deviceBitmap = null;
+
 	private static Graphics DeviceContext {
 		get {
 			if (_deviceContext is null) {
 				lock (_textUtilsLocker) {
 					if (_deviceContext is null) {
-						// The 1x1 bitmap only provides a measuring surface. It is disposed as soon
-						// as the Graphics has been created.
-						using var bitmap = new Bitmap(1, 1);
-						_deviceContext = Graphics.FromImage(bitmap);
+						// The 1x1 bitmap only provides a measuring surface. It is kept alive for
+						// as long as the Graphics that was created from it.
+						_deviceBitmap = new Bitmap(1, 1);
+						_deviceContext = Graphics.FromImage(_deviceBitmap);
 					}
 				}
 			}
@@ -328,7 +331,7 @@ public static class TextUtils {
 						}
 						else if (Char.IsWhiteSpace(strArray[i][0])) {
 							sb.Append('&');
-							sb.Append(strArray[i]);
+							sb.Append(EscapeTextInternal(strArray[i]));
 							handleMnemonic = !handleMnemonic;
 						}
 						else if (doneUnderline) {
