@@ -65,7 +65,8 @@ internal class WeakEventHandlerList {
 
 			// Remove handler for the target.
 
-			foreach (var handler in Handlers.Where(h => h.Target == value.Target).ToArray()) {
+			var keyHandlers = Events[key]?.GetInvocationList();
+			foreach (var handler in Handlers.Where(h => h.Target == value.Target && h.Method == value.Method && keyHandlers != null && keyHandlers.Contains(h.Handler)).Take(1).ToArray()) {
 				Handlers.Remove(handler);
 				Events.RemoveHandler(key, handler.Handler);
 			}
@@ -125,6 +126,8 @@ internal class WeakEventHandlerList {
 		public bool IsAlive => target?.IsAlive ?? true;
 
 		public object Target => this.target?.Target;
+
+		public MethodInfo Method => this.methodInfo;
 
 		public Action<object, EventArgs> Handler { get; set; }
 
