@@ -310,7 +310,7 @@ namespace Wisej.Core
 							// if the parsed value is still not of the desired type
 							// then try a conversion.
 							if (value.GetType() != valueType)
-								value = Convert.ChangeType(value, valueType, CultureInfo.InvariantCulture);
+								value = Convert.ChangeType(value, Nullable.GetUnderlyingType(valueType) ?? valueType, CultureInfo.InvariantCulture);
 						}
 
 						// invoke the callback.
