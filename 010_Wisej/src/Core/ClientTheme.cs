@@ -156,7 +156,11 @@ namespace Wisej.Core
 						else if (fi.LastWriteTime > theme.Timestamp)
 						{
 							// if the theme files are modified since the last we read, reload the theme file.
-							LoadTheme(theme, ReadFile(themeFilePath));
+							lock (theme)
+							{
+								LoadTheme(theme, ReadFile(themeFilePath));
+								theme._mixinsApplied = false;
+							}
 						}
 					}
 
