@@ -84,7 +84,7 @@ internal static partial class ClientThemeReader
                 {
                     var path = isResourceWx
                         ? ResourceManager.GetFileResourcePath(uri.OriginalString)
-                        : Path.Combine(ClientTheme.ProjectPath, baseUrl, uri.OriginalString);
+                        : Path.Combine(ClientTheme.ProjectPath ?? WisejContext.RootPath, baseUrl ?? string.Empty, uri.OriginalString);
 
                     if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
                     {
