@@ -92,7 +92,19 @@ internal class CompRefArray : System.Dynamic.DynamicObject {
         // Only array targets whose element type accepts a component get the components; a
         // single-component or non-array target gets the string array.
         if (binder.Type.IsArray && typeof(IWisejComponent).IsAssignableFrom(binder.Type.GetElementType()))
-            result = _components;
+        {
+            var elementType = binder.Type.GetElementType();
+            if (elementType == typeof(IWisejComponent))
+            {
+                result = _components;
+            }
+            else
+            {
+                var array = Array.CreateInstance(elementType, _components.Length);
+                Array.Copy(_components, array, _components.Length);
+                result = array;
+            }
+        }
         else
             result = _values;
         return true;
