@@ -150,7 +150,7 @@ namespace Wisej.Core
 		}
 
 		/// <summary>
-		/// Unregisters a component and pushes it onto the Disposed components queue of its parent session.
+		/// Unregisters a component without queuing a destroy for the client (for internal components).
 		/// 
 		/// Called by the component's dispose method only.
 		/// </summary>
@@ -181,7 +181,7 @@ namespace Wisej.Core
 		}
 
 		/// <summary>
-		/// Unregisters a group of components and pushes them onto the Disposed components queue of its parent session.
+		/// Unregisters a group of components without queuing a destroy for the client (for internal components).
 		/// 
 		/// Called by the Controls.Clear method only.
 		/// </summary>
@@ -212,15 +212,11 @@ namespace Wisej.Core
 					{
 						foreach (IWisejComponent component in components)
 						{
-							// Only components whose control and parent were created on the client
-							// are removed. Others are left registered and are not queued for a
-							// client destroy.
-							if (IsRendered(component))
-							{
-								component.IsNew = false;
-								component.IsDirty = false;
-								manager.RemoveComponent(component);
-							}
+							// Every component is removed, rendered or not. No destroy is queued:
+							// the client destroys these internal components with their owner.
+							component.IsNew = false;
+							component.IsDirty = false;
+							manager.RemoveComponent(component);
 						}
 					});
 				}
