@@ -93,6 +93,7 @@ namespace Wisej.Core
 				this.DropDuplicateClicks = values.dropDuplicateClicks ?? false;
 				this.DisableMinification = WisejConfiguration.MinificationDisabled = values.disableMinification ?? false;
 				this.DisableClientObjectModel = values.disableClientObjectModel ?? false;
+				this.EnableWebSocketCompression = values.enableWebSocketCompression ?? false;
 				this.WebSocketCompressionThreshold = values.webSocketCompressionThreshold ?? 2048;
 				// When "debug" is absent, the global debug mode applies. An explicit value in the
 				// file overrides it.
@@ -326,7 +327,10 @@ namespace Wisej.Core
 					}
 				}
 				else if (useCache)
-					Cache[filePath] = config;
+				{
+					lock (Cache)
+						Cache[filePath] = config;
+				}
 
 				if (config == null)
 				{
