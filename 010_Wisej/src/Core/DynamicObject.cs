@@ -327,7 +327,8 @@ namespace Wisej.Core
 				// The clone's array is trimmed to the exact length. The next append grows it
 				// through EnsureCapacity.
 				other.members = new Member[this.length];
-				Array.Copy(members, other.members, this.length);
+				if (members != null)
+					Array.Copy(members, other.members, this.length);
 
 				// Deep clone mutable objects.
 				for (int i = 0; i < other.length; i++)
@@ -900,7 +901,7 @@ namespace Wisej.Core
 					{
 						// Nested objects contribute only their own changed members. A null nested
 						// diff means no change, so the member is omitted.
-						var diff = ((DynamicObject)value).Diff((DynamicObject)o);
+						var diff = ((DynamicObject)value).Diff(o as DynamicObject);
 						if (diff != null)
 							result[m.Name] = diff;
 
