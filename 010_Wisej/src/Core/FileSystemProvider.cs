@@ -491,7 +491,7 @@ namespace Wisej.Core
 
 			// root path.
 			if (path.StartsWith(Root, StringComparison.InvariantCultureIgnoreCase))
-				return Path.Combine(_mappedRoot, path);
+				return Path.Combine(_mappedRoot, path.Substring(Root.Length));
 
 			// this check allows the user to use "root" directory w/o the ending slash.
 			if (path.Equals(Name, StringComparison.InvariantCultureIgnoreCase))
