@@ -52,8 +52,9 @@ namespace Wisej.Core
 					_options.Path = this._path;
 					_options.Secure = this._secure;
 					_options.Domain = this._domain;
-					// When Expires is never set, this is DateTime.MinValue.
-					_options.Expires = new DateTimeOffset(this._expires);
+					// When Expires is never set, this is DateTime.MinValue and the cookie has no expiry.
+					if (this._expires != DateTime.MinValue)
+						_options.Expires = new DateTimeOffset(this._expires);
 					_options.HttpOnly = this._httpOnly;
 					_options.SameSite = (Microsoft.AspNetCore.Http.SameSiteMode)this._sameSite;
 				}
@@ -122,8 +123,29 @@ namespace Wisej.Core
 		/// </summary>
 		public string Value
 		{
-			get { return _value; }
-			set { _value = value; }
+			get { return _values != null ? ValuesToString() : _value; }
+			set { _value = value; _values = null; }
+		}
+
+		private string ValuesToString()
+		{
+			var sb = new System.Text.StringBuilder();
+			bool first = true;
+			for (int i = 0; i < _values.Count; i++)
+			{
+				string key = _values.GetKey(i);
+				string[] vals = _values.GetValues(i) ?? new string[] { null };
+				foreach (string v in vals)
+				{
+					if (!first)
+						sb.Append('&');
+					first = false;
+					if (key != null)
+						sb.Append(key).Append('=');
+					sb.Append(v);
+				}
+			}
+			return sb.ToString();
 		}
 
 		/// <summary>
@@ -156,7 +178,7 @@ namespace Wisej.Core
 				if (_values == null)
 				{
 					// The values are parsed from Value once and then cached. Setting Value
-					// afterwards does not re-parse them.
+					// afterwards discards the cache so they are parsed again.
 					_values = FillFromString(Value);
 				}
 				return _values;
