@@ -57,6 +57,8 @@ namespace Wisej.Core
 			// of the request thread.
 			Task.Run(() =>
 			{
+				try
+				{
 				switch (requestName)
 				{
 					case APP:
@@ -73,9 +75,14 @@ namespace Wisej.Core
 						break;
 				}
 
-				// Not reached if a handler throws, in which case the returned task never
-				// completes.
+				// Not reached if a handler throws, in which case the exception is set on the
+				// returned task.
 				task.TrySetResult(null);
+				}
+				catch (Exception ex)
+				{
+					task.TrySetException(ex);
+				}
 			});
 
 			return task.Task;
