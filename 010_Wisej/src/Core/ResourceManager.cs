@@ -1544,7 +1544,7 @@ namespace Wisej.Core {
 						if (!resourceName.EndsWith(".min" + ext) && !resourceName.EndsWith("-min" + ext)) {
 
 							// first try the ".min." format.
-							var minPath = Path.Combine(rootPath, Path.ChangeExtension(resourceName, ".min" + ext));
+							var minPath = Path.Combine(rootPath, resourcePath, Path.ChangeExtension(resourceName, ".min" + ext));
 							if (File.Exists(minPath)) {
 
 								path = minPath;
@@ -1552,7 +1552,7 @@ namespace Wisej.Core {
 							else {
 
 								// then try the "-min." format.
-								minPath = Path.Combine(rootPath, Path.ChangeExtension(resourceName, "-min" + ext));
+								minPath = Path.Combine(rootPath, resourcePath, Path.ChangeExtension(resourceName, "-min" + ext));
 								if (File.Exists(minPath)) {
 
 									path = minPath;
