@@ -787,7 +787,7 @@ namespace Wisej.Core
                     }
 
                     // send the updates to the client.
-                    if (this.Modal == null)
+                    if (this.Modal == null || !this.IsHttp)
                     {
                         this.ProcessResponse(true);
                     }
