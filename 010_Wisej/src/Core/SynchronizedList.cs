@@ -499,8 +499,9 @@ namespace Wisej.Core
 
 		IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
-			// The non-generic enumerator is returned without taking the lock.
-			return ((System.Collections.IEnumerable)items).GetEnumerator();
+			// The non-generic enumerator also runs over a snapshot taken under the lock.
+			lock (sync)
+				return items.ToArray().GetEnumerator();
 		}
 
 		public bool Contains(T item)
@@ -543,9 +544,9 @@ namespace Wisej.Core
 
 		public IEnumerator<T> GetEnumerator()
 		{
-			// The lock covers only creating the enumerator; enumeration itself runs unlocked.
+			// The enumerator runs over a snapshot of the items taken under the lock.
 			lock (sync)
-				return items.GetEnumerator();
+				return ((IEnumerable<T>)items.ToArray()).GetEnumerator();
 		}
 		#endregion
 
