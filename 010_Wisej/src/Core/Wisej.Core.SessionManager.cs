@@ -81,8 +81,10 @@ namespace Wisej.Core {
 				session = (Session)CacheProvider.Get(sessionId);
 				if (session != null && session.IsDisposed) {
 					// remove orphaned genuine session.
-					CacheProvider.Remove(session.Id);
-					ResIdToSessionId.Remove(session.ResourceId);
+					lock (syncLock) {
+						CacheProvider.Remove(session.Id);
+						ResIdToSessionId.Remove(session.ResourceId);
+					}
 					session = null;
 				}
 			}
@@ -294,8 +296,11 @@ namespace Wisej.Core {
 			// retrieve the session id using the resource id in the query string.
 			if (service == ResponseManager.ServiceType.Load || service == ResponseManager.ServiceType.Postback || service == ResponseManager.ServiceType.None) {
 				var resourceId = request != null ? (string)request.Query[RESOURCE_ID] : null;
-				if (!string.IsNullOrEmpty(resourceId))
-					ResIdToSessionId.TryGetValue(resourceId, out sessionId);
+				if (!string.IsNullOrEmpty(resourceId)) {
+					lock (syncLock) {
+						ResIdToSessionId.TryGetValue(resourceId, out sessionId);
+					}
+				}
 			}
 
 			// then check for the session in a message property.
@@ -391,9 +396,10 @@ namespace Wisej.Core {
 			
 			session.Timeout = seconds;
 
-			// Uses the same 2x timeout, 60s minimum rule as Add, but does not update
+			// Uses the same 2x timeout, 60s minimum rule as Add and updates
 			// session.Expiration, which RefreshId reuses later.
 			var ts = seconds <= 0 ? TimeSpan.Zero : TimeSpan.FromSeconds(Math.Max(60, 2 * seconds)); // 2x timeout, 60s minimum.
+			session.Expiration = ts;
 			CacheProvider.Set(session.Id, session, ts, OnCacheItemRemoved);
 		}
 
@@ -455,8 +461,11 @@ namespace Wisej.Core {
 			// Index 1 means the segment directly after postback.wx, e.g. "/x/postback.wx/abc/y"
 			// gives "abc".
 			var sid = GetServicePath(path, 1);
-			if (!ResIdToSessionId.TryGetValue(sid, out string id))
-				return sid; // return an invalid session id.
+			string id;
+			lock (syncLock) {
+				if (!ResIdToSessionId.TryGetValue(sid, out id))
+					return sid; // return an invalid session id.
+			}
 
 			return id;
 		}
