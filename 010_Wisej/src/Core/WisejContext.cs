@@ -621,7 +621,7 @@ namespace Wisej.Core {
 		/// </summary>
 		/// <param name="socket">The WebSocket to use to send the response.</param>
 		/// <param name="length">The length of the data to send.</param>
-		private async void SendWebSocketResponse(WebSocket socket, long length)
+		private void SendWebSocketResponse(WebSocket socket, long length)
 		{
 			if (socket != null &&
 				socket.State == WebSocketState.Open)
@@ -630,7 +630,7 @@ namespace Wisej.Core {
 				// the segment is cut to the written length so trailing unused bytes are never
 				// sent. The int cast assumes the buffered output stays under 2 GB.
 				var data = new ArraySegment<byte>(this.buffer.GetBuffer(), 0, (int)length);
-				await socket.SendAsync(data, WebSocketMessageType.Text, true, CancellationToken.None);
+				socket.SendAsync(data, WebSocketMessageType.Text, true, CancellationToken.None).Wait();
 			}
 		}
 
@@ -639,7 +639,7 @@ namespace Wisej.Core {
 		/// </summary>
 		/// <param name="socket">The WebSocket to use to send the response.</param>
 		/// <param name="length">The length of the data to send.</param>
-		private async void SendWebSocketResponseGZip(WebSocket socket, long length)
+		private void SendWebSocketResponseGZip(WebSocket socket, long length)
 		{
 			if (socket != null &&
 				socket.State == WebSocketState.Open)
@@ -657,7 +657,7 @@ namespace Wisej.Core {
 						var data = new ArraySegment<byte>(compressed.GetBuffer(), 0, (int)compressed.Length);
 						// Compressed payloads go out as Binary messages while uncompressed ones go
 						// out as Text, so the message type is how the client tells the two apart.
-						await socket.SendAsync(data, WebSocketMessageType.Binary, true, CancellationToken.None);
+						socket.SendAsync(data, WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
 					}
 				}
 			}
@@ -668,7 +668,7 @@ namespace Wisej.Core {
 		/// </summary>
 		/// <param name="socket">The WebSocket to use to send the response.</param>
 		/// <param name="length">The length of the data to send.</param>
-		private async void SendWebSocketResponseBrotli(WebSocket socket, long length)
+		private void SendWebSocketResponseBrotli(WebSocket socket, long length)
 		{
 			if (socket != null &&
 				socket.State == WebSocketState.Open)
@@ -683,7 +683,7 @@ namespace Wisej.Core {
 						brotli.Close();
 
 						var data = new ArraySegment<byte>(compressed.GetBuffer(), 0, (int)compressed.Length);
-						await socket.SendAsync(data, WebSocketMessageType.Binary, true, CancellationToken.None);
+						socket.SendAsync(data, WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
 					}
 				}
 			}
