@@ -215,7 +215,8 @@ namespace Wisej.Core
                 else
                 {
                     // try finding an application with a custom route assigned to it.
-                    var applicationConfigurationFile = FindRoute(path, webBasePath);
+                    var applicationConfigurationFile = FindRoute(path,
+                        Path.GetFullPath(_env.WebRootPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
                     if (applicationConfigurationFile != null)
                     {
                         var configuration = Configuration.GetInstance(applicationConfigurationFile, GetUri(request));
@@ -317,9 +318,10 @@ namespace Wisej.Core
                     return null;
 
                 // "[foldername].json" sits next to the folder, e.g. "<webroot>/app" is checked as
-                // "<webroot>/app.json".
+                // "<webroot>/app.json"; for the webroot itself that file would be outside it.
+                var isRoot = path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar == basePath;
                 var file = Path.ChangeExtension(path, ".json");
-                if (File.Exists(file))
+                if (!isRoot && File.Exists(file))
                     return file;
 
                 file = Path.Combine(path, WisejConfiguration.DEFAULT_JSON);
@@ -327,7 +329,7 @@ namespace Wisej.Core
                     return file;
 
                 // reached the root, stop here.
-                if (path + Path.DirectorySeparatorChar == basePath)
+                if (isRoot)
                     return null;
 
                 // Each recursive call moves one folder up, and a null parent at the drive root
