@@ -235,11 +235,10 @@ namespace Wisej.Web
 			if (interval <= 0)
 				throw new ArgumentOutOfRangeException(nameof(interval), SR.GetString("InvalidLowBoundArgumentEx", nameof(interval), interval, 1));
 
-			// Polling only applies when the client is not on a WebSocket, so the call is logged
-			// and dropped instead of being sent.
+			// Polling is meant for the WebSocket mode, so the call is sent to the client.
 			if (IsWebSocket)
 			{
-				LogManager.Log("StartPolling ignored while a WebSocket connection is active.");
+				Application.Call("startPolling", Math.Max(1000, interval));
 				return;
 			}
 
@@ -256,7 +255,7 @@ namespace Wisej.Web
 		{
 			if (IsWebSocket)
 			{
-				LogManager.Log("EndPolling ignored while a WebSocket connection is active.");
+				Application.Call("endPolling");
 				return;
 			}
 
@@ -821,10 +820,9 @@ namespace Wisej.Web
 					{
 						if (_downloadCallbacks[i].Key == context)
 						{
-							// After a removal the next item shifts into position i, so i is
-							// decremented to check that slot again rather than skip it.
-							_downloadCallbacks.RemoveAt(i);
-							i--;
+							// The slot is cleared rather than removed, so the ids of later
+							// entries keep pointing to their own callbacks.
+							_downloadCallbacks[i] = default(KeyValuePair<IWisejComponent, Action<string>>);
 						}
 					}
 				}
