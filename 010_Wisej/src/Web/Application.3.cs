@@ -45,9 +45,10 @@ namespace Wisej.Web
 			{
 				var assemblyFullName = nameOrFile;
 
-				// When the name matches an assembly already in the AppDomain, asm is still null
-				// here, so the caller gets null and no resources are registered twice.
-				if (Array.Exists(appAssemblies, (o) => { return o.FullName == assemblyFullName || o.GetName().Name == assemblyFullName; }))
+				// When the name matches an assembly already in the AppDomain, that assembly is
+				// returned and no resources are registered twice.
+				asm = Array.Find(appAssemblies, (o) => { return o.FullName == assemblyFullName || o.GetName().Name == assemblyFullName; });
+				if (asm != null)
 					return asm;
 
 				// load the assembly by name.
