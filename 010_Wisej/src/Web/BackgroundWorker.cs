@@ -30,9 +30,9 @@ namespace Wisej.Web
 		/// <inheritdoc/>
 		protected override void OnDoWork( System.ComponentModel.DoWorkEventArgs e )
 		{
-			// All three overrides route the base handlers through Application.Update with the
-			// captured context, so handlers can update the session's UI.
-			Application.Update( _context, () => base.OnDoWork( e ) );
+			// The work runs in the captured context without a UI update; the progress and completion
+			// overrides route the base handlers through Application.Update so they can update the UI.
+			Application.RunInContext( _context, () => base.OnDoWork( e ) );
 		}
 
 		/// <inheritdoc/>
