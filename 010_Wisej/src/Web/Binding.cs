@@ -312,13 +312,13 @@ namespace Wisej.Web
                         // DesiredType without a null check.
                         var nullvalue = (desiredType != null && !desiredType.IsValueType) ? null : DataSourceNullValue;
                         
-                        // For a Nullable<T> target with no usable null value, e.Value stays
-                        // DBNull; only the local copy of the old value is cleared.
+                        // For a Nullable<T> target with no usable null value, e.Value is set
+                        // to null.
                         if (desiredType.IsGenericType && desiredType.GetGenericTypeDefinition() == typeof(Nullable<>))
                         {
                             if (nullvalue == null || nullvalue == DBNull.Value)
                             {
-                                o = null;
+                                e.Value = null;
                             }
                             else
                                 e.Value = nullvalue;
