@@ -413,9 +413,9 @@ namespace Wisej.Web {
 					bool wasCancelled;
 					this.ValidationCancelled = false;
 					var validated = ValidateActiveControl(out wasCancelled, true);
-					// Click is raised when validation passed and nothing was cancelled, and also
-					// when wasCancelled is reported.
-					if ((!this.ValidationCancelled && validated) || wasCancelled) {
+					// Click is raised when nothing was cancelled and either validation passed or
+					// wasCancelled is reported.
+					if (!this.ValidationCancelled && (validated || wasCancelled)) {
 						OnClick(EventArgs.Empty);
 					}
 				}
