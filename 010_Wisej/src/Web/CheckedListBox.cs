@@ -647,7 +647,10 @@ namespace Wisej.Web
 								if (newValue == CheckState.Indeterminate)
 									checkState = DBNull.Value;
 								else
-									checkState = property.Converter.ConvertTo(newValue, typeof(CheckState));
+									checkState = Formatter.ParseObject(newValue, property.PropertyType,
+										typeof(CheckState), property.Converter, CheckStateConverter,
+										System.Globalization.CultureInfo.CurrentCulture,
+										CheckState.Indeterminate, DBNull.Value);
 							}
 
 							property.SetValue(item, checkState);
