@@ -462,9 +462,9 @@ namespace Wisej.Web
 			r.enabled = this.Enabled;
 			r.position = this.Position;
 			r.autoHide = this.AutoHide;
-			// An auto-hide tool is sent as hidden at run time and left visible in the designer;
+			// An auto-hide tool is sent as hidden at run time while its control is enabled, and left visible in the designer;
 			// the client receives autoHide and position separately.
-			r.visible = this.Visible && (!this.AutoHide || ((IWisejComponent)this).DesignMode);
+			r.visible = this.Visible && (!this.AutoHide || ((IWisejComponent)this).DesignMode || !(this.Control?.Enabled ?? true));
 			r.toolTipText = TextUtils.EscapeTextInternal(this.ToolTipText, false, false, true);
 
 			// The icon is sent only when image settings exist, which is always true after
