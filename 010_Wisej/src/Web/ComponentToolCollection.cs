@@ -121,9 +121,9 @@ namespace Wisej.Web
 				// points at this collection and its later changes or disposal do not affect it.
 				tools[index].Owner = null;
 				value.Owner = this;
-				// This path never calls Update, so a replacement is not marked for rendering
-				// unless something else does it.
+				// The replacement is marked for rendering through Update.
 				this.tools[index] = value;
+				this.Update();
 			}
 		}
 
