@@ -495,7 +495,8 @@ namespace Wisej.Web
                 case "drag":
                     var e = new QueryContinueDragEventArgs(args);
                     this.OnQueryContinueDrag(e);
-                    Application.DragDrop.DragAction = e.Action;
+                    if (dragDrop != null)
+                        dragDrop.DragAction = e.Action;
                     break;
                 default:
                     if (dragDrop != null)
