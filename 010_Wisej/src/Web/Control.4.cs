@@ -22,8 +22,8 @@ namespace Wisej.Web
 
 		private void ProcessNativeDragDropWebEvents(WisejEventArgs args)
 		{
-			// Only "nativedragend" and the default branch check dd for null; the leave and drag
-			// branches read it directly.
+			// dd is null when no server-side drag operation is active; each branch checks it
+			// before reading or writing it.
 			DragDrop dd = Application.DragDrop;
 
 			switch (args.Type)
@@ -40,6 +40,9 @@ namespace Wisej.Web
 					break;
 
 				case "nativedragleave":
+					if (dd == null)
+						break;
+
 					var dleave = new DragEventArgs(dd.AllowedEffects, dd.DropEffect, dd.Data, args.Pointer.Location);
 					this.OnDragLeave(dleave);
 					dd.DropEffect = dleave.Effect;
@@ -48,7 +51,8 @@ namespace Wisej.Web
 				case "nativedrag":
 					var dq = new QueryContinueDragEventArgs(args);
 					this.OnQueryContinueDrag(dq);
-					dd.DragAction = dq.Action;
+					if (dd != null)
+						dd.DragAction = dq.Action;
 					break;
 
 				default:
