@@ -107,7 +107,9 @@ namespace Wisej.Web
 					// Keydown is offered first to ProcessCmdKey. Only when that returns false, and
 					// neither IsInputKey nor the preview marks the key as input, does
 					// ProcessDialogKey get a turn.
-					if (!ProcessCmdKey(keyData))
+					if (ProcessCmdKey(keyData))
+						return true;
+					else
 					{
 						if (!IsInputKey(keyData) && !preview.IsInputKey)
 						{
