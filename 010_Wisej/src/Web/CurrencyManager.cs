@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Wisej.Base;
 using Wisej.Core;
 
@@ -16,13 +17,15 @@ namespace Wisej.Web;
 public class CurrencyManager
 	: BindingManagerBase
 {
+	private static readonly ConditionalWeakTable<System.Windows.Forms.CurrencyManager, CurrencyManager> _wrappers = new();
+
 	private readonly System.Windows.Forms.CurrencyManager @base;
 	private IList _list;
 	private bool _shouldBind = true;
 
 	/// <summary>
-	/// Each implicit conversion builds a new wrapper, and each wrapper subscribes to the base
-	/// manager's events, so one base can feed several wrappers. A null manager throws.
+	/// Implicit conversions reuse one wrapper per base manager, and that wrapper subscribes to the base
+	/// manager's events. A null manager throws.
 	/// </summary>
 	private CurrencyManager(System.Windows.Forms.CurrencyManager manager) : base(manager)
 	{
@@ -291,7 +294,7 @@ public class CurrencyManager
 	/// <param name="manager"></param>
 	[SuppressMessage("Usage", "CA2225:Operator overloads have named alternates", Justification = "<Pending>")]
 	public static implicit operator CurrencyManager(System.Windows.Forms.CurrencyManager manager)
-		=> new CurrencyManager(manager);
+		=> _wrappers.GetValue(manager, m => new CurrencyManager(m));
 
 	/// <summary>
 	/// Converts <see cref="CurrencyManager"/> to <see cref="CurrencyManager"/>.
@@ -307,7 +310,7 @@ public class CurrencyManager
 	/// <param name="manager"></param>
 	[SuppressMessage("Usage", "CA2225:Operator overloads have named alternates", Justification = "<Pending>")]
 	public static implicit operator CurrencyManager(System.Windows.Forms.BindingManagerBase manager)
-		=> new CurrencyManager((System.Windows.Forms.CurrencyManager)manager);
+		=> _wrappers.GetValue((System.Windows.Forms.CurrencyManager)manager, m => new CurrencyManager(m));
 
 	#endregion
 }
