@@ -129,7 +129,7 @@ namespace Wisej.Web {
 			int digits = this.DecimalDigits ?? currencyFormat.CurrencyDecimalDigits;
 
 			if (_format == null || _format.CurrencySymbol != symbol || _format.CurrencyDecimalDigits != digits) {
-				_format = new NumberFormatInfo();
+				_format = (NumberFormatInfo)currencyFormat.Clone();
 				_format.CurrencySymbol = symbol;
 				_format.CurrencyDecimalDigits = digits;
 			}
