@@ -57,7 +57,7 @@ public class DataGridViewButtonCell : DataGridViewCell
     {
         // The value is the cell's text, or the column text
         // when UseColumnTextForButtonValue is true.
-        var value = UseColumnTextForButtonValue ? this.Column.Text : this.GetValue();
+        var value = UseColumnTextForButtonValue ? this.Column?.Text : this.GetValue();
 
         // Format the cell according to the cellStyle parent (row, column, ...).
         cellStyle = cellStyle ?? GetInheritedStyle(includeVisualProperties);
