@@ -42,7 +42,7 @@ namespace Wisej.Web
 			if (style.WrapMode != DataGridViewTriState.NotSet)
 				config.wrap = style.WrapMode == DataGridViewTriState.True;
 			else if (widget != null && widget.wrap != null)
-				config.wrap = true;
+				config.wrap = null;
 			// Wrapped text and ellipsis are exclusive, so autoEllipsis is forced off whenever wrap
 			// ends up true.
 			if (config.wrap == true)
