@@ -214,7 +214,7 @@ namespace Wisej.Web
 			}
 			else
 			{
-				for (int i = newIndex; i < oldIndex; i++)
+				for (int i = oldIndex; i < newIndex; i++)
 				{
 					this.columns[i] = this.columns[i + 1];
 					columns[i].Index = this.columns[i].DisplayIndexInternal = i;
@@ -223,6 +223,7 @@ namespace Wisej.Web
 			// This must run after the shifting loops, which overwrite the slot at newIndex.
 			this.columns[newIndex] = column;
 			column.Index = column.DisplayIndexInternal = newIndex;
+			this.ClearSortedColumnsCache();
 		}
 
 		/// <summary>
