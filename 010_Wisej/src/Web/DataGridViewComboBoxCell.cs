@@ -1574,6 +1574,8 @@ namespace Wisej.Web
 
 				lock (this)
 				{
+					UseOwningColumnItems = false;
+
 					// account for adding at the very end.
 					if (index < 0 || index > this.listCount)
 						throw new ArgumentOutOfRangeException("index", SR.GetString("InvalidArgument", "index", index));
@@ -1876,7 +1878,7 @@ namespace Wisej.Web
 
 					// We need to go through the list until we
 					// find the virtual index in the actual index
-					for (var i = 0; i <= virtualIndex; i++)
+					for (var i = 0; i <= virtualIndex && i < listCount; i++)
 					{
 						if (this.list[i].Deleted)
 							++virtualIndex;
@@ -1956,6 +1958,8 @@ namespace Wisej.Web
 								// cloned. SetItem replaces an element instead of changing it in
 								// place, which leaves the column's instance untouched.
 								this.list.AddRange(this.owner.Column.Items.list);
+								this.listCount = this.owner.Column.Items.listCount;
+								this.hasDeletedItems = this.owner.Column.Items.hasDeletedItems;
 							}
 						}
 						else
