@@ -434,7 +434,7 @@ namespace Wisej.Web
         {
             if (this.dataGrid.NewRowIndex != -1)
             {
-                return this.InsertCopiesInternal(this.Count - 1, index, count);
+                return this.InsertCopiesInternal(index, this.Count - 1, count);
             }
             else
             {
@@ -722,7 +722,7 @@ namespace Wisej.Web
             if (bulk)
             {
                 // By now index points past the last copy.
-                dataGrid.OnRowsAdded(index, count);
+                dataGrid.OnRowsAdded(index - count, count);
                 OnCollectionChanged(CollectionChangeAction.Refresh, null);
             }
 
@@ -738,7 +738,7 @@ namespace Wisej.Web
             int rowIndex = indexSource;
             while (count > 0)
             {
-                this.InsertCopiesInternal(rows[rowIndex], indexDestination++, 1, virtualRows: false);
+                this.InsertCopiesInternal(this[rowIndex], indexDestination++, 1, virtualRows: false);
                 rowIndex++;
                 count--;
             }
@@ -1074,7 +1074,7 @@ namespace Wisej.Web
                 }
 
                 // Selected cells from firstIndex on are shifted by the same count.
-                int firstIndex = rowIndex + rowIndex;
+                int firstIndex = rowIndex - rowCount;
                 selectedCells.ForEach(node =>
                 {
                     Point cell = node.Value;
@@ -1587,7 +1587,11 @@ namespace Wisej.Web
         /// <param name="index"> The zero-based index in <b>array</b> where copying begins.</param>
         void ICollection.CopyTo(Array array, int index)
         {
-            ((ICollection)rows).CopyTo(array, index);
+            lock (this)
+            {
+                for (int i = 0; i < rows.Count; i++)
+                    array.SetValue(GetRealRow(i), i + index);
+            }
         }
 
         internal bool IsVirtualRow(int index)
