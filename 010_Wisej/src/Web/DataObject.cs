@@ -173,7 +173,7 @@ namespace Wisej.Web
 					DataFormats.Text };
 			else if (format.Equals(DataFormats.FileDrop))
 				return new string[] { DataFormats.FileDrop };
-			else if (format.Equals(DataFormats.Bitmap) && !format.Equals(typeof(Bitmap).FullName))
+			else if (format.Equals(DataFormats.Bitmap) || format.Equals(typeof(Bitmap).FullName))
 				return new string[] { typeof(Bitmap).FullName, DataFormats.Bitmap };
 
 			// Unmapped formats map only to themselves, so a custom format never converts.
