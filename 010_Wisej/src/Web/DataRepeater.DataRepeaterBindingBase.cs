@@ -480,8 +480,9 @@ namespace Wisej.Web
 			#region IDispose Implementation
 			public void Dispose()
 			{
-				// remove the handler hooked up to each cell.
+				// remove the handlers hooked up to each cell.
 				PropertyDescriptor.RemoveValueChanged(Target, Control_ValueChanged);
+				Target.Validating -= Control_Validating;
 			}
 			#endregion
 		}
