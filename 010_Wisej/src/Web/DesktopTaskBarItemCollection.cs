@@ -277,20 +277,20 @@ namespace Wisej.Web
 		{
             DesktopTaskBarItem[] buttons = null;
 
-			// Items are copied before clearing only when they are to be disposed. Without dispose,
-			// they are removed but keep their Parent.
-			if (dispose)
-                buttons = this.items.ToArray();
+			// Items are copied before clearing so that each one can be detached, and disposed
+			// when requested.
+			buttons = this.items.ToArray();
 
             this.items.Clear();
 
-			if (dispose && buttons != null && buttons.Length > 0) {
+			if (buttons != null && buttons.Length > 0) {
                 foreach (var button in buttons) {
 					// Items that are already disposed are skipped. Each remaining item is detached
-					// before it is disposed.
+					// and then disposed when requested.
 					if (!button.IsDisposed) {
 						button.Parent = null;
-						button.Dispose();
+						if (dispose)
+							button.Dispose();
 					}
 				}
 			}
