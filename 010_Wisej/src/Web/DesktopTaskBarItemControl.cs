@@ -118,7 +118,8 @@ namespace Wisej.Web
 						oldValue.SetStyle(ControlStyles.Embedded, false);
 						// The released control stays on the same Desktop as a normal, non-embedded
 						// child instead of being left without a parent.
-						oldValue.Parent = this.Parent;
+						if (!oldValue.IsDisposed && !oldValue.Disposing)
+							oldValue.Parent = this.Parent;
 						oldValue.Disposed -= Control_Disposed;
 
 						// A control being disposed is skipped, since making it visible or
