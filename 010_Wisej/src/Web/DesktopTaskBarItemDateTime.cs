@@ -11,9 +11,9 @@ namespace Wisej.Web
         private const string ClassName = "wisej.web.DesktopTaskBarItemDateTime";
         public DesktopTaskBarItemDateTime()
         {
-            // Set before the AllowHtml override takes effect on this instance path; the override's
+            // Set through the base property; the override's
             // setter ignores later assignments, so this value stays true.
-            this.AllowHtml = true;
+            base.AllowHtml = true;
             this.Position = LeftRightAlignment.Right;
         }
         [DefaultValue(LeftRightAlignment.Right)]
