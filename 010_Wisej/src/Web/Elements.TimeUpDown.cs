@@ -482,6 +482,8 @@ namespace Wisej.Web
                 // clamped here once Minimum and Maximum are final.
                 if (NullableValue.HasValue)
                     Value = Constrain(Value);
+
+                this.UpdateEditText();
             }
         }
 
