@@ -189,8 +189,8 @@ namespace Wisej.Web
 	}
 
 	/// <summary>
-	/// Error, Stop and Hand are distinct numbers (16, 17, 18), so code that switches on the value
-	/// sees them as three different cases even though they share one description.
+	/// Error, Stop and Hand share one number (16), so code that switches on the value
+	/// sees them as one case, matching their shared description.
 	/// </summary>
 	[ApiCategory("Notifications/AlertBox")]
 	[ApiCategory("Notifications/MessageBox")]
@@ -203,11 +203,11 @@ namespace Wisej.Web
 		/// <summary>
 		/// The message box message contains a symbol consisting of white X in a circle with a red background.
 		/// </summary>
-		Stop = 17,
+		Stop = 16,
 		/// <summary>
 		/// The message box message contains a symbol consisting of white X in a circle with a red background.
 		/// </summary>
-		Hand = 18,
+		Hand = 16,
 		/// <summary>
 		/// The message box message contains a symbol consisting of white X in a circle with a red background.
 		/// </summary>
