@@ -536,7 +536,7 @@ namespace Wisej.Web
                 {
                     try
                     {
-                        listManager = _containerControl.BindingContext[value, _dataMember];
+                        BindingManagerBase checkManager = _containerControl.BindingContext[value, _dataMember];
                     }
                     catch( ArgumentException ex)
                     {
@@ -1014,7 +1014,7 @@ namespace Wisej.Web
             for (int i = 0; i < numBindings; i++)
             {
                 Binding binding = bindings[i];
-                if (binding != null)
+                if (binding != null && binding.Control != null)
                 {
                     string error = "";
                     Control control = binding.Control;
