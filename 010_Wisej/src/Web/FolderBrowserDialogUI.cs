@@ -107,9 +107,9 @@ namespace Wisej.Web
 
 			TreeNode targetNode = null;
 			var nodes = treeView.Nodes;
-			// The path is split on the platform separator and each segment is matched against node
-			// Name, which is set to the node's text.
-			foreach (var name in initialDirectory.Split(Path.DirectorySeparatorChar))
+			// The path is split on the tree's backslash separator and the platform separator, and
+			// each segment is matched against node Name, which is set to the node's text.
+			foreach (var name in initialDirectory.Split('\\', Path.DirectorySeparatorChar))
 			{
 				var node = nodes[name];
 				if (node == null)
