@@ -546,6 +546,9 @@ namespace Wisej.Web
 					}
 					else
 					{
+						var oldOwner = _owner;
+						_owner = null;
+						oldOwner?.RemoveOwnedForm(this);
 						_owner = value;
 						_owner.AddOwnedForm(this);
 					}
