@@ -630,6 +630,9 @@ namespace Wisej.Web
 
 				// when collapsed we always force the height to the original height of the control.
 				// any changes made to the height are recorded within the _restoreBounds.
+				if ((specified & BoundsSpecified.Height) != 0 && height != this._collapsedBounds.Height)
+					this._restoreBounds.Height = height;
+
 				height = this._collapsedBounds.Height;
 			}
 
