@@ -72,6 +72,7 @@ namespace Wisej.Web
 
 			// initialize the properties with defaults.
 			state[States.SelfAutoSize] = SelfSizeDefault;
+			state[States.UseMnemonic] = true;
 
 			// Labels can't get the focus.
 			this.TabStop = false;
