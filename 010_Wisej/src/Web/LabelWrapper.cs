@@ -1183,9 +1183,8 @@ namespace Wisej.Web
 		/// </summary>
 		internal LabelWrapper(SerializationInfo si, StreamingContext context) : this()
 		{
-			// Text is read before the other entries. Other entries are matched by name, and any
-			// name not listed is ignored.
-			_text = si.GetString("Text");
+			// Text and the other entries are matched by name, and any name not listed is
+			// ignored.
 
 			var e = si.GetEnumerator();
 
@@ -1194,6 +1193,22 @@ namespace Wisej.Web
 				var entry = e.Current;
 				switch (entry.Name)
 				{
+					case "Text":
+						_text = (string)entry.Value ?? string.Empty;
+						break;
+
+					case "AllowHtml":
+						state[LABELSTATE_ALLOWHTML] = (bool)entry.Value;
+						break;
+
+					case "AutoEllipsis":
+						state[LABELSTATE_AUTOELLIPSIS] = (bool)entry.Value;
+						break;
+
+					case "UseMnemonic":
+						state[LABELSTATE_USEMNEMONIC] = (bool)entry.Value;
+						break;
+
 					case "ForeColor":
 						// Each value is stored with its own default, so a value equal to the
 						// default leaves the property unset.
@@ -1298,6 +1313,21 @@ namespace Wisej.Web
 				if (ShouldSerializeCharacterCasing())
 				{
 					si.AddValue("CharacterCasing", CharacterCasing);
+				}
+
+				if (ShouldSerializeAllowHtml())
+				{
+					si.AddValue("AllowHtml", AllowHtml);
+				}
+
+				if (ShouldSerializeAutoEllipsis())
+				{
+					si.AddValue("AutoEllipsis", AutoEllipsis);
+				}
+
+				if (ShouldSerializeUseMnemonic())
+				{
+					si.AddValue("UseMnemonic", UseMnemonic);
 				}
 			}
 		}
