@@ -559,7 +559,7 @@ namespace Wisej.Web.Layout
 				foreach (var item in line)
 				{
 					padding = item.Control.Margin;
-					lineWidth += item.PreferredSize.Width + padding.Horizontal;
+					lineWidth += item.PreferredSize.Width;
 					lineHeight = Math.Max(lineHeight, item.PreferredSize.Height + padding.Vertical);
 				}
 
@@ -658,7 +658,7 @@ namespace Wisej.Web.Layout
 				{
 					padding = item.Control.Margin;
 					colWidth = Math.Max(colWidth, item.PreferredSize.Width + padding.Horizontal);
-					colHeight += item.PreferredSize.Height + padding.Vertical;
+					colHeight += item.PreferredSize.Height;
 				}
 
 				preferredSize.Width += colWidth;
