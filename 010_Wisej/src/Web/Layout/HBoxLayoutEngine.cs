@@ -208,13 +208,13 @@ namespace Wisej.Web.Layout
                 offset.X += spacing;
             }
 
-            // Right and Center move the whole row by the gap after the last child's right edge.
-            // With a display width of 300 and a last right edge of 240, the row moves 60, or 30
-            // when centred; integer division drops an odd pixel.
+            // Right and Center move the whole row by the gap after the last child's right edge
+            // and margin. With a display right edge of 300 and a last right edge plus margin of
+            // 240, the row moves 60, or 30 when centred; integer division drops an odd pixel.
             if (horizontalAlign != HorizontalAlignment.Left)
             {
                 var right = newBounds[children.Length - 1].Right;
-                int space = displayRectangle.Width - right;
+                int space = displayRectangle.Right - right - children[children.Length - 1].Margin.Right;
 
                 if (horizontalAlign == HorizontalAlignment.Center)
                 {
