@@ -210,12 +210,12 @@ namespace Wisej.Web.Layout
             }
 
             // Bottom and Middle move the whole column by the gap below the last child's bottom
-            // edge. With a display height of 400 and a last bottom edge of 310, the column moves
-            // 90, or 45 when centred; integer division drops an odd pixel.
+            // edge and margin. With a display bottom edge of 400 and a last bottom edge plus margin
+            // of 310, the column moves 90, or 45 when centred; integer division drops an odd pixel.
             if (verticalAlign != VerticalAlignment.Top)
             {
                 var bottom = newBounds[children.Length - 1].Bottom;
-                int space = displayRectangle.Height - bottom;
+                int space = displayRectangle.Bottom - bottom - children[children.Length - 1].Margin.Bottom;
 
                 if (verticalAlign == VerticalAlignment.Middle)
                 {
