@@ -62,16 +62,17 @@ namespace Wisej.Web
 			// InDataFilling stays true for the whole fill so that SetDataConnection raises no
 			// DataSourceChanged or DataMemberChanged events.
 			InDataFilling = true;
-			// The count is taken before any clearing; each new item's index minus this offset
+			// The count is taken after any clearing; each new item's index minus this offset
 			// gives its row in the data list.
-			var startIndex = ItemCount;
 			if (!append)
 				Items.Clear(true);
+			var startIndex = ItemCount;
+			var oldDataMember = _dataMember;
 
 			try {
 				// The data is connected only long enough to read the item values; the finally
 				// block disconnects it again, so the control keeps its items but stays unbound.
-				SetDataConnection(data, _dataMember, true);
+				SetDataConnection(data, new BindingMemberInfo(dataMember), true);
 
 				var items = Items;
 				// Image sources are resolved only when an icon property name is set.
@@ -99,7 +100,7 @@ namespace Wisej.Web
 			finally {
 				// This runs even when the fill fails, so the temporary connection never outlives
 				// the call and the filling flag is always reset.
-				SetDataConnection(null, _dataMember, false);
+				SetDataConnection(null, oldDataMember, false);
 				InDataFilling = false;
 			}
 
