@@ -60,13 +60,15 @@ namespace Wisej.Web
         }
 
         /// <summary>
-        /// This path does not run the parameterless constructor, so only AutoOverflow is set here;
-        /// Visible and Enabled keep whatever the base gives.
+        /// This path does not run the parameterless constructor, so Visible, Enabled and
+        /// AutoOverflow are set here; Enabled goes through the property so items already added
+        /// are enabled too.
         /// </summary>
         public MainMenu(MenuItem[] items)
             : base(items)
         {
-            this.menuState[StateAutoOverflow] = true;
+            this.menuState[StateVisible | StateAutoOverflow] = true;
+            this.Enabled = true;
         }
 
         #region Events
