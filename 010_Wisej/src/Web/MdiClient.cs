@@ -423,10 +423,10 @@ namespace Wisej.Web {
 			// the active state bit is activated again; selecting any other tab leaves activation
 			// alone.
 			this.tabControl.Update();
-			// A page that is not an MdiChildPage makes this cast throw, so tabs added here must be
+			// A page that is not an MdiChildPage has no form and is skipped; tabs for forms are
 			// created through CreateFormTab. The design-time placeholder pages are never selected
 			// by a form.
-			var form = ((MdiClient.TabMdiView.MdiChildPage)e.TabPage)?.Form;
+			var form = (e.TabPage as MdiClient.TabMdiView.MdiChildPage)?.Form;
 			if (form != null && form.state[FormStateActive])
 				form.Active = true;
 		}
