@@ -100,9 +100,10 @@ namespace Wisej.Web
 			/// </param>
 			protected override void OnMenuItemAdded(MenuItemEventArgs e)
 			{
-				// A newly added item takes the bar's enabled state, so adding to a disabled bar
+				// A newly added item keeps its own enabled state, but adding to a disabled bar
 				// yields a disabled item.
-				e.MenuItem.Enabled = this.Enabled;
+				if (!this.Enabled)
+					e.MenuItem.Enabled = false;
 
 				// The owning bar raises its public event before the menu's own handlers run.
 				this.MenuBar.OnMenuItemAdded(e);
