@@ -1093,6 +1093,7 @@ namespace Wisej.Web
 					{
 						var newItem = (MenuItem)Activator.CreateInstance(this.GetType());
 						newItem.Text = "-";
+						newItem.MdiChild = form;
 						this.MenuItems.Add(newItem);
 					}
 
