@@ -331,10 +331,10 @@ namespace Wisej.Web {
 					config.rtl = false;
 					config.rtlLayout = false;
 					break;
-				// Inherit forces a right-to-left layout and takes the text direction from the
+				// Inherit takes both the layout and the text direction from the
 				// application setting.
 				default:
-					config.rtlLayout = true;
+					config.rtlLayout = Application.RightToLeft;
 					config.rtl = Application.RightToLeft;
 					break;
 			}
