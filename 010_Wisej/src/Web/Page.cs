@@ -673,6 +673,8 @@ namespace Wisej.Web
 			state.Delete("y");
 			state.Delete("width");
 			state.Delete("height");
+
+			base.OnWebUpdate((object)state);
 		}
 
 		/// <summary>
