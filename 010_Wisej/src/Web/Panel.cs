@@ -746,8 +746,16 @@ namespace Wisej.Web
                     if (this.Collapsed)
                     {
                         var cb = this.CollapsedBounds;
-                        this.Width = cb.Width;
-                        this.Height = cb.Height;
+                        this.Collapsing = true;
+                        try
+                        {
+                            this.Width = cb.Width;
+                            this.Height = cb.Height;
+                        }
+                        finally
+                        {
+                            this.Collapsing = false;
+                        }
                     }
 
                     Update();
@@ -1316,6 +1324,8 @@ namespace Wisej.Web
                     case HeaderPosition.Bottom:
                         if (this.Dock == DockStyle.None || this.Dock == DockStyle.Bottom)
                             _restoreBounds.Y = y + height - _restoreBounds.Height;
+                        _restoreBounds.Width = width;
+                        _collapsedBounds.Width = width;
                         height = _collapsedBounds.Height;						
 
                         break;
