@@ -506,6 +506,8 @@ namespace Wisej.Web
 			{
 				// Every assignment, even of the same image, rechecks whether the image must be
 				// drawn on the server.
+				if (this.UnsupportedImage != null && this.UnsupportedImage == this.Image)
+					this.UnsupportedImage = null;
 				ImageSettings.Image = value;
 				this.EnableImagePaintIfNecessary();
 			}
@@ -527,6 +529,8 @@ namespace Wisej.Web
 			}
 			set
 			{
+				if (this.UnsupportedImage != null && this.UnsupportedImage == this.Image)
+					this.UnsupportedImage = null;
 				ImageSettings.ImageSource = value;
 				this.EnableImagePaintIfNecessary();
 			}
@@ -893,7 +897,7 @@ namespace Wisej.Web
 					// 100x200 portrait image in a 300x100 landscape box gets height 300 * 2.0 =
 					// 600; otherwise, for a 200x100 image in a 100x100 box, the width becomes 100
 					// * 2.0 = 200.
-					if (bounds.Width > bounds.Height && imgSize.Width < imgSize.Height)
+					if ((float)imgSize.Width / (float)imgSize.Height < (float)bounds.Width / (float)bounds.Height)
 					{
 						var ratioY = (float)imgSize.Height / (float)imgSize.Width;
 						bounds.Height = (int)(bounds.Width * ratioY);
