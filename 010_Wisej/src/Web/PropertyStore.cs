@@ -493,7 +493,7 @@ namespace Wisej.Web
 		public static int NewKey
 		{
 			// Starts at 1, so generated keys never equal the free-slot marker 0.
-			get { return ++keyCounter; }
+			get { return System.Threading.Interlocked.Increment(ref keyCounter); }
 		}
 
 		#endregion
