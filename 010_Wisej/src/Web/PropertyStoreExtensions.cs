@@ -222,6 +222,8 @@ namespace Wisej.Web
 			for (int i = 0; i < properties.Length; i++)
 			{
 				var key = properties[i];
+				if (knownProperties != null && knownProperties.HasValue(key))
+					continue;
 
 				// Sources are searched in argument order, and the first one that has the key
 				// supplies its value.
