@@ -96,8 +96,10 @@ namespace Wisej.Web
 				// get no prompt.
 				foreach (string fileName in fileNames)
 				{
-					// Existence is tested with File.Exists on the name as given.
-					if (File.Exists(fileName))
+					// Existence is tested through the root provider used by OpenFile, or with
+					// File.Exists on the name as given when no provider matches.
+					var provider = this.GetRoot(fileName);
+					if (provider != null ? provider.Exists(fileName) : File.Exists(fileName))
 					{
 						// An existing file is accepted without a prompt when OverwritePrompt is
 						// false. A missing file is accepted without a prompt when CreatePrompt is
