@@ -93,26 +93,28 @@ internal class ServiceContainer : IDisposable {
 			throw new ArgumentNullException(nameof(serviceType));
 		}
 
-		// Reads and writes of the dictionary here are not under the lock used by OnEndRequest and
+		// Reads and writes of the dictionary here are under the same lock used by OnEndRequest and
 		// Dispose.
-		_services.TryGetValue(serviceType, out var se);
-		if (se == null) {
-			return null;
-		}
+		lock (this) {
+			_services.TryGetValue(serviceType, out var se);
+			if (se == null) {
+				return null;
+			}
 
-		// A callback runs on every call and its result replaces the cached instance, so the
-		// factory decides whether to reuse objects.
-		if (se.Callback != null) {
-			se.ServiceInstance = se.Callback(serviceType, se.Scope);
-		}
+			// A callback runs on every call and its result replaces the cached instance, so the
+			// factory decides whether to reuse objects.
+			if (se.Callback != null) {
+				se.ServiceInstance = se.Callback(serviceType, se.Scope);
+			}
 
-		// When neither an instance nor a callback yields a value, the type needs a public
-		// parameterless constructor or Activator throws.
-		if (se.ServiceInstance == null) {
-			se.ServiceInstance = Activator.CreateInstance(serviceType);
-		}
+			// When neither an instance nor a callback yields a value, the type needs a public
+			// parameterless constructor or Activator throws.
+			if (se.ServiceInstance == null) {
+				se.ServiceInstance = Activator.CreateInstance(serviceType);
+			}
 
-		return se.ServiceInstance;
+			return se.ServiceInstance;
+		}
 	}
 
 	/// <summary>
