@@ -679,9 +679,11 @@ namespace Wisej.Web
                 if (panel == null)
                     throw new ArgumentNullException(nameof(panel));
 
-                // Unlike Clear, Remove does not reset the panel's Parent. A panel that is not in
+                // Like Clear, Remove resets the panel's Parent. A panel that is not in
                 // the list still marks the collection dirty and triggers Update.
                 this.panels.Remove(panel);
+                if (panel.Parent == this.owner)
+                    panel.Parent = null;
                 this.IsDirty = true;
                 this.owner.Update();
             }
