@@ -311,10 +311,10 @@ namespace Wisej.Web
 				// The file content comes first and the typed Styles follow, so rules in Styles
 				// appear later in the combined sheet.
 				config.styleSheet = this.GetStyleSheetFromFile(_assembly, _styleSheetSource) + this.Styles;
-				config.classNames = new {
+				config.classNames = new[] { new {
 					id = component.Id,
 					className = className
-				};
+				} };
 
 				return config;
 			}
