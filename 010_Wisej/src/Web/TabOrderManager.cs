@@ -337,6 +337,12 @@ namespace Wisej.Web
 				});
 			});
 
+			// In right-to-left layouts the rows are listed bottom first, so that the caller's
+			// reversal of the whole sequence gives the top row first, read from right to left.
+			if (controls.Length > 0 && controls[0].Parent?.RightToLeft == RightToLeft.Yes) {
+				rows.Reverse();
+			}
+
 			// The input array is overwritten in place with the row-by-row, left-to-right order and
 			// then returned.
 			var current = 0;
