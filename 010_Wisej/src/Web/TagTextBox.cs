@@ -87,9 +87,11 @@ namespace Wisej.Web
 		protected virtual void OnTagRemoved(TagTextBoxEventArgs e)
 		{
 			// Clears the selection when the removed tag is the selected one, so the selection
-			// properties stop reporting it; other indexes are not shifted.
+			// properties stop reporting it; a removal before the selected tag shifts its index.
 			if (this._selectedIndex == e.Index)
 				this._selectedIndex = -1;
+			else if (e.Index > -1 && e.Index < this._selectedIndex)
+				this._selectedIndex--;
 
 			(this.Events[nameof(TagRemoved)] as TagTextBoxEventHandler)?.Invoke(this, e);
 		}
@@ -218,9 +220,9 @@ namespace Wisej.Web
 		[SRDescription(nameof(Wisej.Base.SR.TagTextBoxTagCountDescr))]
 		public int TagCount
 		{
-			// An empty Text still yields 1, and empty segments between separators are counted,
-			// unlike RenderTags which skips them.
-			get { return this.Text.Split(this.SeparatorChar).Length; }
+			// Empty segments, including an empty Text, are not counted, matching RenderTags
+			// which skips them.
+			get { return this.Text.Split(new[] { this.SeparatorChar }, StringSplitOptions.RemoveEmptyEntries).Length; }
 		}
 
 		/// <summary>
@@ -383,9 +385,9 @@ namespace Wisej.Web
 				if (index >= tags.Length)
 					return 0;
 
-				// The offset sums only tag lengths and omits the separator characters between
-				// them, so for "ab,cd" with index 1 this returns 2, not 3.
-				return tags.Take(index).Sum(t => t.Length);
+				// The offset sums the preceding tag lengths plus one separator character after
+				// each of them, so for "ab,cd" with index 1 this returns 3.
+				return tags.Take(index).Sum(t => t.Length) + index;
 			}
 			// Setting is ignored; the selection can only change through a tag being selected on
 			// the client.
