@@ -17,8 +17,7 @@ namespace Wisej.Web
         public TelephoneValidationRule()
             : base("Telephone")
         {
-            // An empty mask is replaced by a fixed placeholder provider, so the provider is never
-            // null after construction.
+            // An empty mask leaves the provider null, so any non-empty value is accepted.
             this.Mask = "";
         }
 
@@ -38,11 +37,11 @@ namespace Wisej.Web
         [DefaultValue("")]
         public virtual string Mask
         {
-            get => this._maskProvider?.Mask;
+            get => this._maskProvider?.Mask ?? "";
             set
             {
                 this._maskProvider = string.IsNullOrEmpty(value)
-                    ? new MaskedTextProvider("<>")
+                    ? null
                     : new MaskedTextProvider(value);
             }
         }
@@ -104,7 +103,7 @@ namespace Wisej.Web
         /// <param name="control"></param>
         public override void OnValidated(Control control)
         {
-            if (this.Format)
+            if (this.Format && this._maskProvider != null)
             {
                 // Uses the provider state from the last OnValidating call, so it relies on
                 // validation running first.
