@@ -512,7 +512,7 @@ namespace Wisej.Web
 				if (!TimeSpan.TryParse(value, out var ts))
 					return value;
 
-				return ts.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+				return ts.ToString(@"hh\:mm", System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			// convert the time to the client's time before formatting it.
@@ -529,21 +529,25 @@ namespace Wisej.Web
 
 		/// <summary>
 		/// Formats a parsed date as "year-Wweek" for the browser's week input. Weeks are counted
-		/// with the FirstDay rule and start on Monday. Text that doesn't parse is returned as is.
+		/// as ISO weeks that start on Monday. Text that doesn't parse is returned as is.
 		/// </summary>
 		private string ConvertValueToWeekOfYear(string value)
 		{
 			if (DateTime.TryParse(value, out var dt))
 			{
+				var dow = dt.DayOfWeek;
+				if (dow >= DayOfWeek.Monday && dow <= DayOfWeek.Wednesday)
+					dt = dt.AddDays(3);
+
 				int week = System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
-					dt, System.Globalization.CalendarWeekRule.FirstDay, DayOfWeek.Monday);
+					dt, System.Globalization.CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
 
 
 				// adjust the year for weeks at the end of December in the next year.
-				var year = week == 52 && dt.Month == 1 ? dt.Year - 1 : dt.Year;
+				var year = week >= 52 && dt.Month == 1 ? dt.Year - 1 : dt.Year;
 
 				// format according with HTML week input: yyyy-Www
-				return $"{year}-W{week}";
+				return $"{year}-W{week:D2}";
 			}
 
 			return value;
