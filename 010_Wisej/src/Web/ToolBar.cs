@@ -647,9 +647,9 @@ namespace Wisej.Web
 							// if we are inside a tablelayout we shrink down only - do not expand.
 							// the requestedSize.Width is the max size the control will request to
 							// the parent container.
-							if (this.Width < requestedSize.Width)
+							if (width < requestedSize.Width)
 							{
-								requestedSize.Width = this.Width;
+								requestedSize.Width = width;
 
 								// call native setters in DesignMode.
 								if (this.DesignMode)
