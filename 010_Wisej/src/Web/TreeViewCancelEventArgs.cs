@@ -39,9 +39,9 @@ namespace Wisej.Web
 
             this.Nodes = nodes;
             this.Action = action;
-            // Node is the last element of the array here, not the first as in TreeViewEventArgs;
+            // Node is the first element of the array, as in TreeViewEventArgs;
             // an empty array gives a null Node.
-            this.Node = nodes.Length != 0 ? nodes[nodes.Length - 1] : null;
+            this.Node = nodes.Length != 0 ? nodes[0] : null;
         }
 
         /// <summary>
