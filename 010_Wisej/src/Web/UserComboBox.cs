@@ -181,8 +181,8 @@ namespace Wisej.Web
 		/// <inheritdoc />
 		protected override void Dispose(bool disposing)
 		{
-			// Only the drop-down control is released here; the handler is removed first so its
-			// Disposed event does not call back into the setter.
+			// The drop-down control is released before the base disposal; the handler is removed
+			// first so its Disposed event does not call back into the setter.
 			if (disposing
 				&& !DesignMode
 				&& _dropDownControl != null)
@@ -193,6 +193,8 @@ namespace Wisej.Web
 				this._dropDownControl.Dispose();
 				this._dropDownControl = null;
 			}
+
+			base.Dispose(disposing);
 		}
 
 		/// <inheritdoc />
