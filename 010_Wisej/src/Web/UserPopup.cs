@@ -40,9 +40,9 @@ namespace Wisej.Web {
         /// <param name="container">
         /// An IContainer that represents the container for the UserPopup.
         /// </param>
-        public UserPopup(IContainer container) {
-            // This overload only registers with the container. It does not repeat the Focusable
-            // and DOM event setup done by the parameterless constructor.
+        public UserPopup(IContainer container) : this() {
+            // This overload registers with the container. The Focusable and DOM event setup comes
+            // from the parameterless constructor it chains to.
             if (container == null) {
                 throw new ArgumentNullException("container");
             }
