@@ -36,6 +36,7 @@ namespace Wisej.Core.Design
 		object currentTheme;
 		Timer timeoutTimer;
 		int timeoutFailureCount = 0;
+		int staleCompletions = 0;
 
 		Action<Image, object> callback;
 		IWebBrowserRenderer renderer;
@@ -127,6 +128,10 @@ namespace Wisej.Core.Design
 			catch { }
 			finally
 			{
+				renderer.RendererReady -= Renderer_RendererReady;
+				renderer.RenderingError -= Renderer_RenderingError;
+				renderer.RenderingCompleted -= Renderer_RenderingCompleted;
+
 				// if there is no error or problem, set this rendered ready for reuse.
 				if (timeoutFailureCount < MAX_TIMEOUT_COUNT)
 					HtmlRendererPool.ReturnInstance(renderer);
@@ -198,6 +203,13 @@ namespace Wisej.Core.Design
 
 		private void Renderer_RenderingCompleted(object sender, EventArgs e)
 		{
+			// a completion belonging to a render that already timed out.
+			if (staleCompletions > 0)
+			{
+				staleCompletions--;
+				return;
+			}
+
 			ProcessImageAndCallback();
 		}
 
@@ -213,6 +225,7 @@ namespace Wisej.Core.Design
 			// Counts toward MAX_TIMEOUT_COUNT, which decides on disposal whether the renderer goes
 			// back to the pool.
 			timeoutFailureCount++;
+			staleCompletions++;
 
 			ProcessImageAndCallback(WarningIcon);
 		}
