@@ -69,6 +69,7 @@ namespace Wisej.Design {
 					// The document is kept so that Bitmap and InvokeScript reach the loaded page's
 					// DOM.
 					document = Document;
+					viewObject = null;
 					if (_rendererReady != null)
 						_rendererReady(this, EventArgs.Empty);
 				}
