@@ -324,7 +324,7 @@ namespace Wisej.Design
 		{
 			foreach (string file in Directory.EnumerateFiles(path, "*.*", SearchOption.TopDirectoryOnly))
 			{
-				if (IMAGE_TYPE_ARRAY.Contains(Path.GetExtension(file)))
+				if (IMAGE_TYPE_ARRAY.Contains(Path.GetExtension(file), StringComparer.OrdinalIgnoreCase))
 					return true;
 			}
 			return false;
@@ -554,7 +554,7 @@ namespace Wisej.Design
 					try
 					{
 						var name = Path.GetFileName(file);
-						if (!IMAGE_TYPE_ARRAY.Contains(Path.GetExtension(name)))
+						if (!IMAGE_TYPE_ARRAY.Contains(Path.GetExtension(name), StringComparer.OrdinalIgnoreCase))
 							continue;
 
 						var folderInfo = new FileInfo(file);
