@@ -729,8 +729,8 @@ namespace Wisej.Web.Design
 				{
 					// prepare to select the next node if any once the current 
 					// node is deleted.
-					nextNode = node.NextVisibleNode;
-					// Fallback order is next visible node (a child or the following item), next
+					nextNode = node.IsExpanded && node.Nodes.Count > 0 ? node.NextNode : node.NextVisibleNode;
+					// Fallback order is next visible node (never one of the node's own children), next
 					// sibling, previous visible node, previous sibling, then the root. It must be
 					// picked before node.Remove() detaches the node from its neighbours.
 					if (nextNode == null)
