@@ -294,7 +294,7 @@ namespace Wisej.Web.Design {
 		/// <param name="sender">The source of the event.</param>
 		/// <param name="e">The <see cref="TreeViewEventArgs"/> instance containing the event data.</param>
 		private void treeView_AfterSelect(object sender, TreeViewEventArgs e) {
-			var nd = (TreeNode)e.Node.Tag;
+			var nd = (TreeNode)e.Node?.Tag;
 
 			this.propertyGrid.SelectedObject = nd;
 
