@@ -158,7 +158,7 @@ namespace Wisej.Web
                     _display = value;
                     Update();
 
-                    this.SetState(ControlStates.NoCaption, value != Display.Icon);
+                    this.SetState(ControlStates.NoCaption, value == Display.Icon);
 
                     // Switching Display changes the preferred size, so an auto-sized button lays
                     // itself out again.
