@@ -1797,12 +1797,13 @@ namespace Wisej.Web
 		/// <summary>
 		/// Restores the backing fields to the defaults declared at their fields, without queuing
 		/// any command. It must match the state of a fresh client context, otherwise the
-		/// compare-before-queue setters would skip needed commands. lineDashSegments and
-		/// lineDashOffset are not reset here.
+		/// compare-before-queue setters would skip needed commands. lineDashOffset is not reset
+		/// here.
 		/// </summary>
 		private void ResetState()
 		{
 			this.globalApha = 1.0f;
+			this.lineDashSegments = new int[0];
 			this.fillStyle = null;
 			this.strokeStyle = null;
 			this.lineWidth = 1;
