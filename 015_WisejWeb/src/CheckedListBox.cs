@@ -477,10 +477,10 @@ namespace Wisej.Web
 			{
 				int index = Add(item);
 
-				// Add with Sorted set returns -1 per the remarks above, and SetItemCheckState
-				// throws ArgumentOutOfRangeException for a negative index, so a sorted add with a
-				// check state fails after the item is already in the list.
-				owner.SetItemCheckState(index, check);
+				// Add with Sorted set returns -1 per the remarks above, so the position of the
+				// inserted item is looked up before its check state is set.
+				int position = index < 0 ? IndexOf(item) : index;
+				owner.SetItemCheckState(position, check);
 
 				return index;
 			}
