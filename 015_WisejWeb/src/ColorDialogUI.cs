@@ -151,9 +151,9 @@ namespace Wisej.Web
 					hsb[2] = System.Math.Max(0, System.Math.Min(100, newValue));
 					field.Text = hsb[2].ToString();
 				}
-				// HSBToRGB returns 0xRRGGBB with no alpha byte, so FromArgb(int) yields a fully
-				// transparent color.
-				color = System.Drawing.Color.FromArgb(HSBToRGB(hsb[0], hsb[1], hsb[2]));
+				// HSBToRGB returns 0xRRGGBB with no alpha byte, so the alpha is set to 255 to
+				// keep the color opaque.
+				color = System.Drawing.Color.FromArgb(255, System.Drawing.Color.FromArgb(HSBToRGB(hsb[0], hsb[1], hsb[2])));
 				this.Value = color;
 			}
 			else
@@ -169,7 +169,7 @@ namespace Wisej.Web
 			{
 				// FromHtml throws on text it cannot parse; the exception is swallowed and the
 				// color is left unchanged.
-				this.Value = System.Drawing.ColorTranslator.FromHtml(field.Text);
+				this.Value = System.Drawing.ColorTranslator.FromHtml("#" + field.Text);
 			}
 			catch { }
 		}
