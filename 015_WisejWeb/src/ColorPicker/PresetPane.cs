@@ -16,10 +16,10 @@ namespace Wisej.Web.ColorPicker
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler AutoSizeChanged
         {
-            // Forwards to the Windows Forms event so handlers land on the same list as the base
+            // Forwards to the base control's event so handlers land on the same list as the base
             // control.
-            add { ((System.Windows.Forms.Control)this).AutoSizeChanged += value; }
-            remove { ((System.Windows.Forms.Control)this).AutoSizeChanged -= value; }
+            add { base.AutoSizeChanged += value; }
+            remove { base.AutoSizeChanged -= value; }
         }
         [Browsable(false)]
         [EditorBrowsable(EditorBrowsableState.Never)]
