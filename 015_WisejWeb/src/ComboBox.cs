@@ -1858,7 +1858,9 @@ namespace Wisej.Web
 					// apply uppercase if set
 					if (this.CharacterCasing != CharacterCasing.Normal)
 					{
-						((dynamic)((IWisejComponent)this).Configuration).value = this.PreProcessValue(text);
+						var component = (IWisejComponent)this;
+						if (component.Configuration != null)
+							((dynamic)component.Configuration).value = this.PreProcessValue(text);
 					}
 				}
 			}
@@ -2423,6 +2425,12 @@ namespace Wisej.Web
 				}
 
 				bool ret = false;
+
+				// The selection moves back one when an earlier item, or the selected last item, is removed.
+				int selectedIndex = this.owner.SelectedIndex;
+				int virtualIndex = GetVirtualIndex(index);
+				if (virtualIndex < selectedIndex || (virtualIndex == selectedIndex && selectedIndex == this.listCount - 1))
+					ret = true;
 
 				//not worryingabout updating the list to save on performance
 				this.listCount--;
