@@ -71,8 +71,9 @@ namespace Wisej.Web {
 		protected virtual void OnCollapse(EventArgs e) {
 			// The one-shot close callback runs before the Collapse handlers. This is the callback
 			// that completes the Task returned by the ShowAsync overloads.
-			if (_onClose != null)
-				_onClose(this);
+			var onClose = _onClose;
+			_onClose = null;
+			onClose?.Invoke(this);
 
 			var eh = (EventHandler)Events[nameof(Collapse)];
 			eh?.Invoke(this, e);
@@ -443,7 +444,7 @@ namespace Wisej.Web {
 			// The client reports the opener. If the opener isn't a Control, SourceControl reads
 			// null even though the menu is open. This runs before Popup, so handlers can read the
 			// opener.
-			this.SourceControl = e.Parameters.Opener as Control;
+			this.SourceComponent = e.Parameters.Opener as IWisejComponent;
 			this.OnPopup(EventArgs.Empty);
 		}
 
