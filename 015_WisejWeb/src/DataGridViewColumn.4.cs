@@ -31,7 +31,7 @@ namespace Wisej.Web {
 				config.font = null;
 
 			if (designing || style.ShouldSerializeWrapMode())
-				config.autoEllipsis = style.WrapMode == DataGridViewTriState.True;
+				config.autoEllipsis = style.WrapMode != DataGridViewTriState.True;
 			else if (columnConfig != null && columnConfig.autoEllipsis != null)
 				config.autoEllipsis = false;
 
