@@ -1025,7 +1025,8 @@ namespace Wisej.Web {
 				_autoSizeModeKey,
 				_boundColumnConverterKey, _boundColumnIndexKey,
 				_dataPropertyNameKey, _sortModeKey,
-				_editorKey, _fillWeightKey
+				_editorKey, _fillWeightKey,
+				_valueTypeKey, _cellRendererKey
 			});
 
 			// Assigning Name goes through the setter. This updates the clone's site and notifies
