@@ -141,6 +141,8 @@ namespace Wisej.Web
 								// alike, so later local indexes stay consistent with the column
 								// until the first compaction.
 								this.list.AddRange(this.owner.Column.Items.list);
+								this.listCount = this.owner.Column.Items.listCount;
+								this.hasDeletedItems = this.owner.Column.Items.hasDeletedItems;
 							}
 						}
 						else
@@ -1282,11 +1284,10 @@ namespace Wisej.Web
 			if (formattedValue == null)
 				return true;
 
-			// The field name is chosen from DisplayMember only when DisplayMember is empty, which
-			// passes the empty string; FindItem then compares whole items against the key instead
-			// of a named field.
+			// The field name is DisplayMember, or ValueMember when DisplayMember is empty; FindItem
+			// compares whole items against the key only when both are empty.
 			var item = this.FindItem(formattedValue, this.DisplayMemberProperty ?? this.ValueMemberProperty,
-				string.IsNullOrEmpty(this.DisplayMember) ? this.DisplayMember : this.ValueMember);
+				string.IsNullOrEmpty(this.DisplayMember) ? this.ValueMember : this.DisplayMember);
 
 			if (item == null)
 				return false;
@@ -1297,10 +1298,10 @@ namespace Wisej.Web
 
 		private bool TryLookupDisplayValue(object value, ref object displayValue)
 		{
-			// As in TryLookupValue, an empty ValueMember selects the empty name, so the item
-			// search compares whole items unless ValueMember is set.
+			// As in TryLookupValue, the field name is ValueMember, or DisplayMember when ValueMember
+			// is empty; the item search compares whole items only when both are empty.
 			var item = this.FindItem(value, this.ValueMemberProperty ?? this.DisplayMemberProperty,
-				string.IsNullOrEmpty(this.ValueMember) ? this.ValueMember : this.DisplayMember);
+				string.IsNullOrEmpty(this.ValueMember) ? this.DisplayMember : this.ValueMember);
 
 			if (item == null)
 				return false;
