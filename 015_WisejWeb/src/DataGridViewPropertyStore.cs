@@ -243,14 +243,23 @@ namespace Wisej.Web {
             if (this.Count == 0 || s.Count == 0)
                 return false;
 
-            // Walks the larger array and looks keys up in the other store; free slots with Key 0
-            // are also looked up in the other store.
+            // Walks the larger array and looks keys up in the other store, then checks that the
+            // other store holds no extra keys; free slots with Key 0 are skipped.
             var arr1 = this.values.Length >= s.values.Length ? this.values : s.values;
             var p2 = this.values.Length < s.values.Length ? this : s;
+            var p1 = p2 == this ? s : this;
+
+            for (int i = 0; i < p2.values.Length; i++) {
+                if (p2.values[i].Key != 0 && p1.HasValue(p2.values[i].Key) == false)
+                    return false;
+            }
 
             for (int i = 0; i < arr1.Length; i++) {
                 var key = arr1[i].Key;
                 var value = arr1[i].Value;
+
+                if (key == 0)
+                    continue;
 
                 if (p2.HasValue(key) == false)
                     return false;
