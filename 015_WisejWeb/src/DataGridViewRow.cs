@@ -879,10 +879,15 @@ namespace Wisej.Web
 					// Note: rows are stored based on their visible index.
 					for (var i = this.Index + 1; i < dataGridView.Rows.Count; i++)
 					{
-						if (dataGridView.Rows[i].ParentRow != this)
+						if (!this.ContainsRow(dataGridView.Rows[i]))
 						{
 							// this is the end of the child rows.
 							return;
+						}
+
+						if (dataGridView.Rows[i].ParentRow != this)
+						{
+							continue;
 						}
 
 						dataGridView.Rows[i].Update();
