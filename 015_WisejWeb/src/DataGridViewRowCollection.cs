@@ -477,14 +477,14 @@ namespace Wisej.Web
 			// place them after the new row.
 			if (this.dataGrid.NewRowIndex != -1)
 			{
-				return this.InsertCopiesInternal(this.Count - 1, index, count);
+				return this.InsertCopiesInternal(index, this.Count - 1, count);
 			}
 
-			// Both the source and the destination advance, so count=2 from index 3 copies rows 3
-			// and 4. Each single copy raises its own notification.
+			// The same source row is copied each time, so count=2 from index 3 adds two copies of
+			// row 3. Each single copy raises its own notification.
 			for (int destinationIndex = index; count > 0; count--)
 			{
-				this.AddCopiesInternal(rows[destinationIndex], 1);
+				this.AddCopiesInternal(rows[index], 1);
 				destinationIndex++;
 			}
 
@@ -783,10 +783,11 @@ namespace Wisej.Web
 
 			for (; count > 0; count--)
 			{
-				// The source index moves forward by one per copy, even though each insert at or
-				// before the source shifts the later rows down one place.
+				// The source index moves forward by one only when the insert is at or before the
+				// source, since that shifts the later rows down one place.
 				InsertCopiesInternal(rows[sourceIndex], indexDestination++, 1);
-				sourceIndex++;
+				if (indexDestination - 1 <= sourceIndex)
+					sourceIndex++;
 			}
 
 			return this.Count - 1;
