@@ -62,9 +62,9 @@ namespace Wisej.Web
 			{
 				if (ownerCellStyle == null)
 				{
-					// With no style of its own, the cell returns the grid's shared default
-					// instance itself, not a copy. Changing the result changes the grid default.
-					return ownerColumnHeadersDefaultCellStyle;
+					// With no style of its own, the cell returns a copy of the grid's shared default
+					// instance. Changing the result does not change the grid default.
+					return ownerColumnHeadersDefaultCellStyle.Clone();
 				}
 				else
 				{
