@@ -20,7 +20,7 @@ namespace Wisej.Web
 		{
 			get
 			{
-				if (this.InheritedStyle.WrapMode == DataGridViewTriState.False)
+				if (this.InheritedStyle.WrapMode == DataGridViewTriState.True)
 					return typeof(DataGridViewTextBoxMultilineEditingControl);
 
 				return typeof(DataGridViewTextBoxEditingControl);
