@@ -809,8 +809,8 @@ namespace Wisej.Web {
             config.blinkRate = this.BlinkRate;
             config.blinkStyle = this.BlinkStyle;
             config.blinkAnimation = this.BlinkAnimation;
-            // This assignment does nothing, because the setter only acts when the value changes.
-            this.RightToLeft = this.RightToLeft;
+            // Sends the right-to-left setting to the client.
+            config.rightToLeft = this.RightToLeft;
 
             if (_iconSettings != null) {
                 config.icon = _iconSettings.GetSource("Icon");
