@@ -311,8 +311,9 @@ namespace Wisej.Web
 			{
 				// The first name with no matching root, or missing from its root, stops
 				// processing; FileName and FileNames keep their earlier values.
-				foreach (string name in fileNames)
+				for (int i = 0; i < fileNames.Length; i++)
 				{
+					string name = i == 0 ? fileName : fileNames[i];
 					var root = this.GetRoot(name);
 					if (root == null || !root.Exists(name))
 					{
