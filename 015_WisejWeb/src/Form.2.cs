@@ -393,6 +393,9 @@ namespace Wisej.Web
 					}
 					else
 					{
+						Form oldOwner = _owner;
+						_owner = null;
+						oldOwner?.RemoveOwnedForm(this);
 						_owner = value;
 						_owner.AddOwnedForm(this);
 					}
