@@ -248,8 +248,11 @@ namespace Wisej.Web {
 						this.Images.Add(key, image);
 				}
 
-				foreach (Image image in imageList.Images) {
-					if (image != null && !this.Images.Contains(image))
+				for (int i = 0; i < imageList.Images.Count; i++) {
+					if (!string.IsNullOrEmpty(imageList.Images.Keys[i]))
+						continue;
+					Image image = imageList.Images[i];
+					if (image != null)
 						this.Images.Add(image);
 				}
 			}
