@@ -255,9 +255,11 @@ namespace Wisej.Web.Layout {
 					largestHeight = Math.Max(largestHeight, item.Control.Height + item.Control.Margin.Vertical);
 				}
 
-				// Padding is not included in the total height.
+				// Padding is added once after all rows.
 				totalHeight += largestHeight;
 			}
+
+			totalHeight += panel.Padding.Vertical;
 
 			return rows.ToArray();
 		}
