@@ -185,8 +185,8 @@ namespace Wisej.Web.Layout
 				// The last child's right edge measures how much room the row leaves. With a width
 				// of 300 and a right edge of 240, dx is 60, or 30 when centered. If the row
 				// overflows, dx is negative and shifts the children left.
-				int right = childBounds[visibleChildren.Length - 1].Right;
-				int dx = displayRect.Width - right;
+				int right = childBounds[visibleChildren.Length - 1].Right + visibleChildren[visibleChildren.Length - 1].Margin.Right;
+				int dx = displayRect.Right - right;
 				if (panel.HorizontalAlign == HorizontalAlignment.Center)
 					dx = dx / 2;
 
