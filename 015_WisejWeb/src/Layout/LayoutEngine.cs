@@ -316,7 +316,7 @@ namespace Wisej.Web.Layout
                     if (minDim[i] == 0)
                     {
                         // minDim is not set.
-                        var elementSize = (int)Math.Max(remaining, Math.Round(remaining * ratio[i]));
+                        var elementSize = (int)Math.Max(Math.Max(remaining, Math.Round(remaining * ratio[i])), -sizes[i]);
                         sizes[i] += elementSize;
                         remaining -= elementSize;
 
