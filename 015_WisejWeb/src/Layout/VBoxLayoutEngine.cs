@@ -152,10 +152,10 @@ namespace Wisej.Web.Layout {
 			// vertical positioning.
 			if (panel.VerticalAlign != VerticalAlignment.Top) {
 
-				var lastBottom = bounds[children.Length - 1].Bottom;
+				var lastBottom = bounds[children.Length - 1].Bottom + children[children.Length - 1].Margin.Bottom;
 				// A 300 high display whose last child ends at 240 shifts every child down 60 for
 				// Bottom, or 30 for Middle.
-				var remaining = display.Height - lastBottom;
+				var remaining = display.Bottom - lastBottom;
 
 				if (panel.VerticalAlign == VerticalAlignment.Middle)
 					remaining /= 2;
