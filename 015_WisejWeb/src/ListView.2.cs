@@ -375,6 +375,9 @@ namespace Wisej.Web {
 		}
 
 		public ListViewItem FindItemWithText(string text) {
+			if(this.Items.Count == 0)
+				return null;
+
 			return this.FindItemWithText(text, true, 0, true);
 		}
 
@@ -669,12 +672,12 @@ namespace Wisej.Web {
 
 		/// <summary>
 		/// Fires ItemCheck with the toggled state as the new value. It returns true when the
-		/// handler leaves the new value Checked or the item is already checked.
+		/// handler leaves a new value that differs from the item's current checked state.
 		/// </summary>
 		internal bool OnItemCheckedChanging(ListViewItem item) {
 			var e = new ItemCheckEventArgs(item.Index, item.Checked ? CheckState.Unchecked : CheckState.Checked, item.Checked ? CheckState.Checked : CheckState.Unchecked);
 			OnItemCheck(e);
-			return (e.NewValue == CheckState.Checked || item.Checked);
+			return ((e.NewValue == CheckState.Checked) != item.Checked);
 		}
 
 		internal void OnItemCheckedChanged(ListViewItem item) {
