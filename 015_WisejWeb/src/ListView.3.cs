@@ -11,9 +11,9 @@ namespace Wisej.Web
 		/// </summary>
 		private void ProcessItemDoubleClickWebEvent(WisejEventArgs e) {
 			// A missing Index becomes -1, so the test below skips the event instead of indexing
-			// Items with null; only the lower bound is checked here.
+			// Items with null; indexes past the end of Items are skipped as well.
 			dynamic index = e.Parameters.Index ?? -1;
-			if (index > -1) {
+			if (index > -1 && index < Items.Count) {
 				OnItemDoubleClick(new ItemClickEventArgs(Items[index], MouseButtons.Left, 2));
 			}
 		}
@@ -35,7 +35,7 @@ namespace Wisej.Web
 			// Clicks on the check area are ignored unless check marks are shown.
 			if (CheckBoxes) {
 				dynamic index = e.Parameters.Index ?? -1;
-				if (index > -1) {
+				if (index > -1 && index < Items.Count) {
 					var item = Items[index];
 					// Flips the current state rather than setting it, so each event toggles once.
 					item.Checked = !item.Checked;
