@@ -1310,6 +1310,11 @@ namespace Wisej.Web
 				}
 
 				newItem.SubItems.AddRange(newSubitems);
+
+				var newFirst = newItem.SubItems[0];
+				newFirst.ForeColor = subitems[0].ForeColorInternal;
+				newFirst.BackColor = subitems[0].BackColorInternal;
+				newFirst.Font = subitems[0].FontInternal;
 			}
 
 			return newItem;
