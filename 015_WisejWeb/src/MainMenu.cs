@@ -68,9 +68,9 @@ namespace Wisej.Web
 		/// </devdoc>
 		public MainMenu(MenuItem[] items) : base(items)
 		{
-			// Unlike the other constructors, this path sets only AutoOverflow, so bits 1 and 256
-			// stay as the base constructor left them.
-			SetMenuState(128u, true);
+			// Like the default constructor, this sets the Visible bit (1), the AutoOverflow bit (128)
+			// and bit 256.
+			SetMenuState(385u, true);
 		}
 
 
