@@ -254,6 +254,7 @@ namespace Wisej.Web
 				if (Culture == value)
 					return;
 				_cultureInfo = value;
+				_maskedText = null;
 				Update();
 			}
 		}
@@ -357,6 +358,7 @@ namespace Wisej.Web
 				if (_promptChar == value)
 					return;
 				_promptChar = value;
+				_maskedText = null;
 				Update();
 			}
 		}
@@ -550,7 +552,8 @@ namespace Wisej.Web
 			if (string.IsNullOrEmpty(this.Mask))
 				return text;
 
-			MaskedTextProvider provider = new MaskedTextProvider(this.Mask);
+			MaskedTextProvider provider = new MaskedTextProvider(this.Mask, this.Culture);
+			provider.PromptChar = this.PromptChar;
 			// MaskFormat is a flags enum whose ExcludePromptAndLiterals value is zero, so
 			// comparing the masked bits against it tells whether each flag is set.
 			bool includePrompt = (this.TextMaskFormat & MaskFormat.IncludePrompt) > MaskFormat.ExcludePromptAndLiterals;
