@@ -124,7 +124,7 @@ namespace Wisej.Web
 		{
 			this.tabControl.Update();
 
-			var form = ((TabMdiView.MdiChildPage)e.TabPage)?.Form;
+			var form = (e.TabPage as TabMdiView.MdiChildPage)?.Form;
 			// The form is activated only when its state flag 8 is set. Otherwise selecting a tab
 			// just switches the view.
 			if (form != null && form.GetState(8L))
@@ -220,7 +220,7 @@ namespace Wisej.Web
 			// The tab for a form is always its parent, since MdiChildPage's constructor sets
 			// form.Parent to the page. Lookup therefore fails once the form's parent is cleared or
 			// replaced.
-			return (TabMdiView.MdiChildPage)form.Parent;
+			return (TabMdiView.MdiChildPage)form?.Parent;
 		}
 
 		/// <summary>
