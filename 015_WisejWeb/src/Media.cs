@@ -583,7 +583,7 @@ namespace Wisej.Web
             // base.OnWebEvent.
             switch (e.Type)
             {
-                case "volumechange":
+                case "volumechanged":
                     // The event's Value parameter is passed straight in as the new volume, so the
                     // client is expected to send a number.
                     ProcessVolumeWebUpdate(e.Parameters.Value);
