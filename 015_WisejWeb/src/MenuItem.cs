@@ -312,7 +312,7 @@ namespace Wisej.Web {
 			}
 		}
 
-		private int MdiChildIndex { get; set; }
+		private int MdiChildIndex { get; set; } = -1;
 
 		[Browsable(false)]
 		public Menu Parent {
