@@ -160,7 +160,7 @@ namespace Wisej.Web
 			mbox.Update();
 
 			var activeform = Form.ActiveForm;
-			if (activeform != null && !activeform.Active)
+			if (activeform != null && activeform.Active)
 			{
 				activeform.Active = false;
 			}
