@@ -87,7 +87,7 @@ namespace Wisej.Web
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
 		protected override void OnLeave(System.EventArgs e)
 		{
-			UpdateEditText();
+			ValidateEditText();
 
 			base.OnLeave(e);
 		}
@@ -275,7 +275,7 @@ namespace Wisej.Web
 		/// <param name="value"></param>
 		void SetValue(decimal value)
 		{
-			if (this._value != value)
+			if (this._value != value || this._isNull)
 			{
 				if (this._initializing == 0 && (value < this._minimum || value > this._maximum))
 				{
