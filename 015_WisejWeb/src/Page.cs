@@ -447,8 +447,8 @@ namespace Wisej.Web {
 
 		private bool FocusInside() {
 			var focused = ApplicationBase.FocusedControl;
-			// FocusedControl may be a non-control window, and the cast to Control would then fail.
-			if (focused == this || this.Contains((Control)focused)) {
+			// FocusedControl may be a non-control window, so its type is checked before the cast.
+			if (focused == this || (focused is Control && this.Contains((Control)focused))) {
 				return true;
 			}
 
@@ -668,6 +668,8 @@ namespace Wisej.Web {
 		/// </summary>
 		/// <param name="state">The state object sent to the client.</param>
 		protected override void OnWebUpdate(object state) {
+			base.OnWebUpdate(state);
+
 			dynamic update = state;
 			// Position and size are stripped from every update, because the client places and
 			// sizes the page itself to fit the window.
