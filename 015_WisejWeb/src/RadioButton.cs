@@ -126,10 +126,10 @@ namespace Wisej.Web
 		{
 			base.OnValidating(e);
 
-			// The Invalid state is changed only when validation fails or a re-render of the
-			// validation info is already pending, so a plain successful validation leaves an
-			// existing invalid mark alone.
-			if (e.Cancel || GetState(CONTROL_UPDATEINFO))
+			// The Invalid state is changed when validation fails, when the control is currently
+			// invalid, or when a re-render of the validation info is already pending, so a
+			// successful validation clears an existing invalid mark.
+			if (e.Cancel || Invalid || GetState(CONTROL_UPDATEINFO))
 			{
 				Invalid = e.Cancel;
 			}
