@@ -60,11 +60,14 @@ namespace Wisej.Web
 						if (nestedPd == null)
 						{
 							PropertyDescriptor parentPd = TypeDescriptor.GetProperties(subComponent)["Parent"];
-							// If there is no Parent property, subComponent does not change and the
-							// loop repeats on the same object with the same result.
+							// If there is no Parent property, the search stops here.
 							if (parentPd != null)
 							{
 								subComponent = parentPd.GetValue(subComponent);
+							}
+							else
+							{
+								break;
 							}
 						}
 					}
