@@ -62,9 +62,8 @@ namespace Wisej.Web {
 			// selection, so later files are not prompted.
 			if (CreatePrompt || OverwritePrompt) {
 				foreach (var f in fileNames) {
-					// Existence is tested on the local file system with File.Exists, not through
-					// the root provider used by OpenFile.
-					if (File.Exists(f)) {
+					// Existence is tested through the root provider used by OpenFile.
+					if (FileExists(f)) {
 						// It already exists.
 						if (OverwritePrompt) {
 							if (!PromptFileOverwrite(f))
@@ -81,6 +80,23 @@ namespace Wisej.Web {
 			}
 
 			return true;
+		}
+
+		private bool FileExists(string fileName) {
+			var provider = GetRoot(fileName);
+			if (provider == null)
+				return File.Exists(fileName);
+			try {
+				using (provider.OpenFileStream(fileName, FileMode.Open, FileAccess.Read)) {
+					return true;
+				}
+			} catch (FileNotFoundException) {
+				return false;
+			} catch (DirectoryNotFoundException) {
+				return false;
+			} catch (Exception) {
+				return true;
+			}
 		}
 
 		/// <summary>
