@@ -16,8 +16,9 @@ namespace Wisej.Web
         // indicates we search subitems, and the index where the search starts.
         public SearchForVirtualItemEventArgs(bool isPrefixSearch, bool includeSubItemsInSearch, String text, int startIndex)
         {
-            // Index is not set here and starts at zero, which is also a valid item index. A
-            // handler that finds nothing cannot signal that through the default value.
+            // Index starts at -1, which is not a valid item index. A
+            // handler that finds nothing leaves it at that value.
+            this.Index = -1;
             this.Text = text;
             this.IsPrefixSearch = isPrefixSearch;
             this.IncludeSubItemsInSearch = includeSubItemsInSearch;
