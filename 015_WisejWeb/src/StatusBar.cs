@@ -611,9 +611,11 @@ namespace Wisej.Web {
 				if (panel == null)
 					throw new ArgumentNullException("panel");
 
-				// The removed panel's Parent is left unchanged. If the panel isn't in the list,
-				// the collection is still marked dirty and updated.
+				// The removed panel is detached once no entry of it is left in this list. If the
+				// panel isn't in the list, the collection is still marked dirty and updated.
 				panels.Remove(panel);
+				if (panel.Parent == this.owner && this.IndexOf(panel) < 0)
+					panel.Parent = null;
 
 				IsDirty = true;
 				this.owner.Update();
