@@ -602,9 +602,17 @@ namespace Wisej.Web {
 					tabControl._selectedIndex = newIndex;
 					tabControl.Update();
 				}
-				else if (selectedTab != null && GetChildIndex(selectedTab) >= newIndex) {
-					tabControl._selectedIndex++;
-					tabControl.Update();
+				else if (selectedTab != null) {
+					int oldIndex = GetChildIndex(child);
+					int selIndex = GetChildIndex(selectedTab);
+					if (oldIndex < selIndex && newIndex >= selIndex) {
+						tabControl._selectedIndex--;
+						tabControl.Update();
+					}
+					else if (oldIndex > selIndex && newIndex <= selIndex) {
+						tabControl._selectedIndex++;
+						tabControl.Update();
+					}
 				}
 
 				// The selected index is adjusted before the base reorder, while GetChildIndex
