@@ -542,13 +542,11 @@ namespace Wisej.Web {
 					int width = System.Convert.ToInt32(metrics.width ?? 0);
 					if (width > 0 && Width != width) {
 						if (inTableLayout) {
-							// This compares the current Width, not the reported width. As a result
-							// the width branch shrinks requestedSize to the current Width and
-							// reassigns that Width, while the height branch below uses the
-							// reported height.
-							if (Width < requestedSize.Width) {
-								requestedSize.Width = Width;
-								Width = Width;
+							// This compares the reported width, as the height branch below does
+							// with the reported height.
+							if (width < requestedSize.Width) {
+								requestedSize.Width = width;
+								Width = width;
 								this.Refresh();
 							}
 						} else {
