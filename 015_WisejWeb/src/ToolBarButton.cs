@@ -140,12 +140,11 @@ namespace Wisej.Web {
 		[SRDescription("ToolBarButtonEnabledDescr")]
 		public bool Enabled {
 			// A button is enabled only when its own flag is set and the owning toolbar is enabled;
-			// with no parent only the own flag counts. Because the setter compares against this
-			// combined value, setting the flag while the parent is disabled can be skipped as
-			// unchanged.
+			// with no parent only the own flag counts. The setter compares against the own flag,
+			// so the flag is stored even while the parent is disabled.
 			get { return GetState(STATE_ENABLED) ? Parent?.Enabled ?? true : false; }
 			set {
-				if (Enabled != value) {
+				if (GetState(STATE_ENABLED) != value) {
 					SetState(STATE_ENABLED, value);
 					Update();
 				}
