@@ -296,7 +296,7 @@ namespace Wisej.Web
 			}
 
 			// Stays empty for a control with no entry. TryGetValue sets the out value to null when
-			// the key is missing, so this can return null.
+			// the key is missing, so the empty default is restored then.
 			string toolTipForControl = string.Empty;
 
 			if (tooltips != null)
@@ -305,7 +305,8 @@ namespace Wisej.Web
 				{
 					// The lock matches the one in SetToolTip, Clear and OnWebRender, which change
 					// or read the same dictionary.
-					tooltips.TryGetValue(control, out toolTipForControl);
+					if (!tooltips.TryGetValue(control, out toolTipForControl))
+						toolTipForControl = string.Empty;
 				}
 			}
 
