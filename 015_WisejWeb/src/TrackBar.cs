@@ -608,6 +608,14 @@ namespace Wisej.Web {
 			size.Width = (int?)ClientThemeReader.GetProperty(this.GetTheme(), this, "width", "default") ?? 34;
 			size.Height = (int?)ClientThemeReader.GetProperty(this.GetTheme(), this, "height", "default") ?? 34;
 
+			// Set the unadjustable dimensions.
+			if (this.Orientation == Web.Orientation.Horizontal) {
+				size.Width = this.requestedSize.Width;
+			}
+			else {
+				size.Height = this.requestedSize.Height;
+			}
+
 			// Let the track bar width adapt to the proposed value when
 			// the width is set to OffParent or Stretch.
 			if (proposedSize.Width != Int32.MaxValue && Wisej.Web.Layout.LayoutEngine.IsWidthDynamic(this)) {
@@ -617,14 +625,6 @@ namespace Wisej.Web {
 			// Let the track bar height adapt to the proposed value when
 			// the height is set to OffParent or Stretch.
 			if (proposedSize.Height != Int32.MaxValue && Wisej.Web.Layout.LayoutEngine.IsHeightDynamic(this)) {
-				size.Height = proposedSize.Height;
-			}
-
-			// Set the unadjustable dimensions.
-			if (this.Orientation == Web.Orientation.Horizontal) {
-				size.Width = proposedSize.Width;
-			}
-			else {
 				size.Height = proposedSize.Height;
 			}
 
@@ -746,6 +746,7 @@ namespace Wisej.Web {
 					me.Configuration.value = value;
 
 				OnValueChanged(EventArgs.Empty);
+				OnScroll(EventArgs.Empty);
 			}
 		}
 
