@@ -2093,7 +2093,7 @@ namespace Wisej.Web
                     {
                         selectedNodeWalked = true;
                     }
-                    child.Collapse();
+                    child.Collapse(false);
                 }
 
                 if (selectedNodeWalked && treeView != null)
