@@ -120,7 +120,7 @@ namespace Wisej.Web
 		{
 			get
 			{
-				int index = -1;
+				int index = 0;
 				return GetSelectedNodeIndex(Nodes, SelectedItem, ref index);
 			}
 			set
