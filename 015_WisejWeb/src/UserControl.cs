@@ -181,8 +181,8 @@ namespace Wisej.Web
 		[EditorBrowsable(EditorBrowsableState.Always)]
 		public new event EventHandler AutoValidateChanged
 		{
-			add { ((System.Windows.Forms.Control)this).AutoSizeChanged += value; }
-			remove { ((System.Windows.Forms.Control)this).AutoSizeChanged -= value; }
+			add { base.AutoValidateChanged += value; }
+			remove { base.AutoValidateChanged -= value; }
 		}
 
 		[Browsable(false)]
