@@ -120,7 +120,7 @@ namespace Wisej.Web {
 						// combined with the theme's "baseUrl" when relative.
 						if (!src.StartsWith("data:image")) {
 							Uri uri = null;
-							if (Uri.TryCreate(source, UriKind.RelativeOrAbsolute, out uri)) {
+							if (Uri.TryCreate(src, UriKind.RelativeOrAbsolute, out uri)) {
 								string baseUrl = theme.Images["baseUrl"] ?? "";
 								if (!uri.IsAbsoluteUri && !String.IsNullOrEmpty(baseUrl) &&
 									Uri.TryCreate(baseUrl, UriKind.Absolute, out var burl)) {
