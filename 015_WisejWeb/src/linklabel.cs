@@ -279,7 +279,7 @@ namespace Wisej.Web {
 				// and length min(3, 10) = 3, which is "llo". Start 9 gives start 5 and length 0,
 				// which is "".
 				start = Math.Min(text.Length, start);
-				length = Math.Min(text.Length - start, length);
+				length = length == -1 ? text.Length - start : Math.Min(text.Length - start, length);
 				return text.Substring(start, length);
 			}
 		}
