@@ -662,9 +662,17 @@ namespace Wisej.Design
 				throw;
 			}
 
-			foreach (Wisej.Web.Control child in children)
+			try
 			{
-				this.changeService.OnComponentChanging(child, TypeDescriptor.GetProperties(child)["Bounds"]);
+				foreach (Wisej.Web.Control child in children)
+				{
+					this.changeService.OnComponentChanging(child, TypeDescriptor.GetProperties(child)["Bounds"]);
+				}
+			}
+			catch
+			{
+				transaction?.Cancel();
+				throw;
 			}
 		}
 
