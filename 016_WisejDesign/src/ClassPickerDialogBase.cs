@@ -31,8 +31,7 @@ namespace Wisej.Design
 			InitializeComponent();
 			this.countTemplate = this.labelCount.Text;
 
-			// Cross-thread checks are turned off because the background task in FillTypeList
-			// writes to labelCount and fills listView off the UI thread.
+			// Cross-thread checks are turned off.
 			Control.CheckForIllegalCrossThreadCalls = false;
 		}
 
@@ -89,18 +88,18 @@ namespace Wisej.Design
 
 		private async Task FillTypeList() {
 
+			this.refreshList.Enabled = false;
 			this.listView.BeginUpdate();
 			this.pictureBoxLoader.Show();
 			this.labelCount.Visible = true;
 			this.labelCount.Text = string.Format(this.countTemplate, 0);
 
-			// load and populate the types in background.
-			await Task.Run(() => {
-				// PopulateTypeList runs inside Task.Run, so it touches listView from a worker
-				// thread; BeginUpdate above keeps the list from repainting until EndUpdate runs
-				// back here.
-				this.PopulateTypeList(LoadTypes(this.provider));
-			});
+			// load the types in background, then populate the list on the UI thread;
+			// BeginUpdate above keeps the list from repainting until EndUpdate runs.
+			var types = await Task.Run(() => LoadTypes(this.provider));
+			if (types != null)
+				this.labelCount.Text = string.Format(this.countTemplate, types.Length);
+			this.PopulateTypeList(types);
 
 			// A filter typed while loading is applied once the full list exists, because
 			// FilterItemList returns early while listItems is null or empty.
@@ -109,6 +108,7 @@ namespace Wisej.Design
 
 			this.pictureBoxLoader.Hide();
 			this.listView.EndUpdate();
+			this.refreshList.Enabled = true;
 		}
 
 		private void PopulateTypeList(Type[] types) {
@@ -243,8 +243,6 @@ namespace Wisej.Design
 
 			}
 			catch { }
-
-			this.labelCount.Text = string.Format(this.countTemplate, types.Count);
 
 			// Sorting by base type name keeps each group contiguous for PopulateTypeList.
 			return types.OrderBy(i => GetWisejBaseType(i).Name).ToArray();
