@@ -34,14 +34,14 @@ namespace Wisej.Design.Converters
                 // 0x80000000}.
                 if ((bits[0] >= 0) && (bits[1] == 0) && (bits[2] == 0) && ((bits[3] == 0) || (bits[3] == unchecked((int)0x80000000))))
                     return new System.ComponentModel.Design.Serialization.InstanceDescriptor(typeof(decimal).GetConstructor(new Type[] { typeof(int) }), new object[] { Decimal.ToInt32(dec) });
-                if ((bits[0] >= 0) && (bits[2] == 0) && ((bits[3] == 0) || (bits[3] == unchecked((int)0x80000000))))
+                if ((bits[0] >= 0) && (bits[1] >= 0) && (bits[2] == 0) && ((bits[3] == 0) || (bits[3] == unchecked((int)0x80000000))))
                     return new System.ComponentModel.Design.Serialization.InstanceDescriptor(typeof(decimal).GetConstructor(new Type[] { typeof(long) }), new object[] { Decimal.ToInt64(dec) });
                 // Positive values from 2^31 up to 2^32 - 1 set the low word's top bit and need
                 // uint.
                 if ((bits[0] < 0) && (bits[1] == 0) && (bits[2] == 0) && (bits[3] == 0))
                     return new System.ComponentModel.Design.Serialization.InstanceDescriptor(typeof(decimal).GetConstructor(new Type[] { typeof(uint) }), new object[] { Decimal.ToUInt32(dec) });
-                // Positive values whose middle word has its top bit set, 2^63 and up, use ulong.
-                if ((bits[1] < 0) && (bits[3] == 0))
+                // Positive values whose middle word has its top bit set, 2^63 up to 2^64 - 1, use ulong.
+                if ((bits[1] < 0) && (bits[2] == 0) && (bits[3] == 0))
                     return new System.ComponentModel.Design.Serialization.InstanceDescriptor(typeof(decimal).GetConstructor(new Type[] { typeof(ulong) }), new object[] { Decimal.ToUInt64(dec) });
             }
             // Fractions and larger magnitudes are left to DecimalConverter.
