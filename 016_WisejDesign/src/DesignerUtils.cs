@@ -314,11 +314,11 @@ namespace Wisej.Design {
 
 				ICollection backupObjects = css.Deserialize(resultStore);
 				ArrayList resultList = new ArrayList(objects.Count);
-				// Only deserialized controls that already have a parent are returned. Plain
-				// components and top-level controls are left out.
+				// Only deserialized top-level controls, the copies of the dragged ones, are
+				// returned. Plain components and nested child controls are left out.
 				foreach (IComponent c in backupObjects) {
 					Control childControl = c as Control;
-					if (childControl != null && childControl.Parent != null) {
+					if (childControl != null && childControl.Parent == null) {
 						resultList.Add(c);
 					}
 				}
