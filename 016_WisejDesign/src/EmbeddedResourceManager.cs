@@ -148,7 +148,7 @@ namespace Wisej.Design
             // the project output folder.
             if (args.RequestingAssembly == typeof(Wisej.Core.WisejConfiguration).Assembly)
             {
-                var assemblyName = args.Name;
+                var assemblyName = new AssemblyName(args.Name).Name;
                 var assemblyDll = Path.Combine(ResourceManager.GetRootPath(), ResourceManager.GetOutputPath(), assemblyName) + ".dll";
                 if (File.Exists(assemblyDll))
                     return VisualStudio.LoadDynamicAssembly(dte, assemblyDll);
