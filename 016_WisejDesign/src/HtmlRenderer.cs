@@ -110,9 +110,8 @@ namespace Wisej.Design
                 catch (Exception ex)
                 {
                     this.service.Log(ex.GetBaseException().Message, false);
-                    // Any other failure retries; with browser still null this loops until the
-                    // factory returns a renderer without throwing.
-                    continue;
+                    // Any other failure gives up, leaving browser null.
+                    break;
                 }
 
                 break;
@@ -140,6 +139,7 @@ namespace Wisej.Design
                 {
                     this.browser.RenderingError -= Renderer_RenderingError;
                     this.browser.RenderingCompleted -= Renderer_RenderingCompleted;
+                    this.browser.RendererReady -= Renderer_RendererReady;
                     // The browser is returned to the pool rather than disposed, so its handlers
                     // must be detached first to stop callbacks into this disposed renderer.
                     WebBrowserRendererFactory.PoolInstance(this.browser);
@@ -177,11 +177,14 @@ namespace Wisej.Design
 
             try
             {
+                if (overlay != null && image == null)
+                    image = new Bitmap(task.ControlSize.Width, task.ControlSize.Height);
+
                 if (overlay != null && image != null)
                 {
                     // The overlay is drawn onto the rendered bitmap itself at the top-left corner
-                    // at its original size; on timeout the image is null and the callback gets no
-                    // image.
+                    // at its original size; on timeout a blank image of the control size carries
+                    // it.
                     using (Graphics g = Graphics.FromImage(image))
                         g.DrawImageUnscaled(overlay, 0, 0);
                 }
