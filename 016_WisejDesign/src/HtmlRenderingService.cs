@@ -673,6 +673,13 @@ namespace Wisej.Design
 				path = path.Substring(1);
 			}
 
+			if (Path.IsPathRooted(path) ||
+				path.Split(Path.DirectorySeparatorChar).Any(s => s.Contains("..") && s.Trim('.', ' ').Length == 0))
+			{
+				response.AppendHeader("Cache-Control", "no-cache");
+				return false;
+			}
+
 			var filePath = Path.Combine(Wisej.Core.ResourceManager.GetTempPath(""), path);
 			if (!File.Exists(filePath))
 			{
