@@ -68,9 +68,9 @@ namespace Wisej.Design
 				if (String.IsNullOrEmpty(control.Mask))
 					return control.Text;
 
-				// Both flags false give the text with literals and without prompt characters, so
-				// the serialized value keeps the mask delimiters.
-				return control.MaskedTextProvider.ToString(false, false);
+				// Excluding prompts and including literals gives the text with literals and without
+				// prompt characters, so the serialized value keeps the mask delimiters.
+				return control.MaskedTextProvider.ToString(false, true);
 			}
 			set
 			{
