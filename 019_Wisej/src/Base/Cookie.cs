@@ -292,10 +292,17 @@ namespace Wisej.Base
 			sb.Append(this.Name);
 			sb.Append('=');
 
-			// A deleted cookie has no value and an expiry in the past so the browser drops it.
+			// A deleted cookie has no value and an expiry in the past so the browser drops it. Its
+			// domain and path are kept to match the original cookie.
 			if (this.Deleted)
 			{
 				sb.Append("; Expires=Thu, 01 Jan 1970 00:00:00 UTC");
+
+				if (this.Domain != "")
+					sb.Append("; Domain=").Append(this.Domain);
+
+				if (this.Path != "")
+					sb.Append("; Path=").Append(this.Path);
 			}
 			else
 			{
