@@ -210,12 +210,14 @@ namespace Wisej.Base
 		{
 			this.Changed = true;
 
-			// Clear marks every cookie deleted, including new ones, but doesn't set their Deleted
-			// flag, so they render with their values.
+			// Clear marks every cookie deleted, including new ones, and sets their Deleted flag so
+			// they render as deletions.
 			if (this.deleted == null)
 				this.deleted = new SynchronizedList<Cookie>(-1, null, null);
 
 			// Mark all cookies as deleted.
+			foreach (var cookie in this.cookies)
+				cookie.Deleted = true;
 			this.deleted.AddRange(this.cookies);
 
 			// forget everything.
