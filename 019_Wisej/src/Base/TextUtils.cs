@@ -24,6 +24,9 @@ namespace Wisej.Base
 		[ThreadStatic]
 		private static Graphics _deviceContext;
 
+		[ThreadStatic]
+		private static Bitmap _deviceBitmap;
+
 		/// <summary>
 		/// Returns the DeviceContext object for the current thread.
 		/// </summary>
@@ -40,12 +43,9 @@ namespace Wisej.Base
 						if (_deviceContext == null)
 						{
 							// A 1x1 bitmap is only needed to create a Graphics for measuring; it
-							// is disposed right after, while the Graphics is kept for the life of
-							// the thread.
-							using (var sampleBitmap = new Bitmap(1, 1))
-							{
-								_deviceContext = Graphics.FromImage(sampleBitmap);
-							}
+							// is kept, like the Graphics, for the life of the thread.
+							_deviceBitmap = new Bitmap(1, 1);
+							_deviceContext = Graphics.FromImage(_deviceBitmap);
 						}
 					}
 				}
