@@ -324,7 +324,7 @@ namespace Wisej.Core
 							// Invariant culture keeps "1.5" parsing as one and a half regardless
 							// of the server culture.
 							if (value.GetType() != type)
-								value = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+								value = Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, System.Globalization.CultureInfo.InvariantCulture);
 						}
 
 						// invoke the callback.
