@@ -1165,14 +1165,14 @@ namespace Wisej.Core
 						if (!resourceName.EndsWith(".min" + extension) && !resourceName.EndsWith("-min" + extension))
 						{
 							// try to find resource.min.ext or resource-min.ext
-							var min = Path.Combine(appPath, Path.ChangeExtension(resourceName, ".min" + extension));
+							var min = Path.Combine(appPath, resourcePath, Path.ChangeExtension(resourceName, ".min" + extension));
 							if (File.Exists(min))
 							{
 								filePath = min;
 							}
 							else
 							{
-								min = Path.Combine(appPath, Path.ChangeExtension(resourceName, "-min" + extension));
+								min = Path.Combine(appPath, resourcePath, Path.ChangeExtension(resourceName, "-min" + extension));
 								if (File.Exists(min))
 									filePath = min;
 							}
