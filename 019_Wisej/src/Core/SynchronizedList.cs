@@ -185,7 +185,7 @@ namespace Wisej.Core
 
 			lock (sync)
 			{
-				enumerator = items.GetEnumerator();
+				enumerator = ((IEnumerable<T>)items.ToArray()).GetEnumerator();
 			}
 			return enumerator;
 		}
@@ -398,9 +398,9 @@ namespace Wisej.Core
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			// Unlike the generic GetEnumerator, this creates the enumerator without taking the
-			// lock.
-			return items.GetEnumerator();
+			// Like the generic GetEnumerator, this runs over a snapshot taken under the lock.
+			lock (sync)
+				return items.ToArray().GetEnumerator();
 		}
 
 		bool ICollection<T>.IsReadOnly
