@@ -87,6 +87,19 @@ namespace Wisej.Tests.FrameworkResidue
 			Assert.False(second.Visible);
 			Assert.True(first.Checked);
 		}
+
+		// A cookie written without an expiry is a session cookie: its header carries no expiry date.
+		[Fact]
+		public void HttpCookie_WithoutExpiresIsASessionCookie()
+		{
+			var context = new DefaultHttpContext();
+
+			new Wisej.Core.HttpContext(context).Cookies.Add(new Wisej.Core.HttpCookie("user", "abc"));
+
+			var header = context.Response.Headers["Set-Cookie"].ToString();
+			Assert.StartsWith("user=abc", header);
+			Assert.DoesNotContain("expires", header.ToLowerInvariant());
+		}
 	}
 }
 #endif
