@@ -100,6 +100,20 @@ namespace Wisej.Tests.FrameworkResidue
 			Assert.StartsWith("user=abc", header);
 			Assert.DoesNotContain("expires", header.ToLowerInvariant());
 		}
+
+		// Clearing the cookies that the browser sent expires them in the reply.
+		[Fact]
+		public void CookieCollection_ClearExpiresTheBrowserCookies()
+		{
+			var context = new DefaultHttpContext();
+			context.Request.Headers["Cookie"] = "user=abc";
+			var cookies = new Wisej.Base.CookieCollection(context.Request.Cookies);
+
+			cookies.Clear();
+
+			var line = Assert.Single(cookies.Render());
+			Assert.StartsWith("user=;Expires=Thu, 01 Jan 1970 00:00:00 UTC", line);
+		}
 	}
 }
 #endif
