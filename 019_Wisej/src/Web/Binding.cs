@@ -301,11 +301,11 @@ namespace Wisej.Web {
 						// Indeterminate maps to null for reference targets and to
 						// DataSourceNullValue for value-type targets.
 						convertTo = dstType != null && !dstType.IsValueType ? null : DataSourceNullValue;
-						// For Nullable<T> targets, a null or DBNull DataSourceNullValue leaves
-						// e.Value as DBNull.Value. Any other value is passed through.
+						// For Nullable<T> targets, a null or DBNull DataSourceNullValue sets
+						// e.Value to null. Any other value is passed through.
 						if (dstType.IsGenericType && dstType.GetGenericTypeDefinition() == typeof(Nullable<>)) {
 							if (convertTo == null || convertTo == DBNull.Value) {
-								value = null;
+								e.Value = null;
 							}
 							else {
 								e.Value = convertTo;
