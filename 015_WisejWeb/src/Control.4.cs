@@ -101,12 +101,12 @@ namespace Wisej.Web
                 case "keydown":
                     var previewKeyEventArgs = new PreviewKeyDownEventArgs(keyData);
                     OnPreviewKeyDown(previewKeyEventArgs);
-                    // The key reaches OnKeyDown unless ProcessDialogKey consumes it. That happens
-                    // only when ProcessCmdKey returns false, IsInputKey and the preview's
-                    // IsInputKey are both false, and ProcessDialogKey returns true; in that case
-                    // the method returns true without raising KeyDown. Short-circuit order
+                    // The key reaches OnKeyDown unless ProcessCmdKey or ProcessDialogKey consumes
+                    // it. ProcessDialogKey gets a turn only when ProcessCmdKey returns false and
+                    // IsInputKey and the preview's IsInputKey are both false; when either consumes
+                    // the key the method returns true without raising KeyDown. Short-circuit order
                     // matters: ProcessDialogKey runs only after the other checks decline the key.
-                    if (ProcessCmdKey(keyData) || IsInputKey(keyData) || previewKeyEventArgs.IsInputKey || !ProcessDialogKey(keyData))
+                    if (!ProcessCmdKey(keyData) && (IsInputKey(keyData) || previewKeyEventArgs.IsInputKey || !ProcessDialogKey(keyData)))
                     {
                         // With Alt held, the key may be a mnemonic. If the ancestors handle it as
                         // a dialog char, KeyDown is skipped and the key counts as handled.
