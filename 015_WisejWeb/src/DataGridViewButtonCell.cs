@@ -74,8 +74,8 @@ namespace Wisej.Web
         protected internal override object GetCellDataValue(ref DataGridViewCellStyle cellStyle, bool includeVisualProperties)
         {
             // When the flag is on, the column's shared Text is used and the cell's own value is
-            // ignored; Column is non-null whenever the flag came from the column fallback.
-            object value = UseColumnTextForButtonValue ? Column.Text : GetValue();
+            // ignored; a cell whose flag is set outside a button column gets no text.
+            object value = UseColumnTextForButtonValue ? Column?.Text : GetValue();
             // A style passed in by the caller is kept; only a null one is replaced by the
             // inherited style, and the ref hands it back.
             cellStyle = cellStyle ?? GetInheritedStyle(includeVisualProperties);
