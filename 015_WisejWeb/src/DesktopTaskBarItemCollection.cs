@@ -260,15 +260,13 @@ namespace Wisej.Web
 		/// </summary>
 		public virtual void Clear(bool dispose)
 		{
-			// The items are copied before clearing so they can still be disposed after the list is
-			// emptied.
-			DesktopTaskBarItem[] items = null;
-			if (dispose)
-				items = this.items.ToArray();
+			// The items are copied before clearing so they can still be detached, and disposed
+			// when requested, after the list is emptied.
+			DesktopTaskBarItem[] items = this.items.ToArray();
 
 			this.items.Clear();
 
-			if (dispose && items != null && items.Length > 0)
+			if (items != null && items.Length > 0)
 			{
 				foreach (var item in items)
 				{
@@ -276,7 +274,8 @@ namespace Wisej.Web
 					if (!item.IsDisposed)
 					{
 						item.Parent = null;
-						item.Dispose();
+						if (dispose)
+							item.Dispose();
 					}
 				}
 			}
