@@ -127,7 +127,8 @@ namespace Wisej.Web
 						{
 							_control.BindingContext = null;
 
-							if (DesignMode)
+							// A control being disposed is not put back on the Desktop.
+							if (!_control.IsDisposed && !_control.Disposing)
 							{
 								_control.Parent = Parent;
 								_control.BringToFront();
