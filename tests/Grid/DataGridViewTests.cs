@@ -112,6 +112,18 @@ namespace Wisej.Tests.Grid
 			grid.CellFormatting += (s, e) => { e.Value = "n/a"; e.FormattingApplied = true; };
 			Assert.Equal("n/a", grid[0, 0].FormattedValue);
 		}
+
+		[Fact]
+		public void MovingAColumnForwardKeepsEveryColumn()
+		{
+			var grid = new DataGridView();
+			foreach (var name in new[] { "A", "B", "C", "D" })
+				grid.Columns.Add(new DataGridViewTextBoxColumn { Name = name });
+
+			grid.Columns.SetColumnIndex(grid.Columns[0], 3);
+
+			Assert.Equal(new[] { "B", "C", "D", "A" }, new[] { grid.Columns[0].Name, grid.Columns[1].Name, grid.Columns[2].Name, grid.Columns[3].Name });
+		}
 	}
 }
 #endif
