@@ -124,6 +124,22 @@ namespace Wisej.Tests.Grid
 
 			Assert.Equal(new[] { "B", "C", "D", "A" }, new[] { grid.Columns[0].Name, grid.Columns[1].Name, grid.Columns[2].Name, grid.Columns[3].Name });
 		}
+
+		[Fact]
+		public void AddCopyGoesBeforeTheNewRow()
+		{
+			var grid = new DataGridView();
+			grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Name" });
+			grid.Rows.Add("a");
+			grid.Rows.Add("b");
+			Assert.Equal(2, grid.NewRowIndex);
+
+			grid.Rows.AddCopy(0);
+
+			Assert.Equal("a", grid[0, 0].Value);
+			Assert.Equal("b", grid[0, 1].Value);
+			Assert.Equal(3, grid.NewRowIndex);
+		}
 	}
 }
 #endif
