@@ -210,11 +210,12 @@ namespace Wisej.Web
         /// </summary>
         protected override void OnMenuItemAdded(MenuItemEventArgs e)
         {
-            // make sure the new item matches the menu Enabled-ness.
+            // a new item keeps its own Enabled-ness, but a disabled menu disables it.
             //
-            e.MenuItem.Enabled = this.Enabled;
+            if (!this.Enabled)
+                e.MenuItem.Enabled = false;
 
-            // Enabled is copied before the base raises the event, so handlers already see the item
+            // Enabled is settled before the base raises the event, so handlers already see the item
             // in its final state.
             base.OnMenuItemAdded(e);
         }
