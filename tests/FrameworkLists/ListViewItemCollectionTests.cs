@@ -29,6 +29,15 @@ namespace Wisej.Tests.FrameworkLists
 			Assert.Equal(new[] { "c", "b" }, listView.Items.Select(i => i.Text));
 			Assert.Equal(new[] { 0 }, listView.SelectedIndices.ToArray());
 		}
+
+		[Fact]
+		public void Fill_ReplacesTheItemsOfAFilledList()
+		{
+			var listView = new ListView { BindingContext = new BindingContext() };
+			listView.Items.Add(new ListViewItem("old"));
+			Assert.Equal(2, listView.Fill(new[] { "a", "b" }));
+			Assert.Equal(new[] { "a", "b" }, listView.Items.Select(i => i.Text));
+		}
 	}
 }
 #endif
