@@ -36,6 +36,18 @@ namespace Wisej.Tests.Samples
 				Assert.Contains(Actions(clicked, 2), c => (string)c["className"] == "wisej.web.MessageBox" && (string)c["message"] == "MenuItem2.Click Fired");
 			}
 		}
+
+		[Fact]
+		public void TheMessageBoxOfALeftToRightAppIsNotMirrored()
+		{
+			using (var app = new HostedApp(SampleFolder.Find("017_testclick")))
+			{
+				var load = app.Load();
+				var clicked = app.Event(null, null, new { id = Id(load, "MenuItem2"), type = "execute", args = new { } });
+				var box = Actions(clicked, 2).Single(c => (string)c["className"] == "wisej.web.MessageBox");
+				Assert.NotEqual(true, (bool?)box["rtlLayout"]);
+			}
+		}
 	}
 }
 #endif
