@@ -304,7 +304,7 @@ namespace Wisej.Web
 				// The file content comes first and the typed Styles are appended after it, so
 				// typed rules override file rules of equal specificity.
 				config.styleSheet = GetStyleSheetFromFile(StyleSheetSource) + Styles;
-				config.classNames = new Pair<string, string>(component.Id, cssClass);
+				config.classNames = new[] { new Pair<string, string>(component.Id, cssClass) };
 				return config;
 			}
 			// A control without a class gets no design-time configuration.
