@@ -32,7 +32,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Creates a new instance of a UserPopup and adds it to the specified container.
 		/// </summary>
-		public UserPopup(IContainer container)
+		public UserPopup(IContainer container) : this()
 		{
 			// The popup is registered in the container so that it is disposed with it.
 			if (container == null)
