@@ -701,7 +701,7 @@ namespace Wisej.Design
 				if (node != null)
 				{
 					// let's figure out which node to select when we are done.
-					nxsnode = node.NextVisibleNode;
+					nxsnode = node.IsExpanded && node.Nodes.Count > 0 ? node.NextNode : node.NextVisibleNode;
 					if (nxsnode == null)
 						nxsnode = node.NextNode;
 					if (nxsnode == null)
