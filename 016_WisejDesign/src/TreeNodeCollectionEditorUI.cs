@@ -223,7 +223,7 @@ namespace Wisej.Design
 
 		private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
 		{
-			var node = (TreeNode)e.Node.Tag;
+			var node = (TreeNode)e.Node?.Tag;
 			this.propertyGrid.SelectedObject = node;
 
 			if (e.Node == null)
