@@ -90,7 +90,9 @@ namespace Wisej.Web
                 _dataPropertyNameKey,
                 _sortModeKey,
                 _fillWeightKey,
-                _responsiveProfilesKey
+                _responsiveProfilesKey,
+                _valueTypeKey,
+                _cellRendererKey
                 );
 
             dataGridViewColumn.Name = Name;
