@@ -52,6 +52,12 @@ namespace Wisej.Tests.FrameworkLists
 			Assert.False(container.ValidateChildren());
 		}
 
+		[Fact]
+		public void TelephoneValidationRule_AcceptsANumberWhenNoMaskIsSet()
+		{
+			Assert.True(new TelephoneValidationRule().OnValidating(new TextBox { Text = "555-1234" }));
+		}
+
 		// ToolBarButton and StatusBarPanel bind through the binding context of their owner.
 		[Fact]
 		public void BindableComponent_BindsThroughItsOwner()
