@@ -159,6 +159,18 @@ namespace Wisej.Tests.FrameworkTree
 			Assert.Equal(3, changes);
 		}
 
+		// a week input takes the ISO week written with two digits, as the browser does.
+		[Fact]
+		public void TextBox_WritesADateAsTheIsoWeek()
+		{
+			var box = new TextBox();
+			box.InputType.Type = TextBoxType.Week;
+			box.Text = "2024-01-10";
+			Assert.Equal("2024-W02", box.Text);
+			box.Text = "2024-12-30";
+			Assert.Equal("2025-W01", box.Text);
+		}
+
 		[Fact]
 		public void Accordion_ExpandsOnePanelAtATime()
 		{
