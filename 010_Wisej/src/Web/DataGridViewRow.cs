@@ -919,16 +919,17 @@ namespace Wisej.Web
                 // GetRealRow materializes each row.
                 lock (rows)
                 {
-                    // This walks only the contiguous run of rows right after this one. The first
-                    // row that is not a direct child ends the walk. Rows owned by a child are
-                    // passed over by the recursive call only when they follow it, so deeper rows
-                    // sitting after a sibling can end the loop early.
+                    // This walks the contiguous run of descendants right after this one. The first
+                    // row that is not a descendant ends the walk; deeper rows are updated by the
+                    // recursive call and skipped here.
                     for (int i = Index + 1; i < rows.Count; i++)
                     {
                         DataGridViewRow row = rows.GetRealRow(i);
-                        // the row must be parented by this or stop.
-                        if (row.ParentRow != this)
+                        // the row must descend from this or stop.
+                        if (!ContainsRow(row))
                             break;
+                        if (row.ParentRow != this)
+                            continue;
 
                         row.Update();
 
