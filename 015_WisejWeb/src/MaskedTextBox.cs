@@ -574,7 +574,8 @@ namespace Wisej.Web
 			if (string.IsNullOrEmpty(this.Mask))
 				return text;
 
-			MaskedTextProvider provider = new MaskedTextProvider(this.Mask);
+			MaskedTextProvider provider = new MaskedTextProvider(this.Mask, this.Culture);
+			provider.PromptChar = this.PromptChar;
 
 			// When this flag is set, Set is all or nothing, so one bad character leaves the
 			// provider empty and the unmasked result is an empty string.
