@@ -96,6 +96,20 @@ namespace Wisej.Tests.FrameworkMerge
 			Assert.True(form.KeepCentered);
 		}
 
+		// A form given a new owner leaves the old owner's owned forms, so closing the old owner
+		// no longer closes it.
+		[Fact]
+		public void Owner_ChangeLeavesTheOldOwner()
+		{
+			var oldOwner = new Form();
+			var newOwner = new Form();
+			var form = new Form { Owner = oldOwner };
+			form.Owner = newOwner;
+
+			Assert.Empty(oldOwner.OwnedForms);
+			Assert.Equal(new[] { form }, newOwner.OwnedForms);
+		}
+
 		// A control raises ResponsiveProfileChanged only when the profile really changes.
 		[Fact]
 		public void ChangeProfile_RaisesResponsiveProfileChanged()
