@@ -1,4 +1,5 @@
 #if WISEJ_FRAMEWORK
+using System.Drawing;
 using System.Linq;
 using Wisej.Web;
 using Xunit;
@@ -37,6 +38,18 @@ namespace Wisej.Tests.FrameworkLists
 			listView.Items.Add(new ListViewItem("old"));
 			Assert.Equal(2, listView.Fill(new[] { "a", "b" }));
 			Assert.Equal(new[] { "a", "b" }, listView.Items.Select(i => i.Text));
+		}
+
+		// A clone keeps the colours of an item that has subitems.
+		[Fact]
+		public void Clone_KeepsTheColoursOfAnItemWithSubItems()
+		{
+			var item = new ListViewItem("a");
+			item.SubItems.Add("b");
+			item.ForeColor = Color.Red;
+
+			var clone = (ListViewItem)item.Clone();
+			Assert.Equal(Color.Red, clone.ForeColor);
 		}
 	}
 }
