@@ -104,7 +104,7 @@ namespace Wisej.Web
 		{
 			get 
 			{
-				var index = -1;
+				var index = 0;
 				return this.GetSelectedNodeIndex(this.Nodes, this.SelectedItem, ref index);
 			}
 			set
