@@ -189,8 +189,8 @@ namespace Wisej.Web
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public new event EventHandler TextChanged
 		{
-			add { ((System.Windows.Forms.Control)this).AutoSizeChanged += value; }
-			remove { ((System.Windows.Forms.Control)this).AutoSizeChanged -= value; }
+			add { base.TextChanged += value; }
+			remove { base.TextChanged -= value; }
 		}
 
 		protected override void OnCreateControl()
