@@ -131,7 +131,7 @@ namespace Wisej.Web
 						if (!resourcePath.StartsWith("data:image"))
 						{
 							// image path relative to the app's base url.
-							if (Uri.TryCreate(source, UriKind.RelativeOrAbsolute, out var imageUri))
+							if (Uri.TryCreate(resourcePath, UriKind.RelativeOrAbsolute, out var imageUri))
 							{
 								// resolve the image URL relative to the theme's base url.
 								string baseUrl = theme.Images["baseUrl"] ?? "";
