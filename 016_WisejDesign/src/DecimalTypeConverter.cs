@@ -38,7 +38,7 @@ namespace Wisej.Design
                 }
 
                 // Is the value a long with no trailing fields? That's a candidate for a simple long constructor
-                if (bits[0] >= 0 && bits[2] == 0)
+                if (bits[0] >= 0 && bits[1] >= 0 && bits[2] == 0)
                 {
                     if ((bits[3] == 0 || bits[3] == unchecked((int)0x80000000)))
                     {
@@ -55,7 +55,7 @@ namespace Wisej.Design
                 }
 
                 // Is the value a positive unsigned long? That's a candidate for a UInt64 constructor
-                if (bits[1] < 0 && bits[3] == 0)
+                if (bits[1] < 0 && bits[2] == 0 && bits[3] == 0)
                 {
                     return new System.ComponentModel.Design.Serialization.InstanceDescriptor(typeof(decimal).GetConstructor(new Type[] { typeof(ulong) }), new object[] { decimal.ToUInt64(d) });
                 }
