@@ -193,14 +193,14 @@ namespace Wisej.Core.Design
 				//
 				ICollection deserializedComps = serializationService.Deserialize(store);
 
-				// lastly check the serialized objects. We can't paste a control without
-				// it's parent which was probably not serialized.
+				// lastly check the serialized objects. Only the top-level copies, those of
+				// the dragged controls, are returned; nested children stay in their copies.
 				//
 				var parented = new ArrayList(objects.Count);
 				foreach (IComponent serializedObj in deserializedComps)
 				{
 					var serializedControl = serializedObj as Control;
-					if (serializedControl != null && serializedControl.Parent != null)
+					if (serializedControl != null && serializedControl.Parent == null)
 						parented.Add(serializedObj);
 				}
 
