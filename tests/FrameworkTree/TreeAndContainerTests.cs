@@ -83,6 +83,21 @@ namespace Wisej.Tests.FrameworkTree
 			Assert.Same(b, tree.SelectedNode);
 		}
 
+		[Fact]
+		public void TreeViewComboBox_SelectedIndexCountsTheNodesDepthFirst()
+		{
+			var combo = new TreeViewComboBox();
+			var a = combo.Nodes.Add("a");
+			a.Nodes.Add("a1");
+			var b = combo.Nodes.Add("b");
+
+			combo.SelectedItem = a;
+			Assert.Equal(0, combo.SelectedIndex);
+			combo.SelectedIndex = 2;
+			Assert.Same(b, combo.SelectedItem);
+			Assert.Equal(2, combo.SelectedIndex);
+		}
+
 		// FolderBrowserDialog fills a folder in BeforeExpand; a cancelled expand or label edit keeps the node as it was.
 		[Fact]
 		public void TreeView_ClientExpandAndLabelEdit()
