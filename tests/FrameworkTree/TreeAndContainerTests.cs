@@ -148,6 +148,20 @@ namespace Wisej.Tests.FrameworkTree
 			Assert.Equal(1, moved);
 		}
 
+		// Sample 022: moving another tab page keeps the selected page selected.
+		[Fact]
+		public void TabControl_ReorderingAPageKeepsTheSelectedTab()
+		{
+			var tabs = new TabControl();
+			var a = new TabPage("a");
+			var b = new TabPage("b");
+			tabs.TabPages.AddRange(new[] { a, b, new TabPage("c") });
+			tabs.SelectedTab = b;
+
+			tabs.Controls.SetChildIndex(a, 2);
+			Assert.Same(b, tabs.SelectedTab);
+		}
+
 		[Fact]
 		public void DateTimePicker_FormatsParsesAndChecksTheRange()
 		{
