@@ -62,8 +62,10 @@ namespace Wisej.Web {
 			// selection, so later files are not prompted.
 			if (CreatePrompt || OverwritePrompt) {
 				foreach (var f in fileNames) {
-					// Existence is tested through the root provider used by OpenFile.
-					if (FileExists(f)) {
+					// Existence is tested through the root provider used by OpenFile, or with
+					// File.Exists on the name as given when no provider matches.
+					var provider = GetRoot(f);
+					if (provider != null ? provider.Exists(f) : File.Exists(f)) {
 						// It already exists.
 						if (OverwritePrompt) {
 							if (!PromptFileOverwrite(f))
@@ -80,23 +82,6 @@ namespace Wisej.Web {
 			}
 
 			return true;
-		}
-
-		private bool FileExists(string fileName) {
-			var provider = GetRoot(fileName);
-			if (provider == null)
-				return File.Exists(fileName);
-			try {
-				using (provider.OpenFileStream(fileName, FileMode.Open, FileAccess.Read)) {
-					return true;
-				}
-			} catch (FileNotFoundException) {
-				return false;
-			} catch (DirectoryNotFoundException) {
-				return false;
-			} catch (Exception) {
-				return true;
-			}
 		}
 
 		/// <summary>
