@@ -178,11 +178,6 @@ namespace Wisej.Core
                 // a folder with a matching "[foldername].json" file or containing the default
                 // configuration file defines a Wisej application; otherwise look for a custom route.
                 var path = MapPath(requestPath);
-                // This is the logical request path with a trailing slash added, except when it is
-                // the root "/".
-                var webBasePath = request.Path.Value;
-                if (webBasePath != "/")
-                    webBasePath += "/";
 
                 // Only the requested folder itself is checked here; parent folders are searched by
                 // FindRoute only when this finds nothing.
