@@ -100,6 +100,8 @@ namespace Wisej.Design
 		public override void ResetValue(object component)
 		{
 			this.original.ResetValue(component);
+			if (profileService.IsDefaultProfile)
+				ResetDefaultValue(component);
 			ResetProfileValue(component as IHasResponsiveProfiles, profileService.ActiveProfile);
 		}
 
