@@ -110,8 +110,8 @@ namespace Wisej.Design {
 				var image = PropertyIcon;
 				e.Graphics.FillRectangle(ImageBackgroundBrush, e.Bounds);
 				// Centers the icon in the bounds, then moves it down one pixel; with 20x16 bounds
-				// and a 16x16 icon, x = 2 and y = 1.
-				e.Graphics.DrawImage(image, (bounds.Width - image.Width) / 2, (bounds.Height - image.Height) / 2 + 1);
+				// and a 16x16 icon, it sits 2 pixels right of and 1 pixel below the bounds' origin.
+				e.Graphics.DrawImage(image, bounds.X + (bounds.Width - image.Width) / 2, bounds.Y + (bounds.Height - image.Height) / 2 + 1);
 			}
 		}
 		#endregion
