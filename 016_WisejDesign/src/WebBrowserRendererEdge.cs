@@ -81,6 +81,14 @@ namespace Wisej.Design {
 		/// Event fired when the CoreWebView2Host is ready.
 		/// </summary>
 		private void WebBrowserRendererEdge_CoreWebView2Ready(object sender, EventArgs e) {
+			// When the core could not be created, release the Html setter wait and keep the handler
+			// attached so a later initialization still applies the settings.
+			if (this.CoreWebView2 == null) {
+				this._lastError = (e as CoreWebView2InitializationCompletedEventArgs)?.InitializationException?.Message;
+				this.initialized = true;
+				return;
+			}
+
 			// The handler is detached after the first call so reinitialization does not reapply
 			// settings or subscribe ProcessFailed twice.
 			this.CoreWebView2.ProcessFailed += CoreWebView2_ProcessFailed;
