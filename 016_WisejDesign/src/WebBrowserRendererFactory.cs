@@ -127,6 +127,8 @@ namespace Wisej.Design {
 						// _usingEdge only becomes true when the loader loads and the runtime
 						// version can be read; otherwise the legacy browser stays in use.
 						EnsureWebView2Loader();
+						if (_edgeVersion == null)
+							throw new InvalidOperationException("The WebView2 runtime is not available.");
 						_usingEdge = true;
 					}
 					catch (Exception ex) {
