@@ -115,12 +115,13 @@ namespace Test_BackgroundTreeViewFill
         // OK button clicked to process asynchronously...
         private void button1_Click(object sender, EventArgs e) {
             // >>>>> Start Background Processing >>>>>
-            Task.Factory.StartNew(() => {
+            Application.StartTask(() => {
                 // This body runs on the task's thread, so the completion handler and the tree
                 // reload run there as well.
                 try {
                     // fire the completion event, which refreshes the tree
                     this.onFinished(this, "Background Text");
+                    Application.Update(this);
                 } catch (System.Exception ex) {
                     AlertBox.Show("Error occured " + Environment.NewLine + ex.Message, MessageBoxIcon.Information);
                 }
