@@ -266,12 +266,11 @@ namespace Wisej.Base {
 		/// <param name="javaScript">JavaScript expression or statement.</param>
 		/// <param name="callback">Callback action that executes after the javascript has completed on the client.</param>
 		public void Eval(string javaScript, Action<object> callback) {
-			// The callback is not forwarded to the manager here, so a result never reaches it
-			// through this overload.
+			// The callback is forwarded to the manager, which invokes it with the result.
 			if (String.IsNullOrEmpty(javaScript))
 				throw new ArgumentNullException(nameof(javaScript));
 
-			ComponentManager.RegisterClientScript(this, javaScript);
+			ComponentManager.RegisterClientScript(this, javaScript, callback);
 		}
 
 		/// <summary>
