@@ -862,6 +862,9 @@ namespace Wisej.Base
 			if (GetAnyDisposingInHierarchy())
 				return;
 
+			EventHandler RightToLeftChanged = (EventHandler)Events[nameof(RightToLeftChanged)];
+			RightToLeftChanged?.Invoke(this, e);
+
 			if (HasChildren)
 			{
 				lock (this.Controls)
@@ -1216,8 +1219,8 @@ namespace Wisej.Base
 		[SRDescription("ControlOnRightToLeftChangedDescr")]
 		public new event EventHandler RightToLeftChanged
 		{
-			add { base.RightToLeftChanged += value; }
-			remove { base.RightToLeftChanged -= value; }
+			add { AddHandler(nameof(RightToLeftChanged), value); }
+			remove { RemoveHandler(nameof(RightToLeftChanged), value); }
 		}
 
 		/// <summary>
@@ -5360,13 +5363,15 @@ namespace Wisej.Base
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
 		public new Graphics CreateGraphics()
 		{
-			// The bitmap is disposed when the using block ends, while the returned Graphics is
-			// still attached to it.
-			using (Bitmap image = new Bitmap(this.Width, this.Height))
-			{
-				return Graphics.FromImage(image);
-			}
+			// The bitmap is kept alive for as long as the returned Graphics is reachable.
+			Bitmap image = new Bitmap(this.Width, this.Height);
+			Graphics graphics = Graphics.FromImage(image);
+			_graphicsImages.Add(graphics, image);
+			return graphics;
 		}
+
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Graphics, Bitmap> _graphicsImages =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<Graphics, Bitmap>();
 
 		/// <summary>
 		/// Creates the component handle.
