@@ -279,20 +279,24 @@ namespace Wisej.Core
 						// all callbacks combined under one key must share that parameter type or
 						// DynamicInvoke throws.
 						var type = target.Method.GetParameters()[0].ParameterType;
-						if (string.IsNullOrEmpty(json) == true)
+						if (string.IsNullOrEmpty(json) == true || type.IsArray && json == "[]")
 						{
 							// An empty value yields default for value types (0, false, Guid.Empty)
-							// and null for reference types.
+							// and null for reference types; "[]" yields an empty array.
 							if (type.IsPrimitive || type.IsValueType)
 							{
 								value = Activator.CreateInstance(type);
 							}
+							else if (json == "[]")
+							{
+								value = Activator.CreateInstance(type, 0);
+							}
 						}
 						else
 						{
-							// Needs more than two characters: "[]" or "{}" stays a plain string
-							// and is then converted to the target type.
-							if (json.Length > 2 && (json[0] == '{' || json[0] == '[' || json[0] == '"'))
+							// Needs at least two characters, so "[]" or "{}" is parsed too;
+							// shorter text stays a plain string and is then converted to the target type.
+							if (json.Length > 1 && (json[0] == '{' || json[0] == '[' || json[0] == '"'))
 							{
 								value = WisejSerializer.Parse(json);
 							}
