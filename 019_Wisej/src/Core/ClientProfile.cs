@@ -214,9 +214,13 @@ namespace Wisej.Core {
             if (this.Landscape != null) {
                 if (this.Landscape.Value) {
                     // Landscape requires both the screen and the browser to be at least as wide as
-                    // they are tall, so a square size passes. When Landscape is false, orientation
-                    // is not checked.
+                    // they are tall, so a square size passes. When Landscape is false, both must be
+                    // at least as tall as they are wide.
                     if (screenSize.Height > screenSize.Width || browserSize.Height > browserSize.Width)
+                        return false;
+                }
+                else {
+                    if (screenSize.Width > screenSize.Height || browserSize.Width > browserSize.Height)
                         return false;
                 }
             }
