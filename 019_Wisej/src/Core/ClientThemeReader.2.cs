@@ -11,7 +11,7 @@ namespace Wisej.Core
 			if (string.IsNullOrEmpty(appearanceKey))
 				return 0;
 
-			var cacheKey = appearanceKey + ".width";
+			var cacheKey = appearanceKey + "." + state + ".width";
 			
 			return ReadFromMetricsCache(theme, cacheKey, 
 				() =>
