@@ -314,7 +314,7 @@ namespace Wisej.Core {
 			if (String.IsNullOrEmpty(appearanceKey))
 				return 0;
 
-			var key = appearanceKey + ".height";
+			var key = appearanceKey + "." + state + ".height";
 
 			return ReadFromMetricsCache(theme, key, () => {
 				// "as int?" turns a missing value or one of another type into the fallback, so a
@@ -325,8 +325,8 @@ namespace Wisej.Core {
 
 				// Clamps the theme height into [minHeight, maxHeight]. A missing height gives -1,
 				// so with no minHeight the result is -1. Example: height 20, minHeight 24,
-				// maxHeight 30 gives 24. The cache key ignores the state, so the first state read
-				// for an appearance key is the one cached.
+				// maxHeight 30 gives 24. The cache key includes the state, so each state keeps its
+				// own height.
 				return Math.Min(maxHeight, Math.Max(minHeight, height));
 			});
 		}
