@@ -287,6 +287,7 @@ namespace Wisej.Core
 							// there is no callback. Freeing it here releases a delegate the client
 							// will now never call back.
 							var gHandle = GCHandle.FromIntPtr((IntPtr)script.callback);
+							this.ClientCallbacks.Remove(gHandle);
 							if (gHandle.IsAllocated)
 								gHandle.Free();
 						}
@@ -860,13 +861,12 @@ namespace Wisej.Core
 				var dirty = this.Dirty;
 				if (dirty.Count > 0)
 				{
-					// Components appended to the list while this loop runs are beyond the captured
-					// count and are not rendered in this loop.
-					var count = dirty.Count;
+					// Components appended to the list while this loop runs are also rendered in
+					// this loop.
 					List<IWisejComponent> deferredComponents = null;
-					for (var i = 0; i < count; i++)
+					for (var i = 0; i < dirty.Count; i++)
 					{
-						// capture the count in case new
+						// read the count on every pass in case new
 						// components get added while we render.
 						var component = dirty[i];
 						// Entries that are no longer dirty are skipped. This covers duplicates and
