@@ -897,7 +897,10 @@ namespace Wisej.Core
 					return binder.FallbackInvokeMember(this, args);
 
 				return new DynamicMetaObject(
-					Expression.Call(GetMemberInternal, Self, Expression.Constant(binder.Name)),
+					Expression.Call(
+						Expression.Convert(Expression.Call(GetMemberInternal, Self, Expression.Constant(binder.Name)), typeof(Delegate)),
+						typeof(Delegate).GetMethod("DynamicInvoke"),
+						Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a.Expression, typeof(object))))),
 					BindingRestrictions.GetTypeRestriction(this.Expression, this.LimitType));
 			}
 		}
@@ -1047,7 +1050,7 @@ namespace Wisej.Core
 		private void WriteObject(object target, DynamicObject source)
 		{
 			var type = target.GetType();
-			foreach (var item in source.store)
+			foreach (var item in source)
 			{
 				// Members are matched by exact public name. A name with no such member on the
 				// target throws, and ToType turns that into InvalidCastException.
