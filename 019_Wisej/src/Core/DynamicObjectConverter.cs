@@ -43,7 +43,7 @@ namespace Wisej.Core
 			if (destinationType == null)
 				throw new ArgumentNullException("destinationType");
 
-			// Describes the object as a call to WisejSerializer.Parse with its camel-cased JSON,
+			// Describes the object as a call to WisejSerializer.Parse with its JSON,
 			// so designer code recreates it from one string.
 			if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value != null)
 			{
@@ -51,7 +51,7 @@ namespace Wisej.Core
 					_parseMethod = typeof(WisejSerializer).GetMethod("Parse", new Type[] { typeof(string) });
 
 				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(_parseMethod,
-					new[] { WisejSerializer.Serialize(value, WisejSerializerOptions.CamelCase) });
+					new[] { WisejSerializer.Serialize(value, WisejSerializerOptions.None) });
 			}
 
 			return base.ConvertTo(context, culture, value, destinationType);
