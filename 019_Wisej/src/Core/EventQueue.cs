@@ -35,9 +35,9 @@ namespace Wisej.Core
                     {
                         if (queue.Count > 0)
                         {
-                            // The drainer's own event is dequeued first, ahead of any event queued
-                            // after it.
-                            next = queue.Dequeue();
+                            // The drainer's own event is taken first, ahead of any event queued
+                            // after it, and stays in the queue until it has been processed.
+                            next = queue.Peek();
                         }
                     }
 
@@ -47,7 +47,24 @@ namespace Wisej.Core
 
                     // Called outside the lock so other callers can keep enqueuing during
                     // processing.
-                    process(next);
+                    bool more;
+                    try
+                    {
+                        process(next);
+                    }
+                    finally
+                    {
+                        // Dequeued and checked under one lock: once the queue is empty the next
+                        // caller becomes the drainer, so this one must not look again.
+                        lock (queue)
+                        {
+                            queue.Dequeue();
+                            more = queue.Count > 0;
+                        }
+                    }
+
+                    if (!more)
+                        break;
                 }
             }
         }
