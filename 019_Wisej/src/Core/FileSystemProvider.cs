@@ -223,7 +223,7 @@ namespace Wisej.Core
 
 			path = FixPath(path);
 			DirectoryInfo di = new DirectoryInfo(path);
-			di.MoveTo(EnsureInRoot(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path), newName)));
+			di.MoveTo(EnsureInRoot(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar)), newName)));
 		}
 
 		public string[] GetDirectories(string path, string pattern, SearchOption searchOption = SearchOption.TopDirectoryOnly)
