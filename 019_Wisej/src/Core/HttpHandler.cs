@@ -272,14 +272,17 @@ namespace Wisej.Core
 
 					// collect the fragments.
 					StringBuilder dataBuilder = new StringBuilder();
+					var decoder = System.Text.Encoding.UTF8.GetDecoder();
 					while (socket.State == WebSocketState.Open)
 					{
 						var buffer = new ArraySegment<byte>(new byte[8192]);
 						// The 8192-byte buffer is fresh per fragment; only result.Count bytes are
-						// decoded. A multi-byte UTF-8 character split across two fragments is
-						// decoded in halves, since each fragment is converted separately.
+						// decoded. One decoder is kept for the whole message, so a multi-byte UTF-8
+						// character split across two fragments is joined before it is converted.
 						var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
-						dataBuilder.Append(System.Text.Encoding.UTF8.GetString(buffer.Array, 0, result.Count));
+						var chars = new char[decoder.GetCharCount(buffer.Array, 0, result.Count, result.EndOfMessage)];
+						decoder.GetChars(buffer.Array, 0, result.Count, chars, 0, result.EndOfMessage);
+						dataBuilder.Append(chars);
 						if (result.EndOfMessage)
 							break;
 					}
