@@ -604,7 +604,7 @@ namespace Wisej.Core {
 				if (pi == null) {
 					return null;
 				}
-				else if (pi.GetMethod.IsStatic) {
+				else if ((pi.SetMethod ?? pi.GetMethod).IsStatic) {
 					// static setter
 					var instance = Expression.Parameter(typeof(T), "x");
 					// The instance parameter is ignored for a static property; only the value is
