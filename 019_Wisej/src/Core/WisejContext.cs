@@ -579,7 +579,7 @@ namespace Wisej.Core
 				// GetBuffer returns the whole backing array, which can be longer than the data, so
 				// the segment is cut to the flushed length.
 				var response = new ArraySegment<byte>(this.Buffer.GetBuffer(), 0, (int)length);
-				socket.SendAsync(response, WebSocketMessageType.Text, true, CancellationToken.None);
+				socket.SendAsync(response, WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
 			}
 		}
 
@@ -606,7 +606,7 @@ namespace Wisej.Core
 						// compressed payload. It is sent as Binary because the bytes are not UTF-8
 						// text.
 						var response = new ArraySegment<byte>(ms.GetBuffer(), 0, (int)ms.Length);
-						socket.SendAsync(response, WebSocketMessageType.Binary, true, CancellationToken.None);
+						socket.SendAsync(response, WebSocketMessageType.Binary, true, CancellationToken.None).GetAwaiter().GetResult();
 					}
 				}
 			}
