@@ -33,8 +33,8 @@ namespace System {
 			}
 
 			// The formatted flag only picks the serializer options. Formatted output is indented;
-			// NoFormatting output has no extra whitespace.
-			return WisejSerializer.Serialize(obj, formatted ? WisejSerializerOptions.Formatted : WisejSerializerOptions.NoFormatting);
+			// None output has no extra whitespace.
+			return WisejSerializer.Serialize(obj, formatted ? WisejSerializerOptions.Formatted : WisejSerializerOptions.None);
 		}
 
 		/// <summary>
