@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace Wisej.Web {
 
@@ -12,6 +13,10 @@ namespace Wisej.Web {
 		/// Instance of the original BindingManagerBase.
 		/// </summary>
 		private System.Windows.Forms.BindingManagerBase @base;
+
+		// One wrapper per wrapped manager, released together with the manager.
+		private static readonly ConditionalWeakTable<System.Windows.Forms.BindingManagerBase, BindingManagerBase> _wrappers =
+			new ConditionalWeakTable<System.Windows.Forms.BindingManagerBase, BindingManagerBase>();
 
 		/// <summary>
 		/// Creates a new instance of this object.
@@ -208,11 +213,11 @@ namespace Wisej.Web {
 			// CurrencyManager gets the derived wrapper so callers can downcast and reach List and
 			// ShouldBind.
 			if (manager is System.Windows.Forms.CurrencyManager) {
-				return (CurrencyManager)manager;
+				return _wrappers.GetValue(manager, m => (CurrencyManager)m);
 			}
-			// Each conversion creates a new wrapper. Handlers attached to one wrapper are not
-			// raised through another for the same manager.
-			return new BindingManagerBase(manager);
+			// Each manager is wrapped once; later conversions return the same wrapper and the
+			// same event subscribers.
+			return _wrappers.GetValue(manager, m => new BindingManagerBase(m));
 		}
 
 		/// <summary>
