@@ -74,8 +74,8 @@ namespace Wisej.Core
 				{
 					// relative uri.
 					Uri baseUri;
-					if (Uri.TryCreate(baseUrl, UriKind.Absolute, out baseUri))
-						Uri.TryCreate(baseUri, uri, out uri);
+					if (Uri.TryCreate(baseUrl, UriKind.Absolute, out baseUri) && Uri.TryCreate(baseUri, uri, out uri))
+						return TranslateImage(uri.ToString(), null, color);
 				}
 			}
 
