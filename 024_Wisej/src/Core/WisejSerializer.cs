@@ -205,8 +205,8 @@ namespace Wisej.Core
 						writer.WriteNewLine();
 					}
 
-					SerializeField(writer, key, entry.Value, first, true);
-					first = false;
+					if (SerializeField(writer, key, entry.Value, first, true))
+						first = false;
 				}
 			}
 
@@ -235,8 +235,8 @@ namespace Wisej.Core
 						writer.WriteNewLine();
 					}
 
-					SerializeField(writer, key, entry.Value, first, true);
-					first = false;
+					if (SerializeField(writer, key, entry.Value, first, true))
+						first = false;
 				}
 			}
 
@@ -1191,7 +1191,7 @@ namespace Wisej.Core
 			if (list.Count == 0)
 				return Array.Empty<object>();
 
-			// determine the element type from the non-null items up to the first mismatch.
+			// determine the element type from the non-null items, promoting mixed numeric types.
 			Type elementType = null;
 			foreach (var item in list)
 			{
@@ -1212,7 +1212,7 @@ namespace Wisej.Core
 						{
 							elementType = itemType;
 						}
-						break;
+						continue;
 					}
 					else
 					{
@@ -1316,6 +1316,20 @@ namespace Wisej.Core
 
 							case 't':
 								value = '\t';
+								break;
+
+							case 'b':
+								value = '\b';
+								break;
+
+							case 'f':
+								value = '\f';
+								break;
+
+							case 'u':
+								var hex = new char[4];
+								reader.ReadBlock(hex, 0, 4);
+								value = int.Parse(new string(hex), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 								break;
 
 							default:
@@ -1501,6 +1515,7 @@ namespace Wisej.Core
 			{
 				// group by name to avoid overrides, then select the first only.
 				return t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty)
+					.Where(p => p.GetIndexParameters().Length == 0)
 					.GroupBy(p => p.Name)
 					.Select(g => g.First())
 					.ToArray();
