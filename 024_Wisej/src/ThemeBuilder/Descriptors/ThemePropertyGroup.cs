@@ -94,10 +94,10 @@ namespace Wisej.ThemeBuilder.Descriptors
 
             propertyType = valueArray.GetType().GetElementType();
 
-            // An empty array yields the element type's default, which fails for types without a
-            // parameterless constructor, such as string.
+            // An empty array yields the element type's default: a new instance for value types,
+            // null for reference types such as string.
             if (valueArray.Length == 0)
-                return Activator.CreateInstance(propertyType);
+                return propertyType.IsValueType ? Activator.CreateInstance(propertyType) : null;
 
             var groupProperties = this.GetPropertyGroup();
 
