@@ -45,17 +45,17 @@ namespace Wisej.ThemeBuilder.Editors
                             (int)System.Math.Round(size.Width * ratio),
                             (int)System.Math.Round(size.Height * ratio)
                             );
-                        // Position is relative to the bounds' size and does not add e.Bounds.X/Y.
-                        rect.Y = (e.Bounds.Height - rect.Height) / 2;
-                        rect.X = (e.Bounds.Width - rect.Width) / 2;
+                        // Position is centred within the bounds, offset by e.Bounds.X/Y.
+                        rect.Y = e.Bounds.Y + (e.Bounds.Height - rect.Height) / 2;
+                        rect.X = e.Bounds.X + (e.Bounds.Width - rect.Width) / 2;
                     }
                     else
                     {
                         rect.Size = size;
                         // Images that already fit are drawn at their own size, shifted one pixel
                         // right and down from centre.
-                        rect.Y = 1 + (e.Bounds.Height - rect.Height) / 2;
-                        rect.X = 1 + (e.Bounds.Width - rect.Width) / 2;
+                        rect.Y = e.Bounds.Y + 1 + (e.Bounds.Height - rect.Height) / 2;
+                        rect.X = e.Bounds.X + 1 + (e.Bounds.Width - rect.Width) / 2;
                     }
                     e.Graphics.FillRectangle(Brushes.LightGray, e.Bounds);
                     e.Graphics.DrawImage(image, rect);
