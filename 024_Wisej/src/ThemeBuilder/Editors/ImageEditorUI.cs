@@ -159,13 +159,21 @@ namespace Wisej.ThemeBuilder.Editors {
             }
 
             if (this.imageFile.Modified) {
-                this.ImportImageFromFileOrUrl();
+                try {
+                    this.ImportImageFromFileOrUrl();
+                }
+                catch {
+                }
             }
         }
 
         private void imageFile_Leave(object sender, EventArgs e) {
             if (this.imageFile.Modified) {
-                this.ImportImageFromFileOrUrl();
+                try {
+                    this.ImportImageFromFileOrUrl();
+                }
+                catch {
+                }
             }
         }
 
