@@ -129,6 +129,9 @@ namespace Wisej.ThemeBuilder.Preview
 					expand.Visible = true;
 					restore.Visible = false;
 				}
+
+				// The engine may have been switched while floating, when no tab page took its icon.
+				this.UpdateSelectedBrowser();
 			}
 		}
 
@@ -175,10 +178,10 @@ namespace Wisej.ThemeBuilder.Preview
 		/// </summary>
 		private void url_LostFocus(object sender, EventArgs e)
 		{
-			// An empty address leaves the page as it is; any text that is not an absolute URI
-			// makes the Uri constructor throw.
-			if (this.url.Text != "")
-				this.browser.Source = new Uri(url.Text);
+			// An empty address leaves the page as it is; so does any text that is not an
+			// absolute URI.
+			if (this.url.Text != "" && Uri.TryCreate(url.Text, UriKind.Absolute, out var address))
+				this.browser.Source = address;
 		}
 
 		/// <summary>
@@ -394,13 +397,15 @@ namespace Wisej.ThemeBuilder.Preview
 					this.developerTools.Enabled = false;
 					this.browserType.Text = this.browserExplorer.Text;
 					this.browserType.Image = this.browserExplorer.Image;
-					((TabPage)this.Parent).ImageKey = "explorer";
+					if (this.Parent is TabPage explorerTab)
+						explorerTab.ImageKey = "explorer";
 					break;
 				case WebBrowserType.Edge:
 					this.developerTools.Enabled = true;
 					this.browserType.Text = this.browserEdge.Text;
 					this.browserType.Image = this.browserEdge.Image;
-					((TabPage)this.Parent).ImageKey = "edge";
+					if (this.Parent is TabPage edgeTab)
+						edgeTab.ImageKey = "edge";
 					break;
 			}
 		}
