@@ -589,7 +589,9 @@ namespace Wisej.ThemeBuilder.Preview
 
         private void CoreWebView2_ProcessFailed(object sender, Microsoft.Web.WebView2.Core.CoreWebView2ProcessFailedEventArgs e)
         {
-            // A crashed browser process is handled by rebuilding the whole engine from scratch.
+            // A crashed browser process is handled by rebuilding the whole engine from scratch;
+            // the backing field is reset so the stored settings are replayed once it is ready.
+            this._ready = false;
             CreateWebBrowserControl();
         }
 
