@@ -358,6 +358,10 @@ namespace Wisej.ThemeBuilder
             if (property == null)
                 return false;
 
+            // A state node holds only its styles and properties, so no node can be nested in it.
+            if (owner.PropertyType == ThemePropertyType.State)
+                return false;
+
             dynamic target = GetOwner(owner, true, true);
             if (target == null)
                 return false;
