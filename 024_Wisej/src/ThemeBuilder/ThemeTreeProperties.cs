@@ -31,7 +31,7 @@ namespace Wisej.ThemeBuilder
 		/// </summary>
 		private void contextMenu_Opening(object sender, CancelEventArgs e)
 		{
-			if(SelectedGridItem != null)
+			if(SelectedGridItem != null && SelectedGridItem.PropertyDescriptor != null)
 			{
 				var target = this.SelectedGridItem.Parent.Value;
 				var canReset = this.SelectedGridItem.PropertyDescriptor.CanResetValue(target);
