@@ -192,9 +192,9 @@ namespace Wisej.ThemeBuilder
 				imageName = image;
 			}
 
-			// Reads "baseUrl" from the theme images even when the earlier null check found no
+			// Reads "baseUrl" from the theme images, or passes null when there is no
 			// image dictionary.
-			return ClientThemeReader.TranslateImage(imageName, theme.Images["baseUrl"]);
+			return ClientThemeReader.TranslateImage(imageName, (theme.Images != null) ? theme.Images["baseUrl"] : null);
 		}
 
 		/// <summary>
