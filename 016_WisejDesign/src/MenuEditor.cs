@@ -250,8 +250,8 @@ namespace Wisej.Design
 			var values = DesignerUtils.GetTypes(this.designerHost, typeof(Wisej.Web.MenuItem));
 
 			// With one type or none, only the plain add button is shown and the dropdown is never
-			// filled. A null list skips this branch and goes on to the foreach.
-			if (values != null && values.Count <= 1)
+			// filled. A null list takes this branch too.
+			if (values == null || values.Count <= 1)
 			{
 				// no point in showing the dropdown with only one item: MenuItem.
 				this.buttonAddItem.Visible = true;
@@ -698,7 +698,7 @@ namespace Wisej.Design
 			try
 			{
 				var node = this.treeView.SelectedNode;
-				if (node != null)
+				if (node != null && node.Tag != this.menu)
 				{
 					// let's figure out which node to select when we are done.
 					nxsnode = node.IsExpanded && node.Nodes.Count > 0 ? node.NextNode : node.NextVisibleNode;
