@@ -286,10 +286,10 @@ namespace Wisej.Web.Design
 		private void LoadMenuItemTypes()
 		{
 			// fetch all existing menu item (types) to add.
-			ICollection itemTypes = this.typeDiscovery.GetTypes(typeof(MenuItem), false);
+			ICollection itemTypes = this.typeDiscovery?.GetTypes(typeof(MenuItem), false);
 
 			// special case the most common option.
-			if (itemTypes.Count <= 1)
+			if (itemTypes == null || itemTypes.Count <= 1)
 			{
 				// With at most one item type only the plain add button is shown, which creates
 				// NewMenuType, MenuItem by default.
