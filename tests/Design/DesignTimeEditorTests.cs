@@ -110,6 +110,34 @@ namespace Wisej.Tests.Design
 		}
 
 		[Fact]
+		public void MenuEditorLoadsWithoutItemTypesAndKeepsItsRootOnDelete()
+		{
+			// no designer host: the editor finds no list of menu item types. (The constructor that
+			// takes the menu reads the IDE's theme, which can't be had here: its fields are set.)
+			var menu = new ContextMenu(new[] { new MenuItem("Open") });
+			var editor = new MenuEditor();
+			typeof(MenuEditor).GetField("menu", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor, menu);
+			typeof(MenuEditor).GetField("selectionService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor, new Selection());
+			using (var form = new System.Windows.Forms.Form())
+			{
+				form.Controls.Add(editor);
+				form.Show();
+				// the load ran to its end: it hid the drop-down of item types.
+				var toolStrip = editor.Controls.OfType<System.Windows.Forms.ToolStrip>().Single();
+				Assert.False(toolStrip.Items["buttonAddItemEx"].Visible);
+
+				// the Delete key with the root node (the menu itself) selected.
+				var tree = editor.Controls.OfType<System.Windows.Forms.TreeView>().Single();
+				tree.SelectedNode = tree.Nodes[0];
+				typeof(MenuEditor).GetMethod("KeyboardService_CommandExecute", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(editor, new object[] { new MenuCommand(null, StandardCommands.Delete), EventArgs.Empty });
+				var root = Assert.Single(tree.Nodes.Cast<System.Windows.Forms.TreeNode>());
+				Assert.Same(menu, root.Tag);
+				Assert.Equal("Open", root.Nodes[0].Text);
+			}
+		}
+
+		[Fact]
 		public void CodeMembersGetTheCodeEditorAndItEditsDynamicObjects()
 		{
 			// the seven members the framework gives the code editor: the JavaScript extender's through a container.
@@ -176,6 +204,20 @@ namespace Wisej.Tests.Design
 			private readonly Type[] types;
 			public Discovery(params Type[] types) { this.types = types; }
 			public ICollection GetTypes(Type baseType, bool excludeGlobalTypes) { return this.types; }
+		}
+
+		// the designer's selection.
+		private class Selection : ISelectionService
+		{
+			private ICollection selected = new object[0];
+			public event EventHandler SelectionChanged { add { } remove { } }
+			public event EventHandler SelectionChanging { add { } remove { } }
+			public object PrimarySelection => null;
+			public int SelectionCount => this.selected.Count;
+			public bool GetComponentSelected(object component) { return false; }
+			public ICollection GetSelectedComponents() { return this.selected; }
+			public void SetSelectedComponents(ICollection components) { this.selected = components; }
+			public void SetSelectedComponents(ICollection components, SelectionTypes selectionType) { this.selected = components; }
 		}
 
 		private class OkEditorService : System.Windows.Forms.Design.IWindowsFormsEditorService
