@@ -69,6 +69,13 @@ namespace Wisej.Design {
 
 		private void WebBrowserRendererEdge_CoreWebView2Ready(object sender, System.EventArgs e) {
 
+			// The core could not be created: release the Html setter's wait.
+			if (CoreWebView2 == null) {
+				_lastError = (e as CoreWebView2InitializationCompletedEventArgs)?.InitializationException?.Message;
+				this.initialized = true;
+				return;
+			}
+
 			CoreWebView2.ProcessFailed += CoreWebView2_ProcessFailed;
 			CoreWebView2InitializationCompleted -= WebBrowserRendererEdge_CoreWebView2Ready;
 			var settings = this.CoreWebView2.Settings;
