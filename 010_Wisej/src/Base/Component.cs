@@ -215,7 +215,7 @@ namespace Wisej.Base
 			if (string.IsNullOrEmpty(javaScript))
 				throw new ArgumentNullException("javaScript");
 
-			ComponentManager.RegisterClientScript(this, javaScript);
+			ComponentManager.RegisterClientScript(this, javaScript, callback);
 		}
 
 		/// <summary>
