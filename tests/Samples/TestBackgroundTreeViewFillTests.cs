@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
@@ -26,6 +27,35 @@ namespace Wisej.Tests.Samples
 				Assert.Equal(new[] { ".hidden", "docs", "readme.txt" }, root["nodes"].AsArray().Select(id => (string)nodes.Values.First(n => (string)n["id"] == (string)id)["label"]));
 				Assert.Equal("lightgray", (string)nodes["secret.txt"]["backgroundColor"]);
 				Assert.Null(nodes["letter.txt"]["backgroundColor"]);
+			}
+		}
+
+		// The button's background task runs in the session: its message box reaches the client and,
+		// once closed, the tree is filled again.
+		[Fact]
+		public void TheButtonShowsTheMessageBoxAndFillsTheTreeAgain()
+		{
+			typeof(Wisej.Web.Application).GetField("_startupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			using (var app = new HostedApp(SampleFolder.Find("018_TestBackgroundTreeViewFill")))
+			{
+				var load = app.Load();
+				Func<object, Func<JsonNode, bool>, JsonNode> created = (e, match) =>
+				{
+					// the task's changes go out with a later request: the client asks again until they come.
+					var response = app.Event(null, null, e);
+					for (var i = 0; i < 100 && !Actions(response, 2).Any(match); i++)
+					{
+						System.Threading.Thread.Sleep(100);
+						response = app.Event();
+					}
+					return Actions(response, 2).FirstOrDefault(match);
+				};
+
+				var box = created(new { id = Id(load, "button1"), type = "execute", args = new { } }, c => (string)c["className"] == "wisej.web.MessageBox");
+				Assert.NotNull(box);
+
+				var root = created(new { id = (string)box["id"], type = "close", args = new { Button = "ok" } }, c => (string)c["label"] == "temp");
+				Assert.NotNull(root);
 			}
 		}
 	}
