@@ -129,6 +129,18 @@ namespace Wisej.Tests.FrameworkMerge
 			((IHasResponsiveProfiles)panel).ChangeProfile(oldProfile, newProfile);
 			Assert.Same(newProfile, raised.CurrentProfile);
 		}
+
+		// A control raises RightToLeftChanged when its RightToLeft changes.
+		[Fact]
+		public void RightToLeft_RaisesRightToLeftChanged()
+		{
+			var button = new Button();
+			var raised = 0;
+			button.RightToLeftChanged += (s, e) => raised++;
+
+			button.RightToLeft = RightToLeft.Yes;
+			Assert.Equal(1, raised);
+		}
 	}
 }
 #endif
