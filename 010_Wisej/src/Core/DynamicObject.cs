@@ -510,9 +510,14 @@ namespace Wisej.Core
 				}
 				else
 				{
-					// A dynamic call to an undefined name returns the stored value and does not
-					// invoke it. The arguments are ignored.
-					return new DynamicMetaObject(Expression.Call(GetMemberInternal, Self, Expression.Constant(binder.Name)), BindingRestrictions.GetTypeRestriction(this.Expression, this.LimitType));
+					// A dynamic call to an undefined name invokes the delegate stored under that
+					// name with the arguments.
+					return new DynamicMetaObject(
+						Expression.Call(
+							Expression.Convert(Expression.Call(GetMemberInternal, Self, Expression.Constant(binder.Name)), typeof(Delegate)),
+							typeof(Delegate).GetMethod("DynamicInvoke"),
+							Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a.Expression, typeof(object))))),
+						BindingRestrictions.GetTypeRestriction(this.Expression, this.LimitType));
 				}
 			}
 		}
@@ -1531,7 +1536,7 @@ namespace Wisej.Core
 		{
 			var type = target.GetType();
 
-			foreach (var member in source.store)
+			foreach (var member in source)
 			{
 				// find the source field or property.
 				var mi = type.GetMember(member.Name);
