@@ -163,6 +163,18 @@ namespace Wisej.Tests.Design
 			Assert.Equal(3, (int)edited.size);
 		}
 
+		// The designer writes a dynamic object as code that recreates its members under their own names.
+		[Fact]
+		public void DynamicObjectCodeKeepsTheMemberNames()
+		{
+			dynamic options = new Wisej.Core.DynamicObject();
+			options.Title = "Sales";
+			var code = (InstanceDescriptor)new Wisej.Core.DynamicObjectConverter().ConvertTo(null, Invariant, (object)options, typeof(InstanceDescriptor));
+
+			dynamic recreated = code.Invoke();
+			Assert.Equal("Sales", (string)recreated.Title);
+		}
+
 		[Theory]
 		[InlineData(typeof(ColumnHeaderCollectionEditor), typeof(ColumnHeader))]
 		[InlineData(typeof(MenuItemCollectionEditor), typeof(MenuItem))]

@@ -71,6 +71,32 @@ namespace Wisej.Tests.FrameworkResidue
 			Assert.Equal(5, args.OldValue);
 		}
 
+		// A dynamic call of a member that holds a delegate invokes it with the arguments.
+		[Fact]
+		public void DynamicObject_InvokesTheDelegateItHolds()
+		{
+			dynamic calc = new DynamicObject();
+			calc.add = (System.Func<int, int, int>)((a, b) => a + b);
+
+			Assert.Equal(3, (int)calc.add(1, 2));
+		}
+
+		// An empty object, and an empty child, convert to new empty instances of the class.
+		[Fact]
+		public void DynamicObject_EmptyObjectConvertsToAnEmptyInstance()
+		{
+			dynamic source = new DynamicObject();
+			source.Address = new DynamicObject();
+
+			var contact = (Contact)System.Convert.ChangeType(source, typeof(Contact));
+
+			Assert.NotNull(contact.Address);
+			Assert.Null(contact.Address.City);
+		}
+
+		public class Contact { public Address Address { get; set; } }
+		public class Address { public string City { get; set; } }
+
 		// The list keeps the item flags in the item: a checked item added to the list is counted, a hidden one is not shown.
 		[Fact]
 		public void ListView_ReadsCheckedAndHiddenItemFlags()
