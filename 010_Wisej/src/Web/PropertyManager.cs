@@ -3,6 +3,7 @@ namespace Wisej.Web
 
 	using System;
 	using System.ComponentModel;
+	using System.Runtime.CompilerServices;
 	using System.Windows.Forms;
 	using Wisej.Base;
 	using Wisej.Core;
@@ -14,6 +15,9 @@ namespace Wisej.Web
 	[ApiCategory("Data Binding")]
 	public class PropertyManager : BindingManagerBase
 	{
+		private static readonly ConditionalWeakTable<System.Windows.Forms.PropertyManager, PropertyManager> _wrappers =
+			new ConditionalWeakTable<System.Windows.Forms.PropertyManager, PropertyManager>();
+
 		private System.Windows.Forms.PropertyManager @base;
 
 		public PropertyManager() : this(new System.Windows.Forms.PropertyManager()) { }
@@ -75,12 +79,12 @@ namespace Wisej.Web
 		}
 
 		/// <summary>
-		/// Each conversion allocates a new wrapper, so two conversions of the same manager give
-		/// distinct objects.
+		/// Each manager is wrapped once; later conversions return the same wrapper, so repeated
+		/// lookups add no more handlers to the manager.
 		/// </summary>
 		public static implicit operator PropertyManager(System.Windows.Forms.PropertyManager manager)
 		{
-			return new PropertyManager(manager);
+			return _wrappers.GetValue(manager, m => new PropertyManager(m));
 		}
 		public static implicit operator System.Windows.Forms.PropertyManager(PropertyManager wrapper)
 		{
@@ -93,7 +97,7 @@ namespace Wisej.Web
 		/// </summary>
 		public static implicit operator PropertyManager(System.Windows.Forms.BindingManagerBase manager)
 		{
-			return new PropertyManager((System.Windows.Forms.PropertyManager)manager);
+			return _wrappers.GetValue((System.Windows.Forms.PropertyManager)manager, m => new PropertyManager(m));
 		}
 
 	}
