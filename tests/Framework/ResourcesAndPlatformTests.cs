@@ -82,6 +82,23 @@ namespace Wisej.Tests.Framework
 		{
 			Assert.Matches("^[0-9a-f]{16}$", SessionManager.GetNewResourceId("session"));
 		}
+
+		// A directory given with a trailing separator is renamed beside itself, not moved into itself.
+		[Fact]
+		public void RenameDirectory_WithTrailingSeparator_RenamesInPlace()
+		{
+			var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(Path.Combine(root, "old"));
+			try
+			{
+				new FileSystemProvider { Root = root, Name = "Docs" }.RenameDirectory("old" + Path.DirectorySeparatorChar, "new");
+				Assert.True(Directory.Exists(Path.Combine(root, "new")));
+			}
+			finally
+			{
+				Directory.Delete(root, true);
+			}
+		}
 	}
 }
 #endif
