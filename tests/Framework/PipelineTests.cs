@@ -142,6 +142,42 @@ namespace Wisej.Tests.Framework
 			Assert.Equal("[{\"type\":1,\"data\":{\"n\":2}},{\"type\":3,\"data\":[{\"id\":\"a\"},{\"id\":\"b\"}]},{\"type\":9}]",
 				WisejSerializer.Serialize(actions));
 		}
+
+		// With IgnoreNulls a null first entry is left out without leaving its comma behind.
+		[Fact]
+		public void SerializerWithIgnoreNullsSkipsANullFirstEntry()
+		{
+			dynamic expando = new System.Dynamic.ExpandoObject();
+			expando.a = null;
+			expando.b = 1;
+
+			Assert.Equal("{\"b\":1}", WisejSerializer.Serialize(new System.Collections.Generic.Dictionary<string, object> { { "a", null }, { "b", 1 } }, WisejSerializerOptions.IgnoreNulls));
+			Assert.Equal("{\"b\":1}", WisejSerializer.Serialize((object)expando, WisejSerializerOptions.IgnoreNulls));
+		}
+
+		// An array of an int, a long and a fraction is read as doubles: the fraction is kept.
+		[Fact]
+		public void ParserKeepsTheFractionInAMixedNumberArray()
+		{
+			Assert.Equal(new[] { 1d, 3000000000d, 2.5 }, (double[])WisejSerializer.Parse("[1,3000000000,2.5]"));
+		}
+
+		// The \u, \b and \f escapes are read back as their chars, so the serializer's own output round-trips.
+		[Fact]
+		public void ParserReadsUnicodeBackspaceAndFormFeedEscapes()
+		{
+			Assert.Equal("a\nb", (string)WisejSerializer.Parse(WisejSerializer.Serialize(new { s = "a\nb" })).s);
+			Assert.Equal("\b\f\u00e9", (string)WisejSerializer.Parse("{\"s\":\"\\b\\f\\u00e9\"}").s);
+		}
+
+		private class Indexed { public int A => 1; public int this[int i] => i; }
+
+		// A class that declares an indexer serializes its plain properties only.
+		[Fact]
+		public void SerializerSkipsIndexers()
+		{
+			Assert.Equal("{\"a\":1}", WisejSerializer.Serialize(new Indexed()));
+		}
 	}
 }
 #endif
