@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using Wisej.Core;
 using Wisej.License;
 using Wisej.ThemeBuilder;
+using Wisej.ThemeBuilder.Editors;
+using Wisej.ThemeBuilder.Preview;
 using Xunit;
 using Builder = Wisej.ThemeBuilder.ThemeBuilder;
 
@@ -48,6 +50,12 @@ namespace Wisej.Tests.ThemeBuilder
 
         private T Field<T>(string name) =>
             (T)typeof(Builder).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(builder);
+
+        private static T Field<T>(object target, string name) =>
+            (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+
+        private static void Run(object target, string name, params object[] args) =>
+            target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
 
         // Opens the test theme as the Open button does and shows it in the tree.
         private ClientTheme Open()
@@ -175,6 +183,45 @@ namespace Wisej.Tests.ThemeBuilder
             Assert.Null(Translate("  ", null));
             Assert.Equal(new object[] { 1f, " x" }, Translate("[1, x]", null));
             Assert.Equal(new object[] { 4f, 4f, 4f, 4f }, Translate("4", "padding"));
+        }
+
+        [Fact]
+        public void A_missing_file_typed_in_the_image_editor_leaves_the_image_as_it_was()
+        {
+            using (var editor = new ImageEditorUI(null) { SelectedImage = "icon.png" })
+            {
+                var file = Field<TextBox>(editor, "imageFile");
+                file.Text = Path.Combine(folder, "missing.png");
+                file.Modified = true;
+                Run(editor, "imageFile_Leave", file, EventArgs.Empty);
+
+                Assert.Equal("icon.png", editor.SelectedImage);
+            }
+        }
+
+        [Fact]
+        public void A_preview_address_without_a_scheme_leaves_the_page_as_it_was()
+        {
+            var preview = Field<PreviewBrowser>("previewBrowser");
+            Field<ToolStripTextBox>(preview, "url").Text = "www.example.com";
+            Run(preview, "url_LostFocus", null, EventArgs.Empty);
+
+            Assert.Null(preview.Url);
+        }
+
+        [Fact]
+        public void The_engine_picked_while_the_preview_floats_shows_on_its_tab_when_docked()
+        {
+            var preview = Field<PreviewBrowser>("previewBrowser");
+            var tab = Field<TabPage>("tabBrowser");
+            using (var window = new Form())
+            {
+                preview.Attach(window);
+                Run(preview, "browserExplorer_Click", null, EventArgs.Empty);
+                preview.Attach(tab);
+            }
+
+            Assert.Equal("explorer", tab.ImageKey);
         }
     }
 }
