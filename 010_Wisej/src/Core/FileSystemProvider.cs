@@ -365,7 +365,7 @@ namespace Wisej.Core
 			path = MapPath(path);
 
 			var di = new DirectoryInfo(path);
-			di.MoveTo(Path.Combine(Path.GetDirectoryName(path), newName));
+			di.MoveTo(Path.Combine(Path.GetDirectoryName(path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)), newName));
 		}
 
 		/// <summary>
