@@ -12,6 +12,10 @@ namespace Wisej.Web {
 	public class CurrencyManager : BindingManagerBase {
 
 		private System.Windows.Forms.CurrencyManager @base;
+
+		// One wrapper per wrapped manager, released together with the manager.
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.CurrencyManager, CurrencyManager> _wrappers =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.CurrencyManager, CurrencyManager>();
 		/// <summary>
 		/// Starts true and only tracks SuspendBinding/ResumeBinding calls made through this
 		/// wrapper.
@@ -163,8 +167,8 @@ namespace Wisej.Web {
 		/// <param name="manager"></param>
 		/// <returns></returns>
 		public static implicit operator CurrencyManager(System.Windows.Forms.CurrencyManager manager) {
-			// Each conversion creates a new wrapper with its own flag and subscriptions.
-			return new CurrencyManager(manager);
+			// Each manager is wrapped once, so later conversions add no more subscriptions.
+			return _wrappers.GetValue(manager, m => new CurrencyManager(m));
 		}
 
 		/// <summary>
@@ -185,7 +189,7 @@ namespace Wisej.Web {
 		public static implicit operator CurrencyManager(System.Windows.Forms.BindingManagerBase manager) {
 			// Throws InvalidCastException when the manager is not a CurrencyManager. A null
 			// manager throws ArgumentNullException in the constructor.
-			return new CurrencyManager((System.Windows.Forms.CurrencyManager)manager);
+			return _wrappers.GetValue((System.Windows.Forms.CurrencyManager)manager, m => new CurrencyManager(m));
 		}
 
 	}

@@ -14,6 +14,10 @@ namespace Wisej.Web {
 		/// </summary>
 		private System.Windows.Forms.PropertyManager @base;
 
+		// One wrapper per wrapped manager, released together with the manager.
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.PropertyManager, PropertyManager> _wrappers =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.PropertyManager, PropertyManager>();
+
 		/// <summary>
 		/// The base constructor runs first and already rejects null.
 		/// </summary>
@@ -114,8 +118,8 @@ namespace Wisej.Web {
 		/// <param name="manager"></param>
 		/// <returns></returns>
 		public static implicit operator PropertyManager(System.Windows.Forms.PropertyManager manager) {
-			// Each conversion creates a new wrapper with its own event subscriptions.
-			return new PropertyManager(manager);
+			// Each manager is wrapped once, so later conversions add no more subscriptions.
+			return _wrappers.GetValue(manager, m => new PropertyManager(m));
 		}
 
 		/// <summary>
@@ -136,7 +140,7 @@ namespace Wisej.Web {
 		public static implicit operator PropertyManager(System.Windows.Forms.BindingManagerBase manager) {
 			// Throws InvalidCastException when the manager is not a PropertyManager. Null throws
 			// ArgumentNullException in the constructor.
-			return new PropertyManager((System.Windows.Forms.PropertyManager)manager);
+			return _wrappers.GetValue((System.Windows.Forms.PropertyManager)manager, m => new PropertyManager(m));
 		}
 	}
 }
