@@ -141,6 +141,10 @@
 		Object.assign(o.c, c);
 		o.d = Object.assign(o.d || {}, c);
 		if ("nodes" in c) o.kids = (c.nodes || []).slice();
+		if ("parentNode" in c) Object.keys(comps).forEach(function (k) { // a tree node removed or moved leaves its old parent.
+			var l = comps[k].kids, i = l && k !== c.parentNode ? l.indexOf(c.id) : -1;
+			if (i > -1) l.splice(i, 1);
+		});
 		var p = comps[c.parentNode]; // a tree node added later names its parent and index.
 		if (p && "index" in c) {
 			p.kids = p.kids || [];
