@@ -210,10 +210,10 @@ namespace Wisej.Web {
 			if (manager == null) {
 				return null;
 			}
-			// CurrencyManager gets the derived wrapper so callers can downcast and reach List and
-			// ShouldBind.
+			// CurrencyManager gets the derived wrapper (its conversion keeps one per manager) so
+			// callers can downcast and reach List and ShouldBind.
 			if (manager is System.Windows.Forms.CurrencyManager) {
-				return _wrappers.GetValue(manager, m => (CurrencyManager)m);
+				return (CurrencyManager)manager;
 			}
 			// Each manager is wrapped once; later conversions return the same wrapper and the
 			// same event subscribers.
