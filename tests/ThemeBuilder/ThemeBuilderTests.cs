@@ -48,8 +48,7 @@ namespace Wisej.Tests.ThemeBuilder
         private static object Call(object target, string name, params object[] args) =>
             typeof(Builder).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(target, args);
 
-        private T Field<T>(string name) =>
-            (T)typeof(Builder).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(builder);
+        private T Field<T>(string name) => Field<T>(builder, name);
 
         private static T Field<T>(object target, string name) =>
             (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
