@@ -11,7 +11,7 @@ using Wisej.Core;
 namespace Wisej.Host
 {
 	/// <summary>
-	/// The start: serves the app folder named on the command line (its Default.json, Default.html and
+	/// Serves the app folder named on the command line (its Default.json, Default.html and
 	/// bin/ assemblies) with the framework's middleware, on 127.0.0.1 at the port given as the second
 	/// argument or in the PORT environment variable.
 	/// </summary>

@@ -10,8 +10,8 @@ using Wisej.Core;
 namespace Wisej.ThemeBuilder {
     /// <summary>
     /// The theme builder's own embedded resources (Properties.json, LoadTheme.js, the built-in themes)
-    /// and the temp folder the preview files are extracted to. Moved here from 024's copy of
-    /// Wisej.Core.ResourceManager: the framework's ResourceManager serves the web applications.
+    /// and the temp folder the preview files are extracted to. The framework's
+    /// Wisej.Core.ResourceManager serves the web applications.
     /// </summary>
     internal static class ThemeResources {
 
