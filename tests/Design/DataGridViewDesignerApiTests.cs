@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.Drawing;
 using Wisej.Web;
 using Xunit;
@@ -43,4 +42,3 @@ namespace Wisej.Tests.Design
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,4 +73,3 @@ namespace Wisej.Tests.Framework
 		}
 	}
 }
-#endif

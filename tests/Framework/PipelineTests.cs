@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.IO;
 using System.Linq;
@@ -180,4 +179,3 @@ namespace Wisej.Tests.Framework
 		}
 	}
 }
-#endif

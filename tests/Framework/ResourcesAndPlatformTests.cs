@@ -1,5 +1,3 @@
-// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
-#if WISEJ_FRAMEWORK
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -101,4 +99,3 @@ namespace Wisej.Tests.Framework
 		}
 	}
 }
-#endif

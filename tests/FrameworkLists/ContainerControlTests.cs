@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using Wisej.Web;
 using Xunit;
@@ -76,4 +75,3 @@ namespace Wisej.Tests.FrameworkLists
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.Drawing;
 using System.Linq;
 using Wisej.Core;
@@ -35,4 +34,3 @@ namespace Wisej.Tests.FrameworkLists
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.Collections.Generic;
 using System.Linq;
 using Wisej.Core;
@@ -125,4 +124,3 @@ namespace Wisej.Tests.FrameworkLists
 		}
 	}
 }
-#endif

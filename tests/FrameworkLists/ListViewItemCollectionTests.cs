@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.Drawing;
 using System.Linq;
 using Wisej.Web;
@@ -53,4 +52,3 @@ namespace Wisej.Tests.FrameworkLists
 		}
 	}
 }
-#endif

@@ -1,5 +1,3 @@
-// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
-#if WISEJ_FRAMEWORK
 using System.Drawing;
 using Wisej.Base;
 using Wisej.Core;
@@ -143,4 +141,3 @@ namespace Wisej.Tests.FrameworkMerge
 		}
 	}
 }
-#endif

@@ -1,5 +1,3 @@
-// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
-#if WISEJ_FRAMEWORK
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -142,4 +140,3 @@ namespace Wisej.Tests.FrameworkResidue
 		}
 	}
 }
-#endif

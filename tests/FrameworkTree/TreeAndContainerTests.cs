@@ -1,5 +1,3 @@
-// Compiled once the test project references Wisej.Framework (define WISEJ_FRAMEWORK).
-#if WISEJ_FRAMEWORK
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -302,4 +300,3 @@ namespace Wisej.Tests.FrameworkTree
 		}
 	}
 }
-#endif

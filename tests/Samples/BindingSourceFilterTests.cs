@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
@@ -28,4 +27,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.IO;
 using System.Linq;
@@ -51,4 +50,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

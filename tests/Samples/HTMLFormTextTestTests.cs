@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.IO;
 using System.Linq;
 using Wisej.Tests.Framework;
@@ -26,4 +25,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.Linq;
 using Wisej.Tests.Framework;
@@ -33,4 +32,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.Linq;
 using System.Reflection;
@@ -60,4 +59,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -62,4 +61,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
@@ -26,4 +25,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WISEJ_FRAMEWORK
 using System;
 using System.Drawing;
 using System.IO;
@@ -50,4 +49,3 @@ namespace Wisej.Tests.Samples
 		}
 	}
 }
-#endif
