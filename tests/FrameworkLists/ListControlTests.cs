@@ -26,7 +26,7 @@ namespace Wisej.Tests.FrameworkLists
 			((IWisejComponent)control).Event(new WisejEventArgs(control, type, args));
 		}
 
-		// Sample 023: the combo binds through the CurrencyManager of its container and a rebind shows the new texts.
+		// As in the WiseJComboBug sample: the combo binds through the CurrencyManager of its container and a rebind shows the new texts.
 		[Fact]
 		public void ComboBox_BindsThroughTheContainerAndRebinds()
 		{

@@ -30,7 +30,7 @@ namespace Wisej.Tests.FrameworkTree
 			target.UpdateComponent(state);
 		}
 
-		// Sample 018: the tree is filled, sorted, its first node expanded and selected; the client gets the selection.
+		// As in the TestBackgroundTreeViewFill sample: the tree is filled, sorted, its first node expanded and selected; the client gets the selection.
 		[Fact]
 		public void TreeView_FillSortAndSelect()
 		{
@@ -125,7 +125,7 @@ namespace Wisej.Tests.FrameworkTree
 			Assert.Equal("renamed", folder.Text);
 		}
 
-		// Sample 022: a horizontal split container stacks its panels; the user drags the splitter within the minimum sizes.
+		// As in the TestBinding sample: a horizontal split container stacks its panels; the user drags the splitter within the minimum sizes.
 		[Fact]
 		public void SplitContainer_LaysOutThePanelsAndMovesTheSplitter()
 		{
@@ -146,7 +146,7 @@ namespace Wisej.Tests.FrameworkTree
 			Assert.Equal(1, moved);
 		}
 
-		// Sample 022: moving another tab page keeps the selected page selected.
+		// As in the TestBinding sample: moving another tab page keeps the selected page selected.
 		[Fact]
 		public void TabControl_ReorderingAPageKeepsTheSelectedTab()
 		{
