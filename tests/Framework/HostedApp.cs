@@ -7,6 +7,8 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
+using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Framework
 {
@@ -37,22 +39,22 @@ namespace Wisej.Tests.Framework
 
 		public JsonArray Load()
 		{
-			var response = Post(new { type = 1, clientId = ClientId, browserSize = new { width = 1200, height = 800 } });
-			Sid = (string)Actions(response, 1).First()["sessionId"];
+			var response = Post(new { type = ServiceType.Load, clientId = ClientId, browserSize = new { width = 1200, height = 800 } });
+			Sid = (string)Actions(response, ActionType.Init).First()["sessionId"];
 			return response;
 		}
 
 		// an Event: typed values, the app state (focus) and the fired events.
 		public JsonArray Event(object[] state = null, object app = null, params object[] events)
 		{
-			return Post(new { type = 2, sid = Sid, clientId = ClientId, state = state ?? new object[0],
+			return Post(new { type = ServiceType.Event, sid = Sid, clientId = ClientId, state = state ?? new object[0],
 				application = app == null ? new object[0] : new[] { app }, events });
 		}
 
 		// the data of the actions of a type: a slot holds one value or a list.
-		public static IEnumerable<JsonNode> Actions(JsonArray response, int type)
+		public static IEnumerable<JsonNode> Actions(JsonArray response, ActionType type)
 		{
-			foreach (var action in response.Where(a => (int)a["type"] == type))
+			foreach (var action in response.Where(a => (int)a["type"] == (int)type))
 			{
 				if (action["data"] is JsonArray list)
 					foreach (var item in list) yield return item;
@@ -64,7 +66,7 @@ namespace Wisej.Tests.Framework
 		// the id of the created component with the given name.
 		public static string Id(JsonArray response, string name)
 		{
-			return (string)Actions(response, 2).First(c => (string)c["name"] == name)["id"];
+			return (string)Actions(response, ActionType.Create).First(c => (string)c["name"] == name)["id"];
 		}
 
 		public void Dispose()

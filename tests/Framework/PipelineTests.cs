@@ -5,6 +5,8 @@ using Wisej.Core;
 using Wisej.Web;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
+using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Framework
 {
@@ -50,7 +52,7 @@ namespace Wisej.Tests.Framework
 			var load = app.Load();
 			Assert.False(string.IsNullOrEmpty(app.Sid));
 
-			var created = Actions(load, 2).ToList();
+			var created = Actions(load, ActionType.Create).ToList();
 			var form = created.Single(c => (string)c["className"] == "wisej.web.Form");
 			var label = created.Single(c => (string)c["className"] == "wisej.web.Label");
 			var button = created.Single(c => (string)c["className"] == "wisej.web.Button");
@@ -61,7 +63,7 @@ namespace Wisej.Tests.Framework
 			Assert.Contains("execute", button["wiredEvents"].AsArray().Select(e => (string)e));
 
 			var clicked = app.Event(null, null, new { id = (string)button["id"], type = "execute", args = new { } });
-			Assert.Contains(Actions(clicked, 3), u => (string)u["id"] == (string)label["id"] && (string)u["text"] == "Clicked");
+			Assert.Contains(Actions(clicked, ActionType.Update), u => (string)u["id"] == (string)label["id"] && (string)u["text"] == "Clicked");
 
 			// nothing changed: the empty reply.
 			Assert.Equal("[{\"type\":0}]", app.Event().ToJsonString());
@@ -73,7 +75,7 @@ namespace Wisej.Tests.Framework
 		{
 			File.WriteAllText(Path.Combine(folder, "report.txt"), "the report");
 			var load = app.Load();
-			var urls = Actions(app.Event(null, null, new { id = Id(load, "label"), type = "execute", args = new { } }), 5)
+			var urls = Actions(app.Event(null, null, new { id = Id(load, "label"), type = "execute", args = new { } }), ActionType.Eval)
 				.Where(c => (string)c["name"] == "navigate").Select(c => (string)c["args"][0]).ToList();
 			Assert.Equal(2, urls.Count);
 
@@ -84,7 +86,7 @@ namespace Wisej.Tests.Framework
 				Assert.Equal("the report", client.DownloadString(app.BaseUrl + urls[1]));
 				Assert.Equal("inline; filename=report.txt", client.ResponseHeaders["Content-Disposition"]);
 			}
-			Assert.Contains(Actions(app.Event(), 3), u => (string)u["text"] == "report.txt");
+			Assert.Contains(Actions(app.Event(), ActionType.Update), u => (string)u["text"] == "report.txt");
 		}
 
 		// A session is restored only for its own client; other services need a session.
@@ -92,14 +94,14 @@ namespace Wisej.Tests.Framework
 		public void SessionRestoreRefusesAnotherClientAndAMissingSession()
 		{
 			app.Load();
-			var keepAlive = app.Post(new { type = 8, sid = app.Sid, clientId = app.ClientId });
-			Assert.Equal(8, (int)keepAlive.Single()["type"]);
+			var keepAlive = app.Post(new { type = ServiceType.KeepAlive, sid = app.Sid, clientId = app.ClientId });
+			Assert.Equal((int)ActionType.KeepAliveResponse, (int)keepAlive.Single()["type"]);
 
-			var wrongClient = app.Post(new { type = 2, sid = app.Sid, clientId = "another", events = new object[0] });
-			Assert.True((bool)Actions(wrongClient, 11).Single()["nosession"]);
+			var wrongClient = app.Post(new { type = ServiceType.Event, sid = app.Sid, clientId = "another", events = new object[0] });
+			Assert.True((bool)Actions(wrongClient, ActionType.Exception).Single()["nosession"]);
 
-			var noSession = app.Post(new { type = 2, clientId = app.ClientId, events = new object[0] });
-			Assert.True((bool)Actions(noSession, 11).Single()["nosession"]);
+			var noSession = app.Post(new { type = ServiceType.Event, clientId = app.ClientId, events = new object[0] });
+			Assert.True((bool)Actions(noSession, ActionType.Exception).Single()["nosession"]);
 		}
 	}
 

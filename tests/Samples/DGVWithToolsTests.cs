@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -17,7 +18,7 @@ namespace Wisej.Tests.Samples
 			using (var app = new HostedApp(SampleFolder.Find("004_DGVWithTools")))
 			{
 				var load = app.Load();
-				var created = Actions(load, 2).ToDictionary(c => (string)c["id"]);
+				var created = Actions(load, ActionType.Create).ToDictionary(c => (string)c["id"]);
 				var grid = created[Id(load, "dataGridView1")];
 				var tree = created[Id(load, "treeView1")];
 
@@ -32,7 +33,7 @@ namespace Wisej.Tests.Samples
 
 				// the left panel dragged 60px wider: the grid's cells move with it.
 				var panel1 = (string)grid["controls"][2];
-				var resized = Actions(app.Event(new[] { new { id = panel1, width = (int)created[panel1]["width"] + 60 } }), 3).ToList();
+				var resized = Actions(app.Event(new[] { new { id = panel1, width = (int)created[panel1]["width"] + 60 } }), ActionType.Update).ToList();
 				Assert.Contains(resized, u => (string)u["id"] == (string)grid["id"] && (int)u["padding"]["left"] == (int)grid["padding"]["left"] + 60);
 			}
 		}

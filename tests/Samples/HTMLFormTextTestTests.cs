@@ -3,6 +3,7 @@ using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -15,7 +16,7 @@ namespace Wisej.Tests.Samples
 			var folder = SampleFolder.Find("006_HTMLFormTextTest");
 			using (var app = new HostedApp(folder))
 			{
-				var form = Actions(app.Load(), 2).Single(c => (string)c["name"] == "Window1");
+				var form = Actions(app.Load(), ActionType.Create).Single(c => (string)c["name"] == "Window1");
 
 				Assert.Equal("my.FormWithHtmlTitle", (string)form["className"]);
 				Assert.Equal("<b>TEST Product</b> - Welcome!", (string)form["caption"]);

@@ -3,6 +3,7 @@ using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -19,15 +20,15 @@ namespace Wisej.Tests.Samples
 				string label = Id(load, "Label1");
 
 				var dialog = app.Event(null, null, click(Id(load, "Button1")));
-				Assert.True((bool)Actions(dialog, 2).First(c => (string)c["name"] == "frmModal")["modal"]);
+				Assert.True((bool)Actions(dialog, ActionType.Create).First(c => (string)c["name"] == "frmModal")["modal"]);
 
 				// the modal call returns when the dialog closes and reads its check box.
 				app.Event(null, null, click(Id(dialog, "chkMakeItRed")));
 				var closed = app.Event(null, null, click(Id(dialog, "Button1")));
-				Assert.Contains(Actions(closed, 3), u => (string)u["id"] == label && (string)u["textColor"] == "red");
+				Assert.Contains(Actions(closed, ActionType.Update), u => (string)u["id"] == label && (string)u["textColor"] == "red");
 
 				var reset = app.Event(null, null, click(Id(load, "btnReset")));
-				Assert.Contains(Actions(reset, 3), u => (string)u["id"] == label && (string)u["textColor"] == "black");
+				Assert.Contains(Actions(reset, ActionType.Update), u => (string)u["id"] == label && (string)u["textColor"] == "black");
 			}
 		}
 	}

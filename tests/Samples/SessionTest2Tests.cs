@@ -3,6 +3,7 @@ using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -16,12 +17,12 @@ namespace Wisej.Tests.Samples
 			{
 				// Load writes Session.UserCode; the click reads it as a member and through the indexer.
 				var load = app.Load();
-				Assert.Contains(Actions(load, 2), c => (string)c["className"] == "wisej.web.Desktop");
+				Assert.Contains(Actions(load, ActionType.Create), c => (string)c["className"] == "wisej.web.Desktop");
 				var clicked = app.Event(null, null, new { id = Id(load, "Button1"), type = "execute", args = new { } });
 
 				// a failed dynamic call comes back as an Exception action.
-				Assert.Empty(Actions(load, 11));
-				Assert.Empty(Actions(clicked, 11));
+				Assert.Empty(Actions(load, ActionType.Exception));
+				Assert.Empty(Actions(clicked, ActionType.Exception));
 			}
 		}
 	}

@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -18,7 +19,7 @@ namespace Wisej.Tests.Samples
 			typeof(Wisej.Web.Application).GetField("_startupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			using (var app = new HostedApp(SampleFolder.Find("018_TestBackgroundTreeViewFill")))
 			{
-				var nodes = Actions(app.Load(), 2).Where(c => (string)c["className"] == "wisej.web.TreeNode").ToDictionary(n => (string)n["label"]);
+				var nodes = Actions(app.Load(), ActionType.Create).Where(c => (string)c["className"] == "wisej.web.TreeNode").ToDictionary(n => (string)n["label"]);
 
 				// the "docRoot" setting names the app's temp folder: its folders, then its files, sorted.
 				var root = nodes["temp"];
@@ -42,12 +43,12 @@ namespace Wisej.Tests.Samples
 				{
 					// the task's changes go out with a later request: the client asks again until they come.
 					var response = app.Event(null, null, e);
-					for (var i = 0; i < 100 && !Actions(response, 2).Any(match); i++)
+					for (var i = 0; i < 100 && !Actions(response, ActionType.Create).Any(match); i++)
 					{
 						System.Threading.Thread.Sleep(100);
 						response = app.Event();
 					}
-					return Actions(response, 2).FirstOrDefault(match);
+					return Actions(response, ActionType.Create).FirstOrDefault(match);
 				};
 
 				var box = created(new { id = Id(load, "button1"), type = "execute", args = new { } }, c => (string)c["className"] == "wisej.web.MessageBox");

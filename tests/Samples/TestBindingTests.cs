@@ -3,6 +3,7 @@ using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -15,7 +16,7 @@ namespace Wisej.Tests.Samples
 			using (var app = new HostedApp(SampleFolder.Find("022_TestBinding")))
 			{
 				var load = app.Load();
-				var boxes = Actions(load, 2).Where(c => (string)c["className"] == "wisej.web.TextBox").ToList();
+				var boxes = Actions(load, ActionType.Create).Where(c => (string)c["className"] == "wisej.web.TextBox").ToList();
 				Assert.Equal(new[] { "1", "1", "anna" }, boxes.Select(b => (string)b["value"]).OrderBy(v => v));
 
 				// the ID box of the top panel and the one of the first tab.
@@ -23,9 +24,9 @@ namespace Wisej.Tests.Samples
 				string tab = (string)boxes.First(b => (string)b["id"] != top && (string)b["value"] == "1")["id"];
 
 				var typed = app.Event(new[] { new { id = top, value = "7" } });
-				Assert.Contains(Actions(typed, 3), u => (string)u["id"] == tab && (string)u["value"] == "7");
+				Assert.Contains(Actions(typed, ActionType.Update), u => (string)u["id"] == tab && (string)u["value"] == "7");
 				typed = app.Event(new[] { new { id = tab, value = "9" } });
-				Assert.Contains(Actions(typed, 3), u => (string)u["id"] == top && (string)u["value"] == "9");
+				Assert.Contains(Actions(typed, ActionType.Update), u => (string)u["id"] == top && (string)u["value"] == "9");
 			}
 		}
 	}

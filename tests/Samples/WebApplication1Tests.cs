@@ -2,6 +2,7 @@ using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -18,7 +19,7 @@ namespace Wisej.Tests.Samples
 				// the client sends the dropped location and the end of the move.
 				var moved = app.Event(new[] { new { id = button, x = 300, y = 45 } }, null, new { id = button, type = "endmove", args = new { } });
 
-				var update = Actions(moved, 3).Single(u => (string)u["id"] == button);
+				var update = Actions(moved, ActionType.Update).Single(u => (string)u["id"] == button);
 				Assert.Equal(294, (int)update["x"]);
 				Assert.Equal(42, (int)update["y"]);
 			}

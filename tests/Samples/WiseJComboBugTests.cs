@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
@@ -17,7 +18,7 @@ namespace Wisej.Tests.Samples
 			{
 				var load = app.Load();
 				string combo = Id(load, "comboBox1");
-				Func<JsonArray, string[]> items = r => Actions(r, 2).Concat(Actions(r, 3)).First(c => (string)c["id"] == combo)["items"]["added"]
+				Func<JsonArray, string[]> items = r => Actions(r, ActionType.Create).Concat(Actions(r, ActionType.Update)).First(c => (string)c["id"] == combo)["items"]["added"]
 					.AsArray().Select(i => (string)i["text"]).ToArray();
 				Func<string, JsonArray> choose = name => app.Event(null, null, new { id = Id(load, name), type = "execute", args = new { } });
 

@@ -2,6 +2,8 @@ using System.Linq;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
+using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
@@ -14,11 +16,11 @@ namespace Wisej.Tests.Samples
 			using (var app = new HostedApp(SampleFolder.Find("012_testDGVChart")))
 			{
 				var load = app.Load();
-				var rows = Actions(app.Post(new { type = 12, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "DataGridView1"), first = 0, last = 9 }), 10).ToArray();
+				var rows = Actions(app.Post(new { type = ServiceType.DataRead, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "DataGridView1"), first = 0, last = 9 }), ActionType.Data).ToArray();
 
 				Assert.Equal("Test 1", (string)rows[0]["data"]["1"]);
 				var chartId = (string)rows[0]["data"]["2"]["widget"];
-				var chart = Actions(load, 2).Single(c => (string)c["id"] == chartId);
+				var chart = Actions(load, ActionType.Create).Single(c => (string)c["id"] == chartId);
 
 				Assert.Equal("wisej.web.ext.ChartJS", (string)chart["className"]);
 				Assert.Equal(new[] { 2, 4, 6, 25, 22 }, chart["dataSets"][0]["data"].AsArray().Select(v => (int)v));

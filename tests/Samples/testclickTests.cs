@@ -6,6 +6,8 @@ using System.Net;
 using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
+using ActionType = Wisej.Core.ResponseManager.ActionType;
+using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
@@ -20,7 +22,7 @@ namespace Wisej.Tests.Samples
 				var load = app.Load();
 
 				// the rows are read as the client reads them; the user-painted cell is an image url.
-				var rows = Actions(app.Post(new { type = 12, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "dgv1"), first = 0, last = 3 }), 10).ToList();
+				var rows = Actions(app.Post(new { type = ServiceType.DataRead, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "dgv1"), first = 0, last = 3 }), ActionType.Data).ToList();
 				Func<int, Color> painted = row =>
 				{
 					using (var client = new WebClient())
@@ -32,7 +34,7 @@ namespace Wisej.Tests.Samples
 				Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), painted(1).ToArgb());
 
 				var clicked = app.Event(null, null, new { id = Id(load, "MenuItem2"), type = "execute", args = new { } });
-				Assert.Contains(Actions(clicked, 2), c => (string)c["className"] == "wisej.web.MessageBox" && (string)c["message"] == "MenuItem2.Click Fired");
+				Assert.Contains(Actions(clicked, ActionType.Create), c => (string)c["className"] == "wisej.web.MessageBox" && (string)c["message"] == "MenuItem2.Click Fired");
 			}
 		}
 
@@ -43,7 +45,7 @@ namespace Wisej.Tests.Samples
 			{
 				var load = app.Load();
 				var clicked = app.Event(null, null, new { id = Id(load, "MenuItem2"), type = "execute", args = new { } });
-				var box = Actions(clicked, 2).Single(c => (string)c["className"] == "wisej.web.MessageBox");
+				var box = Actions(clicked, ActionType.Create).Single(c => (string)c["className"] == "wisej.web.MessageBox");
 				Assert.NotEqual(true, (bool?)box["rtlLayout"]);
 			}
 		}
