@@ -205,7 +205,7 @@ namespace Wisej.ThemeBuilder.Descriptors
 
         public static ThemePropertyDescriptor CreatePropertyColor(ThemePropertyType propertyType, string name, object value, Attribute[] attributes)
         {
-            Type propertyType1 = typeof(string);
+            Type valueType = typeof(string);
 
             var localAttribtes = new List<Attribute>(attributes);
             localAttribtes.Add(new EditorAttribute(typeof(ColorEditor), typeof(System.Drawing.Design.UITypeEditor)));
@@ -214,7 +214,7 @@ namespace Wisej.ThemeBuilder.Descriptors
             return new ThemePropertyDescriptor(
                 propertyType,
                 name,
-                propertyType1,
+                valueType,
                 value,
                 localAttribtes.ToArray());
         }
@@ -222,7 +222,7 @@ namespace Wisej.ThemeBuilder.Descriptors
         public static ThemePropertyDescriptor CreatePropertyWebFont(ThemePropertyType propertyType, string name, object value, Attribute[] attributes)
         {
             // Keeps the stored value's own type; a null value falls back to string.
-            Type propertyType1 = value == null ? typeof(string) : value.GetType();
+            Type valueType = value == null ? typeof(string) : value.GetType();
 
             var localAttribtes = new List<Attribute>(attributes);
             localAttribtes.Add(new TypeConverterAttribute(typeof(ThemePropertyConverter)));
@@ -231,13 +231,13 @@ namespace Wisej.ThemeBuilder.Descriptors
             return new ThemePropertyDescriptor(
                 propertyType,
                 name,
-                propertyType1, value,
+                valueType, value,
                 localAttribtes.ToArray());
         }
 
         public static ThemePropertyDescriptor CreatePropertyImage(ThemePropertyType propertyType, string name, object value, Attribute[] attributes)
         {
-            Type propertyType1 = typeof(string);
+            Type valueType = typeof(string);
 
             var localAttribtes = new List<Attribute>(attributes);
             localAttribtes.Add(new EditorAttribute(typeof(ImageEditor), typeof(System.Drawing.Design.UITypeEditor)));
@@ -245,12 +245,12 @@ namespace Wisej.ThemeBuilder.Descriptors
             return new ThemePropertyDescriptor(
                 propertyType,
                 name,
-                propertyType1, value, localAttribtes.ToArray());
+                valueType, value, localAttribtes.ToArray());
         }
 
         public static ThemePropertyDescriptor CreatePropertyCSS(ThemePropertyType propertyType, string name, object value, Attribute[] attributes)
         {
-            Type propertyType1 = typeof(string);
+            Type valueType = typeof(string);
 
             var localAttribtes = new List<Attribute>(attributes);
             localAttribtes.Add(new EditorAttribute(typeof(JSONEditor), typeof(System.Drawing.Design.UITypeEditor)));
@@ -258,12 +258,12 @@ namespace Wisej.ThemeBuilder.Descriptors
             return new ThemePropertyDescriptor(
                 propertyType,
                 name,
-                propertyType1, value, localAttribtes.ToArray());
+                valueType, value, localAttribtes.ToArray());
         }
 
         public static ThemePropertyDescriptor CreatePropertyRules(ThemePropertyType propertyType, string name, object value, Attribute[] attributes)
         {
-            Type propertyType1 = typeof(string);
+            Type valueType = typeof(string);
 
             var localAttribtes = new List<Attribute>(attributes);
             localAttribtes.Add(new EditorAttribute(typeof(RulesEditor), typeof(System.Drawing.Design.UITypeEditor)));
@@ -272,7 +272,7 @@ namespace Wisej.ThemeBuilder.Descriptors
             return new ThemePropertyDescriptor(
                 propertyType,
                 name,
-                propertyType1, value, localAttribtes.ToArray());
+                valueType, value, localAttribtes.ToArray());
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Wisej.ThemeBuilder.Descriptors
         /// </summary>
         public static ThemePropertyDescriptor CreatePropertyValue(ThemePropertyType propertyType, string name, object value, Attribute[] attributes)
         {
-            Type propertyType1 = value == null ? typeof(string) : value.GetType();
+            Type valueType = value == null ? typeof(string) : value.GetType();
             DynamicObject propertyDefinition = null;
 
             if (propertyType == ThemePropertyType.Style)
@@ -293,7 +293,7 @@ namespace Wisej.ThemeBuilder.Descriptors
 
             // A "check" of "Boolean" gives a true/false dropdown even when the stored value is not
             // a bool.
-            if (propertyType1 == typeof(bool) || Equals(propertyDefinition?["check"], "Boolean"))
+            if (valueType == typeof(bool) || Equals(propertyDefinition?["check"], "Boolean"))
                 localAttribtes.Add(new TypeConverterAttribute(typeof(BooleanConverter)));
             else
             {
@@ -306,7 +306,7 @@ namespace Wisej.ThemeBuilder.Descriptors
             return new ThemePropertyDescriptor(
                 propertyType,
                 name,
-                propertyType1, value, localAttribtes.ToArray(), propertyDefinition);
+                valueType, value, localAttribtes.ToArray(), propertyDefinition);
         }
     }
 }
