@@ -78,16 +78,16 @@ namespace testclick
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                DataGridViewCellPaintEventHandler value1 = dgv1_CellPaint;
+                DataGridViewCellPaintEventHandler handler = dgv1_CellPaint;
                 if (_dgv1 is object)
                 {
-                    _dgv1.CellPaint -= value1;
+                    _dgv1.CellPaint -= handler;
                 }
 
                 _dgv1 = value;
                 if (_dgv1 is object)
                 {
-                    _dgv1.CellPaint += value1;
+                    _dgv1.CellPaint += handler;
                 }
             }
         }

@@ -152,16 +152,16 @@ namespace testclick
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value1 = MenuItem2_Click;
+                EventHandler handler = MenuItem2_Click;
                 if (_MenuItem2 is object)
                 {
-                    _MenuItem2.Click -= value1;
+                    _MenuItem2.Click -= handler;
                 }
 
                 _MenuItem2 = value;
                 if (_MenuItem2 is object)
                 {
-                    _MenuItem2.Click += value1;
+                    _MenuItem2.Click += handler;
                 }
             }
         }
