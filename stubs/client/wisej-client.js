@@ -822,7 +822,7 @@
 	};
 	K["wisej.web.SplitButton"] = K["wisej.web.Button"];
 	K["wisej.web.Control"] = K["wisej.web.UserControl"] = K["wisej.web.FlowLayoutPanel"] = K["wisej.web.ScrollableControl"] = container;
-	window.WisejClient = { classes: K }; // page scripts add their own classes (e.g. 006's my.FormWithHtmlTitle).
+	window.WisejClient = { classes: K }; // page scripts add their own classes (e.g. HTMLFormTextTest's my.FormWithHtmlTitle).
 
 	// ---- calls from the server, focus, browser size ----
 	function resize(o) { if (wired(o, "resize")) fire(o.c.id, "resize", { Size: { width: innerWidth, height: innerHeight } }); }
