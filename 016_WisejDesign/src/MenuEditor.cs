@@ -693,7 +693,7 @@ namespace Wisej.Design
 		private void DeleteItem()
 		{
 			this.inDeleteNode = true;
-			TreeNode nxsnode = null;
+			TreeNode nextNode = null;
 
 			try
 			{
@@ -701,15 +701,15 @@ namespace Wisej.Design
 				if (node != null && node.Tag != this.menu)
 				{
 					// let's figure out which node to select when we are done.
-					nxsnode = node.IsExpanded && node.Nodes.Count > 0 ? node.NextNode : node.NextVisibleNode;
-					if (nxsnode == null)
-						nxsnode = node.NextNode;
-					if (nxsnode == null)
-						nxsnode = node.PrevVisibleNode;
-					if (nxsnode == null)
-						nxsnode = node.PrevNode;
-					if (nxsnode == null)
-						nxsnode = this.treeView.Nodes[0];
+					nextNode = node.IsExpanded && node.Nodes.Count > 0 ? node.NextNode : node.NextVisibleNode;
+					if (nextNode == null)
+						nextNode = node.NextNode;
+					if (nextNode == null)
+						nextNode = node.PrevVisibleNode;
+					if (nextNode == null)
+						nextNode = node.PrevNode;
+					if (nextNode == null)
+						nextNode = this.treeView.Nodes[0];
 
 					var menuItem = node.Tag as Wisej.Web.MenuItem;
 					if (menuItem != null)
@@ -753,8 +753,8 @@ namespace Wisej.Design
 			}
 			// The new selection is applied only after inDeleteNode has been cleared, so it goes
 			// through the normal selection sync.
-			if (nxsnode != null)
-				this.treeView.SelectedNode = nxsnode;
+			if (nextNode != null)
+				this.treeView.SelectedNode = nextNode;
 		}
 
 		/// <summary>
