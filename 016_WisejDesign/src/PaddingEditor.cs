@@ -24,8 +24,7 @@ namespace Wisej.Design
 				return value;
 
 			// the grid edits the boxed copy; the edited copy is the new value.
-			object boxed = value;
-			using (var grid = new PropertyGrid { SelectedObject = boxed, HelpVisible = false, ToolbarVisible = false, Width = 220, Height = 160 })
+			using (var grid = new PropertyGrid { SelectedObject = value, HelpVisible = false, ToolbarVisible = false, Width = 220, Height = 160 })
 			{
 				editorService.DropDownControl(grid);
 				return grid.SelectedObject;
