@@ -730,7 +730,7 @@ namespace Wisej.Design {
 			// short so that negative positions survive. For example, 0xFFFF0010 gives x = 16 and y
 			// = -1.
 			int num = (int)lParam.ToInt64();
-			return new Point((int)(short)(num & (int)ushort.MaxValue), (int)(short)((num >> 16) & (int)ushort.MaxValue));
+			return new Point((short)(num & ushort.MaxValue), (short)((num >> 16) & ushort.MaxValue));
 		}
 
 		public static string ReadDefaultColorFromRegistry() {

@@ -52,7 +52,7 @@ namespace Wisej.Design {
 			// designer calls are skipped.
 			var host = (IDesignerHost)panel.Site.GetService(typeof(IDesignerHost));
 			if (host != null) {
-				designer = (TableLayoutPanelDesigner)(object)host.GetDesigner(panel);
+				designer = (TableLayoutPanelDesigner)host.GetDesigner(panel);
 			}
 
 			// suspend re-creation of default styles
