@@ -631,13 +631,13 @@ namespace Wisej.Design {
 				return name;
 			}
 			else {
-				int num = 1;
-				string text = name;
-				while (!nameCreationService.IsValidName(text)) {
-					text = name + num++;
+				int suffix = 1;
+				string uniqueName = name;
+				while (!nameCreationService.IsValidName(uniqueName)) {
+					uniqueName = name + suffix++;
 				}
 
-				return text;
+				return uniqueName;
 			}
 		}
 
@@ -729,8 +729,8 @@ namespace Wisej.Design {
 			// The low word is the x coordinate and the high word the y coordinate; each is cast to
 			// short so that negative positions survive. For example, 0xFFFF0010 gives x = 16 and y
 			// = -1.
-			int num = (int)lParam.ToInt64();
-			return new Point((short)(num & ushort.MaxValue), (short)((num >> 16) & ushort.MaxValue));
+			int value = (int)lParam.ToInt64();
+			return new Point((short)(value & ushort.MaxValue), (short)((value >> 16) & ushort.MaxValue));
 		}
 
 		public static string ReadDefaultColorFromRegistry() {

@@ -884,9 +884,9 @@ namespace Wisej.Design
 		}
 		private string GetName(PropertyDescriptor p)
 		{
-			foreach (object obj2 in p.Attributes)
+			foreach (object item in p.Attributes)
 			{
-				var attribute = obj2 as EnableDesignModeAttribute;
+				var attribute = item as EnableDesignModeAttribute;
 				if (attribute != null)
 				{
 					if (!string.IsNullOrEmpty(attribute.Name))

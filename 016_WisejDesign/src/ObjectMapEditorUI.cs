@@ -146,9 +146,9 @@ namespace Wisej.Design
 		{
 			var row = this.dataGrid.Rows[this.dataGrid.CurrentRow.Index];
 			// The index is read before Remove, because a detached row reports -1.
-			var val = row.Index;
+			var index = row.Index;
 			this.dataGrid.Rows.Remove(row);
-			this.dataGrid.Rows.Insert(val + 1, row);
+			this.dataGrid.Rows.Insert(index + 1, row);
 			// Reselecting the moved row keeps the selection on it and refreshes the buttons
 			// through CurrentCellChanged.
 			this.dataGrid.CurrentCell = row.Cells[this.dataGrid.CurrentCellAddress.X];
@@ -157,9 +157,9 @@ namespace Wisej.Design
 		private void moveUp_Click(object sender, EventArgs e)
 		{
 			var row = this.dataGrid.Rows[this.dataGrid.CurrentRow.Index];
-			var val = row.Index;
+			var index = row.Index;
 			this.dataGrid.Rows.Remove(row);
-			this.dataGrid.Rows.Insert(val - 1, row);
+			this.dataGrid.Rows.Insert(index - 1, row);
 			this.dataGrid.CurrentCell = row.Cells[this.dataGrid.CurrentCellAddress.X];
 		}
 
