@@ -92,12 +92,12 @@ namespace Wisej.Design {
 				// form.
 				if (attr == null || attr.InheritanceLevel != InheritanceLevel.InheritedReadOnly) {
 					if (this.IsLocalizable((IDesignerHost)manager.GetService(typeof(IDesignerHost)))) {
-						PropertyDescriptor e = TypeDescriptor.GetProperties(tableLayout)["LayoutSettings"];
-						object layoutSettings = e != null ? e.GetValue(tableLayout) : null;
+						PropertyDescriptor layoutSettingsProperty = TypeDescriptor.GetProperties(tableLayout)["LayoutSettings"];
+						object layoutSettings = layoutSettingsProperty != null ? layoutSettingsProperty.GetValue(tableLayout) : null;
 
 						if (layoutSettings != null) {
 							// Resource key such as "tableLayoutPanel1.LayoutSettings".
-							string name = manager.GetName(tableLayout) + "." + e.Name;
+							string name = manager.GetName(tableLayout) + "." + layoutSettingsProperty.Name;
 							// Stored as an invariant resource, so a single copy is shared by all
 							// cultures.
 							this.SerializeResourceInvariant(manager, name, layoutSettings);
