@@ -464,14 +464,14 @@ namespace Wisej.Design
 		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
 			int msg = m.Msg;
-			if (msg == 513 || msg == 514)
+			if (msg == WinSDK.WM_LBUTTONDOWN || msg == 514)
 			{
 				Wisej.Web.DataGridView dataGrid = this.DataGrid;
 				Point positionFromLParam = DesignerUtils.GetPositionFromLParam(m.LParam);
 				Wisej.Web.DataGridView.HitTestInfo hitTestInfo = dataGrid.HitTest(positionFromLParam);
 				if (hitTestInfo.Type == Wisej.Web.DataGridView.HitTestType.ColumnHeader && hitTestInfo.Column != null)
 				{
-					if (m.Msg == 513)
+					if (m.Msg == WinSDK.WM_LBUTTONDOWN)
 					{
 						DataGridViewColumn column = hitTestInfo.Column;
 						if (column != null && column.Site != null)

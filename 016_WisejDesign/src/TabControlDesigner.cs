@@ -370,7 +370,7 @@ namespace Wisej.Design
 		protected override void WndProc(ref Message m)
 		{
 			// react to the user clicking on a tabpage, not done by default in designtime.
-			if(m.Msg == 513 /*WM_LBUTTONDOWN*/) {
+			if(m.Msg == WinSDK.WM_LBUTTONDOWN) {
 				try {
 					SelectClickedTab();
 				} catch { }
