@@ -839,7 +839,7 @@ namespace Wisej.Core
 							// and disposed before it was serialized.
 							if (component.Id != null)
 							{
-								response.AddAction(ResponseManager.ActionType.Destroy, new t<string>(component.Id));
+								response.AddAction(ResponseManager.ActionType.Destroy, new Boxed<string>(component.Id));
 							}
 
 							RemoveComponent(component);
@@ -986,7 +986,7 @@ namespace Wisej.Core
 						if (component.Id != null)
 						{
 							// instruct the client to destroy the component if previously rendered.
-							response.AddAction(ResponseManager.ActionType.Destroy, new t<string>(component.Id));
+							response.AddAction(ResponseManager.ActionType.Destroy, new Boxed<string>(component.Id));
 						}
 					}
 					else
