@@ -261,7 +261,7 @@ namespace Wisej.Web {
 			get {
 				var headerCell = this.GetProperty<DataGridViewHeaderCell>(_headerCellKey, default(DataGridViewHeaderCell));
 				if (headerCell == null) {
-					headerCell = this.IsRow ? (DataGridViewHeaderCell)new DataGridViewRowHeaderCell() : new DataGridViewColumnHeaderCell();
+					headerCell = this.IsRow ? new DataGridViewRowHeaderCell() : new DataGridViewColumnHeaderCell();
 					AttachHeaderCell(headerCell);
 					this.SetProperty(_headerCellKey, headerCell);
 				}

@@ -690,7 +690,7 @@ namespace Wisej.Web {
 			if (dataGridView == null)
 				return null;
 
-			return ((IWisejHandler)dataGridView).GetPostbackURL(
+			return dataGridView.GetPostbackURL(
 				"c=" + this.ColumnIndex.ToString(CultureInfo.InvariantCulture),
 				"r=" + this.RowIndex.ToString(CultureInfo.InvariantCulture),
 				"v=" + DateTime.Now.Ticks.ToString(CultureInfo.InvariantCulture));
