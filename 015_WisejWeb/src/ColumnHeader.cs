@@ -909,7 +909,7 @@ namespace Wisej.Web
 			newObject._cellRenderer = _cellRenderer;
 			// The context menu is cloned rather than shared, and it is assigned through the setter
 			// so the clone hooks its own Disposed handler.
-			newObject.ContextMenu = this.ContextMenu?.Clone() as ContextMenu;
+			newObject.ContextMenu = this.ContextMenu?.Clone();
 			return newObject;
 		}
 

@@ -30,7 +30,7 @@ namespace Wisej.Web {
 		///  Creates a new instance of the control collection for the control.
 		/// </summary>
 		protected virtual ControlCollection CreateControlsInstance() {
-			return new ControlCollection(this) as ControlCollection;
+			return new ControlCollection(this);
 		}
 
 		/// <summary>

@@ -140,7 +140,7 @@ namespace Wisej.Web
         public new IContainerControl GetContainerControl()
         {
             // The base result is cast, so the base call must return an IContainerControl or null.
-            return (IContainerControl)base.GetContainerControl();
+            return base.GetContainerControl();
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace Wisej.Web
 			public override void Add(Control value)
 			{
 				// A form that already has an MDI parent cannot also be a child control.
-				if (value is Form && ((Form)(object)value).MdiParent != null)
+				if (value is Form && ((Form)value).MdiParent != null)
 					throw new ArgumentException(SR.GetString("FormMDIParentCannotAdd"), nameof(value));
 
 				base.Add(value);

@@ -817,7 +817,7 @@ namespace Wisej.Web
 			}
 			set
 			{
-				((ImagePropertySettings)this.ImageSettings).ImageSource = value;
+				this.ImageSettings.ImageSource = value;
 			}
 		}
 
@@ -880,7 +880,7 @@ namespace Wisej.Web
 			// Settings are created only for a real index (above -1); setting -1 on an item with no
 			// image settings allocates nothing.
 			if (this._imageSettings != null || value > -1)
-				((ImagePropertySettings)this.ImageSettings).ImageIndex = value;
+				this.ImageSettings.ImageIndex = value;
 		}
 
 		/// <summary>
@@ -925,7 +925,7 @@ namespace Wisej.Web
 		{
 			// Likewise a null or empty key does not create image settings.
 			if (this._imageSettings != null || !string.IsNullOrEmpty(value))
-				((ImagePropertySettings)this.ImageSettings).ImageKey = value;
+				this.ImageSettings.ImageKey = value;
 		}
 
 		/// <summary>
@@ -948,7 +948,7 @@ namespace Wisej.Web
 			}
 			set
 			{
-				((ImagePropertySettings)this.StateImageSettings).ImageSource = value;
+				this.StateImageSettings.ImageSource = value;
 			}
 		}
 
@@ -1009,7 +1009,7 @@ namespace Wisej.Web
 		private void SetStateImageIndex(int value)
 		{
 			if (this._stateImageSettings != null || value > -1)
-				((ImagePropertySettings)this.StateImageSettings).ImageIndex = value;
+				this.StateImageSettings.ImageIndex = value;
 		}
 
 		/// <summary>
@@ -1053,7 +1053,7 @@ namespace Wisej.Web
 		private void SetStateImageKey(string value)
 		{
 			if (this._stateImageSettings != null || !string.IsNullOrEmpty(value))
-				((ImagePropertySettings)this.StateImageSettings).ImageKey = value;
+				this.StateImageSettings.ImageKey = value;
 		}
 
 		/// <summary>
@@ -1971,7 +1971,7 @@ namespace Wisej.Web
 			{
 				get
 				{
-					return (Font)this.GetProperty<Font>(_fontKey, () => this.ListView?.Font);
+					return this.GetProperty<Font>(_fontKey, () => this.ListView?.Font);
 				}
 				set
 				{

@@ -431,7 +431,7 @@ namespace Wisej.Web {
 			#region IList<TabPage> Implementation
 
 			void ICollection<TabPage>.Add(TabPage value) {
-				this.Add(value as TabPage);
+				this.Add(value);
 			}
 
 			void ICollection<TabPage>.Clear() {
@@ -439,7 +439,7 @@ namespace Wisej.Web {
 			}
 
 			bool ICollection<TabPage>.Contains(TabPage value) {
-				return this.Contains(value as TabPage);
+				return this.Contains(value);
 			}
 
 			bool ICollection<TabPage>.IsReadOnly {
@@ -458,11 +458,11 @@ namespace Wisej.Web {
 			}
 
 			int IList<TabPage>.IndexOf(TabPage value) {
-				return this.IndexOf(value as TabPage);
+				return this.IndexOf(value);
 			}
 
 			void IList<TabPage>.Insert(int index, TabPage value) {
-				this.Insert(index, value as TabPage);
+				this.Insert(index, value);
 			}
 
 			TabPage IList<TabPage>.this[int index] {

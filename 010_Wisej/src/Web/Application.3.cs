@@ -691,7 +691,7 @@ namespace Wisej.Web
 				// id, so the dictionary, not the reference, keeps the instance alive.
 				reference = new SessionReference<T>() { Id = id, Instance = new WeakReference<T>(instance) };
 
-				return (T)instance;
+				return instance;
 			}
 		}
 

@@ -236,7 +236,7 @@ namespace Wisej.Web
         /// false.</returns>
         public bool Contains(object dataSource, string dataMember)
         {
-            return base.Contains(dataSource, (string)dataMember);
+            return base.Contains(dataSource, dataMember);
         }
 
         #region ICollection

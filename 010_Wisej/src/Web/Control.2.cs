@@ -228,7 +228,7 @@ namespace Wisej.Web
 		{
 			// The raw stored value is checked, not the resolved one, so an inherited right-to-left
 			// value is not persisted.
-			return((RightToLeft)RightToLeftInternal != RightToLeft.Inherit);
+			return(RightToLeftInternal != RightToLeft.Inherit);
 		}
 
 		// Returns the actual (yes/no/inherit) right-to-left state.

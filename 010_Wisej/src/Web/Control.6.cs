@@ -164,7 +164,7 @@ namespace Wisej.Web
 				config.mouseCapture = this.Capture;
 
 			if (state[0x200000000000ul])
-				config.anonymous = (bool)this.Anonymous;
+				config.anonymous = this.Anonymous;
 
 			if (ShouldSerializeNativeContextMenu())
 				config.nativeContextMenu = this.EnableNativeContextMenu;

@@ -43,11 +43,11 @@ public class DataGridViewButtonColumn : DataGridViewColumn
             // The column holds no flag of its own: it reads and writes the template cell. Template
             // cells without their own override fall back to the column, which then reads the
             // template again.
-            return ((DataGridViewButtonCell)this.ButtonCellTemplate).UseColumnTextForButtonValue;
+            return this.ButtonCellTemplate.UseColumnTextForButtonValue;
         }
         set
         {
-            ((DataGridViewButtonCell)this.ButtonCellTemplate).UseColumnTextForButtonValue = value;
+            this.ButtonCellTemplate.UseColumnTextForButtonValue = value;
         }
     }
 

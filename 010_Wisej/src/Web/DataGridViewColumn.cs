@@ -272,7 +272,7 @@ namespace Wisej.Web
 
 				if (DataGridView != null)
 				{
-					return (DataGridViewColumnSortMode)DataGridView.DefaultSortMode;
+					return DataGridView.DefaultSortMode;
 				}
 
 				return DataGridViewColumnSortMode.Automatic;

@@ -132,7 +132,7 @@ namespace Wisej.Web
 		{
 			get
 			{
-				return (DataGridViewColumn)columns[index];
+				return columns[index];
 			}
 			// Replacing a column in place is not supported. Use Remove and Insert instead.
 			set

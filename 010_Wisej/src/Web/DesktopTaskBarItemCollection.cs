@@ -152,7 +152,7 @@ namespace Wisej.Web
 			if (item == null)
 				throw new ArgumentNullException("button");
 
-			Control parent = item.Parent as Control;
+			Control parent = item.Parent;
 			if (parent != this.owner && parent != null)
 				throw new ArgumentException(SR.GetString("ObjectHasParent"), "button");
 

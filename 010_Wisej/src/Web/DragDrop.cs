@@ -397,7 +397,7 @@ namespace Wisej.Web {
 				return;
 
 			// request must be multi-part.
-			var files = context.Request.Files as HttpFileCollection;
+			var files = context.Request.Files;
 			// If the request carries no file collection, Data becomes an empty DataObject and no
 			// drop event is raised.
 			if (files == null) {

@@ -40,7 +40,7 @@ namespace Wisej.Web
 		/// <summary>
 		/// Low 16 bits of KeyData, with modifiers dropped; Control plus A gives 65.
 		/// </summary>
-		public int KeyValue => unchecked((int)KeyData & (int)0xffff);
+		public int KeyValue => unchecked((int)KeyData & 0xffff);
 
 		public Keys KeyData { get; private set; }
 

@@ -198,7 +198,7 @@ namespace Wisej.Web
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public ListView.SelectedIndexCollection SelectedIndices { get { return (SelectedIndexCollection)(_selectedIndices ?? (_selectedIndices = new SelectedIndexCollection(this))); } }
+		public ListView.SelectedIndexCollection SelectedIndices { get { return _selectedIndices ?? (_selectedIndices = new SelectedIndexCollection(this)); } }
 
 		/// <summary>
 		/// Gets a collection containing the currently selected items in the <see cref="ListView" />.

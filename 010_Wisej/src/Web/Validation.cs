@@ -186,7 +186,7 @@ namespace Wisej.Web
                 {
                     try
                     {
-                        listManager = (BindingManagerBase)this.ContainerControl.BindingContext[value, _dataMember];
+                        listManager = this.ContainerControl.BindingContext[value, _dataMember];
                     }
                     catch (ArgumentException ex)
                     {
@@ -562,7 +562,7 @@ namespace Wisej.Web
                         {
                         // Looks up the manager for the pair in the container's binding context;
                         // this may throw for an unknown data member.
-                        listManager = (BindingManagerBase)this.ContainerControl.BindingContext[newDataSource, newDataMember];
+                        listManager = this.ContainerControl.BindingContext[newDataSource, newDataMember];
                         WireEvents(listManager);
                         }
 

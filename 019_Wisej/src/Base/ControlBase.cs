@@ -1613,7 +1613,7 @@ namespace Wisej.Base
 				BindingContext bc = _bindingContext;
 				if (bc == null)
 				{
-					ControlBase parent = Parent as ControlBase;
+					ControlBase parent = Parent;
 					if (parent != null)
 					{
 						return parent.BindingContext;

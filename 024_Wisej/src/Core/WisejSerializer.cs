@@ -912,7 +912,7 @@ namespace Wisej.Core
 			string name = GetOriginalFontName(font) ?? font.Name;
 
 			// CSS Font name always go first.
-			if (ClientThemeReader.IsThemeFont((Font)font))
+			if (ClientThemeReader.IsThemeFont(font))
 			{
 				name = name.Substring(1);
 				return name;
