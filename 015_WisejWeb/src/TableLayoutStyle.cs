@@ -1,235 +1,194 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-
 namespace Wisej.Web
 {
-	/// <summary>
-	/// Specifies the width of a column in a TableLayoutPanel.
-	/// </summary>
-	public class ColumnStyle : TableLayoutStyle
-	{
-		/// <summary>
-		/// Creates a new default instance of the ColumnStyle class.
-		/// </summary>
-		public ColumnStyle()
-			: base(new System.Windows.Forms.ColumnStyle())
-		{
-		}
-
-		/// <summary>
-		/// Creates a new instance of the ColumnStyle class with the specified ColumnStyle.
-		/// </summary>
-		public ColumnStyle(System.Windows.Forms.ColumnStyle style)
-			: base(style)
-		{
-		}
-
-		/// <summary>
-		/// Creates a new instance of the ColumnStyle class with the specified size type.
-		/// </summary>
-		public ColumnStyle(SizeType sizeType)
-			: base(new System.Windows.Forms.ColumnStyle((System.Windows.Forms.SizeType)sizeType))
-		{
-		}
-
-		/// <summary>
-		/// Creates a new instance of the ColumnStyle class with the specified size type and width.
-		/// </summary>
-		public ColumnStyle(SizeType sizeType, float width)
-			: base(new System.Windows.Forms.ColumnStyle((System.Windows.Forms.SizeType)sizeType, width))
-		{
-		}
-
-		/// <summary>
-		/// Gets or sets the width of a column.
-		/// </summary>
-		public float Width
-		{
-			// _target holds the wrapped System.Windows.Forms style. The cast succeeds here because
-			// every constructor of this class passes a ColumnStyle.
-			get => ((System.Windows.Forms.ColumnStyle)_target).Width;
-			set { ((System.Windows.Forms.ColumnStyle)_target).Width = value; }
-		}
-
-		/// <summary>
-		/// Returns an explicit conversion of an object into ColumnStyle.
-		/// </summary>
-		public static implicit operator ColumnStyle(System.Windows.Forms.ColumnStyle value)
-		{
-			// Each conversion creates a new wrapper around the same native style object. Two
-			// wrappers of one native style are therefore distinct objects.
-			return new ColumnStyle(value);
-		}
-
-		/// <summary>
-		/// Returns an explicit conversion of an object into a native System.Windows.Forms.ColumnStyle.
-		/// </summary>
-		public static implicit operator System.Windows.Forms.ColumnStyle(ColumnStyle value)
-		{
-			// The conversion to the base TableLayoutStyle comes first and returns the wrapped
-			// native style. The cast to ColumnStyle then narrows it. A wrapper that holds another
-			// native style type would throw InvalidCastException here.
-			return (System.Windows.Forms.ColumnStyle)(System.Windows.Forms.TableLayoutStyle)(TableLayoutStyle)value;
-		}
-	}
+	using System;
+	using System.ComponentModel;
+	using System.ComponentModel.Design.Serialization;
+	using System.Globalization;
+	using System.Reflection;
 
 	/// <summary>
-	/// Specifies the height of a row in a TableLayoutPanel.
+	///  Specifies the size of a row or column in a TableLayoutPanel.
 	/// </summary>
-	public class RowStyle : TableLayoutStyle
+	[TypeConverter(typeof(Web.TableLayoutStyle.StyleConverter))]
+	public abstract class TableLayoutStyle
 	{
 		/// <summary>
-		/// Creates a new default instance of the RowStyle class.
+		///  The wrapped style.
 		/// </summary>
-		public RowStyle()
-			: base(new System.Windows.Forms.RowStyle())
+		protected System.Windows.Forms.TableLayoutStyle _target;
+
+		/// <summary>
+		///  Constructor for TableLayoutStyle.
+		/// </summary>
+		protected TableLayoutStyle()
 		{
 		}
 
 		/// <summary>
-		/// Creates a new instance of the RowStyle class with the specified System.Windows.Forms.RowStyle.
+		///  Constructor for TableLayoutStyle.
 		/// </summary>
-		public RowStyle(System.Windows.Forms.RowStyle style)
-			: base(style)
+		internal TableLayoutStyle(System.Windows.Forms.TableLayoutStyle style)
 		{
+			// Every member reads and writes this wrapped style, so a style built with the
+			// protected constructor needs _target set before any property is used.
+			_target = style;
+		}
+
+		[DefaultValue(SizeType.AutoSize)]
+		/// <summary>
+		///  The SizeType for this row or column.
+		/// </summary>
+		public SizeType SizeType
+		{
+			// The enum is cast by its numeric value, so the values of both SizeType enums must
+			// stay aligned.
+			get { return (SizeType)_target.SizeType; }
+			set { _target.SizeType = (System.Windows.Forms.SizeType)value; }
 		}
 
 		/// <summary>
-		/// Creates a new instance of the RowStyle class with the specified size type.
+		///  The height or width for this row or column. When constructed this can be a 
+		///  percentage or absolute size.
 		/// </summary>
-		public RowStyle(SizeType sizeType)
-			: base(new System.Windows.Forms.RowStyle((System.Windows.Forms.SizeType)sizeType))
+		internal float Size
 		{
+			get
+			{
+				// Dispatches on the runtime type; any other subclass gets a Size of 0 and ignores
+				// writes.
+				if (this is RowStyle)
+				{
+					return ((RowStyle)this).Height;
+				}
+				else if (this is ColumnStyle)
+				{
+					return ((ColumnStyle)this).Width;
+				}
+				else
+				{
+					return 0;
+				}
+			}
+			set
+			{
+				if (this is RowStyle)
+				{
+					((RowStyle)this).Height = value;
+				}
+				else if (this is ColumnStyle)
+				{
+					((ColumnStyle)this).Width = value;
+				}
+			}
 		}
 
 		/// <summary>
-		/// Creates a new instance of the RowStyle class with the specified size type and height.
+		///  Indicates if we should serialize the Size property.
 		/// </summary>
-		public RowStyle(SizeType sizeType, float height)
-			: base(new System.Windows.Forms.RowStyle((System.Windows.Forms.SizeType)sizeType, height))
+		private bool ShouldSerializeSize()
 		{
+			// Auto-sized rows and columns carry no size, so only Absolute and Percent sizes are
+			// written out.
+			return SizeType != SizeType.AutoSize;
 		}
 
 		/// <summary>
-		/// Gets or sets the height of a row.
+		///  Converts a windows forms style to the equivalent style.
 		/// </summary>
-		public float Height
+		/// <param name="value">The style to convert.</param>
+		public static implicit operator TableLayoutStyle(System.Windows.Forms.TableLayoutStyle value)
 		{
-			// This is the same pattern as ColumnStyle.Width. Every RowStyle constructor wraps a
-			// native RowStyle, so the cast holds.
-			get => ((System.Windows.Forms.RowStyle)_target).Height;
-			set { ((System.Windows.Forms.RowStyle)_target).Height = value; }
+			// Each conversion makes a new wrapper around the same target, so two conversions give
+			// distinct objects that share state.
+			if (value is System.Windows.Forms.RowStyle)
+			{
+				return new RowStyle((System.Windows.Forms.RowStyle)value);
+			}
+			else if (value is System.Windows.Forms.ColumnStyle)
+			{
+				return new ColumnStyle((System.Windows.Forms.ColumnStyle)value);
+			}
+			// Any Windows Forms style that is neither a row nor a column style cannot be wrapped.
+			throw new InvalidCastException();
 		}
 
 		/// <summary>
-		/// Returns an explicit conversion of an object into RowStyle.
+		///  Returns the wrapped windows forms style.
 		/// </summary>
-		public static implicit operator RowStyle(System.Windows.Forms.RowStyle value)
+		/// <param name="value">The style to convert.</param>
+		public static implicit operator System.Windows.Forms.TableLayoutStyle(TableLayoutStyle value)
 		{
-			return new RowStyle(value);
+			// Unwraps without a copy, so changes on either side are seen by the other.
+			return value._target;
 		}
 
 		/// <summary>
-		/// Returns an explicit conversion of an object into a native System.Windows.Forms.RowStyle.
+		///  TypeConverter for TableLayoutStyle.  Needed to control the custom
+		///  serialization that we do on our derived types.
 		/// </summary>
-		public static implicit operator System.Windows.Forms.RowStyle(RowStyle value)
+		internal class StyleConverter : TypeConverter
 		{
-			// This converts through the base TableLayoutStyle to reach the wrapped native object,
-			// then narrows it to a RowStyle.
-			return (System.Windows.Forms.RowStyle)(System.Windows.Forms.TableLayoutStyle)(TableLayoutStyle)value;
-		}
-	}
+			/// <summary>
+			///  Constructor for StyleConverter.
+			/// </summary>
+			public StyleConverter()
+			{
+			}
+			/// <summary>
+			///  Returns whether this converter can convert the object to the specified type.
+			/// </summary>
+			public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+			{
+				// Reports InstanceDescriptor support so the designer serializer emits constructor
+				// calls for styles.
+				if (destinationType == typeof(InstanceDescriptor))
+				{
+					return true;
+				}
+				return base.CanConvertTo(context, destinationType);
+			}
 
-	/// <summary>
-	/// Represents the collection of Column styles in a TableLayoutPanel. 
-	/// </summary>
-	[Editor("Wisej.Design.TableLayoutPanelColStylesCollectionEditor, Wisej.Framework.Design, Version=3.0.0.0, Culture=neutral, PublicKeyToken=17bef35e11b84171", typeof(System.Drawing.Design.UITypeEditor))]
-	public class TableLayoutColumnStyleCollection : TableLayoutStyleCollection
-	{
-		// Only TableLayoutSettings creates this.
-		internal TableLayoutColumnStyleCollection(System.Windows.Forms.TableLayoutColumnStyleCollection collection)
-			: base(collection)
-		{
-		}
+			/// <summary>
+			///  Converts the given object to another type.
+			/// </summary>
+			public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+			{
+				if (destinationType == null)
+				{
+					throw new ArgumentNullException("destinationType");
+				}
 
-		/// <summary>
-		/// Represents the style for a column at the specified index within the collection.
-		/// </summary>
-		public new ColumnStyle this[int index]
-		{
-			// The cast assumes the base indexer returns ColumnStyle wrappers. An element of any
-			// other type throws InvalidCastException.
-			get => (ColumnStyle)base[index];
-			set { base[index] = value; }
-		}
+				if (destinationType == typeof(InstanceDescriptor) && value is TableLayoutStyle)
+				{
+					Type valueType = value.GetType();
+					ConstructorInfo ctor = null;
+					TableLayoutStyle style = (TableLayoutStyle)value;
 
-		/// <summary>
-		/// Gets the LayoutSettings property name for the concrete class.
-		/// </summary>
-		internal override string PropertyName
-		{
-			// This must match the name of the LayoutSettings property this collection mirrors.
-			get => "ColumnStyles";
-		}
-
-		/// <summary>
-		/// Indicates if we are RowStyles or ColumnStyles.
-		/// </summary>
-		internal override bool IsRowsCollection
-		{
-			get => false;
-		}
-
-		/// <summary>
-		/// Adds a style to the end of the collection. 
-		/// </summary>
-		/// <param name="colStyle">The ColumnStyle to be added to the TableLayoutColumnsStyleCollection.</param>
-		/// <returns>The index of the ColumnStyle object added to the TableLayoutColumnStyleCollection.</returns>
-		public int Add(ColumnStyle colStyle)
-		{
-			return base.Add(colStyle);
-		}
-
-		/// <summary>
-		/// Determines whether the specified style is in the collection.
-		/// </summary>
-		/// <param name="colStyle">The ColumnStyle to locate in the TableLayoutColumnsStyleCollection.</param>
-		/// <returns>true if the ColumnStyle is found in the TableLayoutColumnStyleCollection; otherwise, false.</returns>
-		public bool Contains(ColumnStyle colStyle)
-		{
-			// Goes through the IList implementation of the base class, so the lookup follows
-			// whatever matching rule that implementation applies to wrapper objects.
-			return ((IList)this).Contains(colStyle);
-		}
-
-		/// <summary>
-		/// Returns the index within the collection of the specified style. 
-		/// </summary>
-		/// <param name="colStyle">The ColumnStyle to locate in the TableLayoutColumnsStyleCollection.</param>
-		/// <returns>The zero-based index of the item found in the TableLayoutColumnsStyleCollection; otherwise, -1.</returns>
-		public int IndexOf(ColumnStyle colStyle)
-		{
-			return ((IList)this).IndexOf(colStyle);
-		}
-
-		/// <summary>
-		/// Inserts the specified style into the collection at the specified index.
-		/// </summary>
-		/// <param name="index">The index at which to insert the style.</param>
-		/// <param name="colStyle">The ColumnStyle to insert into the TableLayoutColumnsStyleCollection.</param>
-		public void Insert(int index, ColumnStyle colStyle)
-		{
-			((IList)this).Insert(index, colStyle);
-		}
-
-		/// <summary>
-		/// Removes the first occurrence of the specified colStyle from the collection.
-		/// </summary>
-		public void Remove(ColumnStyle colStyle)
-		{
-			((IList)this).Remove(colStyle);
+					object[] values = null;
+					switch ((style).SizeType)
+					{
+						case SizeType.AutoSize:
+							// The parameterless constructor is chosen for AutoSize, so the
+							// serialized code carries no size.
+							ctor = valueType.GetConstructor(new Type[0]);
+							values = new object[0];
+							break;
+						case SizeType.Absolute:
+						case SizeType.Percent:
+							// call the explict constructors so we can tell the difference
+							ctor = valueType.GetConstructor(new Type[] { typeof(SizeType), typeof(int) });
+							// Size is a float while the constructor looked up takes an int.
+							values = new object[] { style.SizeType, style.Size };
+							break;
+						default:
+							// A SizeType outside the three known values falls back to the default
+							// conversion.
+							return base.ConvertTo(context, culture, value, destinationType);
+					}
+					return new InstanceDescriptor(ctor, values);
+				}
+				return base.ConvertTo(context, culture, value, destinationType);
+			}
 		}
 	}
 }
