@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts a web app folder with the host on 127.0.0.1: ./run.sh 002_TextBoxValidation [port]
+# Starts a web app folder with the host on 127.0.0.1: ./run.sh TextBoxValidation [port]
 set -e
 cd "$(dirname "$0")"
 export MONO_IOMAP=all

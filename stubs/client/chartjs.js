@@ -1,6 +1,6 @@
 /*
  * chartjs.js: a stand-in for the chart extension's client class (wisej.web.ext.ChartJS, rendered by
- * 001_WisejWebExtChartJS/src/ChartJS.cs), which is not in the tree. Loaded by a page after
+ * Wisej.Web.Ext.ChartJS/src/ChartJS.cs), which is not in the tree. Loaded by a page after
  * wisej-client.js, it adds the class to the client's class table (window.WisejClient.classes).
  *
  * It draws the chart plainly from the keys the server writes: "labels" (one per point, as tooltips),

@@ -1,7 +1,7 @@
 /*
  * wisej-client.js: a stand-in for the framework's browser client library, which is not in the tree.
  *
- * The framework (010_Wisej) runs the application on the server and only describes the controls to a
+ * The framework (Wisej.Framework) runs the application on the server and only describes the controls to a
  * renderer in the browser. This plain script (no libraries, no build step) is that renderer in its
  * plainest form. The host serves it beside the app folder; an app's Default.html loads it with
  * <script src="wisej-client.js"></script>.

@@ -7,13 +7,13 @@ using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
-	// 013_BindingSourceFilter served by the host: "Set Filter" leaves the one row dated 24 July 2017.
+	// BindingSourceFilter served by the host: "Set Filter" leaves the one row dated 24 July 2017.
 	public class BindingSourceFilterTests
 	{
 		[Fact]
 		public void SetFilterLeavesTheMatchingDate()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("013_BindingSourceFilter")))
+			using (var app = new HostedApp(SampleFolder.Find("BindingSourceFilter")))
 			{
 				// the browser's language would be the session culture: the app's Default.json sets a day-first one.
 				var load = app.Post(new { type = ServiceType.Load, clientId = app.ClientId, language = "en-US", browserSize = new { width = 1200, height = 800 } });

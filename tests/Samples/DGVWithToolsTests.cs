@@ -9,13 +9,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 004_DGVWithTools served by the host: the grid holds the header panels and the tree, with their tools.
+	// DGVWithTools served by the host: the grid holds the header panels and the tree, with their tools.
 	public class DGVWithToolsTests
 	{
 		[Fact]
 		public void TheGridHostsResizablePanelsAndATreeWithToolIcons()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("004_DGVWithTools")))
+			using (var app = new HostedApp(SampleFolder.Find("DGVWithTools")))
 			{
 				var load = app.Load();
 				var created = Actions(load, ActionType.Create).ToDictionary(c => (string)c["id"]);

@@ -7,13 +7,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 006_HTMLFormTextTest served by the host: the form asks for its own client class, which its page ships.
+	// HTMLFormTextTest served by the host: the form asks for its own client class, which its page ships.
 	public class HTMLFormTextTestTests
 	{
 		[Fact]
 		public void TheFormIsCreatedAsTheClassItsPageRegistersWithAnHtmlCaption()
 		{
-			var folder = SampleFolder.Find("006_HTMLFormTextTest");
+			var folder = SampleFolder.Find("HTMLFormTextTest");
 			using (var app = new HostedApp(folder))
 			{
 				var form = Actions(app.Load(), ActionType.Create).Single(c => (string)c["name"] == "Window1");

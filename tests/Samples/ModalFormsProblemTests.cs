@@ -7,13 +7,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 020_ModalFormsProblem (started by its "mainWindow") served by the host, driven with the JSON the browser client sends.
+	// ModalFormsProblem (started by its "mainWindow") served by the host, driven with the JSON the browser client sends.
 	public class ModalFormsProblemTests
 	{
 		[Fact]
 		public void TheCheckedModalDialogTurnsTheLabelRedAndResetTurnsItBlack()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("020_ModalFormsProblem")))
+			using (var app = new HostedApp(SampleFolder.Find("ModalFormsProblem")))
 			{
 				var load = app.Load();
 				Func<string, object> click = id => new { id, type = "execute", args = new { } };

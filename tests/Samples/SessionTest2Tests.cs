@@ -7,13 +7,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 021_SessionTest2 served by the host, driven with the JSON the browser client sends.
+	// SessionTest2 served by the host, driven with the JSON the browser client sends.
 	public class SessionTest2Tests
 	{
 		[Fact]
 		public void TheSessionValueWrittenOnLoadIsReadBackByTheButton()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("021_SessionTest2")))
+			using (var app = new HostedApp(SampleFolder.Find("SessionTest2")))
 			{
 				// Load writes Session.UserCode; the click reads it as a member and through the indexer.
 				var load = app.Load();

@@ -9,7 +9,7 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 018_TestBackgroundTreeViewFill served by the host, driven with the JSON the browser client sends.
+	// Test_BackgroundTreeViewFill served by the host, driven with the JSON the browser client sends.
 	public class TestBackgroundTreeViewFillTests
 	{
 		[Fact]
@@ -17,7 +17,7 @@ namespace Wisej.Tests.Samples
 		{
 			// the app's path is kept once per process (one app per server): here other apps ran before.
 			typeof(Wisej.Web.Application).GetField("_startupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			using (var app = new HostedApp(SampleFolder.Find("018_TestBackgroundTreeViewFill")))
+			using (var app = new HostedApp(SampleFolder.Find("Test_BackgroundTreeViewFill")))
 			{
 				var nodes = Actions(app.Load(), ActionType.Create).Where(c => (string)c["className"] == "wisej.web.TreeNode").ToDictionary(n => (string)n["label"]);
 
@@ -36,7 +36,7 @@ namespace Wisej.Tests.Samples
 		public void TheButtonShowsTheMessageBoxAndFillsTheTreeAgain()
 		{
 			typeof(Wisej.Web.Application).GetField("_startupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			using (var app = new HostedApp(SampleFolder.Find("018_TestBackgroundTreeViewFill")))
+			using (var app = new HostedApp(SampleFolder.Find("Test_BackgroundTreeViewFill")))
 			{
 				var load = app.Load();
 				Func<object, Func<JsonNode, bool>, JsonNode> created = (e, match) =>

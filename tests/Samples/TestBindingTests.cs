@@ -7,13 +7,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 022_TestBinding served by the host, driven with the JSON the browser client sends.
+	// TestBinding served by the host, driven with the JSON the browser client sends.
 	public class TestBindingTests
 	{
 		[Fact]
 		public void TypingAnIdUpdatesTheOtherBoxBoundToTheSameCustomer()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("022_TestBinding")))
+			using (var app = new HostedApp(SampleFolder.Find("TestBinding")))
 			{
 				var load = app.Load();
 				var boxes = Actions(load, ActionType.Create).Where(c => (string)c["className"] == "wisej.web.TextBox").ToList();

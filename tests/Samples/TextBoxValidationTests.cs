@@ -9,13 +9,13 @@ using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
-	// 002_TextBoxValidation served by the host, driven with the JSON the browser client sends.
+	// TextBoxValidation served by the host, driven with the JSON the browser client sends.
 	public class TextBoxValidationTests
 	{
 		[Fact]
 		public void LeavingTheAgeBoxValidatesItAndTheGridWindowListsTheCustomers()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("002_TextBoxValidation")))
+			using (var app = new HostedApp(SampleFolder.Find("TextBoxValidation")))
 			{
 				var load = app.Load();
 				string name = Id(load, "txtFullName"), city = Id(load, "txtCity"), age = Id(load, "txtAge");

@@ -6,13 +6,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 009_WebApplication1 served by the host: a button moved by the user snaps to the 14-px grid.
+	// WebApplication1 served by the host: a button moved by the user snaps to the 14-px grid.
 	public class WebApplication1Tests
 	{
 		[Fact]
 		public void AMovedButtonSnapsToTheGrid()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("009_WebApplication1")))
+			using (var app = new HostedApp(SampleFolder.Find("WebApplication1")))
 			{
 				var button = Id(app.Load(), "Button1");
 

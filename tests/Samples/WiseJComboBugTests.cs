@@ -8,13 +8,13 @@ using ActionType = Wisej.Core.ResponseManager.ActionType;
 
 namespace Wisej.Tests.Samples
 {
-	// 023_WiseJComboBug served by the host, driven with the JSON the browser client sends.
+	// WiseJComboBug served by the host, driven with the JSON the browser client sends.
 	public class WiseJComboBugTests
 	{
 		[Fact]
 		public void TheRadioButtonsSwitchTheLanguageOfTheComboItems()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("023_WiseJComboBug")))
+			using (var app = new HostedApp(SampleFolder.Find("WiseJComboBug")))
 			{
 				var load = app.Load();
 				string combo = Id(load, "comboBox1");

@@ -7,13 +7,13 @@ using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
-	// 012_testDGVChart served by the host: the cell of row "Test 1" hosts a chart.
+	// testDGVChart served by the host: the cell of row "Test 1" hosts a chart.
 	public class testDGVChartTests
 	{
 		[Fact]
 		public void TheRowTest1HostsAChartInItsCell()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("012_testDGVChart")))
+			using (var app = new HostedApp(SampleFolder.Find("testDGVChart")))
 			{
 				var load = app.Load();
 				var rows = Actions(app.Post(new { type = ServiceType.DataRead, sid = app.Sid, clientId = app.ClientId, storeId = Id(load, "DataGridView1"), first = 0, last = 9 }), ActionType.Data).ToArray();

@@ -11,13 +11,13 @@ using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
-	// 017_testclick served by the host, driven with the JSON the browser client sends.
+	// testclick served by the host, driven with the JSON the browser client sends.
 	public class testclickTests
 	{
 		[Fact]
 		public void TheChildGridPaintsGreenAndRedChecksAndTheMenuItemShowsTheMessage()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("017_testclick")))
+			using (var app = new HostedApp(SampleFolder.Find("testclick")))
 			{
 				var load = app.Load();
 
@@ -41,7 +41,7 @@ namespace Wisej.Tests.Samples
 		[Fact]
 		public void TheMessageBoxOfALeftToRightAppIsNotMirrored()
 		{
-			using (var app = new HostedApp(SampleFolder.Find("017_testclick")))
+			using (var app = new HostedApp(SampleFolder.Find("testclick")))
 			{
 				var load = app.Load();
 				var clicked = app.Event(null, null, new { id = Id(load, "MenuItem2"), type = "execute", args = new { } });
