@@ -7,7 +7,7 @@ using Wisej.Core;
 using Wisej.Web;
 using Xunit;
 
-namespace Wisej.Tests.FrameworkTree
+namespace Wisej.Tests.Framework
 {
 	public class TreeAndContainerTests
 	{

@@ -4,9 +4,9 @@ using Wisej.Core;
 using Wisej.Web;
 using Xunit;
 
-namespace Wisej.Tests.FrameworkMerge
+namespace Wisej.Tests.Framework
 {
-	public class MergedClassesTests
+	public class ControlTests
 	{
 		// HasChildren is a state flag kept by the control collection, not read from WinForms.
 		[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using Wisej.Web;
 using Xunit;
 
-namespace Wisej.Tests.FrameworkLists
+namespace Wisej.Tests.Framework
 {
 	public class ListViewItemCollectionTests
 	{

@@ -2,7 +2,7 @@ using System;
 using Wisej.Web;
 using Xunit;
 
-namespace Wisej.Tests.FrameworkLists
+namespace Wisej.Tests.Framework
 {
 	public class ContainerControlTests
 	{

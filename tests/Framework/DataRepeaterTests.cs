@@ -4,7 +4,7 @@ using Wisej.Core;
 using Wisej.Web;
 using Xunit;
 
-namespace Wisej.Tests.FrameworkLists
+namespace Wisej.Tests.Framework
 {
 	public class DataRepeaterTests
 	{

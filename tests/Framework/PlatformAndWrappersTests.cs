@@ -7,7 +7,7 @@ using Wisej.Core;
 using Wisej.Web;
 using Xunit;
 
-namespace Wisej.Tests.FrameworkResidue
+namespace Wisej.Tests.Framework
 {
 	public class PlatformAndWrappersTests
 	{
