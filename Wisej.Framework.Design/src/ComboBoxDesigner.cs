@@ -50,7 +50,7 @@ namespace Wisej.Design
 		{
 			get
 			{
-				var component = (IComponent)this.Component;
+				var component = this.Component;
 
 				// All sizing handles are enabled first, then trimmed below when the height is
 				// fixed.

@@ -200,7 +200,7 @@ namespace Wisej.Design {
 				IntPtr hdc = g.GetHdc();
 				// ToHfont creates a new GDI font that is owned here, so it is deleted in finally.
 				// The old font is selected back before that happens.
-				IntPtr hFont = (IntPtr)control.Font.ToHfont();
+				IntPtr hFont = control.Font.ToHfont();
 				try {
 					IntPtr oldFont = WinSDK.SelectObject(hdc, hFont);
 					WinSDK.TEXTMETRIC tm = new WinSDK.TEXTMETRIC();
@@ -547,10 +547,10 @@ namespace Wisej.Design {
 				var converter = TypeDescriptor.GetConverter(typeof(Size));
 				// The invariant culture keeps the stored text readable no matter which locale is
 				// active when it is read back.
-				rk.SetValue("size", (string)converter.ConvertToString(null, CultureInfo.InvariantCulture, bounds.Size), RegistryValueKind.String);
+				rk.SetValue("size", converter.ConvertToString(null, CultureInfo.InvariantCulture, bounds.Size), RegistryValueKind.String);
 
 				converter = TypeDescriptor.GetConverter(typeof(Point));
-				rk.SetValue("location", (string)converter.ConvertToString(null, CultureInfo.InvariantCulture, bounds.Location), RegistryValueKind.String);
+				rk.SetValue("location", converter.ConvertToString(null, CultureInfo.InvariantCulture, bounds.Location), RegistryValueKind.String);
 			}
 			catch {
 				// rest in peace.
@@ -883,8 +883,8 @@ namespace Wisej.Design {
 				// on, and a third otherwise, with a minimum of 1. For example, 8 cores give 4 or
 				// 2.
 				var defaultValue = (ReadUseEdge()
-						? Math.Max(1, (int)(Environment.ProcessorCount / 2))
-						: Math.Max(1, (int)(Environment.ProcessorCount / 3)));
+						? Math.Max(1, Environment.ProcessorCount / 2)
+						: Math.Max(1, Environment.ProcessorCount / 3));
 				var number = Convert.ToInt32(DesignerRegistryKey.GetValue("ParallelRenderers", defaultValue));
 				return Math.Max(1, number);
 			}

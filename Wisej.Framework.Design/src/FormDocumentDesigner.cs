@@ -79,7 +79,7 @@ namespace Wisej.Design
             if (sc.IsHandleCreated && sc.AutoScroll)
             {
                 // pt is packed into lParam with X in the low word and Y in the high word.
-                var result = (IntPtr)WinSDK.SendMessage(sc.Handle, WinSDK.WM_NCHITTEST, IntPtr.Zero, (IntPtr)WinSDK.MAKELPARAM(pt.X, pt.Y));
+                var result = WinSDK.SendMessage(sc.Handle, WinSDK.WM_NCHITTEST, IntPtr.Zero, (IntPtr)WinSDK.MAKELPARAM(pt.X, pt.Y));
                 var htResult = (int)result;
                 if (htResult == WinSDK.HTVSCROLL || htResult == WinSDK.HTHSCROLL)
                     return true;

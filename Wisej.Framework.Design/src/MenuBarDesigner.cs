@@ -42,7 +42,7 @@ namespace Wisej.Design
 		{
 			get
 			{
-				IComponent component = this.Component as IComponent;
+				IComponent component = this.Component;
 				SelectionRules selectionRules = base.SelectionRules;
 				PropertyDescriptor dockProperty = TypeDescriptor.GetProperties(component)["Dock"];
 				PropertyDescriptor autoSizeProperty = TypeDescriptor.GetProperties(component)["AutoSize"];

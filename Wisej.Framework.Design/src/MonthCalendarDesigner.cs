@@ -49,7 +49,7 @@ namespace Wisej.Design
 
 		public override void InitializeNewComponent(IDictionary defaultValues)
 		{
-			((Control)Control).AutoSize = true;
+			Control.AutoSize = true;
 			base.InitializeNewComponent(defaultValues);
 		}
 

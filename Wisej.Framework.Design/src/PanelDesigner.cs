@@ -41,7 +41,7 @@ namespace Wisej.Design
 		{
 			get
 			{
-				IComponent component = this.Component as IComponent;
+				IComponent component = this.Component;
 				SelectionRules selectionRules = base.SelectionRules;
 
 				// Rules change only while collapsed; an expanded panel keeps the base rules.

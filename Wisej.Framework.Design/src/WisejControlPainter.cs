@@ -268,7 +268,7 @@ namespace Wisej.Design
 					// draws the last image of the control 
 					// within the control's client area.
 					//
-					var controlSize = ((Control)control).Size;
+					var controlSize = control.Size;
 					var clientArea = ((ControlBase)control).ClientArea;
 					var destArea = (clientArea.IsEmpty ?
 						new Rectangle(Point.Empty, controlSize) :
@@ -346,7 +346,7 @@ namespace Wisej.Design
 					//
 					// draws the last image along the NC area of the control.
 					//
-					var controlSize = ((Control)control).Size;
+					var controlSize = control.Size;
 					var visibleArea = g.VisibleClipBounds;
 
 					g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Low;
