@@ -504,7 +504,7 @@ namespace Wisej.ThemeBuilder
 			{
 				try
 				{
-					var theme = LoadThemeFromFile((string)filePath);
+					var theme = LoadThemeFromFile(filePath);
 					CurrentTheme = theme;
 					AddThemeItemToList(theme, true);
 					UpdateButtons();
@@ -1161,7 +1161,7 @@ namespace Wisej.ThemeBuilder
 				MessageBoxButtons.YesNo,
 				MessageBoxIcon.Question) == DialogResult.Yes)
 			{
-				var parent = (ThemeTreeNode)node.Parent;
+				var parent = node.Parent;
 
 				// Components and states live in their own sub-objects; every other element is
 				// stored directly on the parent.
@@ -1595,7 +1595,7 @@ namespace Wisej.ThemeBuilder
 		string GetAppearanceKey(ThemeTreeNode node)
 		{
 			var key = "";
-			while ((node = (ThemeTreeNode)node.Parent) != null)
+			while ((node = node.Parent) != null)
 			{
 				if (key.Length > 0)
 					key = "/" + key;
