@@ -75,7 +75,7 @@ namespace Wisej.Web
 			set
 			{
 				// The style format is recomputed only when the stored value actually changed.
-				if (this.SetProperty(_formatKey, value, (Column != null ? Column.Format : DateTimePickerFormat.DateTime)))
+				if (this.SetProperty(_formatKey, value, Column != null ? Column.Format : DateTimePickerFormat.DateTime))
 				{
 					UpdateCellStyleFormat(this.Style);
 				}
