@@ -3,13 +3,12 @@ namespace WiseJComboBug
     public static class globals
     {
         /// <summary>
-        /// Static and shared process-wide; starts as Language1 until set.
+        /// Kept in the user's session, so each session has its own; starts as Language1 until set.
         /// </summary>
-        private static LanguageEnum _CurrentLanguage;
         public static LanguageEnum CurrentLanguage
         {
-            get { return _CurrentLanguage; }
-            set { _CurrentLanguage = value; }
+            get { return Wisej.Web.Application.Session.CurrentLanguage ?? default(LanguageEnum); }
+            set { Wisej.Web.Application.Session.CurrentLanguage = value; }
         }
     }
 }

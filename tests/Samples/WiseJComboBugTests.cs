@@ -5,6 +5,7 @@ using Wisej.Tests.Framework;
 using Xunit;
 using static Wisej.Tests.Framework.HostedApp;
 using ActionType = Wisej.Core.ResponseManager.ActionType;
+using ServiceType = Wisej.Core.ResponseManager.ServiceType;
 
 namespace Wisej.Tests.Samples
 {
@@ -25,6 +26,26 @@ namespace Wisej.Tests.Samples
 				Assert.Equal(Enumerable.Range(1, 9).Select(i => "Item" + i), items(load));
 				Assert.Equal(Enumerable.Range(1, 9).Select(i => "XItem" + i), items(choose("rbLang2")));
 				Assert.Equal(Enumerable.Range(1, 9).Select(i => "Item" + i), items(choose("rbLang1")));
+			}
+		}
+
+		[Fact]
+		public void EachSessionKeepsItsOwnLanguage()
+		{
+			using (var app = new HostedApp(SampleFolder.Find("WiseJComboBug")))
+			{
+				app.Load();
+				string first = app.Sid;
+				app.ClientId = "client-2";
+				var second = app.Load();
+				app.Event(null, null, new { id = Id(second, "rbLang2"), type = "execute", args = new { } });
+
+				app.Sid = first;
+				app.ClientId = "client-1";
+				var reload = app.Post(new { type = ServiceType.Load, sid = first, clientId = app.ClientId, browserSize = new { width = 1200, height = 800 } });
+				string combo = Id(reload, "comboBox1");
+				var items = Actions(reload, ActionType.Create).First(c => (string)c["id"] == combo)["items"]["added"].AsArray().Select(i => (string)i["text"]);
+				Assert.Equal(Enumerable.Range(1, 9).Select(i => "Item" + i), items);
 			}
 		}
 	}
