@@ -255,6 +255,22 @@ namespace Wisej.Tests.Framework
 			Assert.True(right.Height > 50);
 		}
 
+		// the control taken off a taskbar item no longer shares the desktop's binding context.
+		[Fact]
+		public void DesktopTaskBarItemControl_ReleasesTheBindingContext()
+		{
+			var desktop = new Desktop();
+			var item = new DesktopTaskBarItemControl();
+			desktop.Items.Add(item);
+			var box = new TextBox();
+
+			item.Control = box;
+			Assert.Same(desktop.BindingContext, box.BindingContext);
+
+			item.Control = null;
+			Assert.Null(box.BindingContext);
+		}
+
 		public class Settings
 		{
 			[Category("Data")]

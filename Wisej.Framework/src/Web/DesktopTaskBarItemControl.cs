@@ -122,11 +122,10 @@ namespace Wisej.Web
 					if (_control != null)
 					{
 						_control.Disposed -= control_Disposed;
+						_control.BindingContext = null;
 
 						if (DesignMode)
 						{
-							_control.BindingContext = null;
-
 							// A control being disposed is not put back on the Desktop.
 							if (!_control.IsDisposed && !_control.Disposing)
 							{
