@@ -125,6 +125,20 @@ namespace Wisej.Tests.Framework
 			Assert.Equal("renamed", folder.Text);
 		}
 
+		// a node that is an ancestor of the owner is refused and leaves the slot as it was.
+		[Fact]
+		public void TreeNodeCollection_IndexerRefusesAnAncestor()
+		{
+			var tree = new TreeView();
+			var a = tree.Nodes.Add("a");
+			var b = a.Nodes.Add("b");
+			var c = b.Nodes.Add("c");
+
+			Assert.Throws<ArgumentException>(() => b.Nodes[0] = a);
+			Assert.Same(c, b.Nodes[0]);
+			Assert.Null(a.Parent);
+		}
+
 		// As in the TestBinding sample: a horizontal split container stacks its panels; the user drags the splitter within the minimum sizes.
 		[Fact]
 		public void SplitContainer_LaysOutThePanelsAndMovesTheSplitter()

@@ -81,11 +81,11 @@ namespace Wisej.Web
                     throw new ArgumentOutOfRangeException("index", SR.GetString("InvalidArgument", "index", index));
                 }
 
-                list[index] = value;
-
                 // Rejects a value that would make the owner its own descendant, which would make
                 // the tree recursive.
                 TreeNode.CheckParentingCycle(owner, value);
+
+                list[index] = value;
                 owner.Update();
 
                 // The node's Index and Parent are set from this position, so they match the slot
