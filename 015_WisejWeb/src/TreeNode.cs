@@ -1640,12 +1640,12 @@ namespace Wisej.Web
                 if (IsRootNode)
                     return;
 
-                // Only parent nodes can change expansion: a leaf without children or the IsParent
-                // flag ignores the assignment.
+                // A leaf is marked as expanded too, so children added to it later in code show
+                // expanded.
+                SetState(NODESTATE_EXPANDED, value);
+
                 if (IsParent)
                 {
-                    SetState(NODESTATE_EXPANDED, value);
-
                     // Expanding marks every child as rendered, so children of lazy or collapsed
                     // branches start sending updates.
                     if (value && NodeCount > 0)

@@ -139,6 +139,25 @@ namespace Wisej.Tests.Framework
 			Assert.Null(a.Parent);
 		}
 
+		// a node expanded before it has children stays expanded when they are added, and collapses when they are cleared.
+		[Fact]
+		public void TreeNode_ExpandWithoutChildrenKeepsTheState()
+		{
+			var tree = new TreeView();
+			var node = tree.Nodes.Add("empty");
+			var expanded = 0;
+			tree.AfterExpand += (s, e) => expanded++;
+
+			node.Expand();
+			node.Nodes.Add("child");
+			Assert.True(node.IsExpanded);
+			node.Expand();
+			Assert.Equal(1, expanded);
+
+			node.Nodes.Clear();
+			Assert.False(node.IsExpanded);
+		}
+
 		// As in the TestBinding sample: a horizontal split container stacks its panels; the user drags the splitter within the minimum sizes.
 		[Fact]
 		public void SplitContainer_LaysOutThePanelsAndMovesTheSplitter()

@@ -1970,12 +1970,10 @@ namespace Wisej.Web
                 // Cannot expand a leaf node but we can mark the node as expanded becausE
                 // we might still add nodes in code and we need to know when the node was
                 // originally expanded.
+                this.state[NODESTATE_EXPANDED] = value;
+
                 if( IsParent )
                 {
-                    // Leaf nodes ignore the change, so a leaf never reports IsExpanded = true
-                    // unless it has children or IsParent is set.
-                    this.state[NODESTATE_EXPANDED] = value;
-
                     // Before the tree is rendered, nothing on the client needs the children, so
                     // they are not marked.
                     if( this.TreeView?.Created ?? false )
