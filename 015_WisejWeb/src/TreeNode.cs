@@ -2035,7 +2035,7 @@ namespace Wisej.Web
                 return;
 
             IsEditing = false;
-            tv.OnAfterLabelEdit(new NodeLabelEditEventArgs(this));
+            tv.Call("endEdit", cancel);
         }
 
         /// <summary>
