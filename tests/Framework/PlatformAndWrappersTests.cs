@@ -138,5 +138,19 @@ namespace Wisej.Tests.Framework
 			var line = Assert.Single(cookies.Render());
 			Assert.StartsWith("user=;Expires=Thu, 01 Jan 1970 00:00:00 UTC", line);
 		}
+
+		// A value with a semicolon stays one value: it is encoded in the header and the request reads it back.
+		[Fact]
+		public void Cookie_ValueWithASemicolonAddsNoAttribute()
+		{
+			var cookies = new Wisej.Base.CookieCollection(null);
+			cookies["user"] = "a b;Domain=example.com";
+
+			var line = Assert.Single(cookies.Render());
+			Assert.DoesNotContain(";Domain", line);
+			var context = new DefaultHttpContext();
+			context.Request.Headers["Cookie"] = line.Substring(0, line.IndexOf(';'));
+			Assert.Equal("a b;Domain=example.com", new Wisej.Base.CookieCollection(context.Request.Cookies)["user"]);
+		}
 	}
 }

@@ -526,8 +526,8 @@ namespace Wisej.Base
         {
             var sb = new System.Text.StringBuilder();
 
-            // The name and value are appended as they are, without encoding. For example:
-            // "userName=abc;Path=/".
+            // The name is appended as it is and the value URL-encoded, so a ';' in it can't add
+            // attributes. For example: "userName=a%3Bb;Path=/".
             sb.Append(this.Name);
             sb.Append('=');
 
@@ -545,7 +545,7 @@ namespace Wisej.Base
             }
             else
             {
-                sb.Append(this.Value);
+                sb.Append(Uri.EscapeDataString(this.Value));
 
                 if (_expires != DateTime.MinValue)
                 {
