@@ -152,5 +152,23 @@ namespace Wisej.Tests.Framework
 			context.Request.Headers["Cookie"] = line.Substring(0, line.IndexOf(';'));
 			Assert.Equal("a b;Domain=example.com", new Wisej.Base.CookieCollection(context.Request.Cookies)["user"]);
 		}
+
+		// A service made by a factory is made once and kept for its scope, until the request ends for a transient one.
+		[Fact]
+		public void ServiceContainer_KeepsTheInstanceTheFactoryMade()
+		{
+			var container = new ServiceContainer();
+			var made = 0;
+			container.AddService(typeof(MemoryStream), (t, s) => { made++; return new MemoryStream(); }, ServiceScope.Transient);
+
+			var first = container.GetService(typeof(MemoryStream));
+			Assert.Same(first, container.GetService(typeof(MemoryStream)));
+			Assert.Equal(1, made);
+
+			container.OnEndRequest();
+			Assert.Throws<System.ObjectDisposedException>(() => ((MemoryStream)first).ReadByte());
+			Assert.NotSame(first, container.GetService(typeof(MemoryStream)));
+			Assert.Equal(2, made);
+		}
 	}
 }

@@ -101,9 +101,9 @@ internal class ServiceContainer : IDisposable {
 				return null;
 			}
 
-			// A callback runs on every call and its result replaces the cached instance, so the
-			// factory decides whether to reuse objects.
-			if (se.Callback != null) {
+			// A callback runs only when no instance is cached, so its result is kept for the
+			// service's scope.
+			if (se.ServiceInstance == null && se.Callback != null) {
 				se.ServiceInstance = se.Callback(serviceType, se.Scope);
 			}
 
