@@ -138,5 +138,20 @@ namespace Wisej.Tests.Grid
 			Assert.Equal("b", grid[0, 1].Value);
 			Assert.Equal(3, grid.NewRowIndex);
 		}
+
+		// A list-only combo editor stays list-only while the cell is edited.
+		[Fact]
+		public void ListOnlyComboEditorStaysListOnly()
+		{
+			var grid = new DataGridView();
+			var column = new DataGridViewComboBoxColumn { Name = "Pick", DropDownStyle = ComboBoxStyle.DropDownList };
+			column.Items.AddRange(new object[] { "a", "b" });
+			grid.Columns.Add(column);
+			grid.Rows.Add("a");
+
+			grid.CurrentCell = grid[0, 0];
+			Assert.True(grid.BeginEdit(false));
+			Assert.Equal(ComboBoxStyle.DropDownList, ((ComboBox)grid.EditingControl).DropDownStyle);
+		}
 	}
 }

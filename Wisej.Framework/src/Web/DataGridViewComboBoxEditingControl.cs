@@ -54,12 +54,11 @@ namespace Wisej.Web
 			if (selectAll)
 				this.SelectAll();
 
-			// enable the combobox for editing because it doesn't start in edit mode.
+			// a list-only editor can't be typed in, so it opens its list to start the edit.
 			if (this.DropDownStyle == ComboBoxStyle.DropDownList)
 			{
-				// A DropDownList editor is switched to DropDown and opened right away, so a single
+				// A DropDownList editor is opened right away and stays list-only, so a single
 				// activation lets the user pick an item without another click.
-				this.DropDownStyle = ComboBoxStyle.DropDown;
 				this.DroppedDown = true;
 			}
 		}
