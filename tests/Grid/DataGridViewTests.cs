@@ -139,6 +139,23 @@ namespace Wisej.Tests.Grid
 			Assert.Equal(3, grid.NewRowIndex);
 		}
 
+		// AddCopies repeats the one row given, with or without the row for new records.
+		[Fact]
+		public void AddCopiesRepeatsTheGivenRow()
+		{
+			foreach (var newRow in new[] { false, true })
+			{
+				var grid = new DataGridView { AllowUserToAddRows = newRow };
+				grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Name" });
+				grid.Rows.Add("a");
+				grid.Rows.Add("b");
+
+				grid.Rows.AddCopies(0, 2);
+
+				Assert.Equal(new object[] { "a", "b", "a", "a" }, new[] { grid[0, 0].Value, grid[0, 1].Value, grid[0, 2].Value, grid[0, 3].Value });
+			}
+		}
+
 		// A list-only combo editor stays list-only while the cell is edited.
 		[Fact]
 		public void ListOnlyComboEditorStaysListOnly()

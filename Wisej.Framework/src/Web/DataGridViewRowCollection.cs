@@ -427,8 +427,7 @@ namespace Wisej.Web
         }
 
         /// <summary>
-        /// Copies rows index, index+1, ... and appends each copy; with a new row they are inserted
-        /// before it.
+        /// Appends count copies of the row at index; with a new row they are inserted before it.
         /// </summary>
         internal int AddCopiesInternal(int index, int count)
         {
@@ -442,7 +441,6 @@ namespace Wisej.Web
                 while (count > 0)
                 {
                     this.AddCopiesInternal(this[rowIndex], 1, virtualRows: false);
-                    rowIndex++;
                     count--;
                 }
 
@@ -731,7 +729,7 @@ namespace Wisej.Web
 
         /// <summary>
         /// Each copy goes one slot further on; if the destination is at or before the source,
-        /// inserts shift the source rows, so later copies read from shifted positions.
+        /// inserts shift the source row, so the next copy reads it from its shifted position.
         /// </summary>
         internal int InsertCopiesInternal(int indexSource, int indexDestination, int count)
         {
@@ -739,7 +737,8 @@ namespace Wisej.Web
             while (count > 0)
             {
                 this.InsertCopiesInternal(this[rowIndex], indexDestination++, 1, virtualRows: false);
-                rowIndex++;
+                if (indexDestination - 1 <= rowIndex)
+                    rowIndex++;
                 count--;
             }
 
