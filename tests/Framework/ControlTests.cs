@@ -139,5 +139,14 @@ namespace Wisej.Tests.Framework
 			button.RightToLeft = RightToLeft.Yes;
 			Assert.Equal(1, raised);
 		}
+
+		// A minimum width leaves a fill column (width -1) filling.
+		[Fact]
+		public void MinimumWidth_LeavesAFillColumnFilling()
+		{
+			var header = new ColumnHeader { Width = -1 };
+			header.MinimumWidth = 50;
+			Assert.Equal(-1, header.Width);
+		}
 	}
 }

@@ -728,10 +728,10 @@ namespace Wisej.Web
 					}
 
 					// The new minimum is stored before Width is raised, because the Width setter
-					// clamps against MinimumWidth. A fill width of -1 is also below any minimum,
-					// so raising the minimum turns a fill column into a fixed one.
+					// clamps against MinimumWidth. A fill width of -1 is left as it is, as the
+					// Width setter leaves it.
 					_minimumWidth = value;
-					if (Width < value)
+					if (-1 < Width && Width < value)
 						Width = value;
 					Update();
 				}
