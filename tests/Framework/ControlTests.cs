@@ -148,5 +148,17 @@ namespace Wisej.Tests.Framework
 			header.MinimumWidth = 50;
 			Assert.Equal(-1, header.Width);
 		}
+
+		// Date text that does not parse leaves the value and the typed text as they were.
+		[Fact]
+		public void TypedTextBox_UnparsedDateKeepsTheValue()
+		{
+			var box = new TypedTextBox { ValueType = typeof(System.DateTime) };
+			box.InputType.Type = TextBoxType.Date;
+			box.Text = new System.DateTime(2020, 3, 4).ToString();
+			box.Text = "no date";
+			Assert.Equal(new System.DateTime(2020, 3, 4), box.Value);
+			Assert.Equal("no date", box.Text);
+		}
 	}
 }

@@ -433,10 +433,9 @@ namespace Wisej.Web
 							if (this.InputType.Type == TextBoxType.Week)
 								inputText = ConvertWeekToDateTime(inputText);
 
-							// A failed TryParse leaves dateTime at DateTime.MinValue, so
-							// unparseable date text still succeeds and sets Value to MinValue
-							// rather than failing validation.
-							DateTime.TryParse(inputText, out DateTime dateTime);
+							// Unparseable date text throws here, so the catch below keeps Value
+							// and reports the failure.
+							DateTime dateTime = DateTime.Parse(inputText);
 
 							// Assigning Value calls UpdateDisplayText, which rewrites the text
 							// from the parsed value unless a client event is in progress.
