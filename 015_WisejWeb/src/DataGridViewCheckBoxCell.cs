@@ -284,11 +284,10 @@ namespace Wisej.Web {
 					// Committing the new CheckState did not change the underlying value.
 					// So we expicitly request a cell refresh.
 					dgv.UpdateCellValue(this);
-
-					// Only the keyboard path raises a cell click, and only when the commit
-					// returned 0.
-					this.RaiseCellClick(new DataGridViewCellEventArgs(this));
 				}
+
+				// Only the keyboard path raises a cell click, whatever the commit returned.
+				this.RaiseCellClick(new DataGridViewCellEventArgs(this));
 				return;
 			}
 		}
