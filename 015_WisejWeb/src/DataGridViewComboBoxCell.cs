@@ -1517,9 +1517,9 @@ namespace Wisej.Web
 			// NullValue; otherwise the style decides whether the unmatched text is an error.
 			if (!this.TryLookupValue(value, ref value) && !object.Equals(value, DBNull.Value) && !object.Equals(value, cellStyle.NullValue))
 			{
-				// DropDownList and Simple styles fall back to the base conversion for unmatched
-				// text; only DropDown throws for it below.
-				if (this.DropDownStyle != ComboBoxStyle.DropDown)
+				// DropDown and Simple styles fall back to the base conversion for unmatched
+				// text; only DropDownList throws for it below.
+				if (this.DropDownStyle != ComboBoxStyle.DropDownList)
 					return base.ParseFormattedValue(value, cellStyle, formattedTypeConverter, valueTypeConverter);
 
 				// An empty entry in a new row that has no value yet parses to null, so leaving a
