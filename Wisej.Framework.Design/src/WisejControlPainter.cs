@@ -259,11 +259,6 @@ namespace Wisej.Design
 				var image = this.LastImage;
 				if (image != null)
 				{
-					// User paint runs before the image is drawn, so the image is painted over
-					// anything it draws in the client area.
-					if (this.IsUserPaint)
-						((ControlBase)control).OnUserPaint(g);
-
 					//
 					// draws the last image of the control 
 					// within the control's client area.
@@ -293,6 +288,10 @@ namespace Wisej.Design
 					g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Low;
 					g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighSpeed;
 					g.DrawImage(image, destArea, sourceRect, GraphicsUnit.Pixel);
+
+					// User paint runs after the image is drawn, so what it draws shows over it.
+					if (this.IsUserPaint)
+						((ControlBase)control).OnUserPaint(g);
 				}
 				else
 				{

@@ -200,6 +200,25 @@ namespace Wisej.Tests.Design
 			Assert.Equal(typeof(Wisej.Core.FileSystemProvider), createItemType.Invoke(editor, null));
 		}
 
+		// The user paint of a control is drawn over the image the designer last rendered for it.
+		[Fact]
+		public void UserPaintIsDrawnOverTheRenderedImage()
+		{
+			using (var panel = new Panel { Size = new Size(20, 20) })
+			using (var image = new Bitmap(20, 20))
+			using (var canvas = new Bitmap(20, 20))
+			using (var g = Graphics.FromImage(canvas))
+			{
+				using (var white = Graphics.FromImage(image))
+					white.Clear(Color.White);
+				panel.Paint += (s, e) => e.Graphics.FillRectangle(Brushes.Red, 0, 0, 10, 10);
+				var painter = new WisejControlPainter(panel);
+				typeof(WisejControlPainter).GetField("LastImage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(painter, image);
+				typeof(WisejControlPainter).GetMethod("DrawControl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(painter, new object[] { g });
+				Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(5, 5).ToArgb());
+			}
+		}
+
 		private static Type ItemType(CollectionEditor editor)
 		{
 			return (Type)typeof(CollectionEditor).GetProperty("CollectionItemType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
