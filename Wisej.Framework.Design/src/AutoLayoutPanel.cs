@@ -255,8 +255,10 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			// Runs outside the try: if it throws, the layout and commit are skipped.
-			this.BeginTransaction(out transaction, children);
+			// Runs outside the try: if it throws or the checkout is cancelled, the layout and commit
+			// are skipped.
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.Orientation.Horizontal, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -281,7 +283,8 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			this.BeginTransaction(out transaction, children);
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.Orientation.Vertical, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -306,7 +309,8 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			this.BeginTransaction(out transaction, children);
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.DockStyle.Left, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -331,7 +335,8 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			this.BeginTransaction(out transaction, children);
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.DockStyle.Right, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -356,7 +361,8 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			this.BeginTransaction(out transaction, children);
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.DockStyle.Bottom, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -381,7 +387,8 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			this.BeginTransaction(out transaction, children);
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.DockStyle.Top, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -406,7 +413,8 @@ namespace Wisej.Design
 			if (parent == null || viewArea.IsEmpty || children == null || children.Count == 0)
 				return;
 
-			this.BeginTransaction(out transaction, children);
+			if (!this.BeginTransaction(out transaction, children))
+				return;
 			try
 			{
 				parent.LayoutChildren(children, Wisej.Web.DockStyle.Fill, viewArea, spacing, useMargins, horizontalAlignment, verticalAlignment);
@@ -643,9 +651,9 @@ namespace Wisej.Design
 
 		/// <summary>
 		/// Opens the undo unit and raises OnComponentChanging for Bounds on every child, which must
-		/// happen before any child moves.
+		/// happen before any child moves. Returns false when the user cancels the checkout.
 		/// </summary>
-		private void BeginTransaction(out DesignerTransaction transaction, ICollection<Wisej.Web.Control> children)
+		private bool BeginTransaction(out DesignerTransaction transaction, ICollection<Wisej.Web.Control> children)
 		{
 			transaction = null;
 			try
@@ -654,11 +662,13 @@ namespace Wisej.Design
 			}
 			catch (CheckoutException cex)
 			{
+				// A cancelled checkout returns false, so the calling handler stops quietly before
+				// the layout runs; other checkout errors are rethrown.
 				if (cex == CheckoutException.Canceled)
 				{
 					transaction?.Cancel();
+					return false;
 				}
-				// Rethrown, so the calling handler stops before the layout runs.
 				throw;
 			}
 
@@ -674,6 +684,7 @@ namespace Wisej.Design
 				transaction?.Cancel();
 				throw;
 			}
+			return true;
 		}
 
 		/// <summary>

@@ -219,6 +219,36 @@ namespace Wisej.Tests.Design
 			}
 		}
 
+		// Cancelling the checkout when a layout button is clicked leaves the controls where they are.
+		[Fact]
+		public void AutoLayoutStopsQuietlyWhenTheCheckoutIsCancelled()
+		{
+			using (var layout = new AutoLayoutPanel())
+			using (var panel = new Panel { Size = new Size(200, 100) })
+			{
+				var button = new Button { Bounds = new Rectangle(50, 50, 40, 20) };
+				panel.Controls.Add(button);
+				var selection = new Selection();
+				selection.SetSelectedComponents(new[] { panel });
+				typeof(AutoLayoutPanel).GetField("selectionService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(layout, selection);
+				typeof(AutoLayoutPanel).GetField("designerHost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(layout, new CancelledCheckout().GetTransparentProxy());
+				typeof(AutoLayoutPanel).GetMethod("layoutHorizontally_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layout, new object[] { null, EventArgs.Empty });
+				Assert.Equal(new Rectangle(50, 50, 40, 20), button.Bounds);
+			}
+		}
+
+		// a designer host whose transactions need a checkout the user cancels.
+		private class CancelledCheckout : System.Runtime.Remoting.Proxies.RealProxy
+		{
+			public CancelledCheckout() : base(typeof(IDesignerHost)) { }
+			public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+			{
+				var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+				return call.MethodName == "CreateTransaction" ? new System.Runtime.Remoting.Messaging.ReturnMessage(CheckoutException.Canceled, call)
+					: new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+			}
+		}
+
 		private static Type ItemType(CollectionEditor editor)
 		{
 			return (Type)typeof(CollectionEditor).GetProperty("CollectionItemType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
