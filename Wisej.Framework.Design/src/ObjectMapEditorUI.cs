@@ -116,12 +116,12 @@ namespace Wisej.Design
 							{
 								value[name] = collectionValue;
 							}
-
-							this.Value =
-								WisejSerializer.Serialize(value, WisejSerializerOptions.IgnoreNulls);
 						}
 					}
 				}
+
+				this.Value =
+					WisejSerializer.Serialize(value, WisejSerializerOptions.IgnoreNulls);
 			}
 			catch { }
 		}
