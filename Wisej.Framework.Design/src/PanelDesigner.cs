@@ -54,15 +54,17 @@ namespace Wisej.Design
 					{
 						case HeaderPosition.Left:
 						case HeaderPosition.Right:
-							// Collapsed to a left or right side, only horizontal resizing is kept.
+							// Collapsed to a left or right side, the width is the header's, so only
+							// vertical resizing is kept.
 							selectionRules &= SelectionRules.Moveable | SelectionRules.Visible |
-								SelectionRules.Locked | SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
+								SelectionRules.Locked | SelectionRules.TopSizeable | SelectionRules.BottomSizeable;
 							break;
 						case HeaderPosition.Bottom:
 						case HeaderPosition.Top:
-							// Collapsed to the top or bottom, only vertical resizing is kept.
+							// Collapsed to the top or bottom, the height is the header's, so only
+							// horizontal resizing is kept.
 							selectionRules &= SelectionRules.Moveable | SelectionRules.Visible |
-								SelectionRules.Locked | SelectionRules.TopSizeable | SelectionRules.BottomSizeable;
+								SelectionRules.Locked | SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
 							break;
 					}
 				}
