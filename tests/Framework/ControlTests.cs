@@ -149,7 +149,7 @@ namespace Wisej.Tests.Framework
 			Assert.Equal(-1, header.Width);
 		}
 
-		// Date text that does not parse leaves the value and the typed text as they were.
+		// Date text that does not parse leaves the value and the typed text as they were; cleared text clears the value.
 		[Fact]
 		public void TypedTextBox_UnparsedDateKeepsTheValue()
 		{
@@ -159,6 +159,8 @@ namespace Wisej.Tests.Framework
 			box.Text = "no date";
 			Assert.Equal(new System.DateTime(2020, 3, 4), box.Value);
 			Assert.Equal("no date", box.Text);
+			box.Text = "";
+			Assert.Null(box.Value);
 		}
 	}
 }

@@ -434,8 +434,8 @@ namespace Wisej.Web
 								inputText = ConvertWeekToDateTime(inputText);
 
 							// Unparseable date text throws here, so the catch below keeps Value
-							// and reports the failure.
-							DateTime dateTime = DateTime.Parse(inputText);
+							// and reports the failure; cleared text clears Value.
+							object dateTime = inputText.Length == 0 ? null : (object)DateTime.Parse(inputText);
 
 							// Assigning Value calls UpdateDisplayText, which rewrites the text
 							// from the parsed value unless a client event is in progress.
