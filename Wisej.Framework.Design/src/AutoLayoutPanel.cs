@@ -679,9 +679,11 @@ namespace Wisej.Design
 					this.changeService.OnComponentChanging(child, TypeDescriptor.GetProperties(child)["Bounds"]);
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
 				transaction?.Cancel();
+				if (ex == CheckoutException.Canceled)
+					return false;
 				throw;
 			}
 			return true;

@@ -231,20 +231,27 @@ namespace Wisej.Tests.Design
 				var selection = new Selection();
 				selection.SetSelectedComponents(new[] { panel });
 				typeof(AutoLayoutPanel).GetField("selectionService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(layout, selection);
-				typeof(AutoLayoutPanel).GetField("designerHost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(layout, new CancelledCheckout().GetTransparentProxy());
-				typeof(AutoLayoutPanel).GetMethod("layoutHorizontally_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layout, new object[] { null, EventArgs.Empty });
-				Assert.Equal(new Rectangle(50, 50, 40, 20), button.Bounds);
+				Action<string> click = cancelled =>
+				{
+					typeof(AutoLayoutPanel).GetField("designerHost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(layout, new CancelledCheckout(typeof(IDesignerHost), cancelled).GetTransparentProxy());
+					typeof(AutoLayoutPanel).GetField("changeService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(layout, new CancelledCheckout(typeof(IComponentChangeService), cancelled).GetTransparentProxy());
+					typeof(AutoLayoutPanel).GetMethod("layoutHorizontally_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layout, new object[] { null, EventArgs.Empty });
+					Assert.Equal(new Rectangle(50, 50, 40, 20), button.Bounds);
+				};
+				click("CreateTransaction");
+				click("OnComponentChanging");
 			}
 		}
 
-		// a designer host whose transactions need a checkout the user cancels.
+		// a designer service whose named method needs a checkout the user cancels.
 		private class CancelledCheckout : System.Runtime.Remoting.Proxies.RealProxy
 		{
-			public CancelledCheckout() : base(typeof(IDesignerHost)) { }
+			private readonly string cancelled;
+			public CancelledCheckout(Type service, string cancelled) : base(service) { this.cancelled = cancelled; }
 			public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
 			{
 				var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
-				return call.MethodName == "CreateTransaction" ? new System.Runtime.Remoting.Messaging.ReturnMessage(CheckoutException.Canceled, call)
+				return call.MethodName == cancelled ? new System.Runtime.Remoting.Messaging.ReturnMessage(CheckoutException.Canceled, call)
 					: new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, call.LogicalCallContext, call);
 			}
 		}
